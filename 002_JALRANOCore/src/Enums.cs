@@ -1,0 +1,42 @@
+namespace JALRANO.Core
+{
+    /// <summary>
+    /// 系统标签状态
+    /// </summary>
+    enum LableStatus
+    {
+        /// <summary>
+        /// Default is 0, the state an unset label takes.
+        /// </summary>
+        Default,
+        Print,
+        In,
+        Out,
+        Execute,
+        Scan,
+        Disable,
+        Delete
+    }
+    /// <summary>
+    /// 打印机来源
+    /// </summary>
+    public enum PrinterSource
+    {
+        /// <summary>
+        /// These values carry no explicit numbers, so reordering them changes any stored numeric
+        /// value.
+        /// </summary>
+        LocalHost,
+        Server,
+        Network
+    }
+    /// <summary>
+    /// 打印来源
+    /// </summary>
+    public enum PrintType
+    {
+        BarCode,
+        Laser,
+        NiceLabel,
+    }
+}

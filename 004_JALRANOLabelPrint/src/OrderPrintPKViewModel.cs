@@ -1,0 +1,161 @@
+using JALRANO.Core;
+using Newtonsoft.Json.Linq;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace JALRANO.LabelPrint
+{
+    public class OrderPrintPKViewModel : BaseViewModel<GridModel>
+    {
+        public ObservableCollection<GridModel> ModelItems { get; set; }
+
+        public bool IsShowSendBtn = true;
+
+        public string Setting;
+        public string Code;
+        public int PageSize = 20;
+        private bool _isShowEmptyListItems;
+        public int Pageidx;
+        private string _showListItemsMsg;
+        private bool _isshowmore;
+        public OrderPrintPKViewModel()
+        {
+            ModelItems = new ObservableCollection<GridModel>();
+        }
+        public bool IsShowEmptyListItems
+        {
+            get { return _isShowEmptyListItems; }
+            set { SetProperty(ref _isShowEmptyListItems, value); }
+        }
+        public string ShowListItemsMsg
+        {
+            get { return _showListItemsMsg; }
+            set { SetProperty(ref _showListItemsMsg, value); }
+        }
+
+        public bool IsShowMore
+        {
+            get { return _isshowmore; }
+            set { SetProperty(ref _isshowmore, value); }
+        }
+
+        public async Task GetOrderList()
+        {
+            try
+            {
+
+                var sql = "select Site_Code,Site_Name,Number,ReqDate,DueDate,WONumber AS WONumber,Loc_Code,Loc_Name,Getdate() PrintDate,UpdateTime,UpdateUser FROM VW_PK_OrderHeader OH WITH(nolock) WHERE oh.OrderType_Code = @Setting and OH.Site_Code = @Site_Code and IsClose=0";
+
+                var ps = new Dictionary<string, object>();
+                ps.Add("Site_Code", AppData.session.CurrentUser.Site_Code);
+                ps.Add("Setting", Setting);
+
+                if (!string.IsNullOrEmpty(Code))
+                {
+                    sql = sql + " and Number like @Code";
+                    ps.Add("Code", "%" + Code + "%");
+                }
+                await AppData.session.GetData(sql, "", "Number", Pageidx, PageSize, ps)
+                    .ContinueWith(a =>
+                    {
+                        if (a.IsCompleted)
+                        {
+                            BindRows(a.Result, true, PageSize);
+                        }
+                    });
+            }
+            catch (System.Exception ex)
+            {
+                IsShowEmptyListItems = true;
+                ShowListItemsMsg = ex.Message;
+            }
+        }
+
+
+        private async void BindRows(JObject sqlvalue, bool isRefsh, int psize)
+        {
+            if (sqlvalue != null && sqlvalue.Count > 0 && sqlvalue.ContainsKey("Table"))
+            {
+                try
+                {
+                    var titems = sqlvalue["Table"].ToArray();
+
+                    if (Pageidx == 0)
+                    {
+                        ModelItems.Clear();
+                    }
+
+                    if (psize > 0 && titems.Length == psize)
+                    {
+                        IsShowMore = true;
+                    }
+                    else
+                    {
+                        IsShowMore = false;
+                    }
+                    foreach (var r in titems)
+                    {
+
+                        GridModel gr = new GridModel();
+
+                        gr.S1 = r["Site_Code"].ConvertTo<string>(string.Empty);
+                        gr.S2 = r["Site_Name"].ConvertTo<string>(string.Empty);
+                        gr.S3 = r["Number"].ConvertTo<string>(string.Empty);
+                        gr.S4 = r["ReqDate"].ConvertTo<string>(string.Empty);
+                        gr.S5 = r["DueDate"].ConvertTo<string>(string.Empty);
+                        gr.S6 = r["Loc_Code"].ConvertTo<string>(string.Empty);
+                        gr.S7 = r["Loc_Name"].ConvertTo<string>(string.Empty);
+                        gr.S8 = r["UpdateUser"].ConvertTo<string>(string.Empty);
+                        gr.S9 = r["UpdateTime"].ConvertTo<string>(string.Empty);
+                        gr.B1 = false;
+                        ModelItems.Add(gr);
+                    }
+                    if (ModelItems.Count > 0)
+                    {
+                        IsShowEmptyListItems = false;
+                    }
+                    else
+                    {
+                        IsShowEmptyListItems = true;
+                        ShowListItemsMsg = await AppData.session.GetMsg("NotContext");
+                    }
+                }
+                catch (System.Exception ex)
+                {
+                    IsShowEmptyListItems = true;
+                    ShowListItemsMsg = ex.Message;
+                }
+            }
+            else
+            {
+                IsShowEmptyListItems = true;
+                ShowListItemsMsg = await AppData.session.GetMsg("NotContext");
+            }
+        }
+
+
+        public async Task SendOrder()
+        {
+            if (ModelItems.Count > 0)
+            {
+                for (int i = 0; i < ModelItems.Count; i++)
+                {
+                    string OrderNumber = "";
+                    string sql = "";
+                    var check = ModelItems[i].B1.ConvertTo<bool>(false);
+                    if (check)
+                    {
+                        OrderNumber = ModelItems[i].S3.ConvertTo<string>("");
+                        sql = "exec SP_IFAGV_ISSWO @OrderNumber ";
+                        var sps = new Dictionary<string, object>();
+                        sps.Add("OrderNumber", OrderNumber);
+                        await AppData.session.DoSQL(sql, sps);
+                    }
+                }
+            }
+        }
+
+    }
+}
