@@ -1,8 +1,5 @@
-using JALRANO.Core.Controls;
-using JALRANO.Core.Helpers;
 using JALRANO.Core.Popup.Pages;
 using JALRANO.Core.Popup.Services;
-using JALRANO.Core.Tools;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using CameraPreview;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using JALRANO.Core.Views;
 using JALRANO.Core.Popup.Services;
 using JALRANO.Core.Popup.Pages;
 using System.Web;
@@ -12,7 +11,6 @@ using System.IO;
 using JALRANO.Core.Popup;
 using System.Collections.Generic;
 using JALRANO.Core;
-using CameraPreview.Services;
 using Xamarin.Essentials;
 
 namespace JALRANO.Core

@@ -1,3 +1,4 @@
+using MvvmHelpers;
 using System;
 
 namespace JALRANO.Core

@@ -1,3 +1,4 @@
+using MvvmHelpers;
 using Xamarin.Forms;
 
 namespace JALRANO.Core

@@ -21,6 +21,20 @@ namespace JALRANO.Core
             catch { return false; }
         }
         /// <summary>
+        /// 判断字符串是否为Guid
+        /// </summary>
+        public static bool IsGuid(string str)
+        {
+            return Guid.TryParse(str, out _);
+        }
+        /// <summary>
+        /// 添加或覆盖字典的值
+        /// </summary>
+        public static void DictionaryAdd<TKey, TValue>(this System.Collections.Generic.Dictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        {
+            dictionary[key] = value;
+        }
+        /// <summary>
         /// 获取登录错误信息  
         /// </summary>
         public static string LoginInfo(string r)

@@ -3,9 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using JALRANO.Core.Base;
-using JALRANO.Core.Views;
-using JALRANO.Core.Helper;
 
 namespace JALRANO.Core
 {

@@ -1,5 +1,4 @@
 using JALRANO.Core.Popup.Services;
-using JALRANO.Core.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

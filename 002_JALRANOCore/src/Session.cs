@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Web.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Newtonsoft.Json;

@@ -1,3 +1,4 @@
+using JALRANO.Core;
 namespace JALRANO.API.JALRANOService {
     
     
@@ -781,5 +782,9 @@ namespace JALRANO.API.JALRANOService {
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IMUYAService/GetFileByReportCMD", ReplyAction="http://tempuri.org/IMUYAService/GetFileByReportCMDResponse")]
         System.Threading.Tasks.Task<byte[][]> GetFileByReportCMDAsync(int SessionID, string ReportID, string sql, System.Collections.Generic.Dictionary<string, object> parameter, string cmdType, int dpi, string Code);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IMUYAService/SendSMS", ReplyAction="http://tempuri.org/IMUYAService/SendSMSResponse")]
+        [System.ServiceModel.FaultContractAttribute(typeof(System.ServiceModel.FaultException), Action="http://tempuri.org/IMUYAService/SendSMSFaultExceptionFault", Name="FaultException", Namespace="http://schemas.datacontract.org/2004/07/System.ServiceModel")]
+        string SendSMS(int SessionID, string SignName, string TemplateCode, string phoneMobile, string TemplateParam);
     }
 }

@@ -12,21 +12,6 @@ namespace JALRANO.API.JALRANOService
         {
         }
         
-        public JALRANOServiceClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName)
-        {
-        }
-        
-        public JALRANOServiceClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress)
-        {
-        }
-        
-        public JALRANOServiceClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress)
-        {
-        }
-        
         public JALRANOServiceClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress)
         {
@@ -750,6 +735,11 @@ namespace JALRANO.API.JALRANOService
         public System.Threading.Tasks.Task<byte[][]> GetFileByReportCMDAsync(int SessionID, string ReportID, string sql, System.Collections.Generic.Dictionary<string, object> parameter, string cmdType, int dpi, string Code)
         {
             return base.Channel.GetFileByReportCMDAsync(SessionID, ReportID, sql, parameter, cmdType, dpi, Code);
+        }
+        
+        public string SendSMS(int SessionID, string SignName, string TemplateCode, string phoneMobile, string TemplateParam)
+        {
+            return base.Channel.SendSMS(SessionID, SignName, TemplateCode, phoneMobile, TemplateParam);
         }
     }
 }

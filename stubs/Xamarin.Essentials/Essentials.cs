@@ -1,0 +1,200 @@
+// Stand-in for Xamarin.Essentials (device info, app info, preferences, permissions, pickers, display):
+// the members JALRANO calls, for the headless host. Files live in the data folder that JALRANO_DATA names.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    /// <summary>The device's data folder (the app's private storage), named by the JALRANO_DATA setting.</summary>
+    public static class FileSystem
+    {
+        public static string AppDataDirectory
+        {
+            get
+            {
+                string folder = Path.GetFullPath(Environment.GetEnvironmentVariable("JALRANO_DATA") ?? "appdata");
+                Directory.CreateDirectory(folder);
+                return folder;
+            }
+        }
+    }
+
+    /// <summary>Key/value settings kept in preferences.json in the data folder.</summary>
+    public static class Preferences
+    {
+        static readonly object sync = new object();
+        static string FilePath => Path.Combine(FileSystem.AppDataDirectory, "preferences.json");
+
+        static Dictionary<string, string> Load()
+        {
+            return File.Exists(FilePath)
+                ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+                : new Dictionary<string, string>();
+        }
+
+        public static string Get(string key, string defaultValue)
+        {
+            lock (sync)
+            {
+                return Load().TryGetValue(key, out string value) ? value : defaultValue;
+            }
+        }
+
+        public static void Set(string key, string value)
+        {
+            lock (sync)
+            {
+                var all = Load();
+                all[key] = value;
+                File.WriteAllText(FilePath, JsonSerializer.Serialize(all));
+            }
+        }
+    }
+
+    /// <summary>The installed app: its version is the Android head's assembly version.</summary>
+    public static class AppInfo
+    {
+        static Version AppVersion
+        {
+            get
+            {
+                var head = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "JALRANO.Client.Droid");
+                return (head ?? Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName().Version;
+            }
+        }
+
+        public static string VersionString => AppVersion.ToString(3);
+
+        public static string BuildString => Math.Max(AppVersion.Revision, 0).ToString();
+
+        public static void ShowSettingsUI()
+        {
+            Console.WriteLine("[settings] the app's settings screen is opened");
+        }
+    }
+
+    public static class DeviceInfo
+    {
+        public static string Name => Environment.MachineName;
+
+        public static string VersionString => Environment.OSVersion.Version.ToString();
+    }
+
+    public enum PermissionStatus
+    {
+        Unknown,
+        Denied,
+        Disabled,
+        Granted,
+        Restricted
+    }
+
+    /// <summary>Every permission the app asks for is granted on the host.</summary>
+    public static class Permissions
+    {
+        public abstract class BasePermission
+        {
+        }
+
+        public class Camera : BasePermission
+        {
+        }
+
+        public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new()
+        {
+            return Task.FromResult(PermissionStatus.Granted);
+        }
+
+        public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new()
+        {
+            return Task.FromResult(PermissionStatus.Granted);
+        }
+    }
+
+    public static class Vibration
+    {
+        public static void Vibrate(TimeSpan duration)
+        {
+            Console.WriteLine($"[vibrate] {duration.TotalMilliseconds} ms");
+        }
+    }
+
+    public class DisplayInfo
+    {
+        public double Density { get; set; } = 1;
+    }
+
+    public static class DeviceDisplay
+    {
+        public static bool KeepScreenOn { get; set; }
+
+        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo();
+    }
+
+    /// <summary>A picked file.</summary>
+    public class FileResult
+    {
+        public FileResult(string fullPath)
+        {
+            FullPath = fullPath;
+        }
+
+        public string FullPath { get; }
+
+        public Task<Stream> OpenReadAsync()
+        {
+            return Task.FromResult<Stream>(File.OpenRead(FullPath));
+        }
+    }
+
+    public class PickOptions
+    {
+    }
+
+    public class MediaPickerOptions
+    {
+    }
+
+    /// <summary>The host has no gallery and no file browser: the person cancels, as on a device where nothing is chosen.</summary>
+    public static class MediaPicker
+    {
+        public static Task<FileResult> PickPhotoAsync(MediaPickerOptions options = null)
+        {
+            return Task.FromResult<FileResult>(null);
+        }
+    }
+
+    public static class FilePicker
+    {
+        public static Task<FileResult> PickAsync(PickOptions options = null)
+        {
+            return Task.FromResult<FileResult>(null);
+        }
+    }
+}
+
+namespace Xamarin.Essentials
+{
+    public enum NetworkAccess
+    {
+        Unknown,
+        None,
+        Local,
+        ConstrainedInternet,
+        Internet
+    }
+
+    /// <summary>The host's network: connected while any of its interfaces is not down.</summary>
+    public static class Connectivity
+    {
+        public static NetworkAccess NetworkAccess =>
+            System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces()
+                .Any(a => a.OperationalStatus != System.Net.NetworkInformation.OperationalStatus.Down)
+                ? NetworkAccess.Internet : NetworkAccess.None;
+    }
+}
