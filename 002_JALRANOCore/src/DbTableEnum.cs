@@ -89,6 +89,8 @@ namespace JALRANO.Core
         [Description("Warning")]
         Warning = 2,
         [Description("Error")]
-        Error = 3
+        Error = 3,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        SYS_ERR = Error
     }
 }

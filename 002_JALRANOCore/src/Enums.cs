@@ -38,5 +38,9 @@ namespace JALRANO.Core
         BarCode,
         Laser,
         NiceLabel,
+        /// <summary>Labels built from the format rows whose PrintType text is "Code".</summary>
+        Code,
+        /// <summary>Labels printed by a server report, from the rows whose PrintType text is "Report".</summary>
+        Report,
     }
 }

@@ -783,6 +783,17 @@ namespace JALRANO.Core
             }, false, "ChangePassword");
         }
 
+        /// <summary>
+        /// 发送短信，成功返回 OK
+        /// </summary>
+        public async Task<string> SendSMS(string SignName, string TemplateCode, string phoneMobile, string TemplateParam)
+        {
+            return await GetDefaultServer(async (service) =>
+            {
+                return await Task.Run(() => { return service.SendSMS(SessionID, SignName, TemplateCode, phoneMobile, TemplateParam); });
+            }, "", "SendSMS");
+        }
+
         public void ClearUserSetting()
         {
             UserSetting.Clear();
@@ -1579,6 +1590,8 @@ namespace JALRANO.Core
         {
             try
             {
+                // GetListBox caches under "code$language": a bare code names the current language's list.
+                if (!ListBoxDetailCode.Contains("$")) ListBoxDetailCode += "$" + AppData.Language;
                 if (code != null)
                 {
                     if (ListSources.ContainsKey(ListBoxDetailCode))

@@ -117,6 +117,7 @@ namespace JALRANO.Utility
             img.Source = ImageSource.FromFile(path);
             slImg.Children.Add(img);
         }
+#if U9_POSTING // The U9/ERP posting block: nothing calls it, and it needs an HttpHelper that the program does not have.
         /// <summary>
         /// 更新U9数据
         /// </summary>
@@ -311,6 +312,7 @@ namespace JALRANO.Utility
             return await AppData.session.DoSQL(sql, logParamer);
         }
         #endregion
+#endif
         /// <summary>
         /// 判断是否通过
         /// </summary>
