@@ -1,0 +1,196 @@
+// Stands in for the product's SQL Server database: a SQLite file rebuilt at each start from sql/ (schema, seed, procedures).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+
+namespace JALRANO.Server
+{
+    /// <summary>One result set: its rows, each a column name to value map (in column order).</summary>
+    public class Rows : List<Dictionary<string, object>> { }
+
+    public class Database : IDisposable
+    {
+        public const string DateFormat = "yyyy-MM-dd HH:mm:ss";
+        private readonly SqliteConnection connection;
+        private readonly string sqlFolder;
+
+        /// <summary>Deletes <paramref name="file"/>, then runs sql/schema.sql and sql/seed.sql on a new database.</summary>
+        public Database(string file, string sqlFolder)
+        {
+            this.sqlFolder = sqlFolder;
+            if (File.Exists(file)) File.Delete(file);
+            connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file, Pooling = false }.ToString());
+            connection.Open();
+            RegisterFunctions();
+            Execute(File.ReadAllText(Path.Combine(sqlFolder, "schema.sql")));
+            Execute(File.ReadAllText(Path.Combine(sqlFolder, "seed.sql")));
+            // Session ids of a new run start at a random height, so a session id kept by a client from an earlier run is unknown.
+            Execute("insert into sqlite_sequence(name, seq) values ('SYS_Session', @start)",
+                new Dictionary<string, object> { ["@start"] = Random.Shared.Next(1, 100000) * 1000 });
+        }
+
+        /// <summary>The T-SQL functions the client's statements call, as SQLite functions (the rest of the rewrite is in TSql).</summary>
+        private void RegisterFunctions()
+        {
+            connection.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture));
+            connection.CreateFunction("newid", () => Guid.NewGuid().ToString());
+            connection.CreateFunction("datediff", (string unit, string from, string to) => DateDiff(unit, from, to));
+            connection.CreateFunction("format", (object value, string format) => Format(value, format));
+        }
+
+        private static long? DateDiff(string unit, string from, string to)
+        {
+            if (!DateTime.TryParse(from, CultureInfo.InvariantCulture, DateTimeStyles.None, out var a)
+                || !DateTime.TryParse(to, CultureInfo.InvariantCulture, DateTimeStyles.None, out var b)) return null;
+            switch (unit.ToLowerInvariant())
+            {
+                case "second": case "ss": case "s": return (long)(b - a).TotalSeconds;
+                case "minute": case "mi": case "n": return (long)(b - a).TotalMinutes;
+                case "hour": case "hh": return (long)(b - a).TotalHours;
+                case "day": case "dd": case "d": return (long)(b.Date - a.Date).TotalDays;
+                case "month": case "mm": case "m": return (b.Year - a.Year) * 12 + b.Month - a.Month;
+                case "year": case "yy": case "yyyy": return b.Year - a.Year;
+                default: throw new NotSupportedException("datediff unit " + unit);
+            }
+        }
+
+        private static string Format(object value, string format)
+        {
+            if (value is string s && DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+                return date.ToString(format, CultureInfo.InvariantCulture);
+            if (value is IFormattable f) return f.ToString(format, CultureInfo.InvariantCulture);
+            return value?.ToString();
+        }
+
+        /// <summary>Runs statements; answers the number of rows they changed.</summary>
+        public int Execute(string sql, IDictionary<string, object> parameters = null)
+        {
+            lock (connection)
+            {
+                using var command = Command(sql, parameters);
+                return command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>Runs statements in one transaction (all or none); answers the number of rows they changed.</summary>
+        public int ExecuteInTransaction(string sql, IDictionary<string, object> parameters = null)
+        {
+            lock (connection)
+            {
+                using var transaction = connection.BeginTransaction();
+                using var command = Command(sql, parameters);
+                command.Transaction = transaction;
+                var changed = command.ExecuteNonQuery();
+                transaction.Commit();
+                return changed;
+            }
+        }
+
+        /// <summary>Runs statements; answers every result set, in order.</summary>
+        public List<Rows> Query(string sql, IDictionary<string, object> parameters = null)
+        {
+            lock (connection)
+            {
+                using var command = Command(sql, parameters);
+                using var reader = command.ExecuteReader();
+                var sets = new List<Rows>();
+                do
+                {
+                    if (reader.FieldCount == 0) continue;
+                    var rows = new Rows();
+                    while (reader.Read())
+                    {
+                        var row = new Dictionary<string, object>();
+                        for (int i = 0; i < reader.FieldCount; i++)
+                            row[reader.GetName(i)] = Value(reader, i);
+                        rows.Add(row);
+                    }
+                    sets.Add(rows);
+                } while (reader.NextResult());
+                return sets;
+            }
+        }
+
+        /// <summary>The first result set (empty if none).</summary>
+        public Rows Rows(string sql, IDictionary<string, object> parameters = null)
+        {
+            return Query(sql, parameters).FirstOrDefault() ?? new Rows();
+        }
+
+        /// <summary>The first column of the first row, or null.</summary>
+        public object Scalar(string sql, IDictionary<string, object> parameters = null)
+        {
+            var row = Rows(sql, parameters).FirstOrDefault();
+            return row == null ? null : row.Values.First();
+        }
+
+        /// <summary>A value as SQL Server would type it: bit columns are bool, whole numbers that fit are int.</summary>
+        private static object Value(SqliteDataReader reader, int i)
+        {
+            if (reader.IsDBNull(i)) return null;
+            var value = reader.GetValue(i);
+            var declared = reader.GetDataTypeName(i).ToUpperInvariant();
+            if (value is long l)
+            {
+                if (declared == "BIT" || declared == "BOOLEAN") return l != 0;
+                if (l >= int.MinValue && l <= int.MaxValue) return (int)l;
+            }
+            return value;
+        }
+
+        private SqliteCommand Command(string sql, IDictionary<string, object> parameters)
+        {
+            var command = connection.CreateCommand();
+            command.CommandText = sql;
+            if (parameters == null) return command;
+            // As in SQL Server, a parameter matches its name in any case, and the caller may leave out the '@'.
+            var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            foreach (var item in parameters) values[item.Key.StartsWith("@") ? item.Key : "@" + item.Key] = item.Value;
+            foreach (var name in Regex.Matches(sql, @"@\w+").Select(m => m.Value).Distinct())
+                if (values.TryGetValue(name, out var value)) command.Parameters.AddWithValue(name, ToSqlite(value));
+            return command;
+        }
+
+        private static object ToSqlite(object value)
+        {
+            switch (value)
+            {
+                case null: return DBNull.Value;
+                case bool b: return b ? 1 : 0;
+                case DateTime d: return d.ToString(DateFormat, CultureInfo.InvariantCulture);
+                case Guid g: return g.ToString();
+                default: return value;
+            }
+        }
+
+        /// <summary>
+        /// Runs sql/&lt;name&gt;.sql. Its first line names its parameters in order: "-- SP_X @A, @B".
+        /// <paramref name="arguments"/> holds (name or null, value): a positional argument takes the name of its place.
+        /// </summary>
+        public List<Rows> RunProcedure(string name, IList<KeyValuePair<string, object>> arguments)
+        {
+            var file = Path.Combine(sqlFolder, name + ".sql");
+            if (!File.Exists(file)) throw new InvalidOperationException("No procedure " + name + " (sql/" + name + ".sql)");
+            var text = File.ReadAllText(file);
+            var header = text.Split('\n')[0];
+            var names = Regex.Matches(header, @"@\w+").Select(m => m.Value).ToList();
+            var parameters = names.ToDictionary(n => n, n => (object)null, StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < arguments.Count; i++)
+            {
+                var key = arguments[i].Key ?? (i < names.Count ? names[i] : throw new InvalidOperationException(name + ": too many arguments"));
+                if (!parameters.ContainsKey(key)) throw new InvalidOperationException(name + ": no parameter " + key);
+                parameters[key] = arguments[i].Value;
+            }
+            return Query(text, parameters);
+        }
+
+        public void Dispose()
+        {
+            connection.Dispose();
+        }
+    }
+}

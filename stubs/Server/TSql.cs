@@ -1,0 +1,180 @@
+// Stands in for SQL Server's dialect: rewrites the T-SQL the client sends into SQLite.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace JALRANO.Server
+{
+    /// <summary>
+    /// The rewrite, applied outside string literals only:
+    /// <list type="bullet">
+    /// <item>`[dbo].` and `dbo.` are dropped; `with(nolock)` is dropped; `N'..'` becomes `'..'`;</item>
+    /// <item>`isnull(` becomes `ifnull(`; `datediff(unit,` becomes `datediff('unit',` (a SQLite function of Database);</item>
+    /// <item>`convert(type, x)` becomes `cast(x as type)`;</item>
+    /// <item>`select [distinct] top n ...` becomes `select [distinct] ... limit n` (the limit closes that select);</item>
+    /// <item>`+` next to a string literal becomes `||`;</item>
+    /// <item>`getdate()`, `newid()`, `format(v, fmt)` and `datediff` stay: Database registers them as SQLite functions.</item>
+    /// </list>
+    /// A statement `exec [dbo].[SP_X] a, @b, @c = 'x'` is not rewritten: <see cref="ParseExec"/> reads it and the server runs sql/SP_X.sql.
+    /// </summary>
+    public static class TSql
+    {
+        private const RegexOptions I = RegexOptions.IgnoreCase;
+
+        public static string ToSqlite(string sql)
+        {
+            if (string.IsNullOrEmpty(sql)) return sql;
+            // Pieces outside literals get the word rewrites; literals lose a leading N.
+            var parts = Split(sql);
+            var text = new StringBuilder();
+            for (int i = 0; i < parts.Count; i++)
+            {
+                var (isLiteral, piece) = parts[i];
+                if (isLiteral)
+                {
+                    text.Append(piece);
+                    continue;
+                }
+                if (i + 1 < parts.Count && Regex.IsMatch(piece, @"(^|[^\w@#])N$")) piece = piece.Substring(0, piece.Length - 1);
+                piece = Regex.Replace(piece, @"\[dbo\]\s*\.\s*|\bdbo\.", "", I);
+                piece = Regex.Replace(piece, @"\bwith\s*\(\s*nolock\s*\)", "", I);
+                piece = Regex.Replace(piece, @"\bisnull\s*\(", "ifnull(", I);
+                piece = Regex.Replace(piece, @"\bdatediff\s*\(\s*(\w+)\s*,", "datediff('$1',", I);
+                if (i > 0) piece = Regex.Replace(piece, @"^(\s*)\+", "$1||");
+                if (i + 1 < parts.Count) piece = Regex.Replace(piece, @"\+(\s*N?)$", "||$1");
+                text.Append(piece);
+            }
+            sql = text.ToString();
+            sql = RewriteConvert(sql);
+            sql = RewriteTop(sql);
+            return sql;
+        }
+
+        /// <summary>Splits into (isLiteral, text) pieces; a literal keeps its quotes ('' inside stays).</summary>
+        private static List<(bool, string)> Split(string sql)
+        {
+            var parts = new List<(bool, string)>();
+            int start = 0, i = 0;
+            while (i < sql.Length)
+            {
+                if (sql[i] != '\'') { i++; continue; }
+                if (i > start) parts.Add((false, sql.Substring(start, i - start)));
+                int end = LiteralEnd(sql, i);
+                parts.Add((true, sql.Substring(i, end - i)));
+                start = i = end;
+            }
+            if (start < sql.Length) parts.Add((false, sql.Substring(start)));
+            return parts;
+        }
+
+        /// <summary>The index after the literal that starts at <paramref name="quote"/>.</summary>
+        private static int LiteralEnd(string sql, int quote)
+        {
+            int i = quote + 1;
+            while (i < sql.Length)
+            {
+                if (sql[i] == '\'')
+                {
+                    if (i + 1 < sql.Length && sql[i + 1] == '\'') { i += 2; continue; }
+                    return i + 1;
+                }
+                i++;
+            }
+            return sql.Length;
+        }
+
+        /// <summary>From <paramref name="from"/>, the index of the `)` closing the enclosing parenthesis, or of a `;` at this level, or the end.</summary>
+        private static int ExpressionEnd(string sql, int from, bool stopAtComma = false)
+        {
+            int depth = 0;
+            for (int i = from; i < sql.Length; i++)
+            {
+                char c = sql[i];
+                if (c == '\'') { i = LiteralEnd(sql, i) - 1; continue; }
+                if (c == '(') depth++;
+                else if (c == ')') { if (depth == 0) return i; depth--; }
+                else if (depth == 0 && (c == ';' || (stopAtComma && c == ','))) return i;
+            }
+            return sql.Length;
+        }
+
+        private static bool InLiteral(string sql, int index)
+        {
+            for (int i = 0; i < index; i++)
+                if (sql[i] == '\'') { i = LiteralEnd(sql, i) - 1; if (i >= index) return true; }
+            return false;
+        }
+
+        private static string RewriteTop(string sql)
+        {
+            var matches = Regex.Matches(sql, @"\bselect(\s+distinct)?\s+top\s*\(?\s*(\d+)\s*\)?\s", I).Cast<Match>().Reverse();
+            foreach (var m in matches)
+            {
+                if (InLiteral(sql, m.Index)) continue;
+                int end = ExpressionEnd(sql, m.Index + m.Length);
+                var body = sql.Substring(m.Index + m.Length, end - m.Index - m.Length).TrimEnd();
+                sql = sql.Substring(0, m.Index) + "select" + m.Groups[1].Value + " " + body + " limit " + m.Groups[2].Value + sql.Substring(end);
+            }
+            return sql;
+        }
+
+        private static string RewriteConvert(string sql)
+        {
+            var matches = Regex.Matches(sql, @"\bconvert\s*\(\s*(\w+\s*(\([\d\s,]*\))?)\s*,", I).Cast<Match>().Reverse();
+            foreach (var m in matches)
+            {
+                if (InLiteral(sql, m.Index)) continue;
+                int end = ExpressionEnd(sql, m.Index + m.Length);
+                var expression = sql.Substring(m.Index + m.Length, end - m.Index - m.Length).Trim();
+                sql = sql.Substring(0, m.Index) + "cast(" + expression + " as " + m.Groups[1].Value + sql.Substring(end);
+            }
+            return sql;
+        }
+
+        /// <summary>
+        /// Reads `exec[ute] [dbo].[SP_X] arg, ...` (the whole statement, one optional trailing `;`).
+        /// Each argument is `value` or `@name = value`; a value is a literal, a number or a parameter of the call.
+        /// Answers null if the statement is not a lone exec.
+        /// </summary>
+        public static (string Name, List<KeyValuePair<string, object>> Arguments)? ParseExec(string sql, IDictionary<string, object> parameters)
+        {
+            var m = Regex.Match(sql ?? "", @"^\s*exec(ute)?\s+(\[?dbo\]?\.)?\[?(\w+)\]?\s*", I);
+            if (!m.Success) return null;
+            var rest = sql.Substring(m.Length).Trim();
+            if (rest.EndsWith(";")) rest = rest.Substring(0, rest.Length - 1).TrimEnd();
+            var arguments = new List<KeyValuePair<string, object>>();
+            int i = 0;
+            while (i < rest.Length)
+            {
+                int end = ExpressionEnd(rest, i, stopAtComma: true);
+                if (end < rest.Length && rest[end] != ',') return null; // a second statement follows
+                var argument = rest.Substring(i, end - i).Trim();
+                var named = Regex.Match(argument, @"^(@\w+)\s*=\s*(.*)$", RegexOptions.Singleline);
+                if (named.Success)
+                    arguments.Add(new KeyValuePair<string, object>(named.Groups[1].Value, ArgumentValue(named.Groups[2].Value.Trim(), parameters)));
+                else
+                    arguments.Add(new KeyValuePair<string, object>(null, ArgumentValue(argument, parameters)));
+                i = end + 1;
+            }
+            return (m.Groups[3].Value, arguments);
+        }
+
+        private static object ArgumentValue(string text, IDictionary<string, object> parameters)
+        {
+            if (text.StartsWith("@"))
+            {
+                var hit = parameters?.FirstOrDefault(p => string.Equals(p.Key.StartsWith("@") ? p.Key : "@" + p.Key, text, StringComparison.OrdinalIgnoreCase));
+                if (hit == null || hit.Value.Key == null) throw new InvalidOperationException("No value for " + text);
+                return hit.Value.Value;
+            }
+            if (text.StartsWith("N'", StringComparison.OrdinalIgnoreCase)) text = text.Substring(1);
+            if (text.StartsWith("'")) return text.Substring(1, text.Length - 2).Replace("''", "'");
+            if (text.Equals("null", StringComparison.OrdinalIgnoreCase)) return null;
+            if (long.TryParse(text, out var whole)) return whole;
+            if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var real)) return real;
+            throw new InvalidOperationException("Cannot read exec argument " + text);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+-- Stands in for the product's database schema: the tables and views the Core's server calls and SQL read. Ids are GUID text, dates 'yyyy-MM-dd HH:mm:ss', BIT columns answer true/false.
+
+create table SYS_Profile (SCFName text primary key, Title text not null);
+
+create table SYS_Domain (ID text primary key, Code text not null unique collate nocase, Name text not null);
+create table SYS_Company (ID text primary key, Code text not null unique, Name text not null, Domain_ID text not null references SYS_Domain(ID));
+create table SYS_Site (ID text primary key, Code text not null unique, Name text not null, Company_ID text not null references SYS_Company(ID));
+
+-- Password is kept as plain text (a stand-in); Code is the login account.
+create table SYS_Users (ID text primary key, Code text not null unique collate nocase, Name text not null, Password text not null,
+    Remark text, IsEnable BIT not null default 1);
+create table SYS_UserDomain (User_ID text not null references SYS_Users(ID), Domain_ID text not null references SYS_Domain(ID), primary key (User_ID, Domain_ID));
+create table SYS_UserCompany (User_ID text not null references SYS_Users(ID), Company_ID text not null references SYS_Company(ID), IsDefault BIT not null default 0, primary key (User_ID, Company_ID));
+create table SYS_UserSite (User_ID text not null references SYS_Users(ID), Site_ID text not null references SYS_Site(ID), IsDefault BIT not null default 0, primary key (User_ID, Site_ID));
+
+-- A login session; the table is rebuilt at each start, so a restarted server knows no session.
+create table SYS_Session (SessionID integer primary key autoincrement, User_ID text not null references SYS_Users(ID), Domain_Code text,
+    OSCode text, CertValue text, LoginTime text not null, LastTime text not null);
+create table SYS_Lock (EntityID text not null, RecordID text not null, SessionID integer not null, LockTime text not null, primary key (EntityID, RecordID));
+
+create table SYS_Log (ID integer primary key autoincrement, SessionID integer, UserID text, LogSource text, LogType integer, LogMsg text,
+    LogText text, Remark text, CreateDate text not null);
+
+-- Settings: SetID such as 'Default.Language'. User settings are per user code (UserID), as the modules' SQL reads them.
+create table SYS_Setting (SetID text primary key, SetValue text);
+create table SYS_UserSetting (UserID text not null, SetID text not null, SetValue text, primary key (UserID, SetID));
+
+-- Texts per language (Lang = the client's Lang enum name, e.g. zh_Hans).
+create table SYS_Message (Code text not null, Lang text not null, Text text not null, primary key (Code, Lang));
+create table SYS_Word (Code text not null, Lang text not null, Name text not null, Remark text, primary key (Code, Lang));
+create table SYS_PageWord (Func_ID text not null, Lang text not null, Table_Code text not null, Field_Code text not null, Word_Name text not null);
+create table SYS_ListBoxDetail (ListBoxDetailID text not null, ListBoxDetailCode text not null, ListBoxDetailName text not null, Lang text not null,
+    Parameter text, Sort integer, primary key (ListBoxDetailID, ListBoxDetailCode, Lang));
+
+-- Plug-ins: the DLL bytes are not stored; they come from each part's build output (Namespace.dll).
+create table SYS_Plugin (ID text primary key, Code text not null unique, Name text not null, Namespace text not null unique);
+
+-- Menus: one tile per part (Object_ID null: a sub-menu) and under it one row per screen (Object_Item = class name in Plugin_ID's namespace).
+create table SYS_Menu (ID text primary key, Func_ID text, Menu_Name text not null, Menu_Code text not null unique, Menu_Remark text,
+    Object_Item text, Upper_ID text references SYS_Menu(ID), Object_ID text, CodeRules_ID text, Images_ID text, Images_Code text,
+    IsDialog BIT not null default 0, Sort integer, EditPlugin_ID text, Object_EditItem text, Plugin_ID text references SYS_Plugin(ID));
+create table SYS_MenuWord (Menu_ID text not null references SYS_Menu(ID), Lang text not null, Name text not null, primary key (Menu_ID, Lang));
+create table SYS_UserMenu (User_ID text not null references SYS_Users(ID), Menu_ID text not null references SYS_Menu(ID), primary key (User_ID, Menu_ID));
+create table SYS_UserFavored (User_ID text not null references SYS_Users(ID), Menu_ID text not null references SYS_Menu(ID), Sort integer, primary key (User_ID, Menu_ID));
+
+-- Numbering: next = Prefix + date (DateFormat, .NET format) + serial (SerialLength digits); the serial restarts when the date part changes.
+create table SYS_CodeRules (ID text primary key, Code text not null unique, Name text, Prefix text not null default '', DateFormat text not null default '',
+    SerialLength integer not null default 4, LastDate text not null default '', LastSerial integer not null default 0);
+
+-- Icons (base64 PNG) and banners (base64 image per site).
+create table SYS_Images (ID text primary key, Code text not null unique, Storage_Data text not null, MD5 text not null);
+create view VW_Images as select ID, Code, Storage_Data, MD5 from SYS_Images;
+create table SYS_Banner (ID text primary key, Site_ID text not null references SYS_Site(ID), Filename text not null, Data text not null, IsEnable BIT not null default 1, Sort integer);
+create view VW_Banner as select ID, Site_ID, Filename, Data, IsEnable from SYS_Banner order by Sort;
+
+-- Server-side printers (a job is written to <data>/printers/<printer>/), reports (a report renders the rows of its SQL as text), SMS.
+create table SYS_Printer (Name text primary key);
+create table SYS_Report (ID text primary key, Name text not null, Title text not null);
+create table SYS_SMS_Log (ID integer primary key autoincrement, SessionID integer, SignName text, TemplateCode text, Phone text, TemplateParam text, CreateDate text not null);
