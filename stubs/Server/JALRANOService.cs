@@ -511,15 +511,13 @@ namespace JALRANO.Server
             return Print(szPrinterName, ReportID + ".txt", Report(ReportID, dt));
         }
 
-        /// <summary>An SMS: a row of SYS_SMS_Log and a file &lt;data&gt;/sms/&lt;id&gt;_&lt;phone&gt;.txt; answers "OK".</summary>
+        /// <summary>An SMS: a file &lt;data&gt;/sms/&lt;time&gt;_&lt;phone&gt;.txt; answers "OK" (the client logs it in SYS_SMS_Log).</summary>
         public string SendSMS(int SessionID, string SignName, string TemplateCode, string phoneMobile, string TemplateParam)
         {
             SessionUser(SessionID);
-            var id = db.Scalar("insert into SYS_SMS_Log (SessionID, SignName, TemplateCode, Phone, TemplateParam, CreateDate) values (@sid, @sign, @template, @phone, @param, @now); select last_insert_rowid();",
-                P("@sid", SessionID, "@sign", SignName, "@template", TemplateCode, "@phone", phoneMobile, "@param", TemplateParam, "@now", Now()));
-            var path = DataPath("sms", id + "_" + string.Concat((phoneMobile ?? "").Split(Path.GetInvalidFileNameChars())) + ".txt");
+            var path = DataPath("sms", DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + string.Concat((phoneMobile ?? "").Split(Path.GetInvalidFileNameChars())) + ".txt");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, "[" + SignName + "] " + TemplateCode + " " + TemplateParam);
+            File.AppendAllText(path, "[" + SignName + "] " + TemplateCode + " " + TemplateParam + Environment.NewLine);
             return "OK";
         }
 

@@ -8,7 +8,8 @@ create table SYS_Site (ID text primary key, Code text not null unique, Name text
 
 -- Password is kept as plain text (a stand-in); Code is the login account.
 create table SYS_Users (ID text primary key, Code text not null unique collate nocase, Name text not null, Password text not null,
-    Remark text, IsEnable BIT not null default 1);
+    Remark text, IsEnable BIT not null default 1,
+    UserID text generated always as (Code) virtual);
 create table SYS_UserDomain (User_ID text not null references SYS_Users(ID), Domain_ID text not null references SYS_Domain(ID), primary key (User_ID, Domain_ID));
 create table SYS_UserCompany (User_ID text not null references SYS_Users(ID), Company_ID text not null references SYS_Company(ID), IsDefault BIT not null default 0, primary key (User_ID, Company_ID));
 create table SYS_UserSite (User_ID text not null references SYS_Users(ID), Site_ID text not null references SYS_Site(ID), IsDefault BIT not null default 0, primary key (User_ID, Site_ID));
@@ -53,7 +54,32 @@ create view VW_Images as select ID, Code, Storage_Data, MD5 from SYS_Images;
 create table SYS_Banner (ID text primary key, Site_ID text not null references SYS_Site(ID), Filename text not null, Data text not null, IsEnable BIT not null default 1, Sort integer);
 create view VW_Banner as select ID, Site_ID, Filename, Data, IsEnable from SYS_Banner order by Sort;
 
--- Server-side printers (a job is written to <data>/printers/<printer>/), reports (a report renders the rows of its SQL as text), SMS.
+-- Server-side printers (a job is written to <data>/printers/<printer>/), reports (a report renders the rows of its SQL as text).
 create table SYS_Printer (Name text primary key);
 create table SYS_Report (ID text primary key, Name text not null, Title text not null);
-create table SYS_SMS_Log (ID integer primary key autoincrement, SessionID integer, SignName text, TemplateCode text, Phone text, TemplateParam text, CreateDate text not null);
+-- The SMS the client reports sending (an SMS itself is written to <data>/sms/).
+create table SYS_SMS_Log (ID text primary key, MID text, MobilePhone text, ValidCode text, SendDate text, IsSendFlag integer, Remark text,
+    CreateUser text, CreateDate text);
+
+-- A screen's settings (Utility.GetFrmFuncD / GetFrmAllFuncD), by the menu's Func_ID.
+create table SYS_FuncD (FuncID text not null, FuncType text not null, Value text, Remark text, primary key (FuncID, FuncType));
+
+-- 009 PGM: picking plans (配货单) and their lines.
+create table PGM_PlanMaster (Number text primary key, FuncType text not null, Ref text, FromWHCode text, WHCode text, PartCode text,
+    PartName text, PartQty real, Remark text, PlanStatus text not null, IsDelete BIT not null default 0,
+    CreateUser text, CreateDate text, UpdateUser text, UpdateDate text);
+create view VW_PGM_PlanMaster as select * from PGM_PlanMaster;
+create table PGM_PlanDetail (Number text not null references PGM_PlanMaster(Number), Line integer not null, PartCode text, PartName text,
+    PartQty real, primary key (Number, Line));
+create view VW_PGM_PlanDetail as select * from PGM_PlanDetail;
+
+-- 010 SYS: registrations made on the phone app; whether the account is made and the SMS sent comes from SYS_Users and SYS_SMS_Log.
+create table MAP_RegisterInfo (ID text primary key, MobilePhone text not null unique, UserName text, CompanyName text, Email text,
+    Industry text, CityIP text, CityName text, Password text, IsEnable BIT not null default 1, IsDelete BIT not null default 0,
+    CreateUser text, CreateDate text, UpdateUser text, UpdateDate text);
+create view VW_MAP_RegisterInfo as select r.*,
+    case when exists (select 1 from SYS_Users u where u.Code = r.MobilePhone) then '已建账号' else '未建账号' end as IsCreateAccount,
+    case when exists (select 1 from SYS_SMS_Log l where l.MobilePhone = r.MobilePhone and l.IsSendFlag = 1) then '已发送短信' else '未发送短信' end as IsSendSMS,
+    (select Name from SYS_Users u where u.Code = r.CreateUser) as CreateUserName,
+    (select Name from SYS_Users u where u.Code = r.UpdateUser) as UpdateUserName
+    from MAP_RegisterInfo r;

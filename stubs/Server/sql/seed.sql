@@ -18,6 +18,8 @@ insert into SYS_UserSite values ('a0000000-0000-0000-0000-000000000001', '500000
 
 insert into SYS_Setting values ('Default.Language', 'zh_Hans');
 insert into SYS_Setting values ('Default.ComActionScanner', 'com.android.server.scannerservice.broadcast');
+insert into SYS_Setting values ('ALSMS.SignName', 'JALRANO');
+insert into SYS_Setting values ('ALSMS.TemplateCode_PWD', 'SMS_PWD');
 
 insert into SYS_Plugin values ('b0000000-0000-0000-0000-000000000003', 'LabelCnt', '标签盘点', 'JALRANO.LabelCnt');
 insert into SYS_Plugin values ('b0000000-0000-0000-0000-000000000004', 'LabelPrint', '标签打印', 'JALRANO.LabelPrint');
@@ -44,7 +46,7 @@ insert into SYS_Menu values ('e0000000-0000-0000-0000-000000000010', null, '系�
 insert into SYS_Menu values ('e0000000-0000-0000-0000-000000000011', null, '公共', 'Utility', null, null, null, null, null, null, 'utility', 0, 110, null, null, null);
 insert into SYS_Menu values ('e0000000-0000-0000-0000-000000000012', null, '仓库管理', 'WMS', null, null, null, null, null, null, 'wms', 0, 120, null, null, null);
 -- Screens: Object_Item = the page class (with a UserMenu constructor) in the namespace of Plugin_ID.
-insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000901', 'PGM_PHD', 'PHD 主档', 'PGM.PHDMaster', null, 'FrmPHDMaster', 'e0000000-0000-0000-0000-000000000009', 'f0000000-0000-0000-0001-000000000901', null, null, 'phd', 0, 901, null, null, 'b0000000-0000-0000-0000-000000000009');
+insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000901', 'PGM_PHD', '配货单', 'PGM.PHDMaster', null, 'FrmPHDMaster', 'e0000000-0000-0000-0000-000000000009', 'f0000000-0000-0000-0001-000000000901', null, null, 'phd', 0, 901, null, null, 'b0000000-0000-0000-0000-000000000009');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001001', 'SYS_RegisterUser', '注册用户', 'SYS.RegisterUserList', null, 'FrmRegisterUserList', 'e0000000-0000-0000-0000-000000000010', 'f0000000-0000-0000-0001-000000001001', null, null, 'reguser', 0, 1001, null, null, 'b0000000-0000-0000-0000-000000000010');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001101', 'Utility_Dashboard', '看板', 'Utility.Dashboard', null, 'frmdashboardview', 'e0000000-0000-0000-0000-000000000011', 'f0000000-0000-0000-0001-000000001101', null, null, 'dashboard', 0, 1101, null, null, 'b0000000-0000-0000-0000-000000000011');
 
@@ -108,3 +110,25 @@ insert into SYS_Images values ('00000000-0000-0000-0000-000000001014', 'dashboar
 -- Banners of site S01 (320x96 PNGs).
 insert into SYS_Banner values ('00000000-0000-0000-0000-000000002000', '50000000-0000-0000-0000-000000000001', 'banner1.png', 'iVBORw0KGgoAAAANSUhEUgAAAUAAAABgCAIAAADjKTx/AAABlElEQVR42u3bMQ0AIBAEwbeBDTRhA39oosLACYAwCeVUl2z31F49vjlafDzP3+PLQDwvYJ7nBczzvIB5XsAG4nkB8zwvYJ7nQ8CG4Pl3vYB5XsA8zwuY53kB87yADcTzAuZ5XsA8z6eADcHzLrF4nhcwz/MC5nkBG4jnBczzvIB5nhcwz/sPzPO8Syye5wXM8wI2EM8LmOd5AfM8L2CeF7BBed5/YJ7nXWLxPC9gnhcwz/MC5nlewDwvYAPxvIB5nvcfmOd5l1g8L2CD8ryAeZ4XMM/zAuZ5AfM8L2Ce5/0H5nmXWAbieQHzPC9gnucFzPMCNijPC5jneQHzvP/AhuB5l1g8zwuY53kB87yADcTzAuZ5XsA8zwuY5/0H5nneJRbP8wLmeQEbiOcFzPO8gHmeFzDPC9igPO8/MM/zLrF4nhcwzwuY53kB8zwvYJ4XsIF4XsA8z/sPzPO8SyyeF7BBeV7APM8LmOd5AfO8gHmeFzDP8/4D87xLLAPxvIB5nhcwz/MC5nkB8zwvYJ7nBczzX/sDiRPSQnmBKnQAAAAASUVORK5CYII=', 1, 1);
 insert into SYS_Banner values ('00000000-0000-0000-0000-000000002001', '50000000-0000-0000-0000-000000000001', 'banner2.png', 'iVBORw0KGgoAAAANSUhEUgAAAUAAAABgCAIAAADjKTx/AAABlElEQVR42u3bMQ0AIBAEwbeBDTRhA39oosLACYAwCeVUl2z3VF87vjZmfDzP3+PLQDwvYJ7nBczzvIB5XsAG4nkB8zwvYJ7nQ8CG4Pl3vYB5XsA8zwuY53kB87yADcTzAuZ5XsA8z6eADcHzLrF4nhcwz/MC5nkBG4jnBczzvIB5nhcwz/sPzPO8Syye5wXM8wI2EM8LmOd5AfM8L2CeF7BBed5/YJ7nXWLxPC9gnhcwz/MC5nlewDwvYAPxvIB5nvcfmOd5l1g8L2CD8ryAeZ4XMM/zAuZ5AfM8L2Ce5/0H5nmXWAbieQHzPC9gnucFzPMCNijPC5jneQHzvP/AhuB5l1g8zwuY53kB87yADcTzAuZ5XsA8zwuY5/0H5nneJRbP8wLmeQEbiOcFzPO8gHmeFzDPC9igPO8/MM/zLrF4nhcwzwuY53kB8zwvYJ4XsIF4XsA8z/sPzPO8SyyeF7BBeV7APM8LmOd5AfO8gHmeFzDP8/4D87xLLAPxvIB5nhcwz/MC5nkB8zwvYJ7nBczzX/sD4NDSQhyO9SoAAAAASUVORK5CYII=', 1, 2);
+
+-- 009 PGM: the picking plans (配货单) of admin: two open, one done; user has none.
+insert into SYS_FuncD values ('PGM_PHD', 'MoveCode', 'PHD', '配货单的移动类型');
+insert into SYS_FuncD values ('PGM_PHD', 'PKMInvMove', 'PKM', '配货的库存移动类型');
+insert into SYS_ListBoxDetail values ('PGM_PlanStatus', '1', '待配货', 'zh_Hans', null, 1);
+insert into SYS_ListBoxDetail values ('PGM_PlanStatus', '2', '已配货', 'zh_Hans', null, 2);
+insert into PGM_PlanMaster values ('PHD2612001', 'PHD', 'WO2612001', 'W01', 'W02', 'P1001', '齿轮箱', 20, '急件', '1', 0, 'admin', '2026-12-01 08:00:00', 'admin', '2026-12-01 08:00:00');
+insert into PGM_PlanMaster values ('PHD2612002', 'PHD', 'WO2612002', 'W01', 'W03', 'P1002', '电机', 5, '', '1', 0, 'admin', '2026-12-02 09:30:00', 'admin', '2026-12-02 09:30:00');
+insert into PGM_PlanMaster values ('PHD2611009', 'PHD', 'WO2611009', 'W01', 'W02', 'P1001', '齿轮箱', 8, '', '2', 0, 'admin', '2026-11-20 10:00:00', 'admin', '2026-11-21 16:00:00');
+insert into PGM_PlanDetail values ('PHD2612001', 1, 'C2001', '轴承', 40);
+insert into PGM_PlanDetail values ('PHD2612001', 2, 'C2002', '齿轮', 60);
+insert into PGM_PlanDetail values ('PHD2612002', 1, 'C3001', '定子', 5);
+insert into PGM_PlanDetail values ('PHD2611009', 1, 'C2001', '轴承', 16);
+
+-- 010 SYS: two registrations: 13800000001 has no account yet; 13800000002 has its account, and its password
+-- (654321, encrypted with the client's serverPWD as the screens do) can be sent again.
+insert into MAP_RegisterInfo values ('r0000000-0000-0000-0000-000000000001', '13800000001', '张三', '江南机械', 'zhangsan@example.com', '机械', '127.0.0.1', '苏州', '', 1, 0, 'admin', '2026-12-10 10:00:00', 'admin', '2026-12-10 10:00:00');
+insert into MAP_RegisterInfo values ('r0000000-0000-0000-0000-000000000002', '13800000002', '李四', '北方电气', 'lisi@example.com', '电气', '127.0.0.1', '天津', 'jx21GgxiMSk=', 1, 0, 'admin', '2026-12-05 10:00:00', 'admin', '2026-12-05 10:00:00');
+insert into SYS_Users (ID, Code, Name, Password, Remark, IsEnable) values ('a0000000-0000-0000-0000-000000000004', '13800000002', '李四', 'jx21GgxiMSk=', '北方电气', 1);
+insert into SYS_UserDomain values ('a0000000-0000-0000-0000-000000000004', 'd0000000-0000-0000-0000-000000000001');
+insert into SYS_UserCompany values ('a0000000-0000-0000-0000-000000000004', 'c0000000-0000-0000-0000-000000000001', 1);
+insert into SYS_UserSite values ('a0000000-0000-0000-0000-000000000004', '50000000-0000-0000-0000-000000000001', 1);
