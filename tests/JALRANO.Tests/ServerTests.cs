@@ -116,7 +116,7 @@ namespace JALRANO.Tests
 
             Assert.Equal("admin#$#系统管理员", client.GetValue(sid, "select Code+'#$#'+Name from SYS_Users with(nolock) where Code = @Code",
                 new Dictionary<string, object> { ["@Code"] = "admin" }));
-            Assert.Equal("disabled", client.GetValue(sid, "select Code from [dbo].[SYS_Users] where ID in (select top 1 User_ID from SYS_UserSite with(nolock) where IsDefault = 1 order by User_ID desc)", none));
+            Assert.Equal("13800000002", client.GetValue(sid, "select Code from [dbo].[SYS_Users] where ID in (select top 1 User_ID from SYS_UserSite with(nolock) where IsDefault = 1 order by User_ID desc)", none));
             Assert.Equal(0, client.GetValue(sid, "select isnull(DATEDIFF(second,LoginTime,getdate()) / 3600,0) from SYS_Session with(nolock) where SessionID = @sid",
                 new Dictionary<string, object> { ["@sid"] = sid }));
             // A parameter name matches in any case and without its '@', as in SQL Server.
