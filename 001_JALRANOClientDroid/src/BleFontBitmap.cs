@@ -52,10 +52,10 @@ namespace JALRANO.Client.Droid
                                     int allwidth = 500;
                                     if (bit.Length > 5)
                                     {
-                                        allwidth = JALRANO.Core.ConvertHelper.ConvertTo<int>(bit[5], 500);
+                                        allwidth = JALRANO.Core.Common.ConvertTo<int>(bit[5], 500);
                                     }
                                     var dstr = bstr;
-                                    int xpos = JALRANO.Core.ConvertHelper.ConvertTo<int>(bit[0], 0);
+                                    int xpos = JALRANO.Core.Common.ConvertTo<int>(bit[0], 0);
                                     for (int i = 0; i < bstr.Length; i++)
                                     {
                                         // The i == bstr.Length test is never true inside this
@@ -70,7 +70,7 @@ namespace JALRANO.Client.Droid
                                             if (dstr.Length >= 8)
                                             {
                                                 var cstr = dstr.Substring(0, 8);
-                                                var tbmp = BleFontBitmap.windowsfont(Android.Graphics.Typeface.Default, JALRANO.Core.ConvertHelper.ConvertTo<int>(bit[2], 30), cstr, allwidth);
+                                                var tbmp = BleFontBitmap.windowsfont(Android.Graphics.Typeface.Default, JALRANO.Core.Common.ConvertTo<int>(bit[2], 30), cstr, allwidth);
                                                 var tbmpstr = String.Format("BITMAP {0},{1},{2},{3},{4},", xpos, bit[1], tbmp.Width, tbmp.Height, bit[3]);
                                                 // Each bitmap row is Width bytes, so Width*8 is the
                                                 // padded pixel width; WidthAdj takes the padding
@@ -91,7 +91,7 @@ namespace JALRANO.Client.Droid
                                             else
                                             {
                                                 var cstr = dstr.Substring(0, dstr.Length);
-                                                var tbmp = BleFontBitmap.windowsfont(Android.Graphics.Typeface.Default, JALRANO.Core.ConvertHelper.ConvertTo<int>(bit[2], 30), cstr, allwidth);
+                                                var tbmp = BleFontBitmap.windowsfont(Android.Graphics.Typeface.Default, JALRANO.Core.Common.ConvertTo<int>(bit[2], 30), cstr, allwidth);
                                                 var tbmpstr = String.Format("BITMAP {0},{1},{2},{3},{4},", xpos, bit[1], tbmp.Width, tbmp.Height, bit[3]);
                                                 xpos = xpos + ((tbmp.Width) * 8) - tbmp.WidthAdj + 1;
                                                 stream.Write(GetBytes(tbmpstr, st));

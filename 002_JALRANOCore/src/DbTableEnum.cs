@@ -91,6 +91,10 @@ namespace JALRANO.Core
         [Description("Error")]
         Error = 3,
         /// <summary>The name the plug-ins of another Core generation give Error.</summary>
-        SYS_ERR = Error
+        SYS_ERR = Error,
+        /// <summary>The name 001 (PrintHelper) logs a print job under: a message.</summary>
+        Print = Message,
+        /// <summary>The name 001 (FileHelper; "serialization error") logs a plug-in type it cannot make under: an error.</summary>
+        직렬화오류 = Error
     }
 }

@@ -2,6 +2,9 @@ using Xamarin.Forms.Platform.Android;
 
 namespace JALRANO.Client.Droid.Extensions
 {
+    // Inside JALRANO.Client.Droid the bare name Platform is 001's own class: name the Forms one here.
+    using Platform = Xamarin.Forms.Platform.Android.Platform;
+
     internal static class PlatformExtension
     {
         /// <summary>

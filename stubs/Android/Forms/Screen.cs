@@ -1,0 +1,416 @@
+// Stands in for the display and the touch panel: the TEXT SCREEN. After each command it prints the top
+// page (the top popup on the activity's window, else the current page of the navigation stack): its title,
+// then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
+// pickers, toolbar items, list rows, tap targets), then the open alert / action sheet, the HUD and the
+// toasts shown since the last print. Commands: screen, type, enter, tap, row, pick, answer, scan, camera,
+// back, wait [ms] (quit is the host's). Page.DisplayAlert/DisplayActionSheet arrive here through the
+// platform's messaging (Page.AlertSignalName / ActionSheetSignalName).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Android.Headless;
+using Xamarin.Forms.Internals;
+using AApplication = Android.App.Application;
+using AIntent = Android.Content.Intent;
+
+namespace Xamarin.Forms.Platform.Android.Headless
+{
+    public sealed class Screen
+    {
+        public static Screen Current { get; } = new Screen();
+
+        static readonly object subscriber = new object();
+        static bool installed;
+        readonly List<object> dialogs = new List<object>();
+        List<Item> lastItems = new List<Item>();
+
+        sealed class Item
+        {
+            public string Kind; public Element Element; public object Extra; public string Text; public string Name;
+        }
+
+        internal static void Install()
+        {
+            if (installed) return;
+            installed = true;
+            MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (p, a) => { lock (Current.dialogs) Current.dialogs.Add(a); });
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (p, a) => { lock (Current.dialogs) Current.dialogs.Add(a); });
+            MainLoop.UnhandledException += e => Display.Transient("crash: " + e.GetType().Name + ": " + e.Message);
+        }
+
+        /// <summary>Runs one command line and returns what the screen prints after it (call it off the main thread).</summary>
+        public string Run(string command)
+        {
+            command = (command ?? "").Trim();
+            string verb = command, rest = "";
+            var sp = command.IndexOf(' ');
+            if (sp > 0) { verb = command.Substring(0, sp); rest = command.Substring(sp + 1).Trim(); }
+            string error = null;
+            try
+            {
+                switch (verb.ToLowerInvariant())
+                {
+                    case "": case "screen": break;
+                    case "type": Type(rest, false); break;
+                    case "enter": Type(rest, true); break;
+                    case "tap": MainLoop.Invoke(() => Tap(rest)); break;
+                    case "row": MainLoop.Invoke(() => Row(rest)); break;
+                    case "pick": MainLoop.Invoke(() => Pick(rest)); break;
+                    case "answer": MainLoop.Invoke(() => Answer(rest)); break;
+                    case "scan": Scan(rest); break;
+                    case "camera": MainLoop.Invoke(() => Camera(rest)); break;
+                    case "back": MainLoop.Invoke(() => ActivityHost.Top?.OnBackPressed()); break;
+                    case "wait": Thread.Sleep(int.TryParse(rest, out var ms) ? ms : 1000); break;
+                    default: error = "unknown command: " + verb; break;
+                }
+            }
+            catch (Exception e) { error = (e.InnerException ?? e).Message; }
+            MainLoop.WaitIdle();
+            var text = MainLoop.Invoke(Render);
+            return error == null ? text : "! " + error + "\n" + text;
+        }
+
+        // ---------------------------------------------------------------- commands
+
+        static (string first, string rest) Split(string s)
+        {
+            var i = s.IndexOf(' ');
+            return i < 0 ? (s, "") : (s.Substring(0, i), s.Substring(i + 1));
+        }
+
+        void Type(string args, bool complete)
+        {
+            var (target, text) = Split(args);
+            var el = MainLoop.Invoke(() => Find(target, i => i.Element is InputView || i.Element is SearchBar)?.Element as VisualElement)
+                     ?? throw new InvalidOperationException("no entry " + target);
+            MainLoop.Invoke(() => { if (!el.IsFocused) el.Focus(); });
+            MainLoop.WaitIdle(50, 1000);
+            MainLoop.Invoke(() =>
+            {
+                if (!el.IsEnabled) throw new InvalidOperationException(target + " is disabled");
+                switch (el)
+                {
+                    case Entry en: en.Text = text; if (complete) ((IEntryController)en).SendCompleted(); break;
+                    case Editor ed: ed.Text = text; if (complete) ((IEditorController)ed).SendCompleted(); break;
+                    case SearchBar sb: sb.Text = text; if (complete) ((ISearchBarController)sb).OnSearchButtonPressed(); break;
+                }
+            });
+        }
+
+        void Tap(string target)
+        {
+            var item = Find(target, i => i.Kind != "label") ?? Find(target, null) ?? throw new InvalidOperationException("nothing to tap: " + target);
+            if (item.Element is VisualElement ve && !ve.IsEnabled) throw new InvalidOperationException(target + " is disabled");
+            switch (item.Element)
+            {
+                case Button b: ((IButtonController)b).SendClicked(); return;
+                case ImageButton ib: ((IButtonController)ib).SendClicked(); return;
+                case Switch s: s.IsToggled = !s.IsToggled; return;
+                case CheckBox c: c.IsChecked = !c.IsChecked; return;
+                case ToolbarItem t: ((IMenuItemController)t).Activate(); return;
+                case InputView iv:
+                    iv.Focus();
+                    var r = Platform.GetRenderer(iv);
+                    if (r?.View is global::Android.Views.ViewGroup g && g.ChildCount > 0) g.GetChildAt(0).PerformClick();
+                    return;
+                case View v:
+                    var tap = v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    if (tap != null) { tap.SendTapped(v); return; }
+                    v.Focus();
+                    return;
+            }
+            throw new InvalidOperationException("cannot tap " + target);
+        }
+
+
+        void Row(string args)
+        {
+            var (target, row) = Split(args);
+            var item = Find(target, i => i.Kind == "list") ?? throw new InvalidOperationException("no list " + target);
+            var rows = (List<string>)item.Extra;
+            int index = int.TryParse(row, out var n) ? n - 1 : rows.FindIndex(r => r == row || r.Contains(row));
+            if (index < 0 || index >= rows.Count) throw new InvalidOperationException("no row " + row);
+            switch (item.Element)
+            {
+                case ListView lv:
+                    var cell = ((ITemplatedItemsView<Cell>)lv).TemplatedItems.ElementAtOrDefault(index);
+                    lv.NotifyRowTapped(index, cell);
+                    return;
+                case CollectionView cv:
+                    cv.SelectedItem = cv.ItemsSource.Cast<object>().ElementAt(index);
+                    return;
+            }
+        }
+
+        void Pick(string args)
+        {
+            var (target, value) = Split(args);
+            var item = Find(target, i => i.Element is Picker || i.Element is DatePicker || i.Element is TimePicker) ?? throw new InvalidOperationException("no picker " + target);
+            switch (item.Element)
+            {
+                case Picker p:
+                    var items = PickerItems(p);
+                    int idx = items.IndexOf(value);
+                    if (idx < 0 && int.TryParse(value, out var n)) idx = n - 1;
+                    if (idx < 0 || idx >= items.Count) throw new InvalidOperationException("no item " + value);
+                    p.Focus();
+                    p.SelectedIndex = idx;
+                    p.Unfocus();
+                    return;
+                case DatePicker d: d.Date = DateTime.Parse(value, CultureInfo.InvariantCulture); return;
+                case TimePicker t: t.Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture); return;
+            }
+        }
+
+        void Answer(string text)
+        {
+            object top;
+            lock (dialogs) top = dialogs.LastOrDefault();
+            switch (top)
+            {
+                case AlertArguments a:
+                    if (text != a.Accept && text != a.Cancel) throw new InvalidOperationException("the alert has no button " + text);
+                    lock (dialogs) dialogs.Remove(a);
+                    a.SetResult(text == a.Accept && a.Accept != null);
+                    return;
+                case ActionSheetArguments s:
+                    if (text != s.Cancel && text != s.Destruction && !s.Buttons.Contains(text)) throw new InvalidOperationException("the action sheet has no button " + text);
+                    lock (dialogs) dialogs.Remove(s);
+                    s.SetResult(text);
+                    return;
+            }
+            throw new InvalidOperationException("no alert or action sheet is open");
+        }
+
+        static void Scan(string text)
+        {
+            // The hardware scanner broadcasts its own action (not an android.* one) with the text in "data".
+            var intent = new AIntent("scanner.action.SCAN").PutExtra("data", text);
+            if (ActivityHost.SendBroadcast(AApplication.Context, intent, a => !a.StartsWith("android.", StringComparison.Ordinal)) == 0)
+                Display.Transient("(no scanner receiver is registered)");
+        }
+
+        static void Camera(string text)
+        {
+            var m = AppDomain.CurrentDomain.GetAssemblies()
+                .Select(a => { try { return a.GetType("CameraPreview.ScannerView") ?? a.GetType("ZXing.Net.Xamarin.Forms.ScannerView"); } catch { return null; } })
+                .Where(t => t != null)
+                .Select(t => t.GetMethod("DeliverScan", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null))
+                .FirstOrDefault(x => x != null) ?? throw new InvalidOperationException("no camera scanner view");
+            if (m.Invoke(null, new object[] { text }) is false) Display.Transient("(no camera scanner view is scanning)");
+        }
+
+        Item Find(string target, Func<Item, bool> filter)
+        {
+            if (lastItems.Count == 0) Render();
+            var items = filter == null ? lastItems : lastItems.Where(filter).ToList();
+            if (int.TryParse(target, out var n) && n >= 1 && n <= lastItems.Count && (filter == null || filter(lastItems[n - 1]))) return lastItems[n - 1];
+            return items.FirstOrDefault(i => i.Name == target)
+                ?? items.FirstOrDefault(i => i.Text == target)
+                ?? items.FirstOrDefault(i => i.Text != null && i.Text.Replace(" ", "") == target.Replace(" ", ""))
+                ?? items.FirstOrDefault(i => i.Text != null && target.Length > 0 && i.Text.Contains(target));
+        }
+
+        // ---------------------------------------------------------------- printing
+
+        /// <summary>The top page: the top popup on the window, else the current page (modal, then navigation).</summary>
+        public static Page TopPage(out bool popup)
+        {
+            popup = false;
+            var activity = ActivityHost.Top;
+            if (activity != null && activity.Window.DecorView is global::Android.Views.ViewGroup decor)
+            {
+                for (int i = decor.ChildCount - 1; i >= 0; i--)
+                    if (decor.GetChildAt(i) is IVisualElementRenderer r && r.Element is Page p) { popup = true; return p; }
+            }
+            var main = Application.Current?.MainPage;
+            if (main == null) return null;
+            var modal = main.Navigation.ModalStack;
+            Page page = modal.Count > 0 ? modal[modal.Count - 1] : main;
+            while (true)
+            {
+                if (page is FlyoutPage f) page = f.IsPresented ? f.Flyout : f.Detail;
+                else if (page is IPageContainer<Page> c && c.CurrentPage != null && c.CurrentPage != page) page = c.CurrentPage;
+                else return page;
+            }
+        }
+
+        string Render()
+        {
+            var sb = new StringBuilder();
+            var items = new List<Item>();
+            var page = TopPage(out var popup);
+            if (ActivityHost.Top == null) sb.AppendLine("== (no activity) ==");
+            else if (page == null) sb.AppendLine("== (" + ActivityHost.Top.GetType().Name + ": no page) ==");
+            else
+            {
+                Platform.EnsureRenderers(page, ActivityHost.Top);
+                var title = string.IsNullOrWhiteSpace(page.Title) ? page.GetType().Name : page.Title + " (" + page.GetType().Name + ")";
+                sb.AppendLine("== " + title + (popup ? " [popup]" : "") + " ==");
+                var names = Names(page);
+                foreach (var t in page.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = names.GetValueOrDefault(t) });
+                Walk(page, items, names);
+            }
+            lastItems = items;
+            for (int i = 0; i < items.Count; i++) sb.AppendLine(Line(i + 1, items[i]));
+            List<object> open;
+            lock (dialogs) open = dialogs.ToList();
+            foreach (var d in open)
+            {
+                if (d is AlertArguments a)
+                    sb.AppendLine("alert: " + a.Title + (string.IsNullOrEmpty(a.Message) ? "" : " | " + a.Message) + " | buttons: " + string.Join(" / ", new[] { a.Accept, a.Cancel }.Where(x => x != null)));
+                else if (d is ActionSheetArguments s)
+                    sb.AppendLine("action sheet: " + s.Title + " | buttons: " + string.Join(" / ", s.Buttons.Concat(new[] { s.Destruction, s.Cancel }).Where(x => x != null)));
+            }
+            if (Display.Hud is string hud) sb.AppendLine("hud: " + hud);
+            foreach (var t in Display.TakeTransient()) sb.AppendLine(t);
+            return sb.ToString().TrimEnd('\n', '\r');
+        }
+
+        static string Q(string s) => "\"" + (s ?? "") + "\"";
+
+        static string Line(int n, Item i)
+        {
+            var name = i.Name != null ? i.Name + " " : "";
+            var flags = "";
+            if (i.Element is VisualElement ve)
+            {
+                if (!ve.IsEnabled) flags += " [disabled]";
+                if (ve.IsFocused) flags += " [focused]";
+            }
+            string body;
+            switch (i.Element)
+            {
+                case Entry e:
+                    body = "entry " + name + "= " + Q(e.IsPassword && !string.IsNullOrEmpty(e.Text) ? new string('•', e.Text.Length) : e.Text)
+                           + (string.IsNullOrEmpty(e.Placeholder) ? "" : " (placeholder " + Q(e.Placeholder) + ")"); break;
+                case SearchBar s: body = "search " + name + "= " + Q(s.Text); break;
+                case InputView iv: body = i.Kind + " " + name + "= " + Q(iv.Text) + (string.IsNullOrEmpty(iv.Placeholder) ? "" : " (placeholder " + Q(iv.Placeholder) + ")"); break;
+                case Picker p: body = "picker " + name + (string.IsNullOrEmpty(p.Title) ? "" : "(" + p.Title + ") ") + "= " + Q(i.Text) + " [" + string.Join(" | ", PickerItems(p)) + "]"; break;
+                case DatePicker d: body = "date " + name + "= " + d.Date.ToString(d.Format ?? "yyyy-MM-dd", CultureInfo.InvariantCulture); break;
+                case TimePicker t: body = "time " + name + "= " + t.Time; break;
+                case Switch s: body = "switch " + name + (s.IsToggled ? "on" : "off"); break;
+                case CheckBox c: body = "checkbox " + name + (c.IsChecked ? "on" : "off"); break;
+                default:
+                    body = i.Kind + " " + name + Q(i.Text);
+                    if (i.Extra is List<string> rows)
+                    {
+                        body = i.Kind + " " + name.TrimEnd() + " (" + rows.Count + " rows)";
+                        for (int r = 0; r < rows.Count; r++) body += "\n      row " + (r + 1) + ": " + rows[r];
+                    }
+                    break;
+            }
+            return n.ToString().PadLeft(3) + ". " + body + flags;
+        }
+
+        static Dictionary<object, string> Names(Page page)
+        {
+            var d = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
+            for (var t = page.GetType(); t != null && t != typeof(Page); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (typeof(Element).IsAssignableFrom(f.FieldType) && f.GetValue(page) is Element el && !d.ContainsKey(el)) d[el] = f.Name;
+            return d;
+        }
+
+        static List<string> PickerItems(Picker p)
+        {
+            if (p.ItemsSource != null)
+                return p.ItemsSource.Cast<object>().Select(o => p.ItemDisplayBinding != null ? BindingText(o, p.ItemDisplayBinding) : o?.ToString()).ToList();
+            return p.Items.ToList();
+        }
+
+        static string BindingText(object item, BindingBase binding)
+        {
+            var probe = new Label { BindingContext = item };
+            probe.SetBinding(Label.TextProperty, binding);
+            return probe.Text;
+        }
+
+        static bool Visible(Element e) => !(e is VisualElement ve) || ve.IsVisible;
+
+        static void Walk(Element e, List<Item> items, Dictionary<object, string> names)
+        {
+            if (!Visible(e)) return;
+            string name = names.GetValueOrDefault(e);
+            switch (e)
+            {
+                case Label l:
+                    var text = l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
+                    if (!string.IsNullOrEmpty(text)) items.Add(new Item { Kind = "label", Element = l, Text = text, Name = name });
+                    return;
+                case Entry _: items.Add(new Item { Kind = "entry", Element = e, Text = ((Entry)e).Text, Name = name }); return;
+                case Editor ed: items.Add(new Item { Kind = "editor", Element = e, Text = ed.Text, Name = name }); return;
+                case SearchBar sb: items.Add(new Item { Kind = "search", Element = e, Text = sb.Text, Name = name }); return;
+                case Button b: items.Add(new Item { Kind = "button", Element = e, Text = b.Text, Name = name }); return;
+                case ImageButton ib: items.Add(new Item { Kind = "tap", Element = e, Text = "image " + ib.Source?.ToString()?.Replace("File: ", ""), Name = name }); return;
+                case Switch _: case CheckBox _: items.Add(new Item { Kind = e.GetType().Name.ToLowerInvariant(), Element = e, Name = name }); return;
+                case Picker p: items.Add(new Item { Kind = "picker", Element = e, Name = name, Text = p.SelectedIndex >= 0 && p.SelectedIndex < PickerItems(p).Count ? PickerItems(p)[p.SelectedIndex] : "" }); return;
+                case DatePicker _: case TimePicker _: items.Add(new Item { Kind = "date", Element = e, Name = name }); return;
+                case ListView lv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = ListRows(lv) }); return;
+                case CollectionView cv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = CollectionRows(cv) }); return;
+            }
+            if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+            {
+                var texts = new List<string>(); Texts(v, texts);
+                items.Add(new Item { Kind = "tap", Element = e, Name = name, Text = string.Join(" ", texts) });
+                return;
+            }
+            foreach (var c in ((IElementController)e).LogicalChildren.ToList())
+                if (!(c is Page)) Walk(c, items, names);
+        }
+
+        static void Texts(Element e, List<string> into)
+        {
+            if (!Visible(e)) return;
+            switch (e)
+            {
+                case Label l: if (!string.IsNullOrEmpty(l.Text)) into.Add(l.Text); else if (l.FormattedText != null) into.Add(string.Concat(l.FormattedText.Spans.Select(s => s.Text))); return;
+                case Button b: if (!string.IsNullOrEmpty(b.Text)) into.Add(b.Text); return;
+                case InputView iv: if (!string.IsNullOrEmpty(iv.Text)) into.Add(iv.Text); return;
+            }
+            foreach (var c in ((IElementController)e).LogicalChildren.ToList()) Texts(c, into);
+        }
+
+        static string CellText(Cell cell)
+        {
+            switch (cell)
+            {
+                case TextCell tc: return string.Join(" | ", new[] { tc.Text, tc.Detail }.Where(s => !string.IsNullOrEmpty(s)));
+                case SwitchCell sc: return sc.Text + " " + (sc.On ? "on" : "off");
+                case EntryCell ec: return ec.Label + " " + Q(ec.Text);
+                case ViewCell vc: var t = new List<string>(); if (vc.View != null) Texts(vc.View, t); return string.Join(" | ", t);
+            }
+            return cell?.ToString();
+        }
+
+        static List<string> ListRows(ListView lv)
+        {
+            var rows = new List<string>();
+            foreach (Cell cell in ((ITemplatedItemsView<Cell>)lv).TemplatedItems) rows.Add(CellText(cell));
+            return rows;
+        }
+
+        static List<string> CollectionRows(CollectionView cv)
+        {
+            var rows = new List<string>();
+            if (cv.ItemsSource == null) return rows;
+            foreach (var item in cv.ItemsSource)
+            {
+                var template = cv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, cv) : cv.ItemTemplate;
+                if (template?.CreateContent() is View view)
+                {
+                    view.BindingContext = item;
+                    var t = new List<string>(); Texts(view, t);
+                    rows.Add(string.Join(" | ", t));
+                }
+                else rows.Add(item?.ToString());
+            }
+            return rows;
+        }
+    }
+}
