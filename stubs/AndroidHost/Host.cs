@@ -34,6 +34,10 @@ namespace AndroidHost
             Directory.CreateDirectory(docs);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", docs);
 
+            // As the device's runtime does: a plug-in's reference resolves to an assembly already loaded (plug-ins are loaded from bytes).
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+                AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == new AssemblyName(e.Name).Name);
+
             Application.Context = new Application();
 
             var started = new ManualResetEventSlim();

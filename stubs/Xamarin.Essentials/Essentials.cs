@@ -189,11 +189,11 @@ namespace Xamarin.Essentials
         Internet
     }
 
-    /// <summary>The host's network: connected while any of its interfaces is not down.</summary>
+    /// <summary>The host's network: connected while any of its interfaces is not down, unless the JALRANO_NETWORK setting is "off" (flight mode).</summary>
     public static class Connectivity
     {
         public static NetworkAccess NetworkAccess =>
-            System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces()
+            Environment.GetEnvironmentVariable("JALRANO_NETWORK") != "off" && System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces()
                 .Any(a => a.OperationalStatus != System.Net.NetworkInformation.OperationalStatus.Down)
                 ? NetworkAccess.Internet : NetworkAccess.None;
     }

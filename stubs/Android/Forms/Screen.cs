@@ -31,7 +31,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
 
         sealed class Item
         {
-            public string Kind; public Element Element; public object Extra; public string Text; public string Name;
+            public string Kind; public Element Element; public object Extra; public string Text; public string Name; public int Row;
         }
 
         internal static void Install()
@@ -305,7 +305,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     }
                     break;
             }
-            return n.ToString().PadLeft(3) + ". " + body + flags;
+            return n.ToString().PadLeft(3) + ". " + body + flags + (i.Row > 0 ? " (row " + i.Row + ")" : "");
         }
 
         static Dictionary<object, string> Names(Page page)
@@ -351,7 +351,20 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 case Switch _: case CheckBox _: items.Add(new Item { Kind = e.GetType().Name.ToLowerInvariant(), Element = e, Name = name }); return;
                 case Picker p: items.Add(new Item { Kind = "picker", Element = e, Name = name, Text = p.SelectedIndex >= 0 && p.SelectedIndex < PickerItems(p).Count ? PickerItems(p)[p.SelectedIndex] : "" }); return;
                 case DatePicker _: case TimePicker _: items.Add(new Item { Kind = "date", Element = e, Name = name }); return;
-                case ListView lv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = ListRows(lv) }); return;
+                case ListView lv:
+                    items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = ListRows(lv) });
+                    // The buttons and tap targets inside each row are numbered after the list, with their row.
+                    int row = 0;
+                    foreach (Cell cell in ((ITemplatedItemsView<Cell>)lv).TemplatedItems)
+                    {
+                        row++;
+                        if (!(cell is ViewCell vc) || vc.View == null) continue;
+                        var inRow = new List<Item>();
+                        Walk(vc.View, inRow, names);
+                        foreach (var i in inRow.Where(i => i.Kind == "button" || i.Kind == "tap")) { i.Row = row; items.Add(i); }
+                    }
+                    return;
+                case WebView w: items.Add(new Item { Kind = "web", Element = e, Name = name, Text = (w.Source as UrlWebViewSource)?.Url }); return;
                 case CollectionView cv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = CollectionRows(cv) }); return;
             }
             if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
