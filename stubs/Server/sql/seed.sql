@@ -48,6 +48,7 @@ insert into SYS_Menu values ('e0000000-0000-0000-0000-000000000012', null, '仓�
 -- Screens: Object_Item = the page class (with a UserMenu constructor) in the namespace of Plugin_ID.
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000901', 'PGM_PHD', '配货单', 'PGM.PHDMaster', null, 'FrmPHDMaster', 'e0000000-0000-0000-0000-000000000009', 'f0000000-0000-0000-0001-000000000901', null, null, 'phd', 0, 901, null, null, 'b0000000-0000-0000-0000-000000000009');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001001', 'SYS_RegisterUser', '注册用户', 'SYS.RegisterUserList', null, 'FrmRegisterUserList', 'e0000000-0000-0000-0000-000000000010', 'f0000000-0000-0000-0001-000000001001', null, null, 'reguser', 0, 1001, null, null, 'b0000000-0000-0000-0000-000000000010');
+insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000301', 'LabelCnt_Set', '盘点', 'LabelCnt.CntSet', null, 'FrmCntSet', 'e0000000-0000-0000-0000-000000000003', 'f0000000-0000-0000-0001-000000000301', null, null, 'cntset', 0, 301, null, null, 'b0000000-0000-0000-0000-000000000003');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001101', 'Utility_Dashboard', '看板', 'Utility.Dashboard', null, 'frmdashboardview', 'e0000000-0000-0000-0000-000000000011', 'f0000000-0000-0000-0001-000000001101', null, null, 'dashboard', 0, 1101, null, null, 'b0000000-0000-0000-0000-000000000011');
 
 insert into SYS_MenuWord select ID, 'zh_Hans', Menu_Name from SYS_Menu;
@@ -69,6 +70,7 @@ insert into SYS_Message values ('NotMainForm', 'zh_Hans', '找不到主页面');
 insert into SYS_Message values ('NotLogin', 'zh_Hans', '登录已失效，请重新登录');
 insert into SYS_Message values ('Cancel', 'zh_Hans', '已取消');
 insert into SYS_Message values ('Error', 'zh_Hans', '错误');
+insert into SYS_Message values ('alldata', 'zh_Hans', '全部');
 insert into SYS_Message values ('more', 'en', 'More');
 insert into SYS_Message values ('About', 'en', 'About');
 
