@@ -154,7 +154,7 @@ namespace JALRANO.Core
                 case "UInt16": value = Convert.ToUInt16(value); break;
                 case "UInt32": value = Convert.ToUInt32(value); break;
                 case "UInt64": value = Convert.ToUInt64(value); break;
-                default: value = Convert.ChangeType(value, type); break;
+                default: value = type.IsEnum ? Enum.Parse(type, value.ToString(), true) : Convert.ChangeType(value, type); break;
             }
             return value;
         }

@@ -211,8 +211,10 @@ namespace JALRANO.Core
             }
         }
         /// <summary>
-        /// Runtime image for display, separate from the Images_Code and Images_ID keys.
+        /// Runtime image for display, separate from the Images_Code and Images_ID keys; not saved with
+        /// the user (userconfig.cfg), as an ImageSource does not serialize.
         /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
         public Xamarin.Forms.ImageSource MenuImage
         {
             get

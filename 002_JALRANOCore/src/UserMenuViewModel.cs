@@ -199,8 +199,6 @@ namespace JALRANO.Core
                                             continue;
                                         var data = Convert.FromBase64String(strdata);
                                         string path = await FileHelper.Instance.WriteAllByte(target, data);
-                                        // Adding on the main thread means IsShowBanner can be set
-                                        // before these adds have run.
                                         Device.BeginInvokeOnMainThread(() =>
                                         {
                                             bannerItems.Add(path);
@@ -211,7 +209,8 @@ namespace JALRANO.Core
                         }
                         catch { }
                     }
-                    IsShowBanner = (bannerItems.Count > 0);
+                    // Queued behind the adds above, so it counts them.
+                    Device.BeginInvokeOnMainThread(() => IsShowBanner = (bannerItems.Count > 0));
                 });
             }
             catch { }

@@ -17,6 +17,9 @@ namespace JALRANO.Tests
             Assert.Equal(3, "3".ConvertTo<int?>());
             Assert.Equal(1.5m, "1.5".ConvertTo<decimal>());
             Assert.True("true".ConvertTo(false));
+            Assert.Equal(PrintType.Code, "Code".ConvertTo(PrintType.Report));
+            Assert.Equal(Lang.en, "en".ConvertTo(Lang.zh_Hans));
+            Assert.Equal(PrintType.Report, "Odd".ConvertTo(PrintType.Report));
             Assert.Equal(Guid.Empty, "not a guid".ConvertTo(Guid.Empty));
             var id = Guid.NewGuid();
             Assert.Equal(id, id.ToString().ConvertTo(Guid.Empty));

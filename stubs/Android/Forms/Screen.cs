@@ -1,10 +1,11 @@
 // Stands in for the display and the touch panel: the TEXT SCREEN. After each command it prints the top
 // page (the top popup on the activity's window, else the current page of the navigation stack): its title,
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
-// pickers, toolbar items, list rows, tap targets), then the open alert / action sheet, the HUD and the
-// toasts shown since the last print. Commands: screen, type, enter, tap, row, pick, answer, scan, camera,
-// back, wait [ms] (quit is the host's). Page.DisplayAlert/DisplayActionSheet arrive here through the
-// platform's messaging (Page.AlertSignalName / ActionSheetSignalName).
+// pickers, toolbar items, list and carousel rows, tap targets with their images), then the open alert /
+// action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
+// (on a carousel: a tap on that item), pick, answer, scan, camera, back, wait [ms] (quit is the host's).
+// Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
+// ActionSheetSignalName).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,7 +32,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
 
         sealed class Item
         {
-            public string Kind; public Element Element; public object Extra; public string Text; public string Name; public int Row;
+            public string Kind; public Element Element; public object Extra; public string Text; public string Name; public int Row; public string Images;
         }
 
         internal static void Install()
@@ -131,7 +132,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
         void Row(string args)
         {
             var (target, row) = Split(args);
-            var item = Find(target, i => i.Kind == "list") ?? throw new InvalidOperationException("no list " + target);
+            var item = Find(target, i => i.Kind == "list" || i.Kind == "carousel") ?? throw new InvalidOperationException("no list " + target);
             var rows = (List<string>)item.Extra;
             int index = int.TryParse(row, out var n) ? n - 1 : rows.FindIndex(r => r == row || r.Contains(row));
             if (index < 0 || index >= rows.Count) throw new InvalidOperationException("no row " + row);
@@ -143,6 +144,12 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     return;
                 case CollectionView cv:
                     cv.SelectedItem = cv.ItemsSource.Cast<object>().ElementAt(index);
+                    return;
+                case CarouselView cv: // a tap on the item's view, as the finger on the shown item
+                    var view = ItemView(cv, cv.ItemsSource.Cast<object>().ElementAt(index));
+                    var tapped = FindTap(view) ?? throw new InvalidOperationException("the item has no tap target");
+                    cv.Position = index;
+                    tapped.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(tapped);
                     return;
             }
         }
@@ -305,7 +312,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     }
                     break;
             }
-            return n.ToString().PadLeft(3) + ". " + body + flags + (i.Row > 0 ? " (row " + i.Row + ")" : "");
+            return n.ToString().PadLeft(3) + ". " + body + flags + (i.Row > 0 ? " (row " + i.Row + ")" : "") + (string.IsNullOrEmpty(i.Images) ? "" : " [" + i.Images + "]");
         }
 
         static Dictionary<object, string> Names(Page page)
@@ -366,11 +373,13 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     return;
                 case WebView w: items.Add(new Item { Kind = "web", Element = e, Name = name, Text = (w.Source as UrlWebViewSource)?.Url }); return;
                 case CollectionView cv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = CollectionRows(cv) }); return;
+                case CarouselView cv: items.Add(new Item { Kind = "carousel", Element = e, Name = name, Extra = CarouselRows(cv) }); return;
             }
             if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
             {
                 var texts = new List<string>(); Texts(v, texts);
-                items.Add(new Item { Kind = "tap", Element = e, Name = name, Text = string.Join(" ", texts) });
+                var images = new List<string>(); Images(v, images);
+                items.Add(new Item { Kind = "tap", Element = e, Name = name, Text = string.Join(" ", texts), Images = string.Join(" ", images) });
                 return;
             }
             foreach (var c in ((IElementController)e).LogicalChildren.ToList())
@@ -387,6 +396,44 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 case InputView iv: if (!string.IsNullOrEmpty(iv.Text)) into.Add(iv.Text); return;
             }
             foreach (var c in ((IElementController)e).LogicalChildren.ToList()) Texts(c, into);
+        }
+
+        /// <summary>The images shown in a view: "image <file name>", or "image (stream)" for one loaded from a resource or stream.</summary>
+        static void Images(Element e, List<string> into)
+        {
+            if (!Visible(e)) return;
+            if (e is Image img && img.Source != null)
+                into.Add("image " + (img.Source is FileImageSource f ? System.IO.Path.GetFileName(f.File) : img.Source is UriImageSource u ? u.Uri?.ToString() : "(stream)"));
+            foreach (var c in ((IElementController)e).LogicalChildren.ToList()) Images(c, into);
+        }
+
+        static View ItemView(ItemsView iv, object item)
+        {
+            var template = iv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, iv) : iv.ItemTemplate;
+            if (!(template?.CreateContent() is View view)) return null;
+            view.BindingContext = item;
+            return view;
+        }
+
+        static View FindTap(Element e)
+        {
+            if (e == null || e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) return e as View;
+            return ((IElementController)e).LogicalChildren.Select(FindTap).FirstOrDefault(x => x != null);
+        }
+
+        /// <summary>A carousel's items as its template shows them: the texts, then the images.</summary>
+        static List<string> CarouselRows(CarouselView cv)
+        {
+            var rows = new List<string>();
+            if (cv.ItemsSource == null) return rows;
+            foreach (var item in cv.ItemsSource)
+            {
+                var view = ItemView(cv, item);
+                if (view == null) { rows.Add(item?.ToString()); continue; }
+                var t = new List<string>(); Texts(view, t); Images(view, t);
+                rows.Add(string.Join(" | ", t));
+            }
+            return rows;
         }
 
         static string CellText(Cell cell)
