@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 using System.Threading.Tasks;
 
@@ -56,21 +55,12 @@ namespace Xamarin.Essentials
         }
     }
 
-    /// <summary>The installed app: its version is the Android head's assembly version.</summary>
+    /// <summary>The installed app: its version is the manifest's.</summary>
     public static class AppInfo
     {
-        static Version AppVersion
-        {
-            get
-            {
-                var head = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "JALRANO.Client.Droid");
-                return (head ?? Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName().Version;
-            }
-        }
+        public static string VersionString => Android.Headless.Manifest.VersionName;
 
-        public static string VersionString => AppVersion.ToString(3);
-
-        public static string BuildString => Math.Max(AppVersion.Revision, 0).ToString();
+        public static string BuildString => Android.Headless.Manifest.VersionCode;
 
         public static void ShowSettingsUI()
         {

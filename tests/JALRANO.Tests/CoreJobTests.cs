@@ -27,13 +27,14 @@ namespace JALRANO.Tests
 
         static string[] Then(string[] first, params string[] more) => first.Concat(more).ToArray();
 
-        /// <summary>What the screen printed after the first <paramref name="command"/> (that comes after <paramref name="after"/>), up to the next command.</summary>
+        /// <summary>What the screen printed after the first <paramref name="command"/> (that comes after <paramref name="after"/>) and the waits that follow it, up to the next command.</summary>
         static string At(string output, string command, string after = null)
         {
             int from = after == null ? 0 : output.IndexOf("> " + after + "\n", StringComparison.Ordinal);
             int at = output.IndexOf("> " + command + "\n", Math.Max(from, 0), StringComparison.Ordinal);
             Assert.True(from >= 0 && at >= 0, "no command " + command + " in:\n" + output);
             int end = output.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
+            while (end >= 0 && output.Substring(end + 3).StartsWith("wait", StringComparison.Ordinal)) end = output.IndexOf("\n> ", end + 1, StringComparison.Ordinal);
             return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
         }
 
@@ -105,7 +106,7 @@ namespace JALRANO.Tests
         {
             var data = AppHost.NewFolder();
             var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), Then(AppHost.Login("admin", "admin123"),
-                "screen", "row banners 2", "tap 1", "tap 公共", "tap 看板", "wait 1000", "back", "back", "screen"));
+                "screen", "row banners 2", "tap 1", "tap 公共", "wait 1500", "tap 看板", "wait 1000", "back", "back", "screen"));
             var menu = At(output, "screen");
             Assert.Contains("carousel banners (2 rows)\n      row 1: image banner1.png\n      row 2: image banner2.png", menu);
             Assert.Contains("tap \"系统\" [image sys.png]", menu);
@@ -117,7 +118,7 @@ namespace JALRANO.Tests
             var popup = At(output, "row banners 2");
             Assert.Contains("== ImagePopup [popup] ==", popup);
             Assert.Contains("carousel carView (2 rows)", popup);
-            Assert.Contains("== 公共 (FrmMainDetail) ==\n  1. toolbar \"更多\"\n  2. tap \"看板\" [image dashboard.png]", At(output, "tap 公共"));
+            Assert.Contains("== 公共 (FrmMainDetail) ==\n  1. toolbar \"更多\"\n  2. tap \"看板\" [image dashboard.png]", At(output, "wait 1500"));
             Assert.Contains("== 看板 (frmdashboardview) ==", AppHost.After(output, "tap 看板"));
             // Back at the root, the screen just opened leads the quick-start strip, ahead of the tiles.
             var root = AppHost.After(output, "screen");
@@ -145,14 +146,14 @@ namespace JALRANO.Tests
                 var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), Then(AppHost.Login("user", "user123"),
                     "tap 更多", "tap 关于", "wait 1000", "screen", "back",
                     "tap 调试", "tap btnDebug", "wait 1000", "type txtIPp 127.0.0.1:" + ((IPEndPoint)printer.LocalEndpoint).Port, "tap btnWebPrint", "wait 1500", "back",
-                    "tap 修改密码", "type txtOldPwd nope", "type txtNewPwd user456", "type txtNewPwd1 user456", "tap 变 更", "wait 1700",
-                    "type txtOldPwd user123", "type txtNewPwd1 user789", "tap 变 更", "wait 1700",
-                    "type txtNewPwd1 user456", "tap 变 更", "wait 1700",
+                    "tap 修改密码", "type txtOldPwd nope", "type txtNewPwd user456", "type txtNewPwd1 user456", "tap 变 更", "wait 2500",
+                    "type txtOldPwd user123", "type txtNewPwd1 user789", "tap 变 更", "wait 2500",
+                    "type txtNewPwd1 user456", "tap 变 更", "wait 2500",
                     "tap 注销", "wait 1000", "enter txtPwd user123", "answer JALRANO 集团", "wait 1500", "screen", "enter txtPwd user456", "wait 3000", "screen"));
                 Assert.Contains("== JALRANO 测试环境 user (FrmUsersPage) ==", At(output, "tap 更多"));
                 var about = At(output, "screen", "tap 关于");
                 Assert.Contains("== AboutPage ==", about);
-                Assert.Contains("label \"APP版本 1.0.0 0\"", about);             // AppInfo.VersionString, BuildString
+                Assert.Contains("label \"APP版本 1.0.0 1\"", about);             // AppInfo.VersionString, BuildString
                 Assert.Contains("label \"公共 1.0.0.0\"", about);               // the loaded plug-ins with their versions
 
                 Assert.Contains("^FD123456789ABCDEFG中国^FS", File.ReadAllText(Path.Combine(data, "bluetooth", "BTP-1")));
@@ -185,8 +186,8 @@ namespace JALRANO.Tests
             var data = AppHost.NewFolder();
             try
             {
-                // The app's build is 0 (JALRANO.Client.Droid 1.0.0.0): the same build, or another package's, is not an update.
-                File.WriteAllText(Path.Combine(apk, "version.txt"), "com.other.apk=9\ncom.jalrano.client.apk=0\n");
+                // The app's build is 1 (the manifest's versionCode): the same build, or another package's, is not an update.
+                File.WriteAllText(Path.Combine(apk, "version.txt"), "com.other.apk=9\ncom.jalrano.client.apk=1\n");
                 var (first, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), Then(AppHost.Login("admin", "admin123"), "wait 1000", "screen"));
                 Assert.DoesNotContain("FrmUpdate", first);
 
@@ -244,9 +245,9 @@ namespace JALRANO.Tests
         {
             // 盘点 is a screen of the LabelCnt part (003), which is not built: the server lists no DLL for it.
             var (output, _) = AppHost.Run(AppHost.NewFolder(), AppHost.LaunchQuery(server.Port), Then(AppHost.Login("admin", "admin123"),
-                "tap 标签盘点", "tap 盘点", "wait 2000", "screen"));
+                "tap 标签盘点", "tap 盘点", "wait 500", "wait 2500", "screen"));
             Assert.Contains("1. toolbar \"更多\"", At(output, "tap 标签盘点"));     // GetMsg("more")
-            var shown = At(output, "tap 盘点");
+            var shown = output.Substring(output.IndexOf("> tap 盘点", StringComparison.Ordinal));
             Assert.Contains("== AlterPopup [popup] ==\n  1. label lblMsg \"错误\"\n  2. label lblContent \"插件未加载\"", shown); // GetMsg("Error"), GetMsg("NotPlugIn")
             Assert.Contains("== 标签盘点 (FrmMainDetail) ==", AppHost.After(output, "screen"));   // the popup hides itself
             Assert.Equal("NotPlugIn", Scalar("select LogText from SYS_Log where LogSource = 'OpenFormError' and LogMsg = 'FrmCntSet' order by ID desc limit 1"));

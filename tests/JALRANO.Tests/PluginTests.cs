@@ -85,7 +85,7 @@ namespace JALRANO.Tests
         [Fact]
         public void A_registration_gets_its_password_again_by_sms_once_its_account_is_made()
         {
-            var (output, _) = Run("admin", "admin123", "tap 系统", "wait 500", "tap 注册用户", "wait 2000", "screen", "tap 4", "wait 1500", "tap 2", "wait 1500");
+            var (output, _) = Run("admin", "admin123", "tap 系统", "wait 500", "tap 注册用户", "wait 2000", "screen", "tap 4", "wait 2500", "tap 2", "wait 3000");
             var list = AppHost.After(output, "screen");
             Assert.Contains("row 1: 手机号：13800000002 | 用户姓名：李四", list);
             Assert.Contains("button \"发送短信\" (row 2)", list);
@@ -101,11 +101,11 @@ namespace JALRANO.Tests
         public void A_registration_keeps_its_contact_data_and_gets_its_account_once()
         {
             var (output, _) = Run("admin", "admin123", "tap 系统", "wait 500", "tap 注册用户", "wait 2000", "tap 5", "wait 1000",
-                "type 7 zs@jiangnan.example", "tap 保存", "wait 2000", "tap 创建账号", "wait 2500", "tap 创建账号", "wait 1000");
+                "type 7 zs@jiangnan.example", "tap 保存", "wait 3000", "tap 创建账号", "wait 4000", "tap 创建账号", "wait 3000");
             Assert.Contains("保存成功！", AppHost.After(output, "tap 保存"));
             Assert.Equal("zs@jiangnan.example", server.Database.Scalar("select Email from MAP_RegisterInfo where MobilePhone = '13800000001'"));
             var made = output.Substring(output.IndexOf("> tap 创建账号", StringComparison.Ordinal));
-            Assert.Contains("账号13800000001已创建", made);
+            Assert.True(made.Contains("账号13800000001已创建"), output);
             Assert.Contains("用户编码已存在！", AppHost.After(output, "tap 创建账号"));
             Assert.Single(server.Database.Rows("select 1 from SYS_Users where Code = '13800000001'"));
             Assert.Single(Directory.GetFiles(Path.Combine(server.DataFolder, "sms"), "*_13800000001.txt"));

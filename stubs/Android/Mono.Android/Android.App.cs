@@ -97,7 +97,7 @@ namespace Android.Content
 
         public virtual void StartActivity(Intent intent) => ActivityHost.Start(intent);
 
-        public virtual string PackageName => "com.jalrano.client";
+        public virtual string PackageName => Android.Headless.Manifest.Package;
         public virtual PackageManager PackageManager => packageManager;
         public virtual Permission CheckSelfPermission(string permission) => Permission.Granted;
         public virtual Java.IO.File GetExternalFilesDir(string type) => new Java.IO.File(DeviceFolders.Sub(type ?? "files"));

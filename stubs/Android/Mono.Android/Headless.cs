@@ -206,4 +206,16 @@ namespace Android.Headless
         public static string Sub(string name) => Ensure(System.IO.Path.Combine(Data, name));
         static string Ensure(string p) { System.IO.Directory.CreateDirectory(p); return System.IO.Path.GetFullPath(p); }
     }
+
+    /// <summary>The installed app's manifest (AndroidManifest.xml beside the program): its package and version.</summary>
+    public static class Manifest
+    {
+        static readonly Lazy<System.Xml.Linq.XElement> root = new Lazy<System.Xml.Linq.XElement>(() =>
+            System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root);
+        static readonly System.Xml.Linq.XNamespace android = "http://schemas.android.com/apk/res/android";
+
+        public static string Package => (string)root.Value.Attribute("package");
+        public static string VersionName => (string)root.Value.Attribute(android + "versionName");
+        public static string VersionCode => (string)root.Value.Attribute(android + "versionCode");
+    }
 }
