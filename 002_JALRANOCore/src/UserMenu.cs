@@ -51,11 +51,11 @@ namespace JALRANO.Core
             }
         }
 
+        /// <summary>The name the plug-ins of another Core generation give Func_ID.</summary>
+        public string FuncID { get => Func_ID; set => Func_ID = value; }
         /// <summary>
         /// 功能ID
         /// </summary>
-        /// <summary>The name the plug-ins of another Core generation give Func_ID.</summary>
-        public string FuncID { get => Func_ID; set => Func_ID = value; }
         public string Func_ID
         {
             get

@@ -145,11 +145,11 @@ namespace JALRANO.Core
             }
         }
 
+        /// <summary>The name the plug-ins of another Core generation give Code.</summary>
+        public string UserID { get => Code; set => Code = value; }
         /// <summary>
         /// 用户编号
         /// </summary>
-        /// <summary>The name the plug-ins of another Core generation give Code.</summary>
-        public string UserID { get => Code; set => Code = value; }
         public string Code
         {
             get

@@ -22,11 +22,10 @@ namespace AndroidHost
         /// <paramref name="launchQuery"/> is the launch intent's query (cmp=..&amp;url=..&amp;port=..&amp;apkurl=..[&amp;cpara=..]),
         /// empty for a plain start. Once per process (the app's statics live as long as the process).
         /// </summary>
-        public static Screen Boot(string launchQuery, string dataFolder = null)
+        public static Screen Boot(string launchQuery)
         {
             if (booted) throw new InvalidOperationException("The app has been started in this process already.");
             booted = true;
-            if (dataFolder != null) Environment.SetEnvironmentVariable("JALRANO_DATA", Path.GetFullPath(dataFolder));
             var data = DeviceFolders.Data;
             Directory.CreateDirectory(data);
             // The app's documents folder (SpecialFolder.MyDocuments: appconfig.txt, <Cmp>/userconfig.cfg, plug-ins).

@@ -1,4 +1,5 @@
-// Stand-in for Xam.Plugin.SimpleAudioPlayer: a loaded sound that is played is printed on the screen.
+// Stand-in for Xam.Plugin.SimpleAudioPlayer: the headless device has no speaker, so a loaded sound that is
+// played is printed by the text screen (Android.Headless.Display.Transient, as the toasts are).
 using System;
 using System.IO;
 
@@ -19,10 +20,10 @@ namespace Plugin.SimpleAudioPlayer
 
         public static ISimpleAudioPlayer CreateSimpleAudioPlayer()
         {
-            return new ConsoleAudioPlayer();
+            return new ScreenAudioPlayer();
         }
 
-        class ConsoleAudioPlayer : ISimpleAudioPlayer
+        class ScreenAudioPlayer : ISimpleAudioPlayer
         {
             long loadedBytes = -1;
 
@@ -36,7 +37,7 @@ namespace Plugin.SimpleAudioPlayer
             {
                 if (loadedBytes >= 0)
                 {
-                    Console.WriteLine($"[sound] played ({loadedBytes} bytes)");
+                    Android.Headless.Display.Transient($"sound: played ({loadedBytes} bytes)");
                 }
             }
         }

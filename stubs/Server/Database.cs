@@ -39,7 +39,6 @@ namespace JALRANO.Server
             connection.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture));
             connection.CreateFunction("newid", () => Guid.NewGuid().ToString());
             connection.CreateFunction("datediff", (string unit, string from, string to) => DateDiff(unit, from, to));
-            connection.CreateFunction("format", (object value, string format) => Format(value, format));
         }
 
         private static long? DateDiff(string unit, string from, string to)
@@ -56,14 +55,6 @@ namespace JALRANO.Server
                 case "year": case "yy": case "yyyy": return b.Year - a.Year;
                 default: throw new NotSupportedException("datediff unit " + unit);
             }
-        }
-
-        private static string Format(object value, string format)
-        {
-            if (value is string s && DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
-                return date.ToString(format, CultureInfo.InvariantCulture);
-            if (value is IFormattable f) return f.ToString(format, CultureInfo.InvariantCulture);
-            return value?.ToString();
         }
 
         /// <summary>Runs statements; answers the number of rows they changed.</summary>

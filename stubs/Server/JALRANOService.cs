@@ -80,11 +80,6 @@ namespace JALRANO.Server
             return rows.Select(r => (string)r["Item"]).ToArray();
         }
 
-        public string[] GetLanguage(string scfName)
-        {
-            return db.Rows("select distinct Lang from SYS_Message order by Lang").Select(r => (string)r["Lang"]).ToArray();
-        }
-
         public DateTime GetServerTime(int SessionID)
         {
             return DateTime.Now;
@@ -135,7 +130,7 @@ namespace JALRANO.Server
 
         public void UserLogoff(int SessionID)
         {
-            db.Execute("delete from SYS_Lock where SessionID = @sid; delete from SYS_Session where SessionID = @sid", P("@sid", SessionID));
+            db.Execute("delete from SYS_Session where SessionID = @sid", P("@sid", SessionID));
         }
 
         public void AppendLog(int SessionID, string UserID, string LogScource, int LogType, string LogMsg, string logText, string Remark)
@@ -183,14 +178,6 @@ namespace JALRANO.Server
             return value?.ToString() ?? "";
         }
 
-        public bool SetSetting(int SessionID, string SetCode, string SetValue, bool isUser, string UserIDOrObjectID)
-        {
-            var user = SessionUser(SessionID);
-            if (isUser)
-                return db.Execute("insert or replace into SYS_UserSetting (UserID, SetID, SetValue) values (@user, @code, @value)", P("@user", user["Code"], "@code", SetCode, "@value", SetValue)) > 0;
-            return db.Execute("insert or replace into SYS_Setting (SetID, SetValue) values (@code, @value)", P("@code", SetCode, "@value", SetValue)) > 0;
-        }
-
         /// <summary>The message's text in the language; empty when there is none (the client then shows the code).</summary>
         public string GetMsg(int SessionID, string MessageID, string Language)
         {
@@ -233,17 +220,6 @@ namespace JALRANO.Server
         #endregion
 
         #region Menus and plug-ins
-
-        public object LoadUserFunctions(int SessionID)
-        {
-            return Json(new[] { UserMenus(SessionUser(SessionID)["ID"]) });
-        }
-
-        public object LoadUserFavored(int SessionID)
-        {
-            var user = SessionUser(SessionID);
-            return Json(db.Query("select m.* from SYS_Menu m join SYS_UserFavored f on f.Menu_ID = m.ID where f.User_ID = @uid order by f.Sort", P("@uid", user["ID"])));
-        }
 
         /// <summary>
         /// {"Table":[{Plugin_ID, Plugin_Name, Namespace, Plugin_Code, MD5, Storage_Data}]}: the plug-ins whose DLL is built. Storage_Data is
@@ -351,10 +327,6 @@ namespace JALRANO.Server
             return db.ExecuteInTransaction(TSql.ToSqlite(sql), parameter);
         }
 
-        /// <summary>Transactions across calls are not kept (no caller); these only check the session.</summary>
-        public void BeginUpdate(int SessionID) => SessionUser(SessionID);
-        public void EndUpdate(int SessionID, bool commit) => SessionUser(SessionID);
-
         /// <summary>
         /// The next <paramref name="Count"/> codes of the rule (by ID or Code): Prefix + date (DateFormat) + serial of SerialLength digits;
         /// the serial restarts when the date part changes.
@@ -376,22 +348,6 @@ namespace JALRANO.Server
             }
         }
 
-        /// <summary>["1", ""] when the record is now locked by this session; ["0", holder's user code] when another session holds it.</summary>
-        public string[] LockRecord(int SessionID, string EntityID, string RecordID)
-        {
-            SessionUser(SessionID);
-            var p = P("@entity", EntityID, "@record", RecordID, "@sid", SessionID, "@now", Now());
-            db.Execute("insert or ignore into SYS_Lock (EntityID, RecordID, SessionID, LockTime) values (@entity, @record, @sid, @now)", p);
-            var holder = db.Rows("select l.SessionID, u.Code from SYS_Lock l join SYS_Session s on s.SessionID = l.SessionID join SYS_Users u on u.ID = s.User_ID where l.EntityID = @entity and l.RecordID = @record", p).FirstOrDefault();
-            return holder != null && Convert.ToInt32(holder["SessionID"]) == SessionID ? new[] { "1", "" } : new[] { "0", holder?["Code"]?.ToString() ?? "" };
-        }
-
-        public bool UnlockRecord(int SessionID, string EntityID, string RecordID)
-        {
-            SessionUser(SessionID);
-            return db.Execute("delete from SYS_Lock where EntityID = @entity and RecordID = @record and SessionID = @sid", P("@entity", EntityID, "@record", RecordID, "@sid", SessionID)) == 1;
-        }
-
         #endregion
 
         #region Files, printers, reports, SMS
@@ -405,28 +361,12 @@ namespace JALRANO.Server
             return path;
         }
 
-        /// <summary>Saves to &lt;data&gt;/files/&lt;SavePath&gt;/&lt;FileName&gt; (the client passes its folder as FileName and its file name as SavePath).</summary>
-        public bool UploadFile(int SessionID, string FileName, string SavePath, byte[] FileData)
-        {
-            SessionUser(SessionID);
-            var path = DataPath("files", FileName, SavePath);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, FileData ?? new byte[0]);
-            return true;
-        }
-
         /// <summary>The bytes of &lt;data&gt;/files/&lt;Folder&gt;/&lt;FileName&gt;, or null.</summary>
         public byte[] DownloadFile(int SessionID, string Folder, string FileName)
         {
             SessionUser(SessionID);
             var path = DataPath("files", Folder, FileName);
             return File.Exists(path) ? File.ReadAllBytes(path) : null;
-        }
-
-        public string[] GetPrintList(int SessionID)
-        {
-            SessionUser(SessionID);
-            return db.Rows("select Name from SYS_Printer order by Name").Select(r => (string)r["Name"]).ToArray();
         }
 
         /// <summary>A print job: the bytes are written to &lt;data&gt;/printers/&lt;printer&gt;/&lt;time&gt;_&lt;doc&gt;.</summary>
@@ -438,18 +378,6 @@ namespace JALRANO.Server
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, data ?? new byte[0]);
             return true;
-        }
-
-        public bool SendStringToPrinter(int SessionID, string szPrinterName, string szString, string docName)
-        {
-            SessionUser(SessionID);
-            return Print(szPrinterName, docName, Encoding.UTF8.GetBytes(szString ?? ""));
-        }
-
-        public bool SendFileToPrinter(int SessionID, string szPrinterName, byte[] FileData, string docName)
-        {
-            SessionUser(SessionID);
-            return Print(szPrinterName, docName, FileData);
         }
 
         /// <summary>A report: its title, then per result set the column names and one line per row, tab-separated (UTF-8 text).</summary>

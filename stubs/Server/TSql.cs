@@ -15,7 +15,7 @@ namespace JALRANO.Server
     /// <item>`convert(type, x)` becomes `cast(x as type)`;</item>
     /// <item>`select [distinct] top n ...` becomes `select [distinct] ... limit n` (the limit closes that select);</item>
     /// <item>`+` next to a string literal becomes `||`;</item>
-    /// <item>`getdate()`, `newid()`, `format(v, fmt)` and `datediff` stay: Database registers them as SQLite functions.</item>
+    /// <item>`getdate()`, `newid()` and `datediff` stay: Database registers them as SQLite functions.</item>
     /// </list>
     /// A statement `exec [dbo].[SP_X] a, @b, @c = 'x'` is not rewritten: <see cref="ParseExec"/> reads it and the server runs sql/SP_X.sql.
     /// </summary>

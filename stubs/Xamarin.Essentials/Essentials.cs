@@ -1,5 +1,7 @@
 // Stand-in for Xamarin.Essentials (device info, app info, preferences, permissions, pickers, display):
-// the members JALRANO calls, for the headless host. Files live in the data folder that JALRANO_DATA names.
+// the members JALRANO calls, for the headless host. Files live in the device's data folder
+// (Android.Headless.DeviceFolders.Data: JALRANO_DATA, default ./appdata); what the device would show or do
+// (vibration, the settings screen) is printed by the text screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,25 +11,20 @@ using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
-    /// <summary>The device's data folder (the app's private storage), named by the JALRANO_DATA setting.</summary>
-    public static class FileSystem
-    {
-        public static string AppDataDirectory
-        {
-            get
-            {
-                string folder = Path.GetFullPath(Environment.GetEnvironmentVariable("JALRANO_DATA") ?? "appdata");
-                Directory.CreateDirectory(folder);
-                return folder;
-            }
-        }
-    }
-
-    /// <summary>Key/value settings kept in preferences.json in the data folder.</summary>
+    /// <summary>Key/value settings kept in preferences.json in the device's data folder.</summary>
     public static class Preferences
     {
         static readonly object sync = new object();
-        static string FilePath => Path.Combine(FileSystem.AppDataDirectory, "preferences.json");
+
+        static string FilePath
+        {
+            get
+            {
+                string folder = Android.Headless.DeviceFolders.Data;
+                Directory.CreateDirectory(folder);
+                return Path.Combine(folder, "preferences.json");
+            }
+        }
 
         static Dictionary<string, string> Load()
         {
@@ -64,7 +61,7 @@ namespace Xamarin.Essentials
 
         public static void ShowSettingsUI()
         {
-            Console.WriteLine("[settings] the app's settings screen is opened");
+            Android.Headless.Display.Transient("settings: the app's settings screen is opened");
         }
     }
 
@@ -110,20 +107,13 @@ namespace Xamarin.Essentials
     {
         public static void Vibrate(TimeSpan duration)
         {
-            Console.WriteLine($"[vibrate] {duration.TotalMilliseconds} ms");
+            Android.Headless.Display.Transient($"vibrate: {duration.TotalMilliseconds} ms");
         }
-    }
-
-    public class DisplayInfo
-    {
-        public double Density { get; set; } = 1;
     }
 
     public static class DeviceDisplay
     {
         public static bool KeepScreenOn { get; set; }
-
-        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo();
     }
 
     /// <summary>A picked file.</summary>
@@ -142,18 +132,15 @@ namespace Xamarin.Essentials
         }
     }
 
+    /// <summary>The picker's options: the one caller passes null.</summary>
     public class PickOptions
-    {
-    }
-
-    public class MediaPickerOptions
     {
     }
 
     /// <summary>The host has no gallery and no file browser: the person cancels, as on a device where nothing is chosen.</summary>
     public static class MediaPicker
     {
-        public static Task<FileResult> PickPhotoAsync(MediaPickerOptions options = null)
+        public static Task<FileResult> PickPhotoAsync()
         {
             return Task.FromResult<FileResult>(null);
         }

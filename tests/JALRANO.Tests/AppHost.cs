@@ -31,7 +31,7 @@ namespace JALRANO.Tests
             return new[] { "wait 1000", "answer 变更", "wait 1000", "enter txtUserID " + user, "enter txtPwd " + password, "wait 500", "answer JALRANO 集团", "wait 3000" };
         }
 
-        /// <summary>Runs the host with the launch query and the commands, then quit; answers what it printed and its exit code.</summary>
+        /// <summary>Runs the host with the launch query and the commands (and "watch &lt;ms&gt;"), then quit; answers what it printed and its exit code.</summary>
         public static (string output, int exit) Run(string data, string launchQuery, params string[] commands)
         {
             return RunWith(null, data, launchQuery, commands);
@@ -55,7 +55,13 @@ namespace JALRANO.Tests
             using var host = Process.Start(start);
             var errors = host.StandardError.ReadToEndAsync();
             var input = new StreamWriter(host.StandardInput.BaseStream, new UTF8Encoding(false));
-            foreach (var command in commands) input.WriteLine(command);
+            foreach (var command in commands)
+            {
+                // "watch <ms>": half-second waits, each printing the screen, so that a message shown for a moment is caught.
+                if (command.StartsWith("watch ", StringComparison.Ordinal))
+                    for (int ms = int.Parse(command.Substring(6)); ms > 0; ms -= 500) input.WriteLine("wait 500");
+                else input.WriteLine(command);
+            }
             input.WriteLine("quit");
             try { input.Close(); } catch (IOException) { }
             var output = host.StandardOutput.ReadToEnd();

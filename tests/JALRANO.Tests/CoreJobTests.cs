@@ -146,9 +146,9 @@ namespace JALRANO.Tests
                 var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), Then(AppHost.Login("user", "user123"),
                     "tap 更多", "tap 关于", "wait 1000", "screen", "back",
                     "tap 调试", "tap btnDebug", "wait 1000", "type txtIPp 127.0.0.1:" + ((IPEndPoint)printer.LocalEndpoint).Port, "tap btnWebPrint", "wait 1500", "back",
-                    "tap 修改密码", "type txtOldPwd nope", "type txtNewPwd user456", "type txtNewPwd1 user456", "tap 变 更", "wait 2500",
-                    "type txtOldPwd user123", "type txtNewPwd1 user789", "tap 变 更", "wait 2500",
-                    "type txtNewPwd1 user456", "tap 变 更", "wait 2500",
+                    "tap 修改密码", "type txtOldPwd nope", "type txtNewPwd user456", "type txtNewPwd1 user456", "tap 变 更", "watch 3000",
+                    "type txtOldPwd user123", "type txtNewPwd1 user789", "tap 变 更", "watch 3000",
+                    "type txtNewPwd1 user456", "tap 变 更", "watch 3000",
                     "tap 注销", "wait 1000", "enter txtPwd user123", "answer JALRANO 集团", "wait 1500", "screen", "enter txtPwd user456", "wait 3000", "screen"));
                 Assert.Contains("== JALRANO 测试环境 user (FrmUsersPage) ==", At(output, "tap 更多"));
                 var about = At(output, "screen", "tap 关于");
@@ -245,7 +245,7 @@ namespace JALRANO.Tests
         {
             // 盘点 is a screen of the LabelCnt part (003), which is not built: the server lists no DLL for it.
             var (output, _) = AppHost.Run(AppHost.NewFolder(), AppHost.LaunchQuery(server.Port), Then(AppHost.Login("admin", "admin123"),
-                "tap 标签盘点", "tap 盘点", "wait 500", "wait 2500", "screen"));
+                "tap 标签盘点", "tap 盘点", "watch 4000", "screen"));
             Assert.Contains("1. toolbar \"更多\"", At(output, "tap 标签盘点"));     // GetMsg("more")
             var shown = output.Substring(output.IndexOf("> tap 盘点", StringComparison.Ordinal));
             Assert.Contains("== AlterPopup [popup] ==\n  1. label lblMsg \"错误\"\n  2. label lblContent \"插件未加载\"", shown); // GetMsg("Error"), GetMsg("NotPlugIn")

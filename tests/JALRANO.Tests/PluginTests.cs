@@ -40,7 +40,7 @@ namespace JALRANO.Tests
 
             // The next start logs in with the saved session; the DLL whose MD5 the server knows is not sent again.
             var (again, exit) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), "wait 3000", "tap 工程管理", "wait 500", "tap 配货单", "wait 2000", "screen",
-                "back", "back", "tap 标签盘点", "wait 500", "tap 盘点", "wait 1000");
+                "back", "back", "tap 标签盘点", "wait 500", "tap 盘点", "watch 3000");
             Assert.Equal(0, exit);
             Assert.Contains("== 配货单 (FrmPHDMaster) ==", AppHost.After(again, "screen"));
             Assert.Equal(written, File.GetLastWriteTimeUtc(dll));
@@ -78,14 +78,14 @@ namespace JALRANO.Tests
             Assert.Contains("(2 rows)", back);
 
             // A user with no plans is told so.
-            var (none, _) = Run("user", "user123", "tap 工程管理", "wait 500", "tap 配货单", "wait 2000");
+            var (none, _) = Run("user", "user123", "tap 工程管理", "wait 500", "tap 配货单", "watch 3000");
             Assert.Contains("暂时没有数据", AppHost.After(none, "tap 配货单"));
         }
 
         [Fact]
         public void A_registration_gets_its_password_again_by_sms_once_its_account_is_made()
         {
-            var (output, _) = Run("admin", "admin123", "tap 系统", "wait 500", "tap 注册用户", "wait 2000", "screen", "tap 4", "wait 2500", "tap 2", "wait 3000");
+            var (output, _) = Run("admin", "admin123", "tap 系统", "wait 500", "tap 注册用户", "wait 2000", "screen", "tap 4", "watch 3000", "tap 2", "watch 3000");
             var list = AppHost.After(output, "screen");
             Assert.Contains("row 1: 手机号：13800000002 | 用户姓名：李四", list);
             Assert.Contains("button \"发送短信\" (row 2)", list);
@@ -101,7 +101,7 @@ namespace JALRANO.Tests
         public void A_registration_keeps_its_contact_data_and_gets_its_account_once()
         {
             var (output, _) = Run("admin", "admin123", "tap 系统", "wait 500", "tap 注册用户", "wait 2000", "tap 5", "wait 1000",
-                "type 7 zs@jiangnan.example", "tap 保存", "wait 3000", "tap 创建账号", "wait 4000", "tap 创建账号", "wait 3000");
+                "type 7 zs@jiangnan.example", "tap 保存", "watch 3000", "tap 创建账号", "watch 4000", "tap 创建账号", "watch 3000");
             Assert.Contains("保存成功！", AppHost.After(output, "tap 保存"));
             Assert.Equal("zs@jiangnan.example", server.Database.Scalar("select Email from MAP_RegisterInfo where MobilePhone = '13800000001'"));
             var made = output.Substring(output.IndexOf("> tap 创建账号", StringComparison.Ordinal));

@@ -2,26 +2,16 @@
 // Each test runs the host program (stubs/AndroidHost) in its own process with its own data folder,
 // so that a start is a real start (the app's statics are per process) and FrmLogin's close button
 // (Environment.Exit) ends that process, not the test run.
+extern alias server; // the server stand-in's ServerHost.FreePort gives a port that nothing listens on
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Xunit;
 
 namespace JALRANO.Tests
 {
     public class StartTests
     {
-        static int DeadPort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         [Fact]
         public void BootsThroughSplashAndMainToTheLoginScreen()
         {
@@ -40,7 +30,7 @@ namespace JALRANO.Tests
         public void ConfigurationTypedIntoTheAccountFieldIsThereAtTheNextStart()
         {
             var data = AppHost.NewFolder("jalrano-start-");
-            var port = DeadPort();
+            var port = server::JALRANO.Server.ServerHost.FreePort();
             var (first, _) = AppHost.Run(data, null, "enter txtUserID \"Cmp\":\"JALRANO\",\"Url\":\"127.0.0.1\",\"Port\":\"" + port + "\"");
             Assert.Contains("button btnLogin \"登 录\"", first);
             Assert.Contains("\\u0022Port\\u0022:\\u0022" + port, File.ReadAllText(Path.Combine(data, "preferences.json")));
@@ -58,7 +48,7 @@ namespace JALRANO.Tests
         public void StartWithLaunchParametersAtADeadPortShowsTheLoginNotACrash()
         {
             var data = AppHost.NewFolder("jalrano-start-");
-            var port = DeadPort();
+            var port = server::JALRANO.Server.ServerHost.FreePort();
             var (output, exit) = AppHost.Run(data, "cmp=JALRANO&url=127.0.0.1&port=" + port + "&apkurl=http://127.0.0.1:" + port + "/com.jalrano.client.apk",
                 "answer 变更", "wait 1000", "tap btnLogin");
             Assert.Equal(0, exit);

@@ -2,7 +2,6 @@
 // Device.PlatformServices (main-thread dispatch on the host's loop, timers, a ticker), Device.Info, the
 // system resources, the default renderers, and the alert/action-sheet subscription of the text screen.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -21,11 +20,8 @@ namespace Xamarin.Forms
     public static class Forms
     {
         public static bool IsInitialized { get; private set; }
-        public static Context Context { get; private set; }
-
         public static void Init(Context activity, Bundle bundle)
         {
-            Context = activity;
             if (IsInitialized) return;
             Device.PlatformServices = new XFP.Headless.HeadlessPlatformServices();
             Device.Info = new XFP.Headless.HeadlessDeviceInfo();
@@ -68,6 +64,8 @@ namespace Xamarin.Forms.Platform.Android.Headless
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
         public void OpenUriAction(Uri uri) => Display.Transient("open uri: " + uri);
 
+        /// <summary>A one-shot timer, re-armed while the callback returns true. The timer needs no list to stay alive: its
+        /// callback holds it, and the runtime's timer queue (while armed) or the main loop (once fired) holds the callback.</summary>
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
@@ -77,9 +75,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 try { again = callback(); }
                 finally { if (again) timer.Change(interval, Timeout.InfiniteTimeSpan); else timer.Dispose(); }
             }), null, interval, Timeout.InfiniteTimeSpan);
-            lock (timers) timers.Add(timer);
         }
-        static readonly List<Timer> timers = new List<Timer>();
 
         public void QuitApplication() => Display.Transient("(application quit)");
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));

@@ -65,12 +65,3 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 }
-
-namespace ZXing.Net.Droid
-{
-    /// <summary>Stands in for CameraPreview's ZXing Android settings: nothing to set up headless.</summary>
-    public static class CameraPreviewSettingsForZXing
-    {
-        public static void Init() { }
-    }
-}

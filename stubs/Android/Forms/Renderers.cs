@@ -20,6 +20,7 @@ namespace Xamarin.Forms.Platform.Android
         void SetElement(VisualElement element);
     }
 
+    /// <summary>001's entry renderer asks whether its control is one (no control here is).</summary>
     public interface IPopupTrigger
     {
         bool ShowPopupOnFocus { get; set; }
@@ -151,8 +152,7 @@ namespace Xamarin.Forms.Platform.Android
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     if (Control == null || Control.Handle == IntPtr.Zero) return;
-                    if (Control is IPopupTrigger popupElement) popupElement.ShowPopupOnFocus = true;
-                    Control?.RequestFocus();
+                    Control.RequestFocus();
                 });
             }
             else
@@ -162,28 +162,19 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public class FormsEditTextBase : AEditText
+    /// <summary>An entry: its native control is an EditText that shows the entry's text (XF's FormsEditText layers are
+    /// left out: 001 uses only Control and EditText).</summary>
+    public class EntryRenderer : ViewRenderer<Entry, AEditText>
     {
-        public FormsEditTextBase(AContext context) : base(context) { }
-    }
+        public EntryRenderer(AContext context) : base(context) { }
 
-    public class FormsEditText : FormsEditTextBase
-    {
-        public FormsEditText(AContext context) : base(context) { }
-    }
-
-    public abstract class EntryRendererBase<TControl> : ViewRenderer<Entry, TControl> where TControl : FormsEditTextBase
-    {
-        protected EntryRendererBase(AContext context) : base(context) { }
-
-        protected abstract TControl CreateNativeControl();
         protected AEditText EditText => Control;
 
         protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
         {
             base.OnElementChanged(e);
             if (e.NewElement == null) return;
-            if (Control == null) SetNativeControl(CreateNativeControl());
+            if (Control == null) SetNativeControl(new AEditText(Context));
             Control.Text = e.NewElement.Text;
         }
 
@@ -192,12 +183,6 @@ namespace Xamarin.Forms.Platform.Android
             if (e.PropertyName == Entry.TextProperty.PropertyName && Control != null && Control.Text != Element.Text) Control.Text = Element.Text;
             base.OnElementPropertyChanged(sender, e);
         }
-    }
-
-    public class EntryRenderer : EntryRendererBase<FormsEditText>
-    {
-        public EntryRenderer(AContext context) : base(context) { }
-        protected override FormsEditText CreateNativeControl() => new FormsEditText(Context);
     }
 
     /// <summary>Any other view.</summary>

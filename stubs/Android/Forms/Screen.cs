@@ -205,7 +205,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
         static void Camera(string text)
         {
             var m = AppDomain.CurrentDomain.GetAssemblies()
-                .Select(a => { try { return a.GetType("CameraPreview.ScannerView") ?? a.GetType("ZXing.Net.Xamarin.Forms.ScannerView"); } catch { return null; } })
+                .Select(a => { try { return a.GetType("CameraPreview.ScannerView"); } catch { return null; } })
                 .Where(t => t != null)
                 .Select(t => t.GetMethod("DeliverScan", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null))
                 .FirstOrDefault(x => x != null) ?? throw new InvalidOperationException("no camera scanner view");
@@ -214,7 +214,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
 
         Item Find(string target, Func<Item, bool> filter)
         {
-            if (lastItems.Count == 0) Render();
+            if (lastItems.Count == 0) Collect();
             var items = filter == null ? lastItems : lastItems.Where(filter).ToList();
             if (int.TryParse(target, out var n) && n >= 1 && n <= lastItems.Count && (filter == null || filter(lastItems[n - 1]))) return lastItems[n - 1];
             return items.FirstOrDefault(i => i.Name == target)
@@ -247,23 +247,33 @@ namespace Xamarin.Forms.Platform.Android.Headless
             }
         }
 
-        string Render()
+        /// <summary>Numbers the elements of the top page into <see cref="lastItems"/> (what the commands find) and returns
+        /// the page's heading line. Leaves the overlays alone: the transient messages are for the next print.</summary>
+        string Collect()
         {
-            var sb = new StringBuilder();
             var items = new List<Item>();
             var page = TopPage(out var popup);
-            if (ActivityHost.Top == null) sb.AppendLine("== (no activity) ==");
-            else if (page == null) sb.AppendLine("== (" + ActivityHost.Top.GetType().Name + ": no page) ==");
+            string heading;
+            if (ActivityHost.Top == null) heading = "== (no activity) ==";
+            else if (page == null) heading = "== (" + ActivityHost.Top.GetType().Name + ": no page) ==";
             else
             {
                 Platform.EnsureRenderers(page, ActivityHost.Top);
                 var title = string.IsNullOrWhiteSpace(page.Title) ? page.GetType().Name : page.Title + " (" + page.GetType().Name + ")";
-                sb.AppendLine("== " + title + (popup ? " [popup]" : "") + " ==");
+                heading = "== " + title + (popup ? " [popup]" : "") + " ==";
                 var names = Names(page);
                 foreach (var t in page.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = names.GetValueOrDefault(t) });
                 Walk(page, items, names);
             }
             lastItems = items;
+            return heading;
+        }
+
+        string Render()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine(Collect());
+            var items = lastItems;
             for (int i = 0; i < items.Count; i++) sb.AppendLine(Line(i + 1, items[i]));
             List<object> open;
             lock (dialogs) open = dialogs.ToList();
@@ -347,7 +357,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
             switch (e)
             {
                 case Label l:
-                    var text = l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
+                    var text = LabelText(l);
                     if (!string.IsNullOrEmpty(text)) items.Add(new Item { Kind = "label", Element = l, Text = text, Name = name });
                     return;
                 case Entry _: items.Add(new Item { Kind = "entry", Element = e, Text = ((Entry)e).Text, Name = name }); return;
@@ -386,12 +396,15 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 if (!(c is Page)) Walk(c, items, names);
         }
 
+        /// <summary>A label's text: its formatted text's spans if it has one, else its text (Forms keeps only one of the two).</summary>
+        static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
+
         static void Texts(Element e, List<string> into)
         {
             if (!Visible(e)) return;
             switch (e)
             {
-                case Label l: if (!string.IsNullOrEmpty(l.Text)) into.Add(l.Text); else if (l.FormattedText != null) into.Add(string.Concat(l.FormattedText.Spans.Select(s => s.Text))); return;
+                case Label l: var text = LabelText(l); if (!string.IsNullOrEmpty(text)) into.Add(text); return;
                 case Button b: if (!string.IsNullOrEmpty(b.Text)) into.Add(b.Text); return;
                 case InputView iv: if (!string.IsNullOrEmpty(iv.Text)) into.Add(iv.Text); return;
             }
@@ -461,14 +474,10 @@ namespace Xamarin.Forms.Platform.Android.Headless
             if (cv.ItemsSource == null) return rows;
             foreach (var item in cv.ItemsSource)
             {
-                var template = cv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, cv) : cv.ItemTemplate;
-                if (template?.CreateContent() is View view)
-                {
-                    view.BindingContext = item;
-                    var t = new List<string>(); Texts(view, t);
-                    rows.Add(string.Join(" | ", t));
-                }
-                else rows.Add(item?.ToString());
+                var view = ItemView(cv, item);
+                if (view == null) { rows.Add(item?.ToString()); continue; }
+                var t = new List<string>(); Texts(view, t);
+                rows.Add(string.Join(" | ", t));
             }
             return rows;
         }

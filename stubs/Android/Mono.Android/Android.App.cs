@@ -93,8 +93,6 @@ namespace Android.Content
             return null;
         }
 
-        public virtual void SendBroadcast(Intent intent) => ActivityHost.SendBroadcast(this, intent);
-
         public virtual void StartActivity(Intent intent) => ActivityHost.Start(intent);
 
         public virtual string PackageName => Android.Headless.Manifest.Package;
@@ -105,9 +103,6 @@ namespace Android.Content
 
     public class ContextWrapper : Context
     {
-        public Context BaseContext { get; private set; }
-        protected virtual void AttachBaseContext(Context @base) => BaseContext = @base;
-        internal void PerformAttach(Context @base) => AttachBaseContext(@base);
     }
 
     public abstract class BroadcastReceiver : Java.Lang.Object
@@ -170,8 +165,6 @@ namespace Android.App
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
     }
 
-    public enum Result { Canceled = 0, Ok = -1 }
-
     public class Application : ContextWrapper
     {
         /// <summary>The app's context; the host sets it before it launches the first activity.</summary>
@@ -189,7 +182,6 @@ namespace Android.App
         Window window;
         public Window Window => window ??= new Window(this);
         public Intent Intent { get; set; }
-        public bool IsFinishing { get; private set; }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -199,10 +191,9 @@ namespace Android.App
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnNewIntent(Intent intent) { }
-        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
         public virtual void OnBackPressed() => Finish();
-        public virtual void Finish() { IsFinishing = true; ActivityHost.Finish(this); }
+        public virtual void Finish() => ActivityHost.Finish(this);
 
         public void SetContentView(Android.Views.View view)
         {
@@ -218,8 +209,6 @@ namespace Android.App
         internal void PerformPause() => OnPause();
         internal void PerformStop() => OnStop();
         internal void PerformDestroy() { Window.DecorView.DispatchAttached(false); OnDestroy(); }
-        /// <summary>Android's delivery of an intent to a running activity (the NFC hooks use it).</summary>
-        public void DeliverNewIntent(Intent intent) => OnNewIntent(intent);
         /// <summary>Android's delivery of a permission answer.</summary>
         public void DeliverPermissionsResult(int requestCode, string[] permissions, Permission[] results) => OnRequestPermissionsResult(requestCode, permissions, results);
     }

@@ -103,9 +103,8 @@ namespace Android.Print
 
         public class LayoutResultCallback : Java.Lang.Object
         {
-            internal bool Done;
             public virtual void OnLayoutCancelled() { }
-            public virtual void OnLayoutFinished(PrintDocumentInfo info, bool changed) => Done = true;
+            public virtual void OnLayoutFinished(PrintDocumentInfo info, bool changed) { }
         }
 
         public class WriteResultCallback : Java.Lang.Object

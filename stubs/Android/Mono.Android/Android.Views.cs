@@ -109,12 +109,11 @@ namespace Android.Views.InputMethods
     public enum HideSoftInputFlags { None = 0 }
     public enum ShowFlags { Implicit = 1, Forced = 2 }
 
-    /// <summary>The soft keyboard: whether it is shown is kept (the screen prints it).</summary>
+    /// <summary>The soft keyboard: the headless display has none, so showing and hiding it just succeed.</summary>
     public sealed class InputMethodManager : Java.Lang.Object
     {
-        public static bool KeyboardShown { get; private set; }
-        public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) { KeyboardShown = false; return true; }
-        public bool ShowSoftInput(Android.Views.View view, ShowFlags flags) { KeyboardShown = true; return true; }
+        public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => true;
+        public bool ShowSoftInput(Android.Views.View view, ShowFlags flags) => true;
     }
 }
 

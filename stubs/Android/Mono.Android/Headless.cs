@@ -22,7 +22,6 @@ namespace Android.Headless
         static long lastWorkTicks = DateTime.UtcNow.Ticks;
         static int busy;
 
-        public static Thread Thread => thread;
         public static bool IsMainThread => thread != null && Thread.CurrentThread == thread;
 
         /// <summary>Exceptions that escaped the app's code on the main thread (shown by the screen).</summary>
@@ -112,14 +111,10 @@ namespace Android.Headless
         static readonly List<Activity> stack = new List<Activity>();
         internal static readonly List<(BroadcastReceiver receiver, IntentFilter filter)> receivers = new List<(BroadcastReceiver, IntentFilter)>();
 
-        public static IReadOnlyList<Activity> Stack => stack;
         public static Activity Top => stack.LastOrDefault();
 
         /// <summary>The intent that started the task (the launcher intent with its data).</summary>
         public static Intent BaseIntent { get; private set; }
-
-        /// <summary>Raised when the last activity of the task has finished.</summary>
-        public static event Action TaskEmptied;
 
         /// <summary>Starts the task with the launcher intent (from the host).</summary>
         public static void Launch(Intent launcher)
@@ -142,7 +137,6 @@ namespace Android.Headless
                 previous?.PerformPause();
                 var activity = (Activity)Activator.CreateInstance(type);
                 activity.Intent = intent;
-                activity.PerformAttach(Application.Context);
                 stack.Add(activity);
                 activity.PerformCreate(null);
                 activity.PerformStart();
@@ -168,7 +162,7 @@ namespace Android.Headless
                 if (wasTop && Top != null) { Top.PerformRestart(); Top.PerformStart(); Top.PerformResume(); }
                 activity.PerformStop();
                 activity.PerformDestroy();
-                if (stack.Count == 0) { Display.Transient("(the app's last activity finished)"); TaskEmptied?.Invoke(); }
+                if (stack.Count == 0) Display.Transient("(the app's last activity finished)");
             });
         }
 
@@ -186,14 +180,6 @@ namespace Android.Headless
                                    .Select(r => r.receiver).ToList();
             foreach (var r in targets) MainLoop.Post(() => r.OnReceive(context, intent));
             return targets.Count;
-        }
-
-        /// <summary>Forgets everything (for a new in-process start).</summary>
-        public static void Reset()
-        {
-            stack.Clear();
-            lock (receivers) receivers.Clear();
-            BaseIntent = null;
         }
     }
 

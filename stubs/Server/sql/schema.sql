@@ -17,7 +17,6 @@ create table SYS_UserSite (User_ID text not null references SYS_Users(ID), Site_
 -- A login session; the table is rebuilt at each start, so a restarted server knows no session.
 create table SYS_Session (SessionID integer primary key autoincrement, User_ID text not null references SYS_Users(ID), Domain_Code text,
     OSCode text, CertValue text, LoginTime text not null, LastTime text not null);
-create table SYS_Lock (EntityID text not null, RecordID text not null, SessionID integer not null, LockTime text not null, primary key (EntityID, RecordID));
 
 create table SYS_Log (ID integer primary key autoincrement, SessionID integer, UserID text, LogSource text, LogType integer, LogMsg text,
     LogText text, Remark text, CreateDate text not null);
