@@ -382,8 +382,8 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     }
                     return;
                 case WebView w: items.Add(new Item { Kind = "web", Element = e, Name = name, Text = (w.Source as UrlWebViewSource)?.Url }); return;
-                case CollectionView cv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = CollectionRows(cv) }); return;
-                case CarouselView cv: items.Add(new Item { Kind = "carousel", Element = e, Name = name, Extra = CarouselRows(cv) }); return;
+                case CollectionView cv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = ItemRows(cv, false) }); return;
+                case CarouselView cv: items.Add(new Item { Kind = "carousel", Element = e, Name = name, Extra = ItemRows(cv, true) }); return;
             }
             if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
             {
@@ -434,16 +434,17 @@ namespace Xamarin.Forms.Platform.Android.Headless
             return ((IElementController)e).LogicalChildren.Select(FindTap).FirstOrDefault(x => x != null);
         }
 
-        /// <summary>A carousel's items as its template shows them: the texts, then the images.</summary>
-        static List<string> CarouselRows(CarouselView cv)
+        /// <summary>An items view's items as its template shows them: the texts, then (for a carousel) the images.</summary>
+        static List<string> ItemRows(ItemsView iv, bool withImages)
         {
             var rows = new List<string>();
-            if (cv.ItemsSource == null) return rows;
-            foreach (var item in cv.ItemsSource)
+            if (iv.ItemsSource == null) return rows;
+            foreach (var item in iv.ItemsSource)
             {
-                var view = ItemView(cv, item);
+                var view = ItemView(iv, item);
                 if (view == null) { rows.Add(item?.ToString()); continue; }
-                var t = new List<string>(); Texts(view, t); Images(view, t);
+                var t = new List<string>(); Texts(view, t);
+                if (withImages) Images(view, t);
                 rows.Add(string.Join(" | ", t));
             }
             return rows;
@@ -465,20 +466,6 @@ namespace Xamarin.Forms.Platform.Android.Headless
         {
             var rows = new List<string>();
             foreach (Cell cell in ((ITemplatedItemsView<Cell>)lv).TemplatedItems) rows.Add(CellText(cell));
-            return rows;
-        }
-
-        static List<string> CollectionRows(CollectionView cv)
-        {
-            var rows = new List<string>();
-            if (cv.ItemsSource == null) return rows;
-            foreach (var item in cv.ItemsSource)
-            {
-                var view = ItemView(cv, item);
-                if (view == null) { rows.Add(item?.ToString()); continue; }
-                var t = new List<string>(); Texts(view, t);
-                rows.Add(string.Join(" | ", t));
-            }
             return rows;
         }
     }
