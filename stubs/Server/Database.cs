@@ -18,7 +18,10 @@ namespace JALRANO.Server
         private readonly SqliteConnection connection;
         private readonly string sqlFolder;
 
-        /// <summary>Deletes <paramref name="file"/>, then runs sql/schema.sql and sql/seed.sql on a new database.</summary>
+        /// <summary>
+        /// Deletes <paramref name="file"/>, then runs on a new database sql/schema.sql, sql/seed.sql, each part's sql/NNN_Part.sql
+        /// (its tables, views, settings, menu rows and seed rows) in order, and last sql/menus.sql (menu words and user menus).
+        /// </summary>
         public Database(string file, string sqlFolder)
         {
             this.sqlFolder = sqlFolder;
@@ -28,6 +31,9 @@ namespace JALRANO.Server
             RegisterFunctions();
             Execute(File.ReadAllText(Path.Combine(sqlFolder, "schema.sql")));
             Execute(File.ReadAllText(Path.Combine(sqlFolder, "seed.sql")));
+            foreach (var part in Directory.GetFiles(sqlFolder).Where(f => Regex.IsMatch(Path.GetFileName(f), @"^\d{3}_\w+\.sql$")).OrderBy(f => f, StringComparer.Ordinal))
+                Execute(File.ReadAllText(part));
+            Execute(File.ReadAllText(Path.Combine(sqlFolder, "menus.sql")));
             // Session ids of a new run start at a random height, so a session id kept by a client from an earlier run is unknown.
             Execute("insert into sqlite_sequence(name, seq) values ('SYS_Session', @start)",
                 new Dictionary<string, object> { ["@start"] = Random.Shared.Next(1, 100000) * 1000 });
@@ -39,6 +45,35 @@ namespace JALRANO.Server
             connection.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture));
             connection.CreateFunction("newid", () => Guid.NewGuid().ToString());
             connection.CreateFunction("datediff", (string unit, string from, string to) => DateDiff(unit, from, to));
+            // A function file sql/FN_X.sql is a scalar function (the first column of its first row) wherever a value stands.
+            foreach (var file in Directory.GetFiles(sqlFolder, "FN_*.sql"))
+            {
+                var name = Path.GetFileNameWithoutExtension(file);
+                connection.CreateFunction(name, (object[] arguments) =>
+                {
+                    var row = RunProcedure(name, arguments.Select(a => new KeyValuePair<string, object>(null, a)).ToList()).FirstOrDefault()?.FirstOrDefault();
+                    return row?.Values.FirstOrDefault();
+                });
+            }
+        }
+
+        /// <summary>
+        /// A function file after `from` or `join` is a table function: `FN_X(args)` (arguments literals, numbers or parameters of the call)
+        /// becomes a temporary table holding the rows of sql/FN_X.sql run with those arguments.
+        /// </summary>
+        private string ExpandTableFunctions(string sql, IDictionary<string, object> parameters)
+        {
+            var call = new Regex(@"\b(from|join)\s+\[?(FN_\w+)\]?\s*\(([^()]*)\)", RegexOptions.IgnoreCase);
+            return call.Replace(sql, m =>
+            {
+                if (!File.Exists(Path.Combine(sqlFolder, m.Groups[2].Value + ".sql"))) return m.Value;
+                var exec = TSql.ParseExec("exec " + m.Groups[2].Value + " " + m.Groups[3].Value, parameters)
+                    ?? throw new InvalidOperationException("Cannot read the arguments of " + m.Value);
+                var body = ProcedureText(exec.Name, exec.Arguments, out var values);
+                var table = "temp.fn" + Guid.NewGuid().ToString("N");
+                using (var create = Command("create table " + table + " as " + body, values)) create.ExecuteNonQuery();
+                return m.Groups[1].Value + " " + table;
+            });
         }
 
         private static long? DateDiff(string unit, string from, string to)
@@ -135,6 +170,7 @@ namespace JALRANO.Server
 
         private SqliteCommand Command(string sql, IDictionary<string, object> parameters)
         {
+            sql = ExpandTableFunctions(sql, parameters);
             var command = connection.CreateCommand();
             command.CommandText = sql;
             if (parameters == null) return command;
@@ -164,19 +200,26 @@ namespace JALRANO.Server
         /// </summary>
         public List<Rows> RunProcedure(string name, IList<KeyValuePair<string, object>> arguments)
         {
+            var text = ProcedureText(name, arguments, out var parameters);
+            return Query(text, parameters);
+        }
+
+        /// <summary>The text of sql/&lt;name&gt;.sql and the values of its parameters for these arguments.</summary>
+        private string ProcedureText(string name, IList<KeyValuePair<string, object>> arguments, out Dictionary<string, object> parameters)
+        {
             var file = Path.Combine(sqlFolder, name + ".sql");
             if (!File.Exists(file)) throw new InvalidOperationException("No procedure " + name + " (sql/" + name + ".sql)");
             var text = File.ReadAllText(file);
             var header = text.Split('\n')[0];
             var names = Regex.Matches(header, @"@\w+").Select(m => m.Value).ToList();
-            var parameters = names.ToDictionary(n => n, n => (object)null, StringComparer.OrdinalIgnoreCase);
+            parameters = names.ToDictionary(n => n, n => (object)null, StringComparer.OrdinalIgnoreCase);
             for (int i = 0; i < arguments.Count; i++)
             {
                 var key = arguments[i].Key ?? (i < names.Count ? names[i] : throw new InvalidOperationException(name + ": too many arguments"));
                 if (!parameters.ContainsKey(key)) throw new InvalidOperationException(name + ": no parameter " + key);
                 parameters[key] = arguments[i].Value;
             }
-            return Query(text, parameters);
+            return text;
         }
 
         public void Dispose()

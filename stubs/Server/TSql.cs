@@ -10,7 +10,7 @@ namespace JALRANO.Server
     /// <summary>
     /// The rewrite, applied outside string literals only:
     /// <list type="bullet">
-    /// <item>`[dbo].` and `dbo.` are dropped; `with(nolock)` is dropped; `N'..'` becomes `'..'`;</item>
+    /// <item>`[dbo].` and `dbo.` are dropped; `with(nolock)` is dropped; `N'..'` becomes `'..'`; `[FN_X]` loses its brackets;</item>
     /// <item>`isnull(` becomes `ifnull(`; `datediff(unit,` becomes `datediff('unit',` (a SQLite function of Database);</item>
     /// <item>`convert(type, x)` becomes `cast(x as type)`;</item>
     /// <item>`select [distinct] top n ...` becomes `select [distinct] ... limit n` (the limit closes that select);</item>
@@ -40,6 +40,7 @@ namespace JALRANO.Server
                 if (i + 1 < parts.Count && Regex.IsMatch(piece, @"(^|[^\w@#])N$")) piece = piece.Substring(0, piece.Length - 1);
                 piece = Regex.Replace(piece, @"\[dbo\]\s*\.\s*|\bdbo\.", "", I);
                 piece = Regex.Replace(piece, @"\bwith\s*\(\s*nolock\s*\)", "", I);
+                piece = Regex.Replace(piece, @"\[(FN_\w+)\]", "$1", I);
                 piece = Regex.Replace(piece, @"\bisnull\s*\(", "ifnull(", I);
                 piece = Regex.Replace(piece, @"\bdatediff\s*\(\s*(\w+)\s*,", "datediff('$1',", I);
                 if (i > 0) piece = Regex.Replace(piece, @"^(\s*)\+", "$1||");

@@ -86,7 +86,7 @@ namespace JALRANO.Tests
             "select * from [VB_Label] where WH_Code = @WH_Code and LabelStatus_Code in (select Code from VW_LabelStatus where IsStocked = 1)")]
         [InlineData( // 006 FrmLaunchEdit
             "select [dbo].[FN_MES_GetSubmittedOKCount]('SO1')",
-            "select [FN_MES_GetSubmittedOKCount]('SO1')")]
+            "select FN_MES_GetSubmittedOKCount('SO1')")]
         [InlineData( // 006 routing files
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = convert(nvarchar(50),s.ID) where Number = 'X'",
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = cast(s.ID as nvarchar(50)) where Number = 'X'")]
@@ -138,7 +138,7 @@ namespace JALRANO.Tests
             Assert.Null(TSql.ParseExec("delete OrderDetail where ID=@ID; exec SP_X @ID", null));
 
             var sqlFolder = NewFolder();
-            foreach (var file in new[] { "schema.sql", "seed.sql" })
+            foreach (var file in new[] { "schema.sql", "seed.sql", "menus.sql" })
                 File.Copy(Path.Combine(AppContext.BaseDirectory, "sql", file), Path.Combine(sqlFolder, file));
             File.WriteAllText(Path.Combine(sqlFolder, "SP_Test.sql"), "-- SP_Test @Code, @Suffix\nselect Code || @Suffix as Result from SYS_Users where Code = @Code;");
             using var db = new Database(Path.Combine(sqlFolder, "test.db"), sqlFolder);

@@ -51,10 +51,7 @@ insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001001', 'SYS_Regist
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000301', 'LabelCnt_Set', '盘点', 'LabelCnt.CntSet', null, 'FrmCntSet', 'e0000000-0000-0000-0000-000000000003', 'f0000000-0000-0000-0001-000000000301', null, null, 'cntset', 0, 301, null, null, 'b0000000-0000-0000-0000-000000000003');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001101', 'Utility_Dashboard', '看板', 'Utility.Dashboard', null, 'frmdashboardview', 'e0000000-0000-0000-0000-000000000011', 'f0000000-0000-0000-0001-000000001101', null, null, 'dashboard', 0, 1101, null, null, 'b0000000-0000-0000-0000-000000000011');
 
-insert into SYS_MenuWord select ID, 'zh_Hans', Menu_Name from SYS_Menu;
 insert into SYS_MenuWord values ('e0000000-0000-0000-0001-000000001101', 'en', 'Dashboard');
-insert into SYS_UserMenu select 'a0000000-0000-0000-0000-000000000001', ID from SYS_Menu;
-insert into SYS_UserMenu select 'a0000000-0000-0000-0000-000000000002', ID from SYS_Menu where Menu_Code not like 'SYS%';
 insert into SYS_UserFavored values ('a0000000-0000-0000-0000-000000000001', 'e0000000-0000-0000-0001-000000001101', 1);
 
 insert into SYS_CodeRules (ID, Code, Name, Prefix, DateFormat, SerialLength) values ('90000000-0000-0000-0000-000000000001', 'LabelNo', '标签号', 'L', 'yyMMdd', 4);
