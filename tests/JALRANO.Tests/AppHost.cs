@@ -28,7 +28,8 @@ namespace JALRANO.Tests
         /// <summary>The first start with launch parameters: accept the new environment, then log in and pick the domain.</summary>
         public static string[] Login(string user, string password)
         {
-            return new[] { "wait 1000", "answer 变更", "wait 1000", "enter txtUserID " + user, "enter txtPwd " + password, "wait 500", "answer JALRANO 集团", "wait 3000" };
+            return new[] { "wait 变更", "answer 变更", "wait txtUserID", "enter txtUserID " + user, "enter txtPwd " + password, "wait JALRANO 集团",
+                "answer JALRANO 集团", "wait JALRANO 测试环境 (FrmMainDetail)", "wait 1000" };
         }
 
         /// <summary>Runs the host with the launch query and the commands (and "watch &lt;ms&gt;"), then quit; answers what it printed and its exit code.</summary>

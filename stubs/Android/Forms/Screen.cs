@@ -3,7 +3,7 @@
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
 // pickers, toolbar items, list and carousel rows, tap targets with their images), then the open alert /
 // action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
-// (on a carousel: a tap on that item), pick, answer, scan, camera, back, wait [ms] (quit is the host's).
+// (on a carousel: a tap on that item), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
 // Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
 // ActionSheetSignalName).
 using System;
@@ -66,17 +66,33 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     case "scan": Scan(rest); break;
                     case "camera": MainLoop.Invoke(() => Camera(rest)); break;
                     case "back": MainLoop.Invoke(() => ActivityHost.Top?.OnBackPressed()); break;
-                    case "wait": Thread.Sleep(int.TryParse(rest, out var ms) ? ms : 1000); break;
+                    case "wait":
+                        if (rest.Length == 0) Thread.Sleep(1000);
+                        else if (int.TryParse(rest, out var ms)) Thread.Sleep(ms);
+                        else WaitFor(rest);
+                        break;
                     default: error = "unknown command: " + verb; break;
                 }
             }
             catch (Exception e) { error = (e.InnerException ?? e).Message; }
             MainLoop.WaitIdle();
-            var text = MainLoop.Invoke(Render);
+            var text = MainLoop.Invoke(() => Render());
             return error == null ? text : "! " + error + "\n" + text;
         }
 
         // ---------------------------------------------------------------- commands
+
+        /// <summary>`wait &lt;text&gt;`: waits until the screen (with the messages since the last print) shows the text, at most 30 s.</summary>
+        void WaitFor(string text)
+        {
+            var until = DateTime.UtcNow.AddSeconds(30);
+            while (!MainLoop.Invoke<string>(() => Render(true)).Contains(text))
+            {
+                if (DateTime.UtcNow > until) throw new TimeoutException("the screen did not show " + text);
+                Thread.Sleep(100);
+                MainLoop.WaitIdle();
+            }
+        }
 
         static (string first, string rest) Split(string s)
         {
@@ -269,7 +285,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
             return heading;
         }
 
-        string Render()
+        string Render(bool peek = false)
         {
             var sb = new StringBuilder();
             sb.AppendLine(Collect());
@@ -285,7 +301,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     sb.AppendLine("action sheet: " + s.Title + " | buttons: " + string.Join(" / ", s.Buttons.Concat(new[] { s.Destruction, s.Cancel }).Where(x => x != null)));
             }
             if (Display.Hud is string hud) sb.AppendLine("hud: " + hud);
-            foreach (var t in Display.TakeTransient()) sb.AppendLine(t);
+            foreach (var t in peek ? Display.PeekTransient() : Display.TakeTransient()) sb.AppendLine(t);
             return sb.ToString().TrimEnd('\n', '\r');
         }
 

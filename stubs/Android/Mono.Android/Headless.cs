@@ -101,6 +101,9 @@ namespace Android.Headless
         /// <summary>A message shown for a while (toast, success/error HUD, printed intent): printed once by the next screen.</summary>
         public static void Transient(string line) { lock (gate) transient.Add(line); MainLoop.Touch(); }
 
+        /// <summary>The transient lines since the last TakeTransient, kept.</summary>
+        public static List<string> PeekTransient() { lock (gate) return transient.ToList(); }
+
         /// <summary>Returns the transient lines since the last call and forgets them.</summary>
         public static List<string> TakeTransient() { lock (gate) { var l = transient.ToList(); transient.Clear(); return l; } }
     }
