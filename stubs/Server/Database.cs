@@ -19,8 +19,8 @@ namespace JALRANO.Server
         private readonly string sqlFolder;
 
         /// <summary>
-        /// Deletes <paramref name="file"/>, then runs on a new database sql/schema.sql, sql/seed.sql, each part's sql/NNN_Part.sql
-        /// (its tables, views, settings, menu rows and seed rows) in order, and last sql/menus.sql (menu words and user menus).
+        /// Deletes <paramref name="file"/>, then runs on a new database sql/schema.sql, each table or view of sql/tables/, sql/seed.sql,
+        /// each part's sql/NNN_Part.sql (its settings, menu rows and seed rows) in order, and last sql/menus.sql (menu words and user menus).
         /// </summary>
         public Database(string file, string sqlFolder)
         {
@@ -30,6 +30,10 @@ namespace JALRANO.Server
             connection.Open();
             RegisterFunctions();
             Execute(File.ReadAllText(Path.Combine(sqlFolder, "schema.sql")));
+            // The parts' tables and views: one file an object, whichever parts use it (a view may name a table made after it).
+            var tables = Path.Combine(sqlFolder, "tables");
+            if (Directory.Exists(tables))
+                foreach (var table in Directory.GetFiles(tables, "*.sql").OrderBy(f => f, StringComparer.Ordinal)) Execute(File.ReadAllText(table));
             Execute(File.ReadAllText(Path.Combine(sqlFolder, "seed.sql")));
             foreach (var part in Directory.GetFiles(sqlFolder).Where(f => Regex.IsMatch(Path.GetFileName(f), @"^\d{3}_\w+\.sql$")).OrderBy(f => f, StringComparer.Ordinal))
                 Execute(File.ReadAllText(part));
