@@ -40,6 +40,8 @@ namespace JALRANO.Core
         NiceLabel,
         /// <summary>Labels built from the format rows whose PrintType text is "Code".</summary>
         Code,
+        /// <summary>The name the plug-ins of another Core generation give Code.</summary>
+        打印预览 = Code,
         /// <summary>Labels printed by a server report, from the rows whose PrintType text is "Report".</summary>
         Report,
     }

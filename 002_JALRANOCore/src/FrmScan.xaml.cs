@@ -14,6 +14,8 @@ namespace JALRANO.Core
     public partial class FrmScan : PopupPage
     {
         public event OnEventHandler OnScaned;
+        /// <summary>The popup was closed without a scan (its close button or the back key).</summary>
+        public event OnEventHandler OnCancel;
 
         public delegate void OnEventHandler(string value);
 
@@ -138,6 +140,7 @@ namespace JALRANO.Core
         private async void BtnClosed_Clicked(object sender, EventArgs e)
         {
             overlay.isClose = true;
+            OnCancel?.Invoke("");
             await PopupNavigation.Instance.RemovePageAsync(this, true);
         }
 
@@ -224,6 +227,7 @@ namespace JALRANO.Core
             {
                 overlay.isClose = true;
             }
+            OnCancel?.Invoke("");
             return base.OnBackButtonPressed();
         }
     }

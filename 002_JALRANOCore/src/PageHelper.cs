@@ -406,6 +406,33 @@ namespace JALRANO.Core
             }
             await Task.Delay(1);
         }
+
+        /// <summary>
+        /// Calls a method of a loaded plug-in by name: "Plugin..Class..Method(arg,arg)" (the arguments are strings; omitted
+        /// trailing ones take their defaults). The class is Namespace.Class in the plug-in whose code is Plugin, else in the
+        /// first loaded plug-in that has it (the plug-ins of another Core generation name their code with another prefix).
+        /// Answers the method's result, awaited when it is a task; a result that is a (value, msg) pair is answered as it is.
+        /// </summary>
+        public static async Task<(object value, string msg)> InvokeMethod(string call)
+        {
+            var parts = call.Split(new[] { ".." }, 3, StringSplitOptions.None);
+            int open = parts[2].IndexOf('(');
+            string name = open < 0 ? parts[2] : parts[2].Substring(0, open);
+            string inner = open < 0 ? "" : parts[2].Substring(open + 1, parts[2].LastIndexOf(')') - open - 1);
+            string[] args = inner.Length == 0 ? new string[0] : inner.Split(',');
+            var type = AppData.session.GetPlugins().Values.OrderBy(p => p.Plugin_Code == parts[0] ? 0 : 1)
+                .Select(p => p.DLL?.GetType(p.Namespace + "." + parts[1])).FirstOrDefault(t => t != null);
+            var method = type?.GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length >= args.Length);
+            if (method == null) return (null, "NotMethod");
+            var values = method.GetParameters().Select((p, i) => i < args.Length ? (object)args[i] : p.DefaultValue).ToArray();
+            object result = method.Invoke(method.IsStatic ? null : Activator.CreateInstance(type), values);
+            if (result is Task task)
+            {
+                await task;
+                result = task.GetType().GetProperty("Result")?.GetValue(task);
+            }
+            return result is ValueTuple<object, string> pair ? pair : (result, "");
+        }
         #endregion
 
         #region ===============显示登录界面===============

@@ -172,6 +172,8 @@ namespace JALRANO.Core
             get => object_item;
             set => SetProperty(ref object_item, value);
         }
+        /// <summary>The name the plug-ins of another Core generation give Object_Item.</summary>
+        public string FuncCMD { get => Object_Item; set => Object_Item = value; }
         /// <summary>
         /// 对象-编辑界面
         /// </summary>
@@ -234,6 +236,8 @@ namespace JALRANO.Core
             get => coderules_id;
             set => SetProperty(ref coderules_id, value);
         }
+        /// <summary>The name the plug-ins of another Core generation give CodeRules_ID.</summary>
+        public string CodeID { get => CodeRules_ID; set => CodeRules_ID = value; }
         #endregion
     };
 }

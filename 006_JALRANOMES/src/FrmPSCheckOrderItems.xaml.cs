@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 
-using JALRANO.MES.Model;
 using JALRANO.Core;
 
 namespace JALRANO.MES

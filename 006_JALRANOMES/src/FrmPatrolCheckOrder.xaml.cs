@@ -1,5 +1,4 @@
 using JALRANO.Core;
-using JALRANO.Resx;
 using JALRANO.Utility;
 using System;
 using Xamarin.Forms;

@@ -2,10 +2,6 @@ using JALRANO.Core;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using JALRANO.MES.Model;
-using JALRANO.Core.Common;
-using JALRANO.MRO.Core;
-using JALRANO.MRO.Model;
 
 namespace JALRANO.MES
 {

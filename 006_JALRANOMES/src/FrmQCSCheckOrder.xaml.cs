@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using JALRANO.Core;
 using JALRANO.MRO;
-using JALRANO.Core.Api;
 using JALRANO.Utility;
 namespace JALRANO.MES
 {

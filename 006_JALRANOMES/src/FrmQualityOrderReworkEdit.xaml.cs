@@ -1,6 +1,3 @@
-using JALRANO.MES.Model;
-using JALRANO.MES.Service;
-using JALRANO.MES.Service.HTTP.MES;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 
 using JALRANO.Core;
 using Newtonsoft.Json.Linq;
-using JALRANO.MES.Basedata;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JALRANO.Utility;

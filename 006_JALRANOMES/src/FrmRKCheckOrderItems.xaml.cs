@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JALRANO.Core;
-using JALRANO.Core.Model;
 namespace JALRANO.MES
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

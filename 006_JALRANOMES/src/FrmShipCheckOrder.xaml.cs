@@ -1,5 +1,4 @@
 using JALRANO.Core;
-using JALRANO.MES.Model;
 using JALRANO.Utility;
 using Newtonsoft.Json.Linq;
 using System;

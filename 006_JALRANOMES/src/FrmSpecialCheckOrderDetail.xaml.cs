@@ -1,5 +1,4 @@
 using JALRANO.Core;
-using JALRANO.Core.Popup.Bases;
 using JALRANO.Core.Popup.Pages;
 using JALRANO.Core.Popup.Services;
 using JALRANO.Utility;

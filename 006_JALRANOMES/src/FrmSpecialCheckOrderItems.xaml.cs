@@ -1,7 +1,6 @@
 using JALRANO.Core;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using JALRANO.VModel;
 using JALRANO.Utility;
 
 namespace JALRANO.MES

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using JALRANO.Core;
 using JALRANO.MRO;
-using JALRANO.Core.Utility;
 using System.Linq;
 
 namespace JALRANO.MES

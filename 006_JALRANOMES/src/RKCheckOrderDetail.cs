@@ -1,5 +1,4 @@
 using JALRANO.Core;
-using JALRANO.MES.MessagingCenterModel.RK;
 using JALRANO.MRO;
 using JALRANO.Utility;
 using Newtonsoft.Json.Linq;

@@ -483,6 +483,9 @@ namespace JALRANO.Utility
     {
         Package,        // 包条码
 
-        PIDLabel        // PID标签
+        PIDLabel,       // PID标签
+
+        /// <summary>A work order's labels (006 FrmExecutivePrintList).</summary>
+        工单标签
     }
 }
