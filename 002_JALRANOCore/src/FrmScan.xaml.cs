@@ -96,6 +96,8 @@ namespace JALRANO.Core
                         // results for the same code.
                         zxing.IsAnalyzing = false;
                         zxing.IsScanning = false;
+                        // The overlay's scan line stops with the scanner, as when the popup is closed.
+                        overlay.isClose = true;
                         // A scanned web address opens in a browser page, the popup stays open, and
                         // OnScaned is not raised.
                         if (ConvertHelper.IsUrl(zResult.Text))

@@ -441,7 +441,7 @@ namespace JALRANO.MES
             {
                 string msql = @"select * from VW_MES_CheckOrder_Device where IsDelete=0 and DeviceCode=@DeviceCode and CheckGroupType=@CheckGroupType order by Number desc";
                 Dictionary<string, object> paras = new Dictionary<string, object>(){
-                    { "DeviceCode", Common.ConvertTo<string>(ScanText, string.Empty) },{ "CheckGroupType", Common.ConvertTo<string>(CheckGroupType, string.Empty) }
+                    { "DeviceCode", Common.ConvertTo<string>(checkorderdetail.PID, string.Empty) },{ "CheckGroupType", Common.ConvertTo<string>(CheckGroupType, string.Empty) }
                 };
                 await BindItemData(msql, true, paras);
             }

@@ -399,7 +399,7 @@ namespace JALRANO.MES
                 mesCheckOrder = viewModel.mesCheckOrder,
                 scatterOrder = viewModel.scatterOrder
             };
-            gm.CheckGroupType = viewModel.CheckGroupType;
+            gm.CheckGroupType = viewModel.CheckType;
             await gm.BindHistDataDetail();
             FrmDeviceCheckOrderItems nvwPage = new FrmDeviceCheckOrderItems(CurrUserMenu, gm);
             nvwPage.Title = string.Format("{0}-{1}", Title, "检验项目历史");

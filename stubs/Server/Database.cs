@@ -120,7 +120,10 @@ namespace JALRANO.Server
             }
         }
 
-        /// <summary>Runs statements; answers every result set, in order.</summary>
+        /// <summary>
+        /// Runs statements; answers every result set, in order. A result set with a column "Return" stands for T-SQL's
+        /// `if ... begin select ...; return end`: with rows, the results end with it (less that column); with none, it is left out.
+        /// </summary>
         public List<Rows> Query(string sql, IDictionary<string, object> parameters = null)
         {
             lock (connection)
@@ -132,14 +135,18 @@ namespace JALRANO.Server
                 {
                     if (reader.FieldCount == 0) continue;
                     var rows = new Rows();
+                    bool returns = false;
                     while (reader.Read())
                     {
                         var row = new Dictionary<string, object>();
                         for (int i = 0; i < reader.FieldCount; i++)
                             row[reader.GetName(i)] = Value(reader, i);
+                        returns |= row.Remove("Return");
                         rows.Add(row);
                     }
+                    if (rows.Count == 0 && Enumerable.Range(0, reader.FieldCount).Any(i => reader.GetName(i) == "Return")) continue;
                     sets.Add(rows);
+                    if (returns) break;
                 } while (reader.NextResult());
                 return sets;
             }

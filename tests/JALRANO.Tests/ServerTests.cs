@@ -146,6 +146,15 @@ namespace JALRANO.Tests
             Assert.Equal("admin-x", db.RunProcedure(positional.Name, positional.Arguments)[0][0]["Result"]);
             var named = TSql.ParseExec("exec SP_Test @Suffix = '-y', @Code = 'user'", null).Value;
             Assert.Equal("user-y", db.RunProcedure(named.Name, named.Arguments)[0][0]["Result"]);
+
+            // A result set with a column "Return" is T-SQL's `select ...; return`: with rows the results end with it, with none it is left out.
+            File.WriteAllText(Path.Combine(sqlFolder, "SP_Return.sql"), "-- SP_Return @Code\nselect 1 as \"Return\", 'NOUSER' as Msg where not exists "
+                + "(select 1 from SYS_Users where Code = @Code);\nselect Name from SYS_Users where Code = @Code;\nselect 'OK' as Msg;");
+            var refused = db.RunProcedure("SP_Return", new[] { new KeyValuePair<string, object>(null, "nobody") });
+            Assert.Equal(new[] { "Msg" }, Assert.Single(Assert.Single(refused)).Keys);
+            Assert.Equal("NOUSER", refused[0][0]["Msg"]);
+            var done = db.RunProcedure("SP_Return", new[] { new KeyValuePair<string, object>(null, "admin") });
+            Assert.Equal(new object[] { "系统管理员", "OK" }, done.Select(set => Assert.Single(set).Values.Single()));
         }
 
         [Fact]

@@ -2,8 +2,8 @@
 // page (the top popup on the activity's window, else the current page of the navigation stack): its title,
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
 // pickers, toolbar items, list and carousel rows, tap targets with their images), then the open alert /
-// action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
-// (on a carousel: a tap on that item), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
+// action sheet, the HUD and the toasts and popups closed since the last print. Commands: screen, type, enter, tap, row
+// (on a carousel: a tap on that item), pull (a list pulled down: its refresh), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
 // Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
 // ActionSheetSignalName).
 using System;
@@ -29,6 +29,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
         static bool installed;
         readonly List<object> dialogs = new List<object>();
         List<Item> lastItems = new List<Item>();
+        List<string> printed = new List<string>();
 
         sealed class Item
         {
@@ -61,6 +62,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     case "enter": Type(rest, true); break;
                     case "tap": MainLoop.Invoke(() => Tap(rest)); break;
                     case "row": MainLoop.Invoke(() => Row(rest)); break;
+                    case "pull": MainLoop.Invoke(() => Pull(rest)); break;
                     case "pick": MainLoop.Invoke(() => Pick(rest)); break;
                     case "answer": MainLoop.Invoke(() => Answer(rest)); break;
                     case "scan": Scan(rest); break;
@@ -82,11 +84,11 @@ namespace Xamarin.Forms.Platform.Android.Headless
 
         // ---------------------------------------------------------------- commands
 
-        /// <summary>`wait &lt;text&gt;`: waits until the screen (with the messages since the last print) shows the text, at most 30 s.</summary>
+        /// <summary>`wait &lt;text&gt;`: waits until the screen (with the messages since the last print, or those the last print showed) shows the text, at most 30 s.</summary>
         void WaitFor(string text)
         {
             var until = DateTime.UtcNow.AddSeconds(30);
-            while (!MainLoop.Invoke<string>(() => Render(true)).Contains(text))
+            while (!printed.Any(m => m.Contains(text)) && !MainLoop.Invoke<string>(() => Render(true)).Contains(text))
             {
                 if (DateTime.UtcNow > until) throw new TimeoutException("the screen did not show " + text);
                 Thread.Sleep(100);
@@ -170,6 +172,13 @@ namespace Xamarin.Forms.Platform.Android.Headless
             }
         }
 
+        /// <summary>`pull &lt;list&gt;`: the finger pulls the list down, which refreshes a list that allows it.</summary>
+        void Pull(string target)
+        {
+            if (!(Find(target, i => i.Kind == "list")?.Element is ListView lv && lv.IsPullToRefreshEnabled)) throw new InvalidOperationException("no list to pull: " + target);
+            lv.BeginRefresh();
+        }
+
         void Pick(string args)
         {
             var (target, value) = Split(args);
@@ -248,6 +257,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
             var activity = ActivityHost.Top;
             if (activity != null && activity.Window.DecorView is global::Android.Views.ViewGroup decor)
             {
+                if (watched.Add(decor)) decor.ChildViewRemoved += PopupClosed;
                 for (int i = decor.ChildCount - 1; i >= 0; i--)
                     if (decor.GetChildAt(i) is IVisualElementRenderer r && r.Element is Page p) { popup = true; return p; }
             }
@@ -261,6 +271,17 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 else if (page is IPageContainer<Page> c && c.CurrentPage != null && c.CurrentPage != page) page = c.CurrentPage;
                 else return page;
             }
+        }
+
+        static readonly HashSet<object> watched = new HashSet<object>();
+
+        /// <summary>A popup's texts when it closes, a message for the next print (a message popup may show and close within one command).</summary>
+        static void PopupClosed(object sender, global::Android.Views.ViewGroup.ChildViewRemovedEventArgs e)
+        {
+            if (!(e.Child is IVisualElementRenderer r && r.Element is Page p)) return;
+            var texts = new List<string>();
+            Texts(p, texts);
+            Display.Transient("popup closed: " + string.Join(" | ", texts));
         }
 
         /// <summary>Numbers the elements of the top page into <see cref="lastItems"/> (what the commands find) and returns
@@ -301,7 +322,8 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     sb.AppendLine("action sheet: " + s.Title + " | buttons: " + string.Join(" / ", s.Buttons.Concat(new[] { s.Destruction, s.Cancel }).Where(x => x != null)));
             }
             if (Display.Hud is string hud) sb.AppendLine("hud: " + hud);
-            foreach (var t in peek ? Display.PeekTransient() : Display.TakeTransient()) sb.AppendLine(t);
+            var messages = peek ? Display.PeekTransient() : printed = Display.TakeTransient();
+            foreach (var t in messages) sb.AppendLine(t);
             return sb.ToString().TrimEnd('\n', '\r');
         }
 
@@ -396,6 +418,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                         Walk(vc.View, inRow, names);
                         foreach (var i in inRow.Where(i => i.Kind == "button" || i.Kind == "tap")) { i.Row = row; items.Add(i); }
                     }
+                    if (lv.FooterElement != null) Walk(lv.FooterElement, items, names);
                     return;
                 case WebView w: items.Add(new Item { Kind = "web", Element = e, Name = name, Text = (w.Source as UrlWebViewSource)?.Url }); return;
                 case CollectionView cv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = ItemRows(cv, false) }); return;

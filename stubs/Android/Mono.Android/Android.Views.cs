@@ -92,6 +92,16 @@ namespace Android.Views
             if (!children.Remove(child)) return;
             child.Parent = null;
             child.DispatchAttached(false);
+            ChildViewRemoved?.Invoke(this, new ChildViewRemovedEventArgs(this, child));
+        }
+
+        public event EventHandler<ChildViewRemovedEventArgs> ChildViewRemoved;
+
+        public class ChildViewRemovedEventArgs : EventArgs
+        {
+            public ChildViewRemovedEventArgs(View parent, View child) { Parent = parent; Child = child; }
+            public View Parent { get; }
+            public View Child { get; }
         }
 
         public void RemoveAllViews() { foreach (var c in children.ToArray()) RemoveView(c); }

@@ -1,0 +1,1 @@
+create view VW_MES_CheckOrderDetail as select * from MES_CheckOrderDetail;

@@ -1,0 +1,1 @@
+create view VW_QCS_CheckOrderPID_CompletePS_CheckDetail as select * from VW_QCS_CheckOrderPID_Special_CheckDetail;

@@ -1,0 +1,1 @@
+create view VW_QCS_CheckOrder_RK as select * from VW_QCS_CheckOrder;
