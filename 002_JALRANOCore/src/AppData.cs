@@ -225,6 +225,8 @@ namespace JALRANO.Core
         }
 
 
+        /// <summary>The form the plug-ins of another Core generation call ShowMsg in (is_alert: isError, TimeSpan: times).</summary>
+        public static Task ShowMsg(string caption, string content, int TimeSpan, bool is_alert) => ShowMsg(caption, content, is_alert, TimeSpan);
         public static async Task ShowMsg(string caption,string content, bool isError=true, int times=1500)
         { 
             await AppData.CloseWaitForm();

@@ -92,6 +92,10 @@ namespace JALRANO.Core
         Error = 3,
         /// <summary>The name the plug-ins of another Core generation give Error.</summary>
         SYS_ERR = Error,
+        /// <summary>The name 012 (FrmLabelProduceEdit) logs an exception under: an error.</summary>
+        App = Error,
+        /// <summary>The name 012 (FrmLabelExecutiveOrderEdit; "system handling") logs an exception under: an error.</summary>
+        系统处理 = Error,
         /// <summary>The name 001 (PrintHelper) logs a print job under: a message.</summary>
         Print = Message,
         /// <summary>The name 001 (FileHelper; "serialization error") logs a plug-in type it cannot make under: an error.</summary>

@@ -42,5 +42,9 @@ namespace JALRANO.Core
         Code,
         /// <summary>Labels printed by a server report, from the rows whose PrintType text is "Report".</summary>
         Report,
+        /// <summary>The name 012 (FrmLocationPrintList) gives Report: a location's label is the report of its row.</summary>
+        BLUETOOTH = Report,
+        /// <summary>The name 012 (FrmToolingList) gives Report: a tooling's label is the report of its row.</summary>
+        Three = Report,
     }
 }

@@ -49,6 +49,8 @@ namespace JALRANO.Core
         /// </summary>
         string[] BleBondedDevices();
         Task<bool> BLESendText(string text, string bleName);
+        /// <summary>The form 012 (FrmSplitMerge) calls: the text to the default printer.</summary>
+        Task<bool> BLESendText(string text) => BLESendText(text, "");
         Task<bool> BLESendStream(byte[] stream, string bleName);
 
         Task<string> BLEReadText(string bleName);

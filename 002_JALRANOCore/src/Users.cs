@@ -286,6 +286,8 @@ namespace JALRANO.Core
 
             }
         }
+        /// <summary>The name the plug-ins of another Core generation give Site_Code.</summary>
+        public string SiteCode { get => Site_Code; set => Site_Code = value; }
 
         /// <summary>
         /// 地点ID

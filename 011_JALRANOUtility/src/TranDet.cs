@@ -483,6 +483,18 @@ namespace JALRANO.Utility
     {
         Package,        // 包条码
 
-        PIDLabel        // PID标签
+        PIDLabel,       // PID标签
+
+        /// <summary>A work order's labels (006 FrmExecutivePrintList).</summary>
+        工单标签,
+
+        /// <summary>The labels of a plan order's arrivals (012 FrmLabelProduceEdit).</summary>
+        A1,
+
+        /// <summary>A box label packed from PIDs (012 FrmPackPrint).</summary>
+        Empty,
+
+        /// <summary>The labels of an executive order, up to the quantity still to print (012 FrmLabelExecutiveOrderEdit).</summary>
+        报工可打印数量少于
     }
 }

@@ -2,7 +2,6 @@ using Newtonsoft.Json.Linq;
 using JALRANO.Core;
 using JALRANO.Core.Popup.Pages;
 using JALRANO.Core.Popup.Services;
-using JALRANO.Core.Request;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,10 +1,4 @@
 using JALRANO.Core;
-using JALRANO.Extension.Views;
-using JALRANO.Res;
-using JALRANO.Res.Controller;
-using JALRANO.Res.Helpers;
-using JALRANO.Res.Periperal;
-using JALRANO.Res.Views;
 using JALRANO.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -12,7 +6,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JALRANO.Utility.Model;
 
 namespace JALRANO.WMS
 {

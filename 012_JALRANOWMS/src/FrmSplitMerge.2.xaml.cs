@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace JALRANO.WMS
 {
-   [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmSplitMerge : FrmTrBase
     {
     }

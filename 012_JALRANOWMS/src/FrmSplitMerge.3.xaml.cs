@@ -13,7 +13,6 @@ namespace JALRANO.WMS
     /// <summary>
     /// 装箱拆箱
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmSplitMerge : FrmTrBase
     {
         async void btnDebug_Clicked(object sender, EventArgs e)

@@ -105,6 +105,8 @@ namespace JALRANO.WMS
                 });
             };
             listView.ItemsSource = qtydrs;
+            // The rows show each label's number and quantity, with the remove button of a new label.
+            listView.ItemTemplate = new DataTemplate(CreateItemCell);
         }
         private void BtnUQty_Clicked(object sender, EventArgs e)
         {
@@ -602,58 +604,8 @@ namespace JALRANO.WMS
                 await AppData.CloseWaitForm();
                 return;
             }
-            await PrintCommon.PrintLabel(strJson[0], strJson[1], CurrUserMenu.FuncID, default(LabelSpecCoe), async (labelid, labelrows, recorded, Copies, prtType, filePath) =>
-            {
-                var labelrow = labelrows.FirstOrDefault();
-                if (labelrow == null)
-                {
-                    return false;
-                }
-                // The passed sql is the start of a statement. The parameter list is appended to
-                // it, so those names must match what the caller's statement expects.
-                var drr = await AppData.session.GetData(sql + " @LabelID,@PartCode,@Qty,@SapQty,@MfgDate,@ExpDate,@IsRoHS,@RefNo,@CountryOrigin,@SealedNumber,@SPQ,@CustPartCode,@CustPartDesc,@CustLotNo,@Vendor,@BatchNo,@PackageType,@FromLabelid,@FromLocation,@Dockcode,@MachineID,@PackingNo,@PackingDate,@PackingBy,@Station,@PackingID",
-                    new Dictionary<string, object>
-                    {
-                        { "@LabelID", labelid },
-                        { "@PartCode", labelrow.Value<string>("PartCode") },
-                        { "@Qty", labelrow["Qty"].ConvertToWithNull<float>() },
-                        { "@SapQty", labelrow.Value<string>("SapQty") },
-                        { "@MfgDate", labelrow.Value<string>("MfgDate") },
-                        { "@ExpDate", labelrow.Value<string>("ExpDate") },
-                        { "@IsRoHS", labelrow.Value<string>("IsRoHS") },
-                        { "@RefNo", labelrow.Value<string>("RefNo") },
-                        { "@CountryOrigin", labelrow.Value<string>("CountryOrigin") },
-                        { "@SealedNumber", labelrow.Value<string>("SealedNumber") },
-                        { "@SPQ", labelrow.Value<string>("SPQ") },
-                        { "@CustPartCode", labelrow.Value<string>("CustPartCode") },
-                        { "@CustPartDesc", labelrow.Value<string>("CustPartDesc") },
-                        { "@CustLotNo", labelrow.Value<string>("CustLotNo") },
-                        { "@Vendor", labelrow.Value<string>("Vendor") },
-                        { "@BatchNo", labelrow.Value<string>("BatchNo") },
-                        { "@PackageType", labelrow.Value<string>("PackageType") },
-                        { "@FromLabelid", labelrow.Value<string>("FromLabelid") },
-                        { "@FromLocation", labelrow.Value<string>("FromLocation") },
-                        { "@Dockcode", labelrow.Value<string>("Dockcode") },
-                        { "@MachineID", labelrow.Value<string>("MachineID") },
-                        { "@PackingNo", labelrow.Value<string>("PackingNo") },
-                        { "@PackingDate", labelrow.Value<string>("PackingDate") },
-                        { "@PackingBy", labelrow.Value<string>("PackingBy") },
-                        { "@Station", labelrow.Value<string>("Station") },
-                        { "@PackingID", labelrow.Value<string>("PackingID") }
-                    });
-                if (drr != null && drr.ContainsKey("Table"))
-                {
-                    // A label only counts as done once its print record has been saved. If saving
-                    // fails, false goes back to PrintLabel.
-                    if (!Print(drr["Table"], recorded, Copies))
-                    {
-                        SetMsg("保存打印记录失败");
-                        return false;
-                    }
-                    return true;
-                }
-                return false;
-            });
+            // Each printer of the format gets the labels SetPrintLabel makes from the quantities in the grid.
+            await PrintCommon.PrintLabel(strJson[0], strJson[1], CurrUserMenu.FuncID, default(LabelSpecCoe), SetPrintLabel);
         }
         private void Entry_TextChanged(object sender, TextChangedEventArgs e)
         {

@@ -1,7 +1,5 @@
 using JALRANO.Core;
 using JALRANO.WMS;
-using JALRANO.WMS.Services;
-using JALRANO.WMS.ViewModels;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
@@ -14,7 +12,6 @@ using JALRANO.Core.Popup.Pages;
 using JALRANO.Core.Popup.Services;
 using JALRANO.Utility;
 using System.Diagnostics;
-using JALRANO.Core.Popup.Events;
 
 namespace JALRANO.WMS
 {

@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Newtonsoft.Json.Linq;
 using JALRANO.Core;
-using JALRANO.Utility.ViewCommon;
-using JALRANO.Utility.WebPrint;
 
 namespace JALRANO.WMS
 {
