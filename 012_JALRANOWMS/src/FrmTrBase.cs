@@ -517,6 +517,7 @@ namespace JALRANO.WMS
             if (tranModel.ToLocationIsEdit && string.IsNullOrWhiteSpace(tranModel.ToLocation))
             {
                 SetMsg(msgLocationTitle + "不能为空", true);
+                tranModel.LabelIDIsEnabled = false;
                 tranModel.ToLocationIsEnabled = true;
                 return false;
             }

@@ -201,11 +201,19 @@ namespace JALRANO.Server
         /// <summary>
         /// Runs sql/&lt;name&gt;.sql. Its first line names its parameters in order: "-- SP_X @A, @B".
         /// <paramref name="arguments"/> holds (name or null, value): a positional argument takes the name of its place.
+        /// A line `-- return if any rows` ends a part, as T-SQL's `if exists (...) begin select ...; return end`: when a result set
+        /// of the part has rows, the procedure answers the part's result sets and stops; else the next part runs.
         /// </summary>
         public List<Rows> RunProcedure(string name, IList<KeyValuePair<string, object>> arguments)
         {
             var text = ProcedureText(name, arguments, out var parameters);
-            return Query(text, parameters);
+            var parts = Regex.Split(text, @"^--\s*return if any rows\s*$", RegexOptions.Multiline);
+            for (int i = 0; i < parts.Length - 1; i++)
+            {
+                var sets = Query(parts[i], parameters);
+                if (sets.Any(rows => rows.Count > 0)) return sets;
+            }
+            return Query(parts[^1], parameters);
         }
 
         /// <summary>The text of sql/&lt;name&gt;.sql and the values of its parameters for these arguments.</summary>

@@ -39,12 +39,11 @@ namespace JALRANO.Server
 
         private static string Now() => DateTime.Now.ToString(Database.DateFormat, CultureInfo.InvariantCulture);
 
-        /// <summary>DataSet-style JSON: {"Table":[...],"Table1":[...]}.</summary>
+        /// <summary>DataSet-style JSON: {"Table":[...],"Table1":[...]}; {} when there is no result set (a DataSet without tables).</summary>
         private static string Json(IList<Rows> sets)
         {
             var tables = new Dictionary<string, Rows>();
             for (int i = 0; i < sets.Count; i++) tables[i == 0 ? "Table" : "Table" + i] = sets[i];
-            if (tables.Count == 0) tables["Table"] = new Rows();
             return JsonConvert.SerializeObject(tables);
         }
 
@@ -267,12 +266,36 @@ namespace JALRANO.Server
 
         #region SQL
 
-        /// <summary>Runs the client's SQL: a lone `exec SP_X ...` runs sql/SP_X.sql; anything else goes through the T-SQL rewrite.</summary>
+        /// <summary>
+        /// Runs the client's SQL: a lone `exec SP_X ...` runs sql/SP_X.sql; anything else goes through the T-SQL rewrite. In a batch
+        /// of statements, each exec runs its procedure in its place and the statements between them run as before.
+        /// </summary>
         private List<Rows> Run(string sql, Dictionary<string, object> parameter, bool query, out int changed)
         {
             changed = 0;
             var exec = TSql.ParseExec(sql, parameter);
             if (exec != null) return db.RunProcedure(exec.Value.Name, exec.Value.Arguments);
+            var statements = TSql.Statements(sql);
+            if (statements.Count > 1 && statements.Any(s => TSql.ParseExec(s, parameter) != null))
+            {
+                var sets = new List<Rows>();
+                var plain = new List<string>();
+                foreach (var statement in statements.Append(null))
+                {
+                    if (statement != null && TSql.ParseExec(statement, parameter) == null) { plain.Add(statement); continue; }
+                    if (plain.Count > 0)
+                    {
+                        sets.AddRange(Run(string.Join(";", plain), parameter, query, out var plainChanged) ?? new List<Rows>());
+                        changed += plainChanged;
+                        plain.Clear();
+                    }
+                    if (statement == null) break;
+                    var procedure = Run(statement, parameter, query, out _);
+                    sets.AddRange(procedure);
+                    if (!query) changed += procedure.Sum(s => s.Count);
+                }
+                return query ? sets : null;
+            }
             var sqlite = TSql.ToSqlite(sql);
             if (query) return db.Query(sqlite, parameter);
             changed = db.Execute(sqlite, parameter);

@@ -15,9 +15,11 @@ namespace JALRANO.Server
     /// <item>`convert(type, x)` becomes `cast(x as type)`;</item>
     /// <item>`select [distinct] top n ...` becomes `select [distinct] ... limit n` (the limit closes that select);</item>
     /// <item>`+` next to a string literal becomes `||`;</item>
+    /// <item>`delete X where` (T-SQL's optional `from` left out) becomes `delete from X where`;</item>
     /// <item>`getdate()`, `newid()` and `datediff` stay: Database registers them as SQLite functions.</item>
     /// </list>
-    /// A statement `exec [dbo].[SP_X] a, @b, @c = 'x'` is not rewritten: <see cref="ParseExec"/> reads it and the server runs sql/SP_X.sql.
+    /// A statement `exec [dbo].[SP_X] a, @b, @c = 'x'` is not rewritten: <see cref="ParseExec"/> reads it and the server runs sql/SP_X.sql;
+    /// <see cref="Statements"/> splits a batch so that each exec in it runs so.
     /// </summary>
     public static class TSql
     {
@@ -43,6 +45,7 @@ namespace JALRANO.Server
                 piece = Regex.Replace(piece, @"\[(FN_\w+)\]", "$1", I);
                 piece = Regex.Replace(piece, @"\bisnull\s*\(", "ifnull(", I);
                 piece = Regex.Replace(piece, @"\bdatediff\s*\(\s*(\w+)\s*,", "datediff('$1',", I);
+                piece = Regex.Replace(piece, @"\bdelete\s+(?!from\b)(?=[\[\w])", "delete from ", I);
                 if (i > 0) piece = Regex.Replace(piece, @"^(\s*)\+", "$1||");
                 if (i + 1 < parts.Count) piece = Regex.Replace(piece, @"\+(\s*N?)$", "||$1");
                 text.Append(piece);
@@ -132,6 +135,26 @@ namespace JALRANO.Server
                 sql = sql.Substring(0, m.Index) + "cast(" + expression + " as " + m.Groups[1].Value + sql.Substring(end);
             }
             return sql;
+        }
+
+        /// <summary>The statements of a batch: split at each `;` outside literals and parentheses (empty ones left out).</summary>
+        public static List<string> Statements(string sql)
+        {
+            var statements = new List<string>();
+            int depth = 0, start = 0;
+            for (int i = 0; i <= sql.Length; i++)
+            {
+                if (i < sql.Length && sql[i] == '\'') { i = LiteralEnd(sql, i) - 1; continue; }
+                if (i < sql.Length && sql[i] == '(') depth++;
+                else if (i < sql.Length && sql[i] == ')') depth--;
+                else if (i == sql.Length || (sql[i] == ';' && depth == 0))
+                {
+                    var statement = sql.Substring(start, i - start).Trim();
+                    if (statement.Length > 0) statements.Add(statement);
+                    start = i + 1;
+                }
+            }
+            return statements;
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 // Stands in for the display and the touch panel: the TEXT SCREEN. After each command it prints the top
 // page (the top popup on the activity's window, else the current page of the navigation stack): its title,
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
-// pickers, toolbar items, list and carousel rows, tap targets with their images), then the open alert /
+// pickers, toolbar items, tabs, list and carousel rows, tap targets with their images), then the open alert /
 // action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
 // (on a carousel: a tap on that item), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
 // Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
@@ -130,6 +130,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 case Switch s: s.IsToggled = !s.IsToggled; return;
                 case CheckBox c: c.IsChecked = !c.IsChecked; return;
                 case ToolbarItem t: ((IMenuItemController)t).Activate(); return;
+                case Page p when p.Parent is TabbedPage tabs: tabs.CurrentPage = p; return;
                 case InputView iv:
                     iv.Focus();
                     var r = Platform.GetRenderer(iv);
@@ -275,8 +276,18 @@ namespace Xamarin.Forms.Platform.Android.Headless
             else
             {
                 Platform.EnsureRenderers(page, ActivityHost.Top);
-                var title = string.IsNullOrWhiteSpace(page.Title) ? page.GetType().Name : page.Title + " (" + page.GetType().Name + ")";
+                // A tab of a tabbed page: the tabbed page's title and toolbar items, then its tabs, then the tab's own items.
+                var tabs = page.Parent as TabbedPage;
+                var shown = (Page)tabs ?? page;
+                var title = string.IsNullOrWhiteSpace(shown.Title) ? shown.GetType().Name : shown.Title + " (" + shown.GetType().Name + ")";
                 heading = "== " + title + (popup ? " [popup]" : "") + " ==";
+                if (tabs != null)
+                {
+                    var tabNames = Names(tabs);
+                    foreach (var t in tabs.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = tabNames.GetValueOrDefault(t) });
+                    foreach (var child in tabs.Children)
+                        items.Add(new Item { Kind = "tab", Element = child, Text = string.IsNullOrWhiteSpace(child.Title) ? child.GetType().Name : child.Title });
+                }
                 var names = Names(page);
                 foreach (var t in page.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = names.GetValueOrDefault(t) });
                 Walk(page, items, names);
@@ -316,6 +327,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 if (!ve.IsEnabled) flags += " [disabled]";
                 if (ve.IsFocused) flags += " [focused]";
             }
+            if (i.Kind == "tab" && i.Element.Parent is TabbedPage tabs && tabs.CurrentPage == i.Element) flags += " [shown]";
             string body;
             switch (i.Element)
             {

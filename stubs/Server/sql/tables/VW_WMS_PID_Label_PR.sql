@@ -1,0 +1,2 @@
+-- The PIDs packed (not taken out again).
+create view VW_WMS_PID_Label_PR as select * from VW_WMS_PID_Label where Status in ('Open', 'Close');
