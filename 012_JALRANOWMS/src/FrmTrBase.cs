@@ -108,13 +108,13 @@ namespace JALRANO.WMS
         }
 
         /// <summary>
-        /// 备注随单据保存
+        /// 备注随未结单据保存
         /// </summary>
         public async void TxtRemark_Changed(object sender, TextChangedEventArgs e)
         {
             if (!string.IsNullOrWhiteSpace(tranModel.Number))
             {
-                await AppData.session.DoSQL("update WMS_TranMaster set Remark = @Remark where Number = @Number and FuncType = @FuncType",
+                await AppData.session.DoSQL("update WMS_TranMaster set Remark = @Remark where Number = @Number and FuncType = @FuncType and Status = 'Open'",
                     new Dictionary<string, object> { { "@Remark", e.NewTextValue ?? "" }, { "@Number", tranModel.Number }, { "@FuncType", tranModel.FuncType } });
             }
         }

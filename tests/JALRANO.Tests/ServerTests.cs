@@ -90,6 +90,9 @@ namespace JALRANO.Tests
         [InlineData( // 006 routing files
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = convert(nvarchar(50),s.ID) where Number = 'X'",
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = cast(s.ID as nvarchar(50)) where Number = 'X'")]
+        [InlineData( // 012 FrmSplitMerge: T-SQL's delete without from
+            "delete WMS_PrintDetail where Number = 'N1';delete from T where A = 'delete X'",
+            "delete from WMS_PrintDetail where Number = 'N1';delete from T where A = 'delete X'")]
         [InlineData( // N'..' loses its N; literals are never rewritten
             "select * from T where Lot = N'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'",
             "select * from T where Lot = 'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'")]

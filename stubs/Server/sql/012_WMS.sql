@@ -161,6 +161,7 @@ insert into MDC_Warehouse values ('W012-2', '成品仓', 'S01');
 insert into MDC_Location values ('10000000-0000-0000-0012-000000000001', 'L012-A1', '原料A1', 'W012-1', 'S01', 0);
 insert into MDC_Location values ('10000000-0000-0000-0012-000000000002', 'L012-A2', '原料A2', 'W012-1', 'S01', 0);
 insert into MDC_Location values ('10000000-0000-0000-0012-000000000003', 'L012-B1', '成品B1', 'W012-2', 'S01', 0);
+insert into MDC_Location values ('10000000-0000-0000-0012-000000000004', 'L012-C1', '拆合区C1', 'W012-2', 'S01', 0);
 insert into MDC_WarehouseValid select u.Code, w.WarehouseCode from SYS_Users u, MDC_Warehouse w where u.Code in ('admin', 'user') and w.WarehouseCode like 'W012-%';
 insert into MDC_LocationValid select u.Code, l.LocationCode from SYS_Users u, MDC_Location l where u.Code in ('admin', 'user') and l.LocationCode like 'L012-%';
 insert into MDC_Part values ('P012-01', '轴承座', 'BS-100', '原材料', '个', 50, 'P012-01.png', 0, 1);
@@ -175,7 +176,8 @@ insert into WMS_Pallet values ('TP012-01', '托盘1', 'S01', 'Open');
 insert into WMS_Pallet values ('TP012-02', '托盘2', 'S01', 'Open');
 insert into MDC_Mould values ('M012-0001', '上盖冲压模', 'MD-01', 'EB-4', '850kg', 'SKD11', '冲压车间', '连续模', '1x2', '4', '模具一组', '2026-03-01');
 
--- Labels: LB012-0001..0014 in stock in W012-1 (0005, 0006 on pallet TP012-02), 0015 out of stock, the mould M012-0001, the box BX012-0001.
+-- Labels: LB012-0001..0014 in stock (0007..0009 in L012-C1 to split and merge, the others in W012-1; 0005, 0006 on pallet TP012-02),
+-- 0015 out of stock, the mould M012-0001, the boxes BX012-0001 (to pack) and BX012-0009 (packed).
 insert into WMS_Label (LabelID, SiteCode, LocationCode, PartCode, SNP, Lot, LabelType, LabelSource, LabelStatus, PalletCode, CreateUser, CreateDate)
     values ('LB012-0001', 'S01', 'L012-A1', 'P012-01', 50, 'LOT0121', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
            ('LB012-0002', 'S01', 'L012-A1', 'P012-01', 50, 'LOT0121', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
@@ -183,9 +185,9 @@ insert into WMS_Label (LabelID, SiteCode, LocationCode, PartCode, SNP, Lot, Labe
            ('LB012-0004', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0123', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
            ('LB012-0005', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0123', 'Box', 'Purchase', 'Open', 'TP012-02', 'admin', '2026-12-01 08:00:00'),
            ('LB012-0006', 'S01', 'L012-A2', 'P012-02', 20, 'LOT0123', 'Box', 'Purchase', 'Open', 'TP012-02', 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0007', 'S01', 'L012-A2', 'P012-01', 25, 'LOT0124', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0008', 'S01', 'L012-A2', 'P012-01', 10, 'LOT0124', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0009', 'S01', 'L012-A2', 'P012-01', 15, 'LOT0124', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0007', 'S01', 'L012-C1', 'P012-01', 25, 'LOT0124', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0008', 'S01', 'L012-C1', 'P012-01', 10, 'LOT0124', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0009', 'S01', 'L012-C1', 'P012-01', 15, 'LOT0124', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
            ('LB012-0010', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0125', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
            ('LB012-0011', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0125', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
            ('LB012-0012', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0125', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
