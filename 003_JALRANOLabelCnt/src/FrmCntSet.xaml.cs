@@ -1,6 +1,4 @@
-using JALRANO.AppFrm;
 using JALRANO.Core;
-using JALRANO.Core.Models;
 using JALRANO.Core.Popup.Services;
 using JALRANO.PluginLib;
 using Newtonsoft.Json;

@@ -44,8 +44,8 @@ namespace JALRANO.Tests
             Assert.Equal(0, exit);
             Assert.Contains("== 配货单 (FrmPHDMaster) ==", AppHost.After(again, "screen"));
             Assert.Equal(written, File.GetLastWriteTimeUtc(dll));
-            // 003 is not built, so the server does not list its plug-in.
-            Assert.Contains("插件未加载", AppHost.After(again, "tap 盘点"));
+            // 003 comes from the server at the first start, with the library it uses (PluginLib).
+            Assert.Contains("== 盘点 (FrmCntSet) ==", AppHost.After(again, "tap 盘点"));
         }
 
         [Fact]

@@ -3,7 +3,7 @@
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
 // pickers, toolbar items, list and carousel rows, tap targets with their images), then the open alert /
 // action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
-// (on a carousel: a tap on that item), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
+// (on a carousel: a tap on that item), pull (a list pulled down: its refresh), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
 // Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
 // ActionSheetSignalName).
 using System;
@@ -61,6 +61,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     case "enter": Type(rest, true); break;
                     case "tap": MainLoop.Invoke(() => Tap(rest)); break;
                     case "row": MainLoop.Invoke(() => Row(rest)); break;
+                    case "pull": MainLoop.Invoke(() => Pull(rest)); break;
                     case "pick": MainLoop.Invoke(() => Pick(rest)); break;
                     case "answer": MainLoop.Invoke(() => Answer(rest)); break;
                     case "scan": Scan(rest); break;
@@ -168,6 +169,13 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     tapped.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(tapped);
                     return;
             }
+        }
+
+        /// <summary>`pull &lt;list&gt;`: the finger pulls the list down, which refreshes a list that allows it.</summary>
+        void Pull(string target)
+        {
+            if (!(Find(target, i => i.Kind == "list")?.Element is ListView lv && lv.IsPullToRefreshEnabled)) throw new InvalidOperationException("no list to pull: " + target);
+            lv.BeginRefresh();
         }
 
         void Pick(string args)
@@ -396,6 +404,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                         Walk(vc.View, inRow, names);
                         foreach (var i in inRow.Where(i => i.Kind == "button" || i.Kind == "tap")) { i.Row = row; items.Add(i); }
                     }
+                    if (lv.FooterElement != null) Walk(lv.FooterElement, items, names);
                     return;
                 case WebView w: items.Add(new Item { Kind = "web", Element = e, Name = name, Text = (w.Source as UrlWebViewSource)?.Url }); return;
                 case CollectionView cv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = ItemRows(cv, false) }); return;

@@ -1,0 +1,1 @@
+create table InventoryStatus (ID text primary key, Code text not null, Name text);
