@@ -243,14 +243,15 @@ namespace JALRANO.Tests
         [Fact]
         public void H_Messages_GetMsgTextsAndShowMsgPopup()
         {
-            // 盘点 is a screen of the LabelCnt part (003), which is not built: the server lists no DLL for it.
-            var (output, _) = AppHost.Run(AppHost.NewFolder(), AppHost.LaunchQuery(server.Port), Then(AppHost.Login("admin", "admin123"),
+            // A server with an empty plug-in folder lists no DLL for 盘点's part (003).
+            using var bare = ServerHost.Start(0, ServerTests.NewFolder(), AppHost.NewFolder("jalrano-plugins-"));
+            var (output, _) = AppHost.Run(AppHost.NewFolder(), AppHost.LaunchQuery(bare.Port), Then(AppHost.Login("admin", "admin123"),
                 "tap 标签盘点", "tap 盘点", "watch 4000", "screen"));
             Assert.Contains("1. toolbar \"更多\"", At(output, "tap 标签盘点"));     // GetMsg("more")
             var shown = output.Substring(output.IndexOf("> tap 盘点", StringComparison.Ordinal));
             Assert.Contains("== AlterPopup [popup] ==\n  1. label lblMsg \"错误\"\n  2. label lblContent \"插件未加载\"", shown); // GetMsg("Error"), GetMsg("NotPlugIn")
             Assert.Contains("== 标签盘点 (FrmMainDetail) ==", AppHost.After(output, "screen"));   // the popup hides itself
-            Assert.Equal("NotPlugIn", Scalar("select LogText from SYS_Log where LogSource = 'OpenFormError' and LogMsg = 'FrmCntSet' order by ID desc limit 1"));
+            Assert.Equal("NotPlugIn", bare.Database.Scalar("select LogText from SYS_Log where LogSource = 'OpenFormError' and LogMsg = 'FrmCntSet' order by ID desc limit 1"));
         }
 
         // ---------------------------------------------------------------- the rules they rest on
