@@ -133,6 +133,7 @@ namespace JALRANO.Core
             zxing.Options = new ZXingOptions { TryHarder = true, AutoRotate = false, TryInverted = false, PureBarcode = false, CharacterSet = "utf-8", UseCode39ExtendedMode = false };
             overlay = await InitZxingOverlay();
             overlay.BtnClosed.Clicked += BtnClosed_Clicked;
+            overlay.BtnSelectImage.Clicked += BtnSelectImage_Clicked;
         }
 
         private async void BtnClosed_Clicked(object sender, EventArgs e)
@@ -160,7 +161,8 @@ namespace JALRANO.Core
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         OnScaned?.Invoke("");
-                        await Navigation.PopAsync();
+                        overlay.isClose = true;
+                        await PopupNavigation.Instance.RemovePageAsync(this, true);
                     });
                 }
             }

@@ -36,6 +36,7 @@ namespace JALRANO.Core
         private async void BtnLogOff_Clicked(object sender, EventArgs e)
         {
             await AppData.session.LogOff();
+            await UserMenuViewModel.ClearQSItemsAsync();
             await AppData.SaveUserConfig();
             await Navigation.PopToRootAsync();
             PageHelper.ShowLogin(true);

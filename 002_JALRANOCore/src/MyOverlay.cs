@@ -24,6 +24,8 @@ namespace JALRANO.Core
         //初始化关闭按钮
         public bool isClose = false;
         public ImageButton BtnClosed;
+        //相册按钮
+        public Button BtnSelectImage;
 
         /// <summary>
         /// Darkened box with 70% black opacity, used for shading areas of the overlay.

@@ -111,6 +111,9 @@ namespace JALRANO.Core
             // The close button sits in the window column (column 3), inside the lower star row
             // (row 7), so it stays centred under the frame.
             this.Children.Add(BtnClosed, 3, 7);
+            // The album button sits in the same row, in the right-hand column.
+            BtnSelectImage = new Button { Text = "相册", TextColor = Color.White, BackgroundColor = Color.Transparent, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center };
+            this.Children.Add(BtnSelectImage, 6, 7);
 
             // Pairs of small boxes in the border cells form the four corner markers of the square.
             this.Children.Add(CreateBoxS(), 1, 2);

@@ -88,7 +88,8 @@ namespace JALRANO.Server
         /// <summary>
         /// Login. Answers {tbMessage:[{SessionID,Msg}]} alone on failure (Msg = FscfName, NOUSER, FUSER, FPWD or FSession), and with
         /// tbUser, tbUserRole, tbUserFavored, tbDomain on success (Msg = "Sucess"). An empty password with a session id the server
-        /// still holds for this user is the silent re-login: it keeps that session.
+        /// still holds for this user is the silent re-login: it keeps that session. Passwords are kept as the client's Cryptography
+        /// encrypts them with the key that it sends as <paramref name="check"/> (its serverPWD); the session keeps that key.
         /// </summary>
         public object UserLogin(string userID, string password, string certvalue, string check, string scfName, int dataType, bool isEncrypt, int sessionid, string osCode, string domainCode)
         {
@@ -107,9 +108,9 @@ namespace JALRANO.Server
             }
             else
             {
-                if (!string.Equals((string)user["Password"], password ?? "", StringComparison.Ordinal)) return Fail("FPWD");
-                sid = Convert.ToInt32(db.Scalar("insert into SYS_Session (User_ID, Domain_Code, OSCode, CertValue, LoginTime, LastTime) values (@uid, @domain, @os, @cert, @now, @now); select last_insert_rowid();",
-                    P("@uid", user["ID"], "@domain", domainCode, "@os", osCode, "@cert", certvalue, "@now", Now())));
+                if (!string.Equals((string)user["Password"], JALRANO.Core.Cryptography.Encrypt(password ?? "", check ?? ""), StringComparison.Ordinal)) return Fail("FPWD");
+                sid = Convert.ToInt32(db.Scalar("insert into SYS_Session (User_ID, Domain_Code, OSCode, CertValue, ServerPWD, LoginTime, LastTime) values (@uid, @domain, @os, @cert, @check, @now, @now); select last_insert_rowid();",
+                    P("@uid", user["ID"], "@domain", domainCode, "@os", osCode, "@cert", certvalue, "@check", check ?? "", "@now", Now())));
             }
             var uid = P("@uid", user["ID"]);
             var reply = new Dictionary<string, object>
@@ -140,12 +141,14 @@ namespace JALRANO.Server
                 P("@sid", SessionID, "@user", UserID, "@source", LogScource, "@type", LogType, "@msg", LogMsg, "@text", logText, "@remark", Remark, "@now", Now()));
         }
 
-        /// <summary>False when the current password is wrong; else the user row gets the new password.</summary>
+        /// <summary>False when the current password is wrong; else the user row gets the new password (encrypted with the session's key).</summary>
         public bool ChangePassword(int SessionID, string OldPwd, string NewPwd)
         {
             var user = SessionUser(SessionID);
             if (string.IsNullOrEmpty(NewPwd)) return false;
-            return db.Execute("update SYS_Users set Password = @new where ID = @uid and Password = @old", P("@uid", user["ID"], "@old", OldPwd ?? "", "@new", NewPwd)) == 1;
+            var key = (string)db.Scalar("select ServerPWD from SYS_Session where SessionID = @sid", P("@sid", SessionID));
+            return db.Execute("update SYS_Users set Password = @new where ID = @uid and Password = @old",
+                P("@uid", user["ID"], "@old", JALRANO.Core.Cryptography.Encrypt(OldPwd ?? "", key), "@new", JALRANO.Core.Cryptography.Encrypt(NewPwd, key))) == 1;
         }
 
         /// <summary>{UserCompany:[...], UserSite:[...]} of the user.</summary>

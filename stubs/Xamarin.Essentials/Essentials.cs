@@ -137,20 +137,27 @@ namespace Xamarin.Essentials
     {
     }
 
-    /// <summary>The host has no gallery and no file browser: the person cancels, as on a device where nothing is chosen.</summary>
+    /// <summary>The gallery: the person picks the newest file of the device's DATA/Pictures; none there: the picker is cancelled.</summary>
     public static class MediaPicker
     {
         public static Task<FileResult> PickPhotoAsync()
         {
-            return Task.FromResult<FileResult>(null);
+            return FilePicker.Newest("Pictures");
         }
     }
 
+    /// <summary>The file browser: the person picks the newest file of the device's DATA/Download; none there: the picker is cancelled.</summary>
     public static class FilePicker
     {
         public static Task<FileResult> PickAsync(PickOptions options = null)
         {
-            return Task.FromResult<FileResult>(null);
+            return Newest("Download");
+        }
+
+        internal static Task<FileResult> Newest(string folder)
+        {
+            var file = new DirectoryInfo(Android.Headless.DeviceFolders.Sub(folder)).GetFiles().OrderByDescending(f => f.LastWriteTimeUtc).FirstOrDefault();
+            return Task.FromResult(file == null ? null : new FileResult(file.FullName));
         }
     }
 }

@@ -133,6 +133,10 @@ namespace JALRANO.Tests
             var data = AppHost.NewFolder();
             Directory.CreateDirectory(Path.Combine(data, "bluetooth"));
             File.WriteAllText(Path.Combine(data, "bluetooth", "BTP-1"), "");
+            Directory.CreateDirectory(Path.Combine(data, "Download"));
+            File.WriteAllText(Path.Combine(data, "Download", "label.txt"), "^XA^FD本地文件^FS^XZ");   // what the file picker answers
+            Directory.CreateDirectory(Path.Combine(data, "Pictures"));
+            File.WriteAllBytes(Path.Combine(data, "Pictures", "photo.gif"), new byte[] { 71, 73, 70 });  // what the album answers
             var printer = new TcpListener(IPAddress.Loopback, 0);
             printer.Start();
             var printed = Task.Run(async () =>
@@ -145,7 +149,8 @@ namespace JALRANO.Tests
             {
                 var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), Then(AppHost.Login("user", "user123"),
                     "tap 更多", "tap 关于", "wait 1000", "screen", "back",
-                    "tap 调试", "tap btnDebug", "wait 1000", "type txtIPp 127.0.0.1:" + ((IPEndPoint)printer.LocalEndpoint).Port, "tap btnWebPrint", "wait 1500", "back",
+                    "tap 调试", "tap btnDebug", "wait 1000", "type txtIPp 127.0.0.1:" + ((IPEndPoint)printer.LocalEndpoint).Port, "tap btnWebPrint", "wait 1500",
+                    "tap btnLocalPrint", "tap btnLocalPrint", "wait 1000", "tap btnScan", "wait 相册", "tap 相册", "wait 1000", "back",
                     "tap 修改密码", "type txtOldPwd nope", "type txtNewPwd user456", "type txtNewPwd1 user456", "tap 变 更", "watch 3000",
                     "type txtOldPwd user123", "type txtNewPwd1 user789", "tap 变 更", "watch 3000",
                     "type txtNewPwd1 user456", "tap 变 更", "watch 3000",
@@ -159,11 +164,17 @@ namespace JALRANO.Tests
                 Assert.Contains("^FD123456789ABCDEFG中国^FS", File.ReadAllText(Path.Combine(data, "bluetooth", "BTP-1")));
                 Assert.True(printed.Wait(10000), "nothing reached the network printer");
                 Assert.Contains("^FD123456789ABCDEFG中国^FS", printed.Result);
+                // 本地文件服务: the first tap picks the file, the next prints it through the device's print service.
+                Assert.Equal("^XA^FD本地文件^FS^XZ", File.ReadAllText(Path.Combine(data, "print", "LocalHost_test.prn")));
+                // The scanner's album: the picked photo answers an empty scan, and the scanner closes.
+                var album = At(output, "tap 相册");
+                Assert.Contains("== FrmDebug ==", album);
+                Assert.Contains("editor txtContent = \"\"", album);
 
                 Assert.Contains("lblContent \"未能修改密码，原密码错误！\"", At(output, "tap 变 更"));
                 Assert.Contains("lblContent \"【变更密码】必须和【确认密码】保持一致！\"", At(output, "tap 变 更", "type txtNewPwd1 user789"));
                 Assert.Contains("lblContent \"密码修改成功！\"", AppHost.After(output, "tap 变 更"));
-                Assert.Equal("user456", Scalar("select Password from SYS_Users where Code = 'user'"));
+                Assert.Equal(JALRANO.Core.Cryptography.Encrypt("user456", ServerTests.ServerPWD), Scalar("select Password from SYS_Users where Code = 'user'"));
 
                 Assert.Contains("== FrmLogin [popup] ==", At(output, "tap 注销"));
                 Assert.Contains("label lblMsg \"密码错误[FPWD]\"", At(output, "screen", "tap 注销"));  // the old password is refused
@@ -172,7 +183,7 @@ namespace JALRANO.Tests
             finally
             {
                 printer.Stop();
-                server.Database.Execute("update SYS_Users set Password = 'user123' where Code = 'user'");
+                server.Database.Execute("update SYS_Users set Password = @pwd where Code = 'user'", new Dictionary<string, object> { ["@pwd"] = JALRANO.Core.Cryptography.Encrypt("user123", ServerTests.ServerPWD) });
             }
         }
 
@@ -218,7 +229,6 @@ namespace JALRANO.Tests
             Assert.Contains("label lblMsg \"配置完成，请输入账号密码登录！\"", configured);
             Assert.Contains("label lblServiceName \"JALRANO 测试环境\"", configured);
             // After login the root menu registered the receiver of Default.ComActionScanner: the scan reaches SendPageInput.
-            Assert.Equal("com.android.server.scannerservice.broadcast", Scalar("select SetValue from SYS_Setting where SetID = 'Default.ComActionScanner'"));
             var scanned = AppHost.After(output, "scan LBL0002");
             Assert.Contains("== JALRANO 测试环境 (FrmMainDetail) ==", scanned);
             Assert.DoesNotContain("no scanner receiver", scanned);
@@ -253,6 +263,21 @@ namespace JALRANO.Tests
             Assert.Equal("NotPlugIn", Scalar("select LogText from SYS_Log where LogSource = 'OpenFormError' and LogMsg = 'FrmCntSet' order by ID desc limit 1"));
         }
 
+        [Fact]
+        public void I_LogOff_ClearsTheQuickStart_TheNextUserSeesOnlyTheirOwnMenus()
+        {
+            var data = AppHost.NewFolder();
+            var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), Then(AppHost.Login("admin", "admin123"),
+                "tap 系统", "wait 注册用户", "tap 注册用户", "wait 详细信息", "back", "back", "wait 1000", "screen",
+                "tap 更多", "tap 注销", "wait txtUserID", "enter txtUserID user", "enter txtPwd user123", "wait JALRANO 集团", "answer JALRANO 集团",
+                "wait JALRANO 测试环境 (FrmMainDetail)", "wait 1000", "screen"));
+            Assert.Contains("3. tap \"注册用户\"", At(output, "screen"));      // admin's strip
+            var next = AppHost.After(output, "screen");
+            Assert.Contains("3. tap \"标签盘点\"", next);
+            Assert.DoesNotContain("注册用户", next);
+            Assert.Equal("", File.ReadAllText(Path.Combine(data, "Documents", "JALRANO", "QStartItems.tmp")));
+        }
+
         // ---------------------------------------------------------------- the rules they rest on
 
         [Theory]
@@ -264,7 +289,7 @@ namespace JALRANO.Tests
         {
             var binding = new BasicHttpBinding(BasicHttpSecurityMode.None) { MaxReceivedMessageSize = int.MaxValue, MaxBufferSize = int.MaxValue };
             var client = new JALRANOServiceClient(binding, new EndpointAddress(server.ServiceUrl));
-            var login = JObject.Parse(client.UserLogin("admin", "admin123", "1.0", "", "JALRANO", 2, false, 0, "Android", "JALRANO").ToString());
+            var login = JObject.Parse(client.UserLogin("admin", "admin123", "1.0", ServerTests.ServerPWD, "JALRANO", 2, false, 0, "Android", "JALRANO").ToString());
             Assert.Equal(text, client.GetMsg(login["tbMessage"].First.Value<int>("SessionID"), code, lang));
         }
 

@@ -98,7 +98,7 @@ namespace JALRANO.Tests
         }
 
         [Fact]
-        public void A_registration_keeps_its_contact_data_and_gets_its_account_once()
+        public void A_registration_keeps_its_contact_data_and_gets_its_account_once_which_then_logs_in()
         {
             var (output, _) = Run("admin", "admin123", "tap 系统", "wait 500", "tap 注册用户", "wait 2000", "tap 5", "wait 1000",
                 "type 7 zs@jiangnan.example", "tap 保存", "watch 3000", "tap 创建账号", "watch 4000", "tap 创建账号", "watch 3000");
@@ -108,7 +108,14 @@ namespace JALRANO.Tests
             Assert.True(made.Contains("账号13800000001已创建"), output);
             Assert.Contains("用户编码已存在！", AppHost.After(output, "tap 创建账号"));
             Assert.Single(server.Database.Rows("select 1 from SYS_Users where Code = '13800000001'"));
-            Assert.Single(Directory.GetFiles(Path.Combine(server.DataFolder, "sms"), "*_13800000001.txt"));
+            var sms = Assert.Single(Directory.GetFiles(Path.Combine(server.DataFolder, "sms"), "*_13800000001.txt"));
+
+            // The new account logs in, from the start, with the password of its SMS.
+            var password = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(sms), "\"pwd\":\"(\\d+)\"").Groups[1].Value;
+            var (login, data) = Run("13800000001", password, "screen");
+            Assert.Contains("== JALRANO 测试环境 (FrmMainDetail) ==", AppHost.After(login, "screen"));
+            var session = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(data, "Documents", "JALRANO", "userconfig.cfg"))).Value<long>("SessionID");
+            Assert.Equal("13800000001", server.Database.Scalar("select u.Code from SYS_Session s join SYS_Users u on u.ID = s.User_ID where s.SessionID = " + session));
         }
     }
 }

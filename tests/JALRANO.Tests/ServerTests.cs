@@ -33,7 +33,8 @@ namespace JALRANO.Tests
 
     public class ServerTests : IClassFixture<ServerStandInFixture>
     {
-        private const string ServerPWD = "<server-password>";
+        /// <summary>The key the client sends (Session.serverPWD), with which the server keeps passwords.</summary>
+        internal const string ServerPWD = "<server-password>";
         private readonly ServerHost server;
 
         public ServerTests(ServerStandInFixture fixture)

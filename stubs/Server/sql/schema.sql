@@ -6,7 +6,7 @@ create table SYS_Domain (ID text primary key, Code text not null unique collate 
 create table SYS_Company (ID text primary key, Code text not null unique, Name text not null, Domain_ID text not null references SYS_Domain(ID));
 create table SYS_Site (ID text primary key, Code text not null unique, Name text not null, Company_ID text not null references SYS_Company(ID));
 
--- Password is kept as plain text (a stand-in); Code is the login account.
+-- Password is kept as the client's Cryptography.Encrypt(password, serverPWD) makes it; Code is the login account.
 create table SYS_Users (ID text primary key, Code text not null unique collate nocase, Name text not null, Password text not null,
     Remark text, IsEnable BIT not null default 1,
     UserID text generated always as (Code) virtual);
@@ -14,9 +14,9 @@ create table SYS_UserDomain (User_ID text not null references SYS_Users(ID), Dom
 create table SYS_UserCompany (User_ID text not null references SYS_Users(ID), Company_ID text not null references SYS_Company(ID), IsDefault BIT not null default 0, primary key (User_ID, Company_ID));
 create table SYS_UserSite (User_ID text not null references SYS_Users(ID), Site_ID text not null references SYS_Site(ID), IsDefault BIT not null default 0, primary key (User_ID, Site_ID));
 
--- A login session; the table is rebuilt at each start, so a restarted server knows no session.
+-- A login session; the table is rebuilt at each start, so a restarted server knows no session. ServerPWD: the key the client sent.
 create table SYS_Session (SessionID integer primary key autoincrement, User_ID text not null references SYS_Users(ID), Domain_Code text,
-    OSCode text, CertValue text, LoginTime text not null, LastTime text not null);
+    OSCode text, CertValue text, LoginTime text not null, LastTime text not null, ServerPWD text);
 
 create table SYS_Log (ID integer primary key autoincrement, SessionID integer, UserID text, LogSource text, LogType integer, LogMsg text,
     LogText text, Remark text, CreateDate text not null);

@@ -1,5 +1,6 @@
 -- Stands in for the product's base data: profiles, one domain/company/site, two accounts, menus, plug-ins, settings, texts, icons, banners.
 -- Accounts (Code / Password): admin / admin123 (every menu), user / user123 (every menu but the SYS part), disabled / disabled123 (IsEnable = 0).
+-- Passwords as the client's Cryptography.Encrypt(password, serverPWD) makes them, with its key '<server-password>'.
 
 insert into SYS_Profile values ('JALRANO', 'JALRANO 测试环境');
 
@@ -8,9 +9,9 @@ insert into SYS_Company values ('c0000000-0000-0000-0000-000000000001', 'C01', '
 insert into SYS_Site values ('50000000-0000-0000-0000-000000000001', 'S01', '一厂', 'c0000000-0000-0000-0000-000000000001');
 insert into SYS_Site values ('50000000-0000-0000-0000-000000000002', 'S02', '二厂', 'c0000000-0000-0000-0000-000000000001');
 
-insert into SYS_Users values ('a0000000-0000-0000-0000-000000000001', 'admin', '系统管理员', 'admin123', 'Administrator', 1);
-insert into SYS_Users values ('a0000000-0000-0000-0000-000000000002', 'user', '操作员', 'user123', 'Operator', 1);
-insert into SYS_Users values ('a0000000-0000-0000-0000-000000000003', 'disabled', '停用账号', 'disabled123', 'Disabled account', 0);
+insert into SYS_Users values ('a0000000-0000-0000-0000-000000000001', 'admin', '系统管理员', 'UBjmwQrRC3MCYIgNOrxIQg==', 'Administrator', 1);
+insert into SYS_Users values ('a0000000-0000-0000-0000-000000000002', 'user', '操作员', 'RRvM1pMwIaU=', 'Operator', 1);
+insert into SYS_Users values ('a0000000-0000-0000-0000-000000000003', 'disabled', '停用账号', '80Jx6wzFDh2aRkKoNhQq0Q==', 'Disabled account', 0);
 insert into SYS_UserDomain select ID, 'd0000000-0000-0000-0000-000000000001' from SYS_Users;
 insert into SYS_UserCompany select ID, 'c0000000-0000-0000-0000-000000000001', 1 from SYS_Users;
 insert into SYS_UserSite select ID, '50000000-0000-0000-0000-000000000001', 1 from SYS_Users;
