@@ -39,7 +39,7 @@ namespace JALRANO.Tests
         }
 
         /// <summary>The session id the app saved with its user (userconfig.cfg).</summary>
-        static int SavedSession(string data) =>
+        internal static int SavedSession(string data) =>
             JObject.Parse(File.ReadAllText(Path.Combine(data, "Documents", "JALRANO", "userconfig.cfg"))).Value<int>("SessionID");
 
         long Count(string sql, params object[] nameValues) => Convert.ToInt64(Scalar(sql, nameValues));

@@ -114,8 +114,8 @@ namespace JALRANO.Tests
             var password = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(sms), "\"pwd\":\"(\\d+)\"").Groups[1].Value;
             var (login, data) = Run("13800000001", password, "screen");
             Assert.Contains("== JALRANO 测试环境 (FrmMainDetail) ==", AppHost.After(login, "screen"));
-            var session = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(data, "Documents", "JALRANO", "userconfig.cfg"))).Value<long>("SessionID");
-            Assert.Equal("13800000001", server.Database.Scalar("select u.Code from SYS_Session s join SYS_Users u on u.ID = s.User_ID where s.SessionID = " + session));
+            Assert.Equal("13800000001", server.Database.Scalar("select u.Code from SYS_Session s join SYS_Users u on u.ID = s.User_ID where s.SessionID = @sid",
+                new System.Collections.Generic.Dictionary<string, object> { ["@sid"] = CoreJobTests.SavedSession(data) }));
         }
     }
 }
