@@ -65,11 +65,13 @@ namespace Xamarin.Forms.Platform.Android.Headless
         public void OpenUriAction(Uri uri) => Display.Transient("open uri: " + uri);
 
         /// <summary>A one-shot timer, re-armed while the callback returns true. The timer needs no list to stay alive: its
-        /// callback holds it, and the runtime's timer queue (while armed) or the main loop (once fired) holds the callback.</summary>
+        /// callback holds it, and the runtime's timer queue (while armed) or the main loop (once fired) holds the callback.
+        /// A timer faster than 50 ms moves an animation: its callbacks are ticks, which do not keep the screen from settling.</summary>
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            timer = new Timer(_ => MainLoop.Post(() =>
+            Action<Action> post = interval < TimeSpan.FromMilliseconds(50) ? MainLoop.PostTick : MainLoop.Post;
+            timer = new Timer(_ => post(() =>
             {
                 bool again = false;
                 try { again = callback(); }
