@@ -126,12 +126,20 @@ namespace JALRANO.WMS
         {
             string sql = string.Format("select Number S1,CreateDate S2,Remark S3 from WMS_TranMaster where FuncType = '{0}' and Status = 'Open' and CreateUser = '{1}'",
                 SqlText(tranModel.FuncType), SqlText(AppData.session.CurrentUser.UserID));
-            var frm = new FrmGetList(sql, "S1", new[] { "S1" });
+            await Choose(sql, null, async row => await LoadTRM(row.S1));
+        }
+
+        /// <summary>
+        /// A list to choose from (FrmGetList, filtered by <paramref name="current"/>); the row chosen goes to <paramref name="chosen"/>.
+        /// </summary>
+        private async Task Choose(string sql, string current, Func<GridModel, Task> chosen)
+        {
+            var frm = new FrmGetList(sql, "S1", new[] { "S1" }, current);
             frm.OnSelected += async (object value) =>
             {
                 if (value is GridModel gm)
                 {
-                    await LoadTRM(gm.S1);
+                    await chosen(gm);
                 }
             };
             await Core.Popup.Services.PopupNavigation.Instance.PushAsync(frm, true);
@@ -198,32 +206,22 @@ namespace JALRANO.WMS
         public async void BtnReq_Clicked(object sender, EventArgs e)
         {
             if (!tranModel.ReqIsEnabled) return;
-            var frm = new FrmGetList("select Number S1,PartName S2,Ref S3 from VW_PGM_PlanMaster where PlanStatus = '1' and IsDelete = 0", "S1", new[] { "S1" }, tranModel.Req);
-            frm.OnSelected += async (object value) =>
+            await Choose("select Number S1,PartName S2,Ref S3 from VW_PGM_PlanMaster where PlanStatus = '1' and IsDelete = 0", tranModel.Req, async row =>
             {
-                if (value is GridModel gm)
-                {
-                    tranModel.Req = gm.S1;
-                    await ExecReq();
-                }
-            };
-            await Core.Popup.Services.PopupNavigation.Instance.PushAsync(frm, true);
+                tranModel.Req = row.S1;
+                await ExecReq();
+            });
         }
 
         public async void BtnLocation_Clicked(object sender, EventArgs e)
         {
             string sql = string.Format("select l.LocationCode S1,l.LocationName S2,WarehouseCode S3 from MDC_Location l inner join MDC_LocationValid lv on l.LocationCode = lv.LocationCode where UserID = '{0}'",
                 SqlText(AppData.session.CurrentUser.UserID));
-            var frm = new FrmGetList(sql, "S1", new[] { "S1" }, tranModel.ToLocation);
-            frm.OnSelected += async (object value) =>
+            await Choose(sql, tranModel.ToLocation, async row =>
             {
-                if (value is GridModel gm)
-                {
-                    tranModel.ToLocation = gm.S1;
-                    await ExecLocation();
-                }
-            };
-            await Core.Popup.Services.PopupNavigation.Instance.PushAsync(frm, true);
+                tranModel.ToLocation = row.S1;
+                await ExecLocation();
+            });
         }
 
         public async void TxtToLocation_Completed(object sender, EventArgs e)
