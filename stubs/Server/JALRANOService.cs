@@ -269,36 +269,16 @@ namespace JALRANO.Server
 
         #region SQL
 
-        /// <summary>
-        /// Runs the client's SQL: a lone `exec SP_X ...` runs sql/SP_X.sql; anything else goes through the T-SQL rewrite. In a batch
-        /// of statements, each exec runs its procedure in its place and the statements between them run as before.
-        /// </summary>
+        /// <summary>Runs the client's SQL: a lone `exec SP_X ...` runs sql/SP_X.sql; anything else goes through the T-SQL rewrite.</summary>
         private List<Rows> Run(string sql, Dictionary<string, object> parameter, bool query, out int changed)
         {
             changed = 0;
             var exec = TSql.ParseExec(sql, parameter);
             if (exec != null) return db.RunProcedure(exec.Value.Name, exec.Value.Arguments);
-            var statements = TSql.Statements(sql);
+            // A batch that runs a procedure: each statement in turn, the result sets of all of them in order.
+            var statements = TSql.SplitBatch(sql);
             if (statements.Count > 1 && statements.Any(s => TSql.ParseExec(s, parameter) != null))
-            {
-                var sets = new List<Rows>();
-                var plain = new List<string>();
-                foreach (var statement in statements.Append(null))
-                {
-                    if (statement != null && TSql.ParseExec(statement, parameter) == null) { plain.Add(statement); continue; }
-                    if (plain.Count > 0)
-                    {
-                        sets.AddRange(Run(string.Join(";", plain), parameter, query, out var plainChanged) ?? new List<Rows>());
-                        changed += plainChanged;
-                        plain.Clear();
-                    }
-                    if (statement == null) break;
-                    var procedure = Run(statement, parameter, query, out _);
-                    sets.AddRange(procedure);
-                    if (!query) changed += procedure.Sum(s => s.Count);
-                }
-                return query ? sets : null;
-            }
+                return statements.SelectMany(s => Run(s, parameter, true, out _)).ToList();
             var sqlite = TSql.ToSqlite(sql);
             if (query) return db.Query(sqlite, parameter);
             changed = db.Execute(sqlite, parameter);

@@ -91,7 +91,7 @@ namespace JALRANO.Tests
             "screen job LabelWarehouse", "tap 仓库标签", "wait 点击查询", "tap 4", "wait W012-1", "row listView W012-1", "row listView W012-1",
             "type 6 P012-02", "tap 点击查询", "wait LB012-0012", "screen list", "back",
             "screen job Inspect", "tap 质检单", "wait QC012-002", "screen open", "tap √", "wait 1 rows",
-            "screen job InspectDetail", "row listView 1", "wait QC012-002", "tap lock", "wait 冻结", "screen frozen", "back", "tap 全部",
+            "screen job InspectDetail", "row listView 1", "wait QC012-002", "tap lock", "wait 锁定", "screen frozen", "back", "tap 全部",
             "wait 质检历史列表", "wait QC012-001", "screen history", "back", "back",
             // Last: the camera's scanner view keeps the app busy a while after each command.
             "screen job Mould", "tap 标签查询", "wait 标签信息", "tap btnScan", "wait 请扫描条形码", "camera PIDM012-0001", "wait 基础信息", "tap 基础信息",
@@ -112,7 +112,7 @@ namespace JALRANO.Tests
             "enter 6 SN012-0001", "wait SN012-0001", "enter 6 SN012-0001", "wait PID已装箱", "enter 6 SN012-0002", "wait SN012-0002",
             "enter 6 SN012-0003", "wait SN012-0003", "screen three", "enter 6 SN012-0004", "wait 箱已装满", "screen full", "back",
             "screen job PackPrint", "tap 装箱打印", "wait 检验标签", "enter 3 SN012-0005", "wait SN012-0005", "enter 3 SN012-0006", "wait SN012-0006",
-            "tap ✎", "enter 6 2", "wait alert", "screen confirm", "answer 确定更改", "wait 箱已装满", "screen closed",
+            "tap ✎", "enter 6 2", "wait alert", "screen confirm", "answer 确定更改", "wait 整箱完成", "screen closed",
             "tap ✎", "enter 3 SN012-0007", "wait SN012-0007", "enter 3 SN012-0008", "wait 已包装数量：8", "screen full", "back",
             "screen job PackExtract", "tap 装箱提取", "wait 追溯标签", "enter 3 SN012-0010", "wait 已从箱中提取", "screen extracted", "back",
             "screen job PackQry", "tap 装箱查询", "wait 单据号码", "type 2 BX012-0009", "tap 3", "wait SN012-0011", "screen list", "back",
@@ -163,8 +163,8 @@ namespace JALRANO.Tests
             Assert.Contains("  2. label \"1\"", scanned);                  // one label left in the document
             Assert.Contains("entry = \"TP012-01\" [disabled]", scanned);
             Assert.Contains("提交成功完成，可继续操作！", job);
-            Assert.Equal("TP012-01", Scalar("select PalletCode from WMS_Label where LabelID = 'LB012-0011'"));
-            Assert.Null(Scalar("select PalletCode from WMS_Label where LabelID = 'LB012-0012'"));
+            Assert.Equal("TP012-01", Scalar("select PalletCode from VW_WMS_Label where LabelID = 'LB012-0011'"));
+            Assert.Null(Scalar("select PalletCode from VW_WMS_Label where LabelID = 'LB012-0012'"));
             Assert.Equal("Close", Scalar("select tm.Status from WMS_TranMaster tm join WMS_TranLabel tl on tl.Number = tm.Number where tl.LabelID = 'LB012-0011'"));
         }
 
@@ -178,7 +178,7 @@ namespace JALRANO.Tests
             Assert.Contains("提交成功完成，可继续操作！", job);
             Assert.Equal("Cancel,Close", Scalar("select group_concat(Status) from (select tm.Status from WMS_TranMaster tm " +
                 "join WMS_TranLabel tl on tl.Number = tm.Number where tl.LabelID = 'LB012-0006' and tm.FuncType = 'OUTP' order by tm.Number)"));
-            Assert.Null(Scalar("select PalletCode from WMS_Label where LabelID = 'LB012-0006'"));
+            Assert.Null(Scalar("select PalletCode from VW_WMS_Label where LabelID = 'LB012-0006'"));
         }
 
         [Fact]
@@ -224,8 +224,8 @@ namespace JALRANO.Tests
             Assert.Contains("row 2: 标签：2 |    数量： | 15", split);
             Assert.Contains("提交成功完成，可继续操作！", job);
             var number = (string)Scalar("select Number from WMS_TranLabel where LabelID = 'LB012-0007'");
-            Assert.Equal(10.0, Scalar("select SNP from WMS_Label where LabelID = '" + number + "-1'"));
-            Assert.Equal(15.0, Scalar("select SNP from WMS_Label where LabelID = '" + number + "-2'"));
+            Assert.Equal(10.0, Scalar("select Qty from WMS_Label where LabelID = '" + number + "-1'"));
+            Assert.Equal(15.0, Scalar("select Qty from WMS_Label where LabelID = '" + number + "-2'"));
             Assert.Equal("Close", Scalar("select LabelStatus from WMS_Label where LabelID = 'LB012-0007'"));
             Assert.Contains("标签:" + number + "-1\r\n物料:P012-01\r\n数量:10\r\n标签:" + number + "-2\r\n物料:P012-01\r\n数量:15", Printed("documents"));
         }
@@ -237,7 +237,7 @@ namespace JALRANO.Tests
             Assert.Contains("entry = \"25\"", Shown(job, "merge"));
             Assert.Contains("alert: 系统提醒 | 确定要提交当前单据吗？", job);
             var number = (string)Scalar("select Number from WMS_TranLabel where LabelID = 'LB012-0008'");
-            Assert.Equal(25.0, Scalar("select SNP from WMS_Label where LabelID = '" + number + "-1'"));
+            Assert.Equal(25.0, Scalar("select Qty from WMS_Label where LabelID = '" + number + "-1'"));
             Assert.Equal(0, Count("select count(*) from WMS_Label where LabelID in ('LB012-0008', 'LB012-0009') and LabelStatus = 'Open'"));
             Assert.Contains("标签:" + number + "-1\r\n物料:P012-01\r\n数量:25", Printed("documents"));
         }
@@ -274,7 +274,7 @@ namespace JALRANO.Tests
         {
             var job = Job("queries", "Mould");
             var model = Shown(job, "model");
-            Assert.Contains("tab \"基础信息\" [shown]", model);
+            Assert.Contains("== 基础信息 (frmlabelmodel) ==", model);
             Assert.Contains("label \"上盖冲压模\"", model);
             Assert.Contains("label \"连续模\"", model);
             Assert.Contains("row 1: Close | 单据：QC012-003 | 物料：P012-04 | 2套", Shown(job, "model hist"));
@@ -336,11 +336,11 @@ namespace JALRANO.Tests
             var job = Job("queries", "InspectDetail");
             var frozen = Shown(job, "frozen");
             Assert.Contains("label \"单据：QC012-002\"", frozen);
-            Assert.Contains("label \"冻结\"", frozen);
+            Assert.Contains("label \"锁定\"", frozen);
             var history = Shown(job, "history");
             Assert.Contains("== 质检历史列表 (FrmInspectMaster) ==", history);
             Assert.Contains("row 1: 合格 | 标签：LB012-0003", history);
-            Assert.Contains("row 2: 冻结 | 标签：LB012-0004", history);
+            Assert.Contains("row 2: 锁定 | 标签：LB012-0004", history);
             Assert.Equal("Close", Scalar("select Status from QCS_InspectMaster where Number = 'QC012-002'"));
         }
 
@@ -353,7 +353,7 @@ namespace JALRANO.Tests
             Assert.Contains("row 2: 单号：EO012-001 | 工单状态：  已下达   | 组织编码：S01  一厂 | 物料编码：P012-03", Shown(job, "list"));
             Assert.Contains("lblContent \"超过允许打印数量\"", job);
             Assert.Contains("工单数量：10    已打印数量：6", Shown(job, "printed"));
-            Assert.Equal(6.0, Scalar("select PrintedQty from MES_ExecutiveOrder where Number = 'EO012-001'"));
+            Assert.Equal(6.0, Scalar("select PrintQty from MES_ExecutiveOrder where Number = 'EO012-001'"));
             Assert.Contains("标签:LEO012-001-001\r\n物料:P012-03\r\n数量:4\r\n标签:LEO012-001-002\r\n物料:P012-03\r\n数量:2", Printed("printing"));
         }
 
@@ -398,16 +398,16 @@ namespace JALRANO.Tests
             Assert.Contains("label \"箱已装满\"", full);
             Assert.Contains("label \"已包装数量：4  未包装数量：4\"", full);
             Assert.Contains("entry = \"BX012-0001\" [focused]", full);      // the next box
-            Assert.Equal(4, Count("select count(*) from WMS_PID_Label pl join WMS_PrintMaster pm on pm.Number = pl.Number " +
-                "where pm.LabelID = 'BX012-0001' and pm.Status = 'Close' and pl.Status = 'Close'"));
+            Assert.Equal(4, Count("select count(*) from WMS_PID d join WMS_PrintMaster b on b.Number = d.Number " +
+                "where b.LabelID = 'BX012-0001' and b.Status = 'Close' and d.Status = 'Close'"));
         }
 
         [Fact]
         public void PackPrint_FullBoxesGetTheirLabelsPrinted_ASmallerBoxClosesAtOnce()
         {
             var job = Job("printing", "PackPrint");
-            Assert.Contains("alert: 系统提醒 | 装箱数不大于已扫描数，按已扫描的PID装箱并打印箱标签？ | buttons: 确定更改 / 取消", Shown(job, "confirm"));
-            Assert.Contains("label \"箱已装满\"", Shown(job, "closed"));
+            Assert.Contains("alert: 系统提醒 | 箱数量不大于已装数量，确定更改并打印箱标签？ | buttons: 确定更改 / 取消", Shown(job, "confirm"));
+            Assert.Contains("label \"整箱完成，箱标签已打印\"", Shown(job, "closed"));
             Assert.Contains("label \"已包装数量：8  未包装数量：0\"", Shown(job, "full"));
             var boxes = runs.Server.Database.Rows("select LabelID from WMS_PrintMaster where FuncType = 'PKP' and Status = 'Close' order by Number");
             Assert.Equal(2, boxes.Count);
@@ -421,7 +421,8 @@ namespace JALRANO.Tests
             var extracted = Shown(Job("printing", "PackExtract"), "extracted");
             Assert.Contains("label \"PID已从箱中提取\"", extracted);
             Assert.Contains("label \"已包装数量：3  未包装数量：2\"", extracted);
-            Assert.Equal("Extract", Scalar("select Status from WMS_PID_Label where PID = 'SN012-0010'"));
+            Assert.Equal("New", Scalar("select Status from WMS_PID where PID = 'SN012-0010'"));
+            Assert.Equal("BX012-0009", Scalar("select LabelID from WMS_PIDExtract where PID = 'SN012-0010'"));
         }
 
         [Fact]

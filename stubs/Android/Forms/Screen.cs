@@ -1,7 +1,7 @@
 // Stands in for the display and the touch panel: the TEXT SCREEN. After each command it prints the top
 // page (the top popup on the activity's window, else the current page of the navigation stack): its title,
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
-// pickers, toolbar items, tabs, list and carousel rows, tap targets with their images), then the open alert /
+// pickers, toolbar items, the tabs of a tabbed page, list and carousel rows and list footers, tap targets with their images), then the open alert /
 // action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
 // (on a carousel: a tap on that item), pull (a list pulled down: its refresh), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
 // Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
@@ -284,20 +284,17 @@ namespace Xamarin.Forms.Platform.Android.Headless
             else
             {
                 Platform.EnsureRenderers(page, ActivityHost.Top);
-                // A tab of a tabbed page: the tabbed page's title and toolbar items, then its tabs, then the tab's own items.
-                var tabs = page.Parent as TabbedPage;
-                var shown = (Page)tabs ?? page;
-                var title = string.IsNullOrWhiteSpace(shown.Title) ? shown.GetType().Name : shown.Title + " (" + shown.GetType().Name + ")";
+                var title = string.IsNullOrWhiteSpace(page.Title) ? page.GetType().Name : page.Title + " (" + page.GetType().Name + ")";
                 heading = "== " + title + (popup ? " [popup]" : "") + " ==";
-                if (tabs != null)
+                var names = Names(page);
+                foreach (var t in page.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = names.GetValueOrDefault(t) });
+                // A tab of a tabbed page: the tabbed page's toolbar items and its tabs (a tap shows that tab).
+                if (page.Parent is TabbedPage tabs)
                 {
                     var tabNames = Names(tabs);
                     foreach (var t in tabs.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = tabNames.GetValueOrDefault(t) });
-                    foreach (var child in tabs.Children)
-                        items.Add(new Item { Kind = "tab", Element = child, Text = string.IsNullOrWhiteSpace(child.Title) ? child.GetType().Name : child.Title });
+                    foreach (var tab in tabs.Children) items.Add(new Item { Kind = "tab", Element = tab, Text = tab.Title });
                 }
-                var names = Names(page);
-                foreach (var t in page.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = names.GetValueOrDefault(t) });
                 Walk(page, items, names);
             }
             lastItems = items;
@@ -335,7 +332,6 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 if (!ve.IsEnabled) flags += " [disabled]";
                 if (ve.IsFocused) flags += " [focused]";
             }
-            if (i.Kind == "tab" && i.Element.Parent is TabbedPage tabs && tabs.CurrentPage == i.Element) flags += " [shown]";
             string body;
             switch (i.Element)
             {

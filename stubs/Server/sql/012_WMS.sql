@@ -95,52 +95,57 @@ insert into SYS_Report values ('R012-LOC', '储位标签', '储位标签');
 insert into SYS_Report values ('R012-TOOL', '工装标签', '工装标签');
 insert or ignore into SYS_Printer values ('BT012');
 
--- Texts: the procedures answer a message code; the screens show its text ({0} the document, {1} the label or value).
+-- Texts: the procedures answer a message code (012's own begin W012); the screens show its text ({0} the document, {1} the label).
 insert or ignore into SYS_Message values ('Detail', 'zh_Hans', '明细');
 insert or ignore into SYS_Message values ('NotContext', 'zh_Hans', '暂时没有数据');
 insert or ignore into SYS_Message values ('NotFormat', 'zh_Hans', '未找到打印格式');
 insert or ignore into SYS_Message values ('NotFormatDetail', 'zh_Hans', '打印格式没有内容');
 insert or ignore into SYS_Message values ('SaveSucess', 'zh_Hans', '保存成功');
-insert or ignore into SYS_Message values ('NotLabel', 'zh_Hans', '标签{1}不存在');
-insert or ignore into SYS_Message values ('LabelNotStock', 'zh_Hans', '标签{1}不在库');
-insert or ignore into SYS_Message values ('LabelInOther', 'zh_Hans', '标签{1}在其他未结单据中');
-insert or ignore into SYS_Message values ('LabelScanned', 'zh_Hans', '标签{1}已在单据{0}中');
-insert or ignore into SYS_Message values ('LabelOnPallet', 'zh_Hans', '标签{1}已在其他托盘上');
-insert or ignore into SYS_Message values ('LabelNotOnPallet', 'zh_Hans', '标签{1}不在托盘上');
-insert or ignore into SYS_Message values ('NotInNumber', 'zh_Hans', '标签{1}不在单据{0}中');
-insert or ignore into SYS_Message values ('QtyOver', 'zh_Hans', '数量超过标签{1}的数量');
-insert or ignore into SYS_Message values ('PartNotMatch', 'zh_Hans', '标签{1}的物料与单据{0}不同');
-insert or ignore into SYS_Message values ('LotNotMatch', 'zh_Hans', '标签{1}的批号与单据{0}不同');
-insert or ignore into SYS_Message values ('LocNotMatch', 'zh_Hans', '标签{1}的储位与单据{0}不同');
-insert or ignore into SYS_Message values ('ScanOK', 'zh_Hans', '标签{1}已扫入单据{0}');
-insert or ignore into SYS_Message values ('QtyChanged', 'zh_Hans', '标签{1}的数量已更改');
-insert or ignore into SYS_Message values ('LabelDeleted', 'zh_Hans', '标签{1}已从单据{0}删除');
-insert or ignore into SYS_Message values ('NumberNotOpen', 'zh_Hans', '单据{0}不是未结单据');
-insert or ignore into SYS_Message values ('NumberNoLabel', 'zh_Hans', '单据{0}没有标签');
-insert or ignore into SYS_Message values ('QtyNotMatch', 'zh_Hans', '拆分后的数量与标签数量{1}不符');
-insert or ignore into SYS_Message values ('Submited', 'zh_Hans', '单据{0}已提交');
-insert or ignore into SYS_Message values ('NotOrder', 'zh_Hans', '单据不可打印');
-insert or ignore into SYS_Message values ('OverPrintQty', 'zh_Hans', '超过允许打印数量');
-insert or ignore into SYS_Message values ('LabelCreated', 'zh_Hans', '标签已生成');
-insert or ignore into SYS_Message values ('NotPID', 'zh_Hans', 'PID不存在');
-insert or ignore into SYS_Message values ('PIDPacked', 'zh_Hans', 'PID已装箱');
-insert or ignore into SYS_Message values ('PIDNotPacked', 'zh_Hans', 'PID未装箱');
-insert or ignore into SYS_Message values ('PIDPartNotMatch', 'zh_Hans', 'PID的物料与箱不同');
-insert or ignore into SYS_Message values ('BoxClosed', 'zh_Hans', '箱已装满');
-insert or ignore into SYS_Message values ('PackBoxOK', 'zh_Hans', '请扫描PID装箱');
-insert or ignore into SYS_Message values ('PackOK', 'zh_Hans', 'PID装箱成功');
-insert or ignore into SYS_Message values ('BoxFull', 'zh_Hans', '箱已装满');
-insert or ignore into SYS_Message values ('NoPID', 'zh_Hans', '箱中没有PID');
-insert or ignore into SYS_Message values ('PIDExtracted', 'zh_Hans', 'PID已从箱中提取');
-insert or ignore into SYS_Message values ('IsPrint', 'zh_Hans', '装箱数不大于已扫描数，按已扫描的PID装箱并打印箱标签？');
+insert or ignore into SYS_Message values ('W012NotLabel', 'zh_Hans', '标签{1}不存在');
+insert or ignore into SYS_Message values ('W012LabelNotStock', 'zh_Hans', '标签{1}不在库');
+insert or ignore into SYS_Message values ('W012LabelInOther', 'zh_Hans', '标签{1}在其他未结单据中');
+insert or ignore into SYS_Message values ('W012LabelScanned', 'zh_Hans', '标签{1}已在单据{0}中');
+insert or ignore into SYS_Message values ('W012LabelOnPallet', 'zh_Hans', '标签{1}已在其他托盘上');
+insert or ignore into SYS_Message values ('W012LabelNotOnPallet', 'zh_Hans', '标签{1}不在托盘上');
+insert or ignore into SYS_Message values ('W012NotInNumber', 'zh_Hans', '标签{1}不在单据{0}中');
+insert or ignore into SYS_Message values ('W012QtyOver', 'zh_Hans', '数量超过标签{1}的数量');
+insert or ignore into SYS_Message values ('W012PartNotMatch', 'zh_Hans', '标签{1}的物料与单据{0}不同');
+insert or ignore into SYS_Message values ('W012LotNotMatch', 'zh_Hans', '标签{1}的批号与单据{0}不同');
+insert or ignore into SYS_Message values ('W012LocNotMatch', 'zh_Hans', '标签{1}的储位与单据{0}不同');
+insert or ignore into SYS_Message values ('W012ScanOK', 'zh_Hans', '标签{1}已扫入单据{0}');
+insert or ignore into SYS_Message values ('W012QtyChanged', 'zh_Hans', '标签{1}的数量已更改');
+insert or ignore into SYS_Message values ('W012LabelDeleted', 'zh_Hans', '标签{1}已从单据{0}删除');
+insert or ignore into SYS_Message values ('W012NumberNotOpen', 'zh_Hans', '单据{0}不是未结单据');
+insert or ignore into SYS_Message values ('W012NumberNoLabel', 'zh_Hans', '单据{0}没有标签');
+insert or ignore into SYS_Message values ('W012QtyNotMatch', 'zh_Hans', '拆分后的数量与标签数量{1}不符');
+insert or ignore into SYS_Message values ('W012Submited', 'zh_Hans', '单据{0}已提交');
+insert or ignore into SYS_Message values ('W012NotOrder', 'zh_Hans', '单据不可打印');
+insert or ignore into SYS_Message values ('W012OverPrintQty', 'zh_Hans', '超过允许打印数量');
+insert or ignore into SYS_Message values ('W012LabelCreated', 'zh_Hans', '标签已生成');
+insert or ignore into SYS_Message values ('W012NotPID', 'zh_Hans', 'PID不存在');
+insert or ignore into SYS_Message values ('W012PIDPacked', 'zh_Hans', 'PID已装箱');
+insert or ignore into SYS_Message values ('W012PIDNotPacked', 'zh_Hans', 'PID未装箱');
+insert or ignore into SYS_Message values ('W012PIDPartNotMatch', 'zh_Hans', 'PID的物料与箱不同');
+insert or ignore into SYS_Message values ('W012BoxClosed', 'zh_Hans', '箱已装满');
+insert or ignore into SYS_Message values ('W012PackBoxOK', 'zh_Hans', '请扫描PID装箱');
+insert or ignore into SYS_Message values ('W012PackOK', 'zh_Hans', 'PID装箱成功');
+insert or ignore into SYS_Message values ('W012BoxFull', 'zh_Hans', '箱已装满');
+insert or ignore into SYS_Message values ('W012NoPID', 'zh_Hans', '箱中没有PID');
+insert or ignore into SYS_Message values ('W012PIDExtracted', 'zh_Hans', 'PID已从箱中提取');
+insert or ignore into SYS_Message values ('IsPrint', 'zh_Hans', '箱数量不大于已装数量，确定更改并打印箱标签？');
+insert or ignore into SYS_Message values ('NotPID', 'zh_Hans', '检验标签不存在');
+insert or ignore into SYS_Message values ('PIDPacked', 'zh_Hans', '检验标签已装箱');
+insert or ignore into SYS_Message values ('PackPIDOK', 'zh_Hans', '装箱成功');
+insert or ignore into SYS_Message values ('PackPrintOK', 'zh_Hans', '整箱完成，箱标签已打印');
+insert or ignore into SYS_Message values ('NotNumber', 'zh_Hans', '单据{0}不存在或已关闭');
 
 -- List boxes.
 insert or ignore into SYS_ListBoxDetail values ('WMS_TranOrderStatus', 'Open', '未结', 'zh_Hans', null, 1);
 insert or ignore into SYS_ListBoxDetail values ('WMS_TranOrderStatus', 'Close', '已提交', 'zh_Hans', null, 2);
 insert or ignore into SYS_ListBoxDetail values ('WMS_TranOrderStatus', 'Cancel', '已取消', 'zh_Hans', null, 3);
-insert or ignore into SYS_ListBoxDetail values ('InspectPass', '0', '待检', 'zh_Hans', null, 1);
+insert or ignore into SYS_ListBoxDetail values ('InspectPass', '1', '待检', 'zh_Hans', null, 1);
 insert or ignore into SYS_ListBoxDetail values ('InspectPass', '2', '合格', 'zh_Hans', null, 2);
-insert or ignore into SYS_ListBoxDetail values ('InspectPass', '3', '冻结', 'zh_Hans', null, 3);
+insert or ignore into SYS_ListBoxDetail values ('InspectPass', '3', '锁定', 'zh_Hans', null, 3);
 insert or ignore into SYS_ListBoxDetail values ('MES_ExecutiveOrderStatus', 'Release', '已下达', 'zh_Hans', null, 1);
 insert or ignore into SYS_ListBoxDetail values ('MES_ExecutiveOrderStatus', 'Start', '已开工', 'zh_Hans', null, 2);
 insert or ignore into SYS_ListBoxDetail values ('MES_ExecutiveOrderStatus', 'Complete', '已完工', 'zh_Hans', null, 3);
@@ -164,12 +169,11 @@ insert into MDC_Location values ('10000000-0000-0000-0012-000000000003', 'L012-B
 insert into MDC_Location values ('10000000-0000-0000-0012-000000000004', 'L012-C1', '拆合区C1', 'W012-2', 'S01', 0);
 insert into MDC_WarehouseValid select u.Code, w.WarehouseCode from SYS_Users u, MDC_Warehouse w where u.Code in ('admin', 'user') and w.WarehouseCode like 'W012-%';
 insert into MDC_LocationValid select u.Code, l.LocationCode from SYS_Users u, MDC_Location l where u.Code in ('admin', 'user') and l.LocationCode like 'L012-%';
-insert into MDC_Part values ('P012-01', '轴承座', 'BS-100', '原材料', '个', 50, 'P012-01.png', 0, 1);
-insert into MDC_Part values ('P012-02', '端盖', 'EC-20', '原材料', '个', 20, null, 0, 1);
-insert into MDC_Part values ('P012-03', '电控箱', 'EB-4', '成品', '台', 4, null, 0, 1);
-insert into MDC_Part values ('P012-04', '冲压模具', 'M-200', '模具', '套', 1, null, 0, 1);
-insert into MDC_PartValid select u.Code, 'C01', p.PartCode, 1 from SYS_Users u, MDC_Part p where u.Code in ('admin', 'user') and p.PartCode in ('P012-01', 'P012-02');
-insert into MDC_FileList values ('11000000-0000-0000-0012-000000000001', 'P012-01', 'P012-01.png', 'part');
+insert into Part (ID, Code, Name, Spec, UM, PartCate_Code, PartCate_Name, SNP) values ('00000000-0012-0000-0000-000000000001', 'P012-01', '轴承座', 'BS-100', '个', 'RM', '原材料', 50),
+    ('00000000-0012-0000-0000-000000000002', 'P012-02', '端盖', 'EC-20', '个', 'RM', '原材料', 20),
+    ('00000000-0012-0000-0000-000000000003', 'P012-03', '电控箱', 'EB-4', '台', 'FG', '成品', 4),
+    ('00000000-0012-0000-0000-000000000004', 'P012-04', '冲压模具', 'M-200', '套', 'MD', '模具', 1);
+insert into MDC_PartValid select u.Code, 'S01', p.Code, 1 from SYS_Users u, Part p where u.Code in ('admin', 'user') and p.Code in ('P012-01', 'P012-02');
 insert into MDC_Tooling values ('12000000-0000-0000-0012-000000000001', 'T012-01', '冲压夹具', 'S01', 0);
 insert into MDC_Tooling values ('12000000-0000-0000-0012-000000000002', 'T012-02', '焊接夹具', 'S01', 0);
 insert into WMS_Pallet values ('TP012-01', '托盘1', 'S01', 'Open');
@@ -178,62 +182,65 @@ insert into MDC_Mould values ('M012-0001', '上盖冲压模', 'MD-01', 'EB-4', '
 
 -- Labels: LB012-0001..0014 in stock (0007..0009 in L012-C1 to split and merge, the others in W012-1; 0005, 0006 on pallet TP012-02),
 -- 0015 out of stock, the mould M012-0001, the boxes BX012-0001 (to pack) and BX012-0009 (packed).
-insert into WMS_Label (LabelID, SiteCode, LocationCode, PartCode, SNP, Lot, LabelType, LabelSource, LabelStatus, PalletCode, CreateUser, CreateDate)
-    values ('LB012-0001', 'S01', 'L012-A1', 'P012-01', 50, 'LOT0121', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0002', 'S01', 'L012-A1', 'P012-01', 50, 'LOT0121', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0003', 'S01', 'L012-A2', 'P012-01', 30, 'LOT0122', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0004', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0123', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0005', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0123', 'Box', 'Purchase', 'Open', 'TP012-02', 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0006', 'S01', 'L012-A2', 'P012-02', 20, 'LOT0123', 'Box', 'Purchase', 'Open', 'TP012-02', 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0007', 'S01', 'L012-C1', 'P012-01', 25, 'LOT0124', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0008', 'S01', 'L012-C1', 'P012-01', 10, 'LOT0124', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0009', 'S01', 'L012-C1', 'P012-01', 15, 'LOT0124', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0010', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0125', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0011', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0125', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0012', 'S01', 'L012-A1', 'P012-02', 20, 'LOT0125', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0013', 'S01', 'L012-A1', 'P012-01', 50, 'LOT0126', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0014', 'S01', 'L012-A1', 'P012-01', 50, 'LOT0126', 'Box', 'Purchase', 'Open', null, 'admin', '2026-12-01 08:00:00'),
-           ('LB012-0015', 'S01', 'L012-A1', 'P012-01', 50, 'LOT0121', 'Box', 'Purchase', 'Close', null, 'admin', '2026-12-01 08:00:00'),
-           ('M012-0001', 'S01', 'L012-B1', 'P012-04', 1, null, 'Mould', 'Purchase', 'Open', null, 'admin', '2026-03-01 08:00:00');
-insert into WMS_Label (LabelID, SiteCode, LocationCode, PartCode, SNP, LabelType, LabelSource, LabelStatus, PlanOrderCode, CreateUser, CreateDate)
-    values ('BX012-0001', 'S01', 'L012-B1', 'P012-03', 4, 'Box', 'ExecutiveOrder', 'Open', 'EO012-002', 'admin', '2026-12-02 08:00:00'),
-           ('BX012-0009', 'S01', 'L012-B1', 'P012-03', 4, 'Box', 'ExecutiveOrder', 'Open', 'EO012-003', 'admin', '2026-12-03 08:00:00');
+insert into WMS_Label (LabelID, SiteCode, LocationCode, PartCode, Lot, Qty, LabelStatus, CreateUser, CreateDate)
+    values ('LB012-0001', 'S01', 'L012-A1', 'P012-01', 'LOT0121', 50, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0002', 'S01', 'L012-A1', 'P012-01', 'LOT0121', 50, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0003', 'S01', 'L012-A2', 'P012-01', 'LOT0122', 30, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0004', 'S01', 'L012-A1', 'P012-02', 'LOT0123', 20, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0005', 'S01', 'L012-A1', 'P012-02', 'LOT0123', 20, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0006', 'S01', 'L012-A2', 'P012-02', 'LOT0123', 20, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0007', 'S01', 'L012-C1', 'P012-01', 'LOT0124', 25, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0008', 'S01', 'L012-C1', 'P012-01', 'LOT0124', 10, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0009', 'S01', 'L012-C1', 'P012-01', 'LOT0124', 15, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0010', 'S01', 'L012-A1', 'P012-02', 'LOT0125', 20, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0011', 'S01', 'L012-A1', 'P012-02', 'LOT0125', 20, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0012', 'S01', 'L012-A1', 'P012-02', 'LOT0125', 20, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0013', 'S01', 'L012-A1', 'P012-01', 'LOT0126', 50, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0014', 'S01', 'L012-A1', 'P012-01', 'LOT0126', 50, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-0015', 'S01', 'L012-A1', 'P012-01', 'LOT0121', 50, 'Close', 'admin', '2026-12-01 08:00:00'),
+           ('M012-0001', 'S01', 'L012-B1', 'P012-04', null, 1, 'Open', 'admin', '2026-03-01 08:00:00'),
+           ('BX012-0001', 'S01', 'L012-B1', 'P012-03', null, 4, 'Open', 'admin', '2026-12-02 08:00:00'),
+           ('BX012-0009', 'S01', 'L012-B1', 'P012-03', null, 4, 'Open', 'admin', '2026-12-03 08:00:00');
+insert into WMS_LabelExt (LabelID, LabelType, LabelSource) select LabelID, 'Box', 'Purchase' from WMS_Label where LabelID like 'LB012-%';
+update WMS_LabelExt set PalletCode = 'TP012-02' where LabelID in ('LB012-0005', 'LB012-0006');
+insert into WMS_LabelExt (LabelID, LabelType, LabelSource, PlanOrderCode) values ('M012-0001', 'Mould', 'Purchase', null),
+    ('BX012-0001', 'Box', 'ExecutiveOrder', 'EO012-002'), ('BX012-0009', 'Box', 'ExecutiveOrder', 'EO012-003');
 -- A transfer done before: LB012-0001 moved from L012-A2 to L012-A1.
 insert into WMS_TranMaster values ('TR2612010001', 'TRQ', 'S01', 'L012-A1', '调拨', '', 'Close', '2026-12-01 09:00:00', 1, 'admin', '2026-12-01 09:00:00', 'admin', '2026-12-01 09:05:00');
 insert into WMS_TranLabel values ('TR2612010001', 'TRQ', 1, 'LB012-0001', 'P012-01', 50, 'S01', 'L012-A2', 'LOT0121', null, 'S01', 'L012-A1', 'LOT0121', null,
     null, '', '调拨', 'Close', 'admin', '2026-12-01 09:00:00', 'admin', '2026-12-01 09:05:00');
 
 -- Inspections: two open (QC012-001, QC012-002) and one passed of the mould's label; their trace records.
-insert into QCS_TraceMaster values ('13000000-0000-0000-0012-000000000001', 'S01', 'C01', 'LB012-0003', null, 'P012-01', 'LOT0122', null, 'PL01', 'A', 'QC012-001', '0', '10', 'admin', '2026-12-02 08:00:00', null, null);
-insert into QCS_TraceMaster values ('13000000-0000-0000-0012-000000000002', 'S01', 'C01', 'LB012-0004', null, 'P012-02', 'LOT0123', null, 'PL01', 'A', 'QC012-002', '0', '10', 'admin', '2026-12-02 08:30:00', null, null);
-insert into QCS_TraceMaster values ('13000000-0000-0000-0012-000000000003', 'S01', 'C01', 'M012-0001', null, 'P012-04', null, null, 'PL01', 'A', 'QC012-003', '2', '30', 'admin', '2026-11-20 08:00:00', 'admin', '2026-11-20 10:00:00');
-insert into QCS_InspectMaster values ('14000000-0000-0000-0012-000000000001', '13000000-0000-0000-0012-000000000001', 'QC012-001', 0, 'Save', 'P012-01', 'A', 'C01', '来料检验', 'LOT0122', null, 'PL01', 'A', 'LB012-0003', null, 'V012', 30, 5, 'admin', '2026-12-02 08:00:00', null, null);
-insert into QCS_InspectMaster values ('14000000-0000-0000-0012-000000000002', '13000000-0000-0000-0012-000000000002', 'QC012-002', 0, 'Save', 'P012-02', 'A', 'C01', '来料检验', 'LOT0123', null, 'PL01', 'A', 'LB012-0004', null, 'V012', 20, 3, 'admin', '2026-12-02 08:30:00', null, null);
-insert into QCS_InspectMaster values ('14000000-0000-0000-0012-000000000003', '13000000-0000-0000-0012-000000000003', 'QC012-003', 1, 'Close', 'P012-04', 'A', 'C01', '模具点检', null, null, 'PL01', 'A', 'M012-0001', null, 'V012', 2, 2, 'admin', '2026-11-20 08:00:00', 'admin', '2026-11-20 10:00:00');
-insert into QCS_InspectDetail select ID, IsPass, null, null from QCS_InspectMaster where Number like 'QC012-%';
+insert into QCS_TraceMaster (ID, LabelID, SiteCode, PartCode, PartName, Lot, ProduceLineCode, ShiftCode, InspectNumber, IsPass, InspectStatus)
+    values ('13000000-0000-0000-0012-000000000001', 'LB012-0003', 'S01', 'P012-01', '轴承座', 'LOT0122', 'PL01', 'A', 'QC012-001', '0', '10'),
+           ('13000000-0000-0000-0012-000000000002', 'LB012-0004', 'S01', 'P012-02', '端盖', 'LOT0123', 'PL01', 'A', 'QC012-002', '0', '10'),
+           ('13000000-0000-0000-0012-000000000003', 'M012-0001', 'S01', 'P012-04', '冲压模具', null, 'PL01', 'A', 'QC012-003', '2', '30');
+insert into QCS_InspectMaster (ID, TraceMasterID, Number, IsPass, Status, CompanyCode, PartCode, Version, Remark, Lot, ProduceLineCode, ShiftCode,
+    LabelID, SupplierCode, InspectQty, LATQty, CreateUser, CreateDate)
+    values ('14000000-0000-0000-0012-000000000001', '13000000-0000-0000-0012-000000000001', 'QC012-001', '0', 'Save', 'S01', 'P012-01', 'A', '来料检验',
+               'LOT0122', 'PL01', 'A', 'LB012-0003', 'V012', 30, 5, 'admin', '2026-12-02 08:00:00'),
+           ('14000000-0000-0000-0012-000000000002', '13000000-0000-0000-0012-000000000002', 'QC012-002', '0', 'Save', 'S01', 'P012-02', 'A', '来料检验',
+               'LOT0123', 'PL01', 'A', 'LB012-0004', 'V012', 20, 3, 'admin', '2026-12-02 08:30:00'),
+           ('14000000-0000-0000-0012-000000000003', '13000000-0000-0000-0012-000000000003', 'QC012-003', 'True', 'Close', 'S01', 'P012-04', 'A', '模具点检',
+               null, 'PL01', 'A', 'M012-0001', 'V012', 2, 2, 'admin', '2026-11-20 08:00:00');
+insert into QCS_InspectDetail (ID, IsPass) select ID, IsPass from QCS_InspectMaster where Number like 'QC012-%';
 
--- Executive orders (FuncType EO) of electric boxes P012-03: EO012-001 to print labels for, EO012-002 and EO012-003 with their PIDs to pack.
-insert into MES_ExecutiveOrder values ('15000000-0000-0000-0012-000000000001', 'EO012-001', 1, 'WO012-001', '标准', 'Release', 'S01', 'D012', '装配车间', 'PL01', '装配一线', 'P012-03', '2026-12-01', 'LOT-EO1', 4, 10, 0, 12.5, 'EO', 0);
-insert into MES_ExecutiveOrder values ('15000000-0000-0000-0012-000000000002', 'EO012-002', 1, 'WO012-002', '标准', 'Start', 'S01', 'D012', '装配车间', 'PL01', '装配一线', 'P012-03', '2026-12-02', 'LOT-EO2', 4, 8, 8, 12.5, 'EO', 0);
-insert into MES_ExecutiveOrder values ('15000000-0000-0000-0012-000000000003', 'EO012-003', 1, 'WO012-003', '标准', 'Complete', 'S01', 'D012', '装配车间', 'PL01', '装配一线', 'P012-03', '2026-11-28', 'LOT-EO3', 4, 5, 5, 12.5, 'EO', 0);
-insert into MES_ExecutiveOrderLabel values ('16000000-0000-0000-0012-000000000001', '15000000-0000-0000-0012-000000000002', 'SN012-0001', '1'),
-    ('16000000-0000-0000-0012-000000000002', '15000000-0000-0000-0012-000000000002', 'SN012-0002', '2'),
-    ('16000000-0000-0000-0012-000000000003', '15000000-0000-0000-0012-000000000002', 'SN012-0003', '3'),
-    ('16000000-0000-0000-0012-000000000004', '15000000-0000-0000-0012-000000000002', 'SN012-0004', '4'),
-    ('16000000-0000-0000-0012-000000000005', '15000000-0000-0000-0012-000000000002', 'SN012-0005', '5'),
-    ('16000000-0000-0000-0012-000000000006', '15000000-0000-0000-0012-000000000002', 'SN012-0006', '6'),
-    ('16000000-0000-0000-0012-000000000007', '15000000-0000-0000-0012-000000000002', 'SN012-0007', '7'),
-    ('16000000-0000-0000-0012-000000000008', '15000000-0000-0000-0012-000000000002', 'SN012-0008', '8'),
-    ('16000000-0000-0000-0012-000000000009', '15000000-0000-0000-0012-000000000003', 'SN012-0009', '1'),
-    ('16000000-0000-0000-0012-000000000010', '15000000-0000-0000-0012-000000000003', 'SN012-0010', '2'),
-    ('16000000-0000-0000-0012-000000000011', '15000000-0000-0000-0012-000000000003', 'SN012-0011', '3'),
-    ('16000000-0000-0000-0012-000000000012', '15000000-0000-0000-0012-000000000003', 'SN012-0012', '4'),
-    ('16000000-0000-0000-0012-000000000013', '15000000-0000-0000-0012-000000000003', 'SN012-0013', '5');
--- EO012-003's box BX012-0009 is full (SN012-0009..0012); SN012-0013 was taken out of it.
-insert into WMS_PrintMaster values ('PK2612030001', 'PK', 'S01', 'P012-03', 'EO012-003', 4, 'BX012-0009', 'Close', 'admin', '2026-12-03 08:00:00', 'admin', '2026-12-03 09:00:00');
-insert into WMS_PID_Label (Number, FuncType, PID, Status, CreateUser, CreateDate) values ('PK2612030001', 'PK', 'SN012-0009', 'Close', 'admin', '2026-12-03 08:10:00'),
-    ('PK2612030001', 'PK', 'SN012-0010', 'Close', 'admin', '2026-12-03 08:11:00'), ('PK2612030001', 'PK', 'SN012-0011', 'Close', 'admin', '2026-12-03 08:12:00'),
-    ('PK2612030001', 'PK', 'SN012-0012', 'Close', 'admin', '2026-12-03 08:13:00'), ('PK2612030001', 'PK', 'SN012-0013', 'Extract', 'admin', '2026-12-03 08:14:00');
+-- Executive orders of electric boxes P012-03: EO012-001 to print labels for, EO012-002 with its PIDs SN012-0001..0008 to pack,
+-- EO012-003 whose box BX012-0009 is full (SN012-0009..0012); SN012-0013 was taken out of it.
+insert into MES_ExecutiveOrder (ID, Number, PartCode, Qty, ExecutiveOrderStatus, SiteCode, PlanProduceLineCode, BeginDate, PrintQty, CreateUser, CreateDate)
+    values ('15000000-0000-0000-0012-000000000001', 'EO012-001', 'P012-03', 10, 'Release', 'S01', 'PL01', '2026-12-01', 0, 'admin', '2026-12-01 08:00:00'),
+           ('15000000-0000-0000-0012-000000000002', 'EO012-002', 'P012-03', 8, 'Start', 'S01', 'PL01', '2026-12-02', 8, 'admin', '2026-12-02 08:00:00'),
+           ('15000000-0000-0000-0012-000000000003', 'EO012-003', 'P012-03', 5, 'Complete', 'S01', 'PL01', '2026-11-28', 5, 'admin', '2026-11-28 08:00:00');
+insert into WMS_PID (PID, ExecutiveOrderNumber, SiteCode, PartCode) values ('SN012-0001', 'EO012-002', 'S01', 'P012-03'),
+    ('SN012-0002', 'EO012-002', 'S01', 'P012-03'), ('SN012-0003', 'EO012-002', 'S01', 'P012-03'), ('SN012-0004', 'EO012-002', 'S01', 'P012-03'),
+    ('SN012-0005', 'EO012-002', 'S01', 'P012-03'), ('SN012-0006', 'EO012-002', 'S01', 'P012-03'), ('SN012-0007', 'EO012-002', 'S01', 'P012-03'),
+    ('SN012-0008', 'EO012-002', 'S01', 'P012-03'), ('SN012-0013', 'EO012-003', 'S01', 'P012-03');
+insert into WMS_PrintMaster (Number, FuncType, ExecutiveOrderNumber, SiteCode, PartCode, SNP, Status, LabelID, UpdateUser, UpdateDate)
+    values ('BXEO012-003-01', 'PK', 'EO012-003', 'S01', 'P012-03', 4, 'Close', 'BX012-0009', 'admin', '2026-12-03 09:00:00');
+insert into WMS_PID (PID, ExecutiveOrderNumber, SiteCode, PartCode, Number, Status) values ('SN012-0009', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close'),
+    ('SN012-0010', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close'), ('SN012-0011', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close'),
+    ('SN012-0012', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close');
+insert into WMS_PIDExtract (PID, Number, FuncType, LabelID, CreateUser, CreateDate) values ('SN012-0013', 'BXEO012-003-01', 'PKX', 'BX012-0009', 'admin', '2026-12-03 10:00:00');
 
 -- Plan orders (FuncType DH): PO012-001 line 1 released for labels, line 2 not yet.
 insert into PGM_OrderMaster values ('PO012-001', 'DH', 'S01', '2026-12-01', '2026-12-05', 'V012', 0);

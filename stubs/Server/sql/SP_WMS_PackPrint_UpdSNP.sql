@@ -1,16 +1,15 @@
 -- SP_WMS_PackPrint_UpdSNP @Number, @MoveCode, @Qty, @User
--- The open box @Number closes now with the PIDs it holds (its SNP becomes their number) and gets its box label (B<box number>).
--- Refused with one row (States 0, Msg BoxClosed / NoPID). Else two tables: the box, and the box label to print (Msg BoxFull, IsPrint 1).
-select 0 as States, 'BoxClosed' as Msg, @Number as Value where not exists (select 1 from WMS_PrintMaster where Number = @Number and Status = 'Open')
-union all select 0, 'NoPID', @Number where exists (select 1 from WMS_PrintMaster where Number = @Number and Status = 'Open')
-    and not exists (select 1 from WMS_PID_Label where Number = @Number and Status = 'Open');
--- return if any rows
-update WMS_PrintMaster set SNP = (select count(*) from WMS_PID_Label where Number = @Number and Status = 'Open'), UpdateUser = @User,
-    UpdateDate = getdate() where Number = @Number;
-insert into WMS_Label (LabelID, SiteCode, PartCode, SNP, LabelType, LabelSource, LabelStatus, PlanOrderCode, Number, CreateUser, CreateDate)
-    select 'B' || Number, SiteCode, PartCode, SNP, 'Box', 'Pack', 'Open', ExecutiveOrderNumber, Number, @User, getdate() from WMS_PrintMaster where Number = @Number;
-update WMS_PrintMaster set LabelID = 'B' || Number, Status = 'Close' where Number = @Number;
-update WMS_PID_Label set Status = 'Close' where Number = @Number and Status = 'Open';
-select * from VW_WMS_PrintMaster where Number = @Number;
-select 1 as States, 'BoxFull' as Msg, @Number as Value, SiteCode, Number, ExecutiveOrderNumber, LabelID, PartCode, PartName, SNP, 1 as IsPrint
-    from VW_WMS_PrintMaster where Number = @Number;
+-- The open box @Number is made @Qty pieces, no more than it holds: it closes and its label is to be printed. Results: the check
+-- (States 1, Msg PackPrintOK; or 0, NotNumber), then, when done, the box (IsPrint 1) with its work order's counts.
+create temp table if not exists PackSNP (Done integer);
+delete from PackSNP;
+update WMS_PrintMaster set SNP = cast(@Qty as integer), Status = 'Close', LabelID = Number, UpdateUser = @User, UpdateDate = getdate()
+    where Number = @Number and Status = 'Open' and (select count(1) from WMS_PID x where x.Number = @Number) >= cast(@Qty as integer);
+insert into PackSNP select changes();
+update WMS_PID set Status = 'Close' where Number = @Number and exists (select 1 from PackSNP where Done > 0);
+select case when Done > 0 then 1 else 0 end as States, @Number as Value, case when Done > 0 then 'PackPrintOK' else 'NotNumber' end as Msg from PackSNP;
+select 1 as States, 'PackPrintOK' as Msg, b.Number, b.ExecutiveOrderNumber, b.PartCode, v.PartName, v.PartSpec, v.Qty, v.PackQty, v.UnPackQty,
+    b.SNP, 1 as IsPrint, b.SiteCode, b.LabelID
+from WMS_PrintMaster b left join (select distinct ExecutiveOrderNumber, PartName, PartSpec, Qty, PackQty, UnPackQty from VW_WMS_PID_Label) v
+    on v.ExecutiveOrderNumber = b.ExecutiveOrderNumber
+where b.Number = @Number and exists (select 1 from PackSNP where Done > 0);

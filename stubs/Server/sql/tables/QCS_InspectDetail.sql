@@ -1,2 +1,1 @@
--- The result lines of an inspection (ID: the inspection's).
-create table QCS_InspectDetail (ID text not null, IsPass BIT not null default 0, UpdateDate text, UpdateUser text);
+create table QCS_InspectDetail (ID text primary key, IsPass text, UpdateUser text, UpdateDate text);
