@@ -23,7 +23,7 @@ namespace JALRANO.Core
         /// <summary>
         /// 判断字符串是否为Guid
         /// </summary>
-        public static bool IsGuid(string str)
+        public static bool IsGuid(this string str)
         {
             return Guid.TryParse(str, out _);
         }
@@ -163,7 +163,7 @@ namespace JALRANO.Core
         /// </summary>
         /// <param name="values">各种对象的值</param>
         /// <param name="format">格式化做字符串</param>
-        public static string ConvertToString(this object values, string format)
+        public static string ConvertToString(this object values, string format = "")
         {
             if (values == null) return null;
             string letter = "";

@@ -42,6 +42,14 @@ namespace JALRANO.Core
         /// </summary>
         [Description("退出")]
         Exit,
+        /// <summary>The name the plug-ins of another Core generation give Open.</summary>
+        InProcess = Open,
+        /// <summary>The name the plug-ins of another Core generation give Save.</summary>
+        Reported = Save,
+        /// <summary>The name the plug-ins of another Core generation give Delete.</summary>
+        Canceled = Delete,
+        /// <summary>The name the plug-ins of another Core generation give Close.</summary>
+        Canceling = Close,
     }
     /// <summary>
     /// 语言枚举

@@ -13,7 +13,7 @@ namespace JALRANO.Core
     /// Translates visible Label text on a page using the word list the server returns for a menu
     /// function.
     /// </summary>
-    public class PageLanguage
+    public static class PageLanguage
     {
 
 
@@ -99,7 +99,7 @@ namespace JALRANO.Core
         /// <param name="ImageName"></param>
         /// <param name="Desc"></param>
         /// <returns></returns>
-        public static async Task InitBarButton(ToolbarItem BarButton, string ImageName, string Desc = "")
+        public static async Task InitBarButton(this ToolbarItem BarButton, string ImageName, string Desc = "")
         {
             //在本地查询图标资源是否存在
             var file1 = Path.Combine(AppData.session.AppPath, "image", ImageName + ".png");

@@ -382,8 +382,8 @@ namespace JALRANO.LabelScan
 			{
 				int states = dt[0].Value<int>("States");
 				
-				string val=Core.ConvertHelper.ConvertTo<string>(dt[0]["Value"]);
-				string key=Core.ConvertHelper.ConvertTo<string>(dt[0]["Msg"]);
+				string val=ConvertHelper.ConvertTo<string>(dt[0]["Value"]);
+				string key=ConvertHelper.ConvertTo<string>(dt[0]["Msg"]);
 				string m=await AppData.session.GetMsg(key);
 				return string.Format(m, orderLabelModel.Number, val);
 			}
@@ -408,17 +408,17 @@ namespace JALRANO.LabelScan
 				{
 					switch(item["FuncType"].ToString())
 					{
-						case "MoveCode": orderLabelModel.FuncType = Core.ConvertHelper.ConvertTo<string>(item["Value"],""); break;
-						case "FIFO": orderLabelModel.IsFIFO = Core.ConvertHelper.GetBool(item["Value"]); break;
-						case "ValidREF":orderLabelModel.ReqIsVisiabled = Core.ConvertHelper.GetBool(item["Value"]); break;
-						case "NecessaryPallet":isNecessaryPallet=Core.ConvertHelper.GetBool(item["Value"]); break;
-						case "NecessaryLabel":isNecessaryLabel=Core.ConvertHelper.GetBool(item["Value"]); break;
-						case "DeletePallet":isDeletePallet=Core.ConvertHelper.GetBool(item["Value"]); break;
-						case "EnableLocation":orderLabelModel.ToLocationIsEdit = Core.ConvertHelper.GetBool(item["Value"]); break;
-						case "EnableLocationDF":strEnableLocationDF= Core.ConvertHelper.ConvertTo<string>(item["Value"],""); break;
-						case "IsEditQty":orderLabelModel.QtyIsVisiabled=Core.ConvertHelper.GetBool(item["Value"]); break;
-						case "PKMInvMove":PKMfunctype = Core.ConvertHelper.ConvertTo<string>(item["Value"],""); break;
-						case "Setting":strSetting = Core.ConvertHelper.ConvertTo<string>(item["Value"],""); break;
+						case "MoveCode": orderLabelModel.FuncType = ConvertHelper.ConvertTo<string>(item["Value"],""); break;
+						case "FIFO": orderLabelModel.IsFIFO = ConvertHelper.GetBool(item["Value"]); break;
+						case "ValidREF":orderLabelModel.ReqIsVisiabled = ConvertHelper.GetBool(item["Value"]); break;
+						case "NecessaryPallet":isNecessaryPallet=ConvertHelper.GetBool(item["Value"]); break;
+						case "NecessaryLabel":isNecessaryLabel=ConvertHelper.GetBool(item["Value"]); break;
+						case "DeletePallet":isDeletePallet=ConvertHelper.GetBool(item["Value"]); break;
+						case "EnableLocation":orderLabelModel.ToLocationIsEdit = ConvertHelper.GetBool(item["Value"]); break;
+						case "EnableLocationDF":strEnableLocationDF= ConvertHelper.ConvertTo<string>(item["Value"],""); break;
+						case "IsEditQty":orderLabelModel.QtyIsVisiabled=ConvertHelper.GetBool(item["Value"]); break;
+						case "PKMInvMove":PKMfunctype = ConvertHelper.ConvertTo<string>(item["Value"],""); break;
+						case "Setting":strSetting = ConvertHelper.ConvertTo<string>(item["Value"],""); break;
 					}
 				}
 				if(!orderLabelModel.ToLocationIsEdit) orderLabelModel.ToLocation= await AppData.session.GetSetting("LocationCode");
@@ -464,13 +464,13 @@ namespace JALRANO.LabelScan
 					JToken[] dt = Utility.ToArray(dsresult["Table"]);
 					if(dt.Count()!=0&&!cts.IsCancellationRequested)
 					{
-						orderLabelModel.Number=Core.ConvertHelper.ConvertTo<string>(dt[0]["Number"],"");
-						orderLabelModel.ToLocation= Core.ConvertHelper.ConvertTo<string>(dt[0]["Location"],"");
-						orderLabelModel.QtyBox=Core.ConvertHelper.ConvertTo<int>(dt[0]["QTYBox"],0);
-						orderLabelModel.Remark=Core.ConvertHelper.ConvertTo<string>(dt[0]["Remark"],"");
+						orderLabelModel.Number=ConvertHelper.ConvertTo<string>(dt[0]["Number"],"");
+						orderLabelModel.ToLocation= ConvertHelper.ConvertTo<string>(dt[0]["Location"],"");
+						orderLabelModel.QtyBox=ConvertHelper.ConvertTo<int>(dt[0]["QTYBox"],0);
+						orderLabelModel.Remark=ConvertHelper.ConvertTo<string>(dt[0]["Remark"],"");
 						if(orderLabelModel.ReqIsVisiabled)
 						{
-							orderLabelModel.Req=Core.ConvertHelper.ConvertTo<string>(dt[0]["Req"],"");
+							orderLabelModel.Req=ConvertHelper.ConvertTo<string>(dt[0]["Req"],"");
 						}	
 						orderLabelModel.DayIsEnabled=false;
 						orderLabelModel.RemarkIsEnabled=false;

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using JALRANO.Core.Standard;
-using JALRANO.Core.Standard.Helper;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using JALRANO.Core.Standard.Model.Bind;
-using JALRANO.Core.Standard.Model;
-using JALRANO.PluginLib.Standard;
 
 namespace JALRANO.LabelScan
 {

@@ -76,7 +76,7 @@ namespace JALRANO.LabelScan
                         this.drs.Add(row);
                     }
                     if (hj != null)
-                        this.ItemContent.S2 = JALRANO.Core.ConvertHelper.ConvertToString(hj, "f2");
+                        this.ItemContent.S2 = ConvertHelper.ConvertToString(hj, "f2");
                     if (result.Length == pagesize)
                         this.listViewMore.IsVisible = true;
                     else

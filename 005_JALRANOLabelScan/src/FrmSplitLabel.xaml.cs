@@ -1,3 +1,4 @@
+extern alias utility;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -8,6 +9,7 @@ using Xamarin.Forms.Xaml;
 using JALRANO.Core;
 using JALRANO.Core.Popup.Services;
 using JALRANO.Core.Popup.Pages;
+using TranDet = utility::JALRANO.Utility.TranDet;
 
 
 namespace JALRANO.LabelScan

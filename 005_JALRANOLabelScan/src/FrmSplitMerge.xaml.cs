@@ -1,6 +1,5 @@
 using JALRANO.Core;
 using JALRANO.Core.Popup.Services;
-using JALRANO.LabelScan.ViewModels;
 using JALRANO.PluginLib;
 using Newtonsoft.Json.Linq;
 using System;

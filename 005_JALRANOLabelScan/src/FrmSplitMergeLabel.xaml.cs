@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace JALRANO.LabelScan
 {
-    [XamlFilePath("Print\\FrmSplitMergeLabel.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmSplitMergeLabel : ContentPage
     {

@@ -1,13 +1,5 @@
-using Microsoft.CSharp.RuntimeBinder;
-using JALRANO.LabelScan.Code;
-using JALRANO.LabelScan.UserTask;
-using JALRANO.LabelScan.UserMessage;
-using JALRANO.TencentAILab.Tool;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-
-using JALRANO.CustomControl;
-using JALRANO.CustomControl.OSD;
 
 namespace JALRANO.LabelScan
 {

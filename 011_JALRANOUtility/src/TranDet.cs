@@ -471,6 +471,46 @@ namespace JALRANO.Utility
             get { return this.partnercodetitle; }
             set { SetProperty(ref partnercodetitle, value); }
         }
+
+        private string movetypecode;
+        /// <summary>
+        /// 移动类型 (005's transfers: TransHeader.MoveType)
+        /// </summary>
+        public string MoveType_Code
+        {
+            get { return this.movetypecode; }
+            set { SetProperty(ref movetypecode, value); }
+        }
+
+        private string tosite;
+        /// <summary>
+        /// 目的地点 (005's transfers)
+        /// </summary>
+        public string ToSite
+        {
+            get { return this.tosite; }
+            set { SetProperty(ref tosite, value); }
+        }
+
+        private bool tolocationissetdefault = true;
+        /// <summary>
+        /// Whether the page starts with the user's default location (LocationCode).
+        /// </summary>
+        public bool TolocationisSetDefault
+        {
+            get { return this.tolocationissetdefault; }
+            set { SetProperty(ref tolocationissetdefault, value); }
+        }
+
+        private bool tlabeldetailisvisiabled;
+        /// <summary>
+        /// Whether the button that lists the labels on the pallet (TLabel) shows.
+        /// </summary>
+        public bool TLabelDetailIsVisiabled
+        {
+            get { return this.tlabeldetailisvisiabled; }
+            set { SetProperty(ref tlabeldetailisvisiabled, value); }
+        }
     }
 
     /// <summary>
