@@ -49,6 +49,9 @@ namespace JALRANO.Server
             connection.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture));
             connection.CreateFunction("newid", () => Guid.NewGuid().ToString());
             connection.CreateFunction("datediff", (string unit, string from, string to) => DateDiff(unit, from, to));
+            // format(date, 'yyyy-MM-dd'): a date as .NET formats it, as SQL Server's format does.
+            connection.CreateFunction("format", (string value, string format) =>
+                DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date.ToString(format, CultureInfo.InvariantCulture) : value);
             // A function file sql/FN_X.sql is a scalar function (the first column of its first row) wherever a value stands.
             foreach (var file in Directory.GetFiles(sqlFolder, "FN_*.sql"))
             {
@@ -201,11 +204,15 @@ namespace JALRANO.Server
         /// <summary>
         /// Runs sql/&lt;name&gt;.sql. Its first line names its parameters in order: "-- SP_X @A, @B".
         /// <paramref name="arguments"/> holds (name or null, value): a positional argument takes the name of its place.
+        /// Result sets without rows at the end are not answered: SQLite has no IF, and a T-SQL procedure selects them only in the
+        /// branch that has rows (e.g. one table for an error, two with the new number).
         /// </summary>
         public List<Rows> RunProcedure(string name, IList<KeyValuePair<string, object>> arguments)
         {
             var text = ProcedureText(name, arguments, out var parameters);
-            return Query(text, parameters);
+            var sets = Query(text, parameters);
+            while (sets.Count > 1 && sets[sets.Count - 1].Count == 0) sets.RemoveAt(sets.Count - 1);
+            return sets;
         }
 
         /// <summary>The text of sql/&lt;name&gt;.sql and the values of its parameters for these arguments.</summary>

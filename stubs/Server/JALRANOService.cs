@@ -273,6 +273,10 @@ namespace JALRANO.Server
             changed = 0;
             var exec = TSql.ParseExec(sql, parameter);
             if (exec != null) return db.RunProcedure(exec.Value.Name, exec.Value.Arguments);
+            // A batch that runs a procedure: each statement in turn, the result sets of all of them in order.
+            var statements = TSql.SplitBatch(sql);
+            if (statements.Count > 1 && statements.Any(s => TSql.ParseExec(s, parameter) != null))
+                return statements.SelectMany(s => Run(s, parameter, true, out _)).ToList();
             var sqlite = TSql.ToSqlite(sql);
             if (query) return db.Query(sqlite, parameter);
             changed = db.Execute(sqlite, parameter);

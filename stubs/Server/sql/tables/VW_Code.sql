@@ -1,0 +1,1 @@
+create view VW_Code as select * from Code;

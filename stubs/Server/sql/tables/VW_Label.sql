@@ -1,0 +1,1 @@
+create view VW_Label as select * from Label;

@@ -1,0 +1,1 @@
+create view VW_LabelStatus as select * from LabelStatus;

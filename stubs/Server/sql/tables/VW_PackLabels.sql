@@ -1,0 +1,1 @@
+create view VW_PackLabels as select * from VW_PackInLabels;

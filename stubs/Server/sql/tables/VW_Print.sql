@@ -1,0 +1,1 @@
+create view VW_Print as select * from Print;
