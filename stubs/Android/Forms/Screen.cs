@@ -1,7 +1,7 @@
 // Stands in for the display and the touch panel: the TEXT SCREEN. After each command it prints the top
 // page (the top popup on the activity's window, else the current page of the navigation stack): its title,
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
-// pickers, toolbar items, list and carousel rows, tap targets with their images), then the open alert /
+// pickers, toolbar items, the tabs of a tabbed page, list and carousel rows and list footers, tap targets with their images), then the open alert /
 // action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
 // (on a carousel: a tap on that item), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
 // Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
@@ -130,6 +130,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 case Switch s: s.IsToggled = !s.IsToggled; return;
                 case CheckBox c: c.IsChecked = !c.IsChecked; return;
                 case ToolbarItem t: ((IMenuItemController)t).Activate(); return;
+                case Page p when p.Parent is TabbedPage tabs: tabs.CurrentPage = p; return;
                 case InputView iv:
                     iv.Focus();
                     var r = Platform.GetRenderer(iv);
@@ -279,6 +280,13 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 heading = "== " + title + (popup ? " [popup]" : "") + " ==";
                 var names = Names(page);
                 foreach (var t in page.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = names.GetValueOrDefault(t) });
+                // A tab of a tabbed page: the tabbed page's toolbar items and its tabs (a tap shows that tab).
+                if (page.Parent is TabbedPage tabs)
+                {
+                    var tabNames = Names(tabs);
+                    foreach (var t in tabs.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = tabNames.GetValueOrDefault(t) });
+                    foreach (var tab in tabs.Children) items.Add(new Item { Kind = "tab", Element = tab, Text = tab.Title });
+                }
                 Walk(page, items, names);
             }
             lastItems = items;
@@ -396,6 +404,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                         Walk(vc.View, inRow, names);
                         foreach (var i in inRow.Where(i => i.Kind == "button" || i.Kind == "tap")) { i.Row = row; items.Add(i); }
                     }
+                    if (lv.Footer is View footer) Walk(footer, items, names);
                     return;
                 case WebView w: items.Add(new Item { Kind = "web", Element = e, Name = name, Text = (w.Source as UrlWebViewSource)?.Url }); return;
                 case CollectionView cv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = ItemRows(cv, false) }); return;

@@ -19,6 +19,7 @@ insert into SYS_CodeRules (ID, Code, Name, Prefix, DateFormat, SerialLength) val
 
 insert into SYS_FuncD values ('LabelScan_Label', 'ReportID', 'R005-Label', '标签报表');
 insert into SYS_FuncD values ('LabelScan_Location', 'ReportID', 'R005-Label', '标签报表');
+insert into SYS_FuncD values ('LabelScan_Label', 'FormatCode', 'F005-01', '标签格式');
 insert into SYS_FuncD values ('LabelScan_InPallet', 'MoveCode', 'PAL', '移动类型');
 insert into SYS_FuncD values ('LabelScan_Split', 'MoveCode', 'SPL', '移动类型');
 insert into SYS_FuncD values ('LabelScan_Split', 'Setting', 'S', 'S 拆分，C 合并');

@@ -16,7 +16,8 @@ insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SN
         f.EffDate, f.Supplier_Code, f.Status_ID, @User_Code, getdate(), @User_Code, getdate(),
         (select group_concat(LabelCode, ',') from VW_TransLabel where Number = @TransHeader_Number) || (case when mt.Code like 'M%' then ' 合并' else ' 拆分' end)
     from PrintLabel pl join Print p on p.ID = pl.Print_ID join MoveType mt on mt.ID = p.MoveType_ID,
-        (select l.* from Label l join VW_TransLabel t on t.Label_ID = l.ID where t.Number = @TransHeader_Number order by t.rowid limit 1) f
+        (select l.* from Label l join TransLabel tl on tl.Label_ID = l.ID join TransDetail td on td.ID = tl.TransDetail_ID
+            join TransHeader th on th.ID = td.TransHeader_ID where th.Number = @TransHeader_Number order by tl.rowid limit 1) f
     where p.Number = @TransHeader_Number and pl.Label_ID = '00000000-0000-0000-0000-000000000000' and exists (select 1 from SubmitSplit where States = 1);
 update PrintLabel set Label_ID = ID where Label_ID = '00000000-0000-0000-0000-000000000000' and exists (select 1 from SubmitSplit where States = 1)
     and Print_ID in (select ID from Print where Number = @TransHeader_Number);

@@ -4,7 +4,7 @@
 -- NotMoveType, NotLabel or LabelNotStock), then, when it was made, the number as Value.
 create temp table if not exists TranCreate (Number text);
 delete from TranCreate;
-insert into TranCreate select mt.Code || strftime('%y%m%d', getdate()) || printf('%04d', (select count(1) from TransHeader where MoveType_ID = mt.ID) + 1)
+insert into TranCreate select mt.Code || substr(strftime('%Y%m%d', getdate()), 3) || printf('%04d', (select count(1) from TransHeader where MoveType_ID = mt.ID) + 1)
     from MoveType mt, Label l join LabelStatus ls on ls.ID = l.Status_ID and ls.IsStocked = 1 where mt.Code = @MoveTypeCode and l.Code = @LabelID;
 insert into TransHeader (ID, Number, MoveType_ID, Site_ID, IsClose, IsCancel, UpdateUser, UpdateTime)
     select newid(), c.Number, mt.ID, l.Site_ID, 0, 0, @UserCode, getdate() from TranCreate c, MoveType mt, Label l where mt.Code = @MoveTypeCode and l.Code = @LabelID;
