@@ -194,7 +194,7 @@ namespace JALRANO.LabelScan
             Label label = e.Item as Label;
             if (label != null)
             {
-                FrmLabel frmLabel = new FrmLabel(CurrUserMenu, label.ID);
+                FrmLabel frmLabel = new FrmLabel(CurrUserMenu, label.Code);
                 string word = await AppData.session.GetWord("Detail");
                 frmLabel.Title = string.Format("{0}{1}", base.Title, word);
                 await base.Navigation.PushAsync(frmLabel);

@@ -1,6 +1,8 @@
 -- 005 LabelScan: the menu screens and their settings, the messages its procedures answer, and seed data of site S01:
--- parts P005-01..03, locations L005-A1/A2 (warehouse W005-01), customer C005-01, pallets P005-01 (empty) and P005-02 (two labels),
--- labels L005-0001..0011, an old transfer of L005-0001, inspections, a registered label, source documents DN005-001/002, pieces to pack.
+-- parts P005-01..04; locations L005-A1/A2 (warehouse W005-01) and L005-B1 (W005-02); customer C005-01; pallets P005-01 (empty),
+-- P005-02 (L005-0006/0007) and P005-03 (L005-0008); labels L005-0001..0018 (L005-0009 out of stock; L005-0015..0018 in L005-B1);
+-- an old transfer of L005-0001; inspections QC005-001/002; customer labels CL005-001/002; source documents DN005-001/002;
+-- the pieces PID005-01..04 of work order WO005-001 to pack; WL005-001 for the availability.
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000501', 'LabelScan_Label', '标签查询', 'LabelScan.Label', null, 'FrmLabel', 'e0000000-0000-0000-0000-000000000005', 'f0000000-0000-0000-0001-000000000501', null, null, 'labelscan', 0, 501, null, null, 'b0000000-0000-0000-0000-000000000005');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000502', 'LabelScan_InPallet', '托盘绑定', 'LabelScan.InPallet', null, 'FrmInPallet', 'e0000000-0000-0000-0000-000000000005', 'f0000000-0000-0000-0001-000000000502', '90000000-0000-0000-0005-000000000001', null, 'labelscan', 0, 502, null, null, 'b0000000-0000-0000-0000-000000000005');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000503', 'LabelScan_Split', '标签拆分', 'LabelScan.Split', null, 'FrmSplitMerge', 'e0000000-0000-0000-0000-000000000005', 'f0000000-0000-0000-0001-000000000503', null, null, 'labelscan', 0, 503, null, null, 'b0000000-0000-0000-0000-000000000005');
@@ -32,7 +34,7 @@ insert into SYS_FuncD values ('LabelScan_Merge', 'FormatCode', 'F005-01', '标�
 insert into SYS_FuncD values ('LabelScan_Availability', 'MoveCode', 'LA', '移动类型');
 insert into SYS_FuncD values ('LabelScan_OrderScan', 'MoveCode', 'OS', '移动类型');
 insert into SYS_FuncD values ('LabelScan_OrderScan', 'ReqType', 'DN', '来源单据类型');
-insert into SYS_FuncD values ('LabelScan_OrderScan', 'ReasonIsEnable', '1', '拒收填写原因');
+insert into SYS_FuncD values ('LabelScan_OrderScan', 'ReasonIsEnable', 'True', '拒收填写原因');
 insert into SYS_FuncD values ('LabelScan_PartValid', 'IsShowConfirm', '1', '错误弹窗确认');
 insert into SYS_FuncD values ('LabelScan_PartValid', 'IsValidCustomerLabelAgain', '0', '客户标签可重复验证');
 insert into SYS_FuncD values ('LabelScan_PackPrint', 'MoveCode', 'PACK', '移动类型');
@@ -76,7 +78,7 @@ insert or ignore into SYS_Word values ('HISTORY', 'zh_Hans', '历史', null);
 insert or ignore into SYS_ListBoxDetail values ('InspectPass', '1', '待检', 'zh_Hans', null, 1);
 insert or ignore into SYS_ListBoxDetail values ('InspectPass', '2', '合格', 'zh_Hans', null, 2);
 insert or ignore into SYS_ListBoxDetail values ('InspectPass', '3', '锁定', 'zh_Hans', null, 3);
-insert or ignore into SYS_Setting values ('SiteCode', 'S01');
+insert or ignore into SYS_Setting values ('Default.SiteCode', 'S01');
 insert into Code values ('00000000-0005-0008-0000-000000000001', 'SplitMode', 'Mode1', '按SNP拆分', 1, 1, 1);
 insert into Code values ('00000000-0005-0008-0000-000000000002', 'SplitMode', 'Mode2', '按箱数拆分', 2, 0, 1);
 insert into Code values ('00000000-0005-0008-0000-000000000003', 'OrderReason', 'R005-1', '破损', 1, 1, 1);
@@ -92,15 +94,19 @@ insert into LabelStatus values ('00000000-0005-0002-0000-000000000003', '005-3',
 insert into Part (ID, Code, Name, Spec, UM, SNP) values ('00000000-0005-0003-0000-000000000001', 'P005-01', '轴承座', 'ZC-80', 'PCS', 10);
 insert into Part (ID, Code, Name, Spec, UM, SNP) values ('00000000-0005-0003-0000-000000000002', 'P005-02', '端盖', 'DG-80', 'PCS', 5);
 insert into Part (ID, Code, Name, Spec, UM, SNP) values ('00000000-0005-0003-0000-000000000003', 'P005-03', '传感器', 'CG-1', 'PCS', 2);
+insert into Part (ID, Code, Name, Spec, UM, SNP) values ('00000000-0005-0003-0000-000000000004', 'P005-04', '垫片', 'DP-8', 'PCS', 50);
 insert into PartSite (Part_ID, Site_ID, SNP) select ID, '50000000-0000-0000-0000-000000000001', SNP from Part where Code like 'P005-%';
 insert into WH values ('00000000-0005-0004-0000-000000000001', 'W005-01', '成品仓', '50000000-0000-0000-0000-000000000001');
+insert into WH values ('00000000-0005-0004-0000-000000000002', 'W005-02', '备件仓', '50000000-0000-0000-0000-000000000001');
 insert into Loc (ID, Code, Name, Site_ID, WH_ID) values ('00000000-0005-0005-0000-000000000001', 'L005-A1', '成品区A1', '50000000-0000-0000-0000-000000000001', '00000000-0005-0004-0000-000000000001');
 insert into Loc (ID, Code, Name, Site_ID, WH_ID) values ('00000000-0005-0005-0000-000000000002', 'L005-A2', '成品区A2', '50000000-0000-0000-0000-000000000001', '00000000-0005-0004-0000-000000000001');
+insert into Loc (ID, Code, Name, Site_ID, WH_ID) values ('00000000-0005-0005-0000-000000000004', 'L005-B1', '备件区B1', '50000000-0000-0000-0000-000000000001', '00000000-0005-0004-0000-000000000002');
 insert into Loc (ID, Code, Name, Site_ID, PartnerCode) values ('00000000-0005-0005-0000-000000000003', 'C005-01', '客户甲', '50000000-0000-0000-0000-000000000001', 'C005-01');
 insert into Partner (ID, Code, Name, PartnerType) values ('00000000-0005-0006-0000-000000000001', 'C005-01', '客户甲', 'Customer');
 insert into Pack values ('00000000-0005-0007-0000-000000000001', 'PK005-01', '木托盘', '蓝色', '木质', '标准');
 insert into Packlabel values ('00000000-0005-0007-0001-000000000001', 'P005-01', '00000000-0005-0005-0000-000000000001', '00000000-0005-0007-0000-000000000001');
 insert into Packlabel values ('00000000-0005-0007-0001-000000000002', 'P005-02', '00000000-0005-0005-0000-000000000002', '00000000-0005-0007-0000-000000000001');
+insert into Packlabel values ('00000000-0005-0007-0001-000000000003', 'P005-03', '00000000-0005-0005-0000-000000000002', '00000000-0005-0007-0000-000000000001');
 -- Labels: (code, part, qty, lot, location, status, pallet).
 insert into Label (ID, Code, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, EffDate, Supplier_Code, Status_ID, Line, LabelSource, CreateUser, CreateDate, UpdateUser, UpdateTime, Packlabel_ID)
     select '00000000-0005-000a-0000-0000000000' || substr(v.c, -2), v.c, '50000000-0000-0000-0000-000000000001', p.ID, l.ID, v.q, p.SNP, v.lot, '2026-12-01', 'V005',
@@ -109,8 +115,12 @@ insert into Label (ID, Code, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, EffDate, S
         union all select 'L005-0002', 'P005-01', 10, 'LOT-A', 'L005-A1', 1, null union all select 'L005-0003', 'P005-01', 30, 'LOT-A', 'L005-A2', 1, null
         union all select 'L005-0004', 'P005-02', 5, 'LOT-B', 'L005-A2', 1, null union all select 'L005-0005', 'P005-02', 5, 'LOT-B', 'L005-A2', 1, null
         union all select 'L005-0006', 'P005-02', 5, 'LOT-B', 'L005-A2', 1, 'P005-02' union all select 'L005-0007', 'P005-01', 10, 'LOT-A', 'L005-A2', 1, 'P005-02'
+        union all select 'L005-0008', 'P005-01', 10, 'LOT-A', 'L005-A2', 1, 'P005-03'
         union all select 'L005-0009', 'P005-01', 10, 'LOT-A', 'L005-A1', 2, null union all select 'L005-0010', 'P005-01', 10, 'LOT-A', 'L005-A1', 1, null
-        union all select 'L005-0011', 'P005-02', 5, 'LOT-B', 'L005-A1', 1, null) v
+        union all select 'L005-0011', 'P005-02', 5, 'LOT-B', 'L005-A1', 1, null union all select 'L005-0012', 'P005-01', 10, 'LOT-A', 'L005-A2', 1, null
+        union all select 'L005-0013', 'P005-01', 10, 'LOT-A', 'L005-A2', 1, null union all select 'L005-0014', 'P005-01', 10, 'LOT-A', 'L005-A2', 1, null
+        union all select 'L005-0015', 'P005-02', 5, 'LOT-C', 'L005-B1', 1, null union all select 'L005-0016', 'P005-01', 10, 'LOT-C', 'L005-B1', 1, null
+        union all select 'L005-0017', 'P005-04', 50, 'LOT-D', 'L005-B1', 1, null union all select 'L005-0018', 'P005-04', 30, 'LOT-D', 'L005-B1', 1, null) v
     join Part p on p.Code = v.p join Loc l on l.Code = v.l left join Packlabel pk on pk.Code = v.pk;
 -- L005-0001 came to L005-A1 by a pallet transfer.
 insert into TransHeader values ('00000000-0005-000b-0000-000000000001', 'TR2612010001', '00000000-0005-0001-0000-000000000001', '50000000-0000-0000-0000-000000000001',

@@ -10,7 +10,7 @@ insert into PackPID select @PID, null, case when d.PID is null or d.Status <> 'N
 from (select 1) left join WMS_PID d on d.PID = @PID;
 insert into WMS_PrintMaster (Number, FuncType, ExecutiveOrderNumber, SiteCode, PartCode, SNP, Status, UpdateUser, UpdateDate)
     select 'BX' || d.ExecutiveOrderNumber || '-' || printf('%02d', (select count(1) from WMS_PrintMaster b where b.ExecutiveOrderNumber = d.ExecutiveOrderNumber) + 1),
-        @MoveCode, d.ExecutiveOrderNumber, d.SiteCode, d.PartCode, case when ifnull(@Qty, 0) > 0 then @Qty else max(ifnull(p.SNP, 0), 1) end, 'Open', @User, getdate()
+        @MoveCode, d.ExecutiveOrderNumber, d.SiteCode, d.PartCode, case when cast(ifnull(@Qty, 0) as integer) > 0 then cast(@Qty as integer) else max(ifnull(p.SNP, 0), 1) end, 'Open', @User, getdate()
     from WMS_PID d left join Part p on p.Code = d.PartCode
     where d.PID = @PID and exists (select 1 from PackPID where States = 2)
         and not exists (select 1 from WMS_PrintMaster b where b.ExecutiveOrderNumber = d.ExecutiveOrderNumber and b.FuncType = @MoveCode and b.Status = 'Open');

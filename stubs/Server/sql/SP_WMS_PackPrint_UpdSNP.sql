@@ -3,8 +3,8 @@
 -- (States 1, Msg PackPrintOK; or 0, NotNumber), then, when done, the box (IsPrint 1) with its work order's counts.
 create temp table if not exists PackSNP (Done integer);
 delete from PackSNP;
-update WMS_PrintMaster set SNP = @Qty, Status = 'Close', LabelID = Number, UpdateUser = @User, UpdateDate = getdate()
-    where Number = @Number and Status = 'Open' and (select count(1) from WMS_PID x where x.Number = @Number) >= @Qty;
+update WMS_PrintMaster set SNP = cast(@Qty as integer), Status = 'Close', LabelID = Number, UpdateUser = @User, UpdateDate = getdate()
+    where Number = @Number and Status = 'Open' and (select count(1) from WMS_PID x where x.Number = @Number) >= cast(@Qty as integer);
 insert into PackSNP select changes();
 update WMS_PID set Status = 'Close' where Number = @Number and exists (select 1 from PackSNP where Done > 0);
 select case when Done > 0 then 1 else 0 end as States, @Number as Value, case when Done > 0 then 'PackPrintOK' else 'NotNumber' end as Msg from PackSNP;
