@@ -1,6 +1,6 @@
 -- 005 LabelScan: the menu screens and their settings, the messages its procedures answer, and seed data of site S01:
 -- parts P005-01..04; locations L005-A1/A2 (warehouse W005-01) and L005-B1 (W005-02); customer C005-01; pallets P005-01 (empty),
--- P005-02 (L005-0006/0007) and P005-03 (L005-0008); labels L005-0001..0018 (L005-0009 out of stock; L005-0015..0018 in L005-B1);
+-- P005-02 (L005-0006/0007) and P005-03 (L005-0008); labels L005-0001..0019 (L005-0009 out of stock; L005-0015..0018 in L005-B1);
 -- an old transfer of L005-0001; inspections QC005-001/002; customer labels CL005-001/002; source documents DN005-001/002;
 -- the pieces PID005-01..04 of work order WO005-001 to pack; WL005-001 for the availability.
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000501', 'LabelScan_Label', '标签查询', 'LabelScan.Label', null, 'FrmLabel', 'e0000000-0000-0000-0000-000000000005', 'f0000000-0000-0000-0001-000000000501', null, null, 'labelscan', 0, 501, null, null, 'b0000000-0000-0000-0000-000000000005');
@@ -42,7 +42,10 @@ insert into SYS_FuncD values ('LabelScan_PackPrint', 'FormatCode', 'F005-01', '�
 
 insert into SYS_Report values ('R005-Label', 'R005-Label', '标签');
 insert into FormatHeader values ('00000000-0005-0009-0000-000000000001', 'F005-01', '005 标签格式', 'Code', 1, 0);
+-- The report lines: the report (the function's ReportID) and its SQL, the printer's command type, its data.
 insert into FormatDetail values ('00000000-0005-0009-0000-000000000001', 1, 1, '', null, 'Report');
+insert into FormatDetail values ('00000000-0005-0009-0000-000000000001', 2, 1, '@Type ZPL', null, 'Report');
+insert into FormatDetail values ('00000000-0005-0009-0000-000000000001', 3, 1, '@Data', null, 'Report');
 insert into FormatDetail values ('00000000-0005-0009-0000-000000000001', 1, 1, 'BOX ', null, 'Code');
 insert into FormatDetail values ('00000000-0005-0009-0000-000000000001', 1, 2, 'Number', '', 'Code');
 insert into FormatDetail values ('00000000-0005-0009-0000-000000000001', 2, 2, 'PartCode', '', 'Code');
@@ -120,7 +123,8 @@ insert into Label (ID, Code, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, EffDate, S
         union all select 'L005-0011', 'P005-02', 5, 'LOT-B', 'L005-A1', 1, null union all select 'L005-0012', 'P005-01', 10, 'LOT-A', 'L005-A2', 1, null
         union all select 'L005-0013', 'P005-01', 10, 'LOT-A', 'L005-A2', 1, null union all select 'L005-0014', 'P005-01', 10, 'LOT-A', 'L005-A2', 1, null
         union all select 'L005-0015', 'P005-02', 5, 'LOT-C', 'L005-B1', 1, null union all select 'L005-0016', 'P005-01', 10, 'LOT-C', 'L005-B1', 1, null
-        union all select 'L005-0017', 'P005-04', 50, 'LOT-D', 'L005-B1', 1, null union all select 'L005-0018', 'P005-04', 30, 'LOT-D', 'L005-B1', 1, null) v
+        union all select 'L005-0017', 'P005-04', 50, 'LOT-D', 'L005-B1', 1, null union all select 'L005-0018', 'P005-04', 30, 'LOT-D', 'L005-B1', 1, null
+        union all select 'L005-0019', 'P005-01', 10, 'LOT-A', 'L005-A2', 1, null) v
     join Part p on p.Code = v.p join Loc l on l.Code = v.l left join Packlabel pk on pk.Code = v.pk;
 -- L005-0001 came to L005-A1 by a pallet transfer.
 insert into TransHeader values ('00000000-0005-000b-0000-000000000001', 'TR2612010001', '00000000-0005-0001-0000-000000000001', '50000000-0000-0000-0000-000000000001',
