@@ -47,7 +47,7 @@ namespace JALRANO.Server
                 piece = Regex.Replace(piece, @"\bisnull\s*\(", "ifnull(", I);
                 piece = Regex.Replace(piece, @"\bdatediff\s*\(\s*(\w+)\s*,", "datediff('$1',", I);
                 piece = Regex.Replace(piece, @"\bgetdate\s*\(\s*\)\s*([-+])\s*(\d+)\b", "datetime(getdate(), '$1$2 days')", I);
-                piece = Regex.Replace(piece, @"\bdelete\s+(?!from\b)([\w\[\]]+)\s+where\b", "delete from $1 where", I);
+                piece = Regex.Replace(piece, @"\b(delete)\s+(?!from\b)([\w\[\]]+)\s+(where)\b", "$1 from $2 $3", I);
                 if (i > 0) piece = Regex.Replace(piece, @"^(\s*)\+", "$1||");
                 if (i + 1 < parts.Count) piece = Regex.Replace(piece, @"\+(\s*N?)$", "||$1");
                 text.Append(piece);

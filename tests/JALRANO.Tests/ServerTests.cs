@@ -90,6 +90,12 @@ namespace JALRANO.Tests
         [InlineData( // 006 routing files
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = convert(nvarchar(50),s.ID) where Number = 'X'",
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = cast(s.ID as nvarchar(50)) where Number = 'X'")]
+        [InlineData( // 005 FrmPartValid: a date less days; FrmSplitMerge: delete without from
+            "select Count(1) from LabelValid where UpdateTime >= getdate() - 1;DELETE PrintLabel WHERE Print_ID = @ID",
+            "select Count(1) from LabelValid where UpdateTime >= datetime(getdate(), '-1 days');DELETE from PrintLabel WHERE Print_ID = @ID")]
+        [InlineData( // 005 FrmLabelAvailabilityMaster: an insert unless a row exists
+            "if not exists (select 1 from M where Number='N1') INSERT INTO [dbo].[M] ([ID],[Number]) VALUES ('1','N1');",
+            "INSERT INTO [M] ([ID],[Number]) select '1','N1' where not exists (select 1 from M where Number='N1');")]
         [InlineData( // N'..' loses its N; literals are never rewritten
             "select * from T where Lot = N'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'",
             "select * from T where Lot = 'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'")]
