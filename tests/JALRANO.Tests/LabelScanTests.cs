@@ -36,7 +36,7 @@ namespace JALRANO.Tests
         {
             "tap 标签查询", "wait txtLabelID", "enter txtLabelID L005-0001", "wait TR2612010001", "screen label",
             "tap 操作历史", "wait row 1:", "screen history", "row trlListView 1", "wait FrmTranLabel", "screen transaction", "back",
-            "wait 操作历史 (FrmLabelHist)", "tap 条码信息", "wait txtLabelID",
+            "wait row 1:", "tap 条码信息", "wait txtLabelID",
             "tap 打印", "wait 请选择打印机", "answer 服务:Printer1", "wait 1500", "tap 打印", "wait 请选择打印机", "answer 蓝牙:BT005", "wait 1500",
             "enter txtLabelID L005-0009", "wait 知道了", "screen out of stock", "answer 知道了", "wait 已出库", "screen out shown", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 包装标签", "wait txtPackLabel", "enter txtPackLabel P005-02", "wait L005-0007", "screen pack",
@@ -145,7 +145,7 @@ namespace JALRANO.Tests
         public void A_label_is_looked_up_with_its_part_location_and_last_transfer()
         {
             var label = At(runs.LabelsRun, "label");
-            Assert.Contains("== 条码信息 (FrmLabelBase) ==", label);
+            Assert.Contains("entry txtLabelID", label);
             foreach (var text in new[] { "\"P005-01\"", "\"  轴承座\"", "\"L005-A1\"", "\"  成品区A1\"", "\"W005-01\"", "\"在库\"", "\"10\"", "\"TR2612010001\"", "\"（PAL）\"", "\"LOT-A\"" })
                 Assert.Contains(text, label);
             Assert.Contains("tab \"操作历史\"", label);
