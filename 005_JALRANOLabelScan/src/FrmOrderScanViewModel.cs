@@ -12,7 +12,6 @@ namespace JALRANO.LabelScan
     /// </summary>
     public class FrmOrderScanViewModel : BaseViewModel<FrmOrderScanDetail>
     {
-        readonly UserMenu userMenu;
         string scanmsg;
         Color backgroundcolor = Color.Transparent;
 
@@ -22,7 +21,6 @@ namespace JALRANO.LabelScan
 
         public FrmOrderScanViewModel(UserMenu userMenu)
         {
-            this.userMenu = userMenu;
         }
 
         public string ScanMsg { get => scanmsg; set => SetProperty(ref scanmsg, value); }

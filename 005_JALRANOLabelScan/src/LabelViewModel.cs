@@ -36,10 +36,9 @@ namespace JALRANO.LabelScan
         {
             var data = await AppData.session.GetData("select * from VB_Label where Code = @Code;select * from VW_TransLabel where LabelCode = @Code order by UpdateTime desc",
                 new Dictionary<string, object> { { "Code", labelcode } });
-            var label = data?["Table"]?.FirstOrDefault();
+            Fill(LabelBase, data?["Table"]?.FirstOrDefault() ?? new JObject { ["Code"] = labelcode, ["LabelStatus_Name"] = "NotContent" });
             Device.BeginInvokeOnMainThread(() =>
             {
-                Fill(LabelBase, label ?? new JObject { ["Code"] = labelcode, ["LabelStatus_Name"] = "NotContent" });
                 TrlListItems.Clear();
                 foreach (var row in data?["Table1"]?.ToArray() ?? new JToken[0]) TrlListItems.Add(BindTrans(row));
                 IsShowEmptyTrlListItems = TrlListItems.Count == 0;
