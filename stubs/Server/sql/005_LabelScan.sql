@@ -111,7 +111,7 @@ insert into Packlabel values ('00000000-0005-0007-0001-000000000001', 'P005-01',
 insert into Packlabel values ('00000000-0005-0007-0001-000000000002', 'P005-02', '00000000-0005-0005-0000-000000000002', '00000000-0005-0007-0000-000000000001');
 insert into Packlabel values ('00000000-0005-0007-0001-000000000003', 'P005-03', '00000000-0005-0005-0000-000000000002', '00000000-0005-0007-0000-000000000001');
 -- Labels: (code, part, qty, lot, location, status, pallet).
-insert into Label (ID, Code, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, EffDate, Supplier_Code, Status_ID, Line, LabelSource, CreateUser, CreateDate, UpdateUser, UpdateTime, Packlabel_ID)
+insert into Label (ID, Code, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, EffDate, Supplier_Code, LabelStatus_ID, Line, LabelSource, CreateUser, CreateDate, UpdateUser, UpdateTime, Packlabel_ID)
     select '00000000-0005-000a-0000-0000000000' || substr(v.c, -2), v.c, '50000000-0000-0000-0000-000000000001', p.ID, l.ID, v.q, p.SNP, v.lot, '2026-12-01', 'V005',
         '00000000-0005-0002-0000-00000000000' || v.s, '1', '生产入库', 'admin', '2026-12-01 08:00:00', 'admin', '2026-12-01 08:00:00', pk.ID
     from (select 'L005-0001' as c, 'P005-01' as p, 10 as q, 'LOT-A' as lot, 'L005-A1' as l, 1 as s, null as pk

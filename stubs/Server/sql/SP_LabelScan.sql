@@ -4,7 +4,7 @@
 -- quantity (LabelQty), unit, location and lot, and the transfer's count of labels (QtyBox). The labels move when it is submitted.
 insert into TransDetail (ID, TransHeader_ID, Part_ID, FromLoc_ID, Qty, Lot, UpdateTime)
     select newid(), th.ID, l.Part_ID, l.Loc_ID, l.Qty, l.Lot, getdate()
-    from TransHeader th join MoveType mt on mt.ID = th.MoveType_ID and mt.Code = @MoveType_Code, Label l join LabelStatus ls on ls.ID = l.Status_ID
+    from TransHeader th join MoveType mt on mt.ID = th.MoveType_ID and mt.Code = @MoveType_Code, Label l join LabelStatus ls on ls.ID = l.LabelStatus_ID
     where th.Number = @Number and th.IsClose = 0 and th.IsCancel = 0 and l.Code = @Label_Code and ls.IsStocked = 1
         and not exists (select 1 from VW_TransLabel t where t.Number = @Number and t.Label_ID = l.ID);
 insert into TransLabel (ID, TransDetail_ID, Label_ID, Qty, UpdateTime)
@@ -15,5 +15,5 @@ select case when changes() > 0 then '1' else '0' end as States, @Label_Code as V
     p.Code as Part_Code, p.Name as Part_Name, l.Qty as LabelQty, p.UM, lc.Code as Loc_Code, l.Lot,
     (select count(1) from VW_TransLabel t where t.Number = @Number) as QtyBox
 from (select 1) left join TransHeader th on th.Number = @Number and th.IsClose = 0 and th.IsCancel = 0
-    left join Label l on l.Code = @Label_Code left join LabelStatus ls on ls.ID = l.Status_ID left join Part p on p.ID = l.Part_ID
+    left join Label l on l.Code = @Label_Code left join LabelStatus ls on ls.ID = l.LabelStatus_ID left join Part p on p.ID = l.Part_ID
     left join Loc lc on lc.ID = l.Loc_ID;

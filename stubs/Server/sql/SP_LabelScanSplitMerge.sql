@@ -7,7 +7,7 @@ insert into ScanFirst select td.Part_ID, td.Lot, td.FromLoc_ID from TransDetail 
     where th.Number = @TransHeader_Number order by td.rowid limit 1;
 insert into TransDetail (ID, TransHeader_ID, Part_ID, FromLoc_ID, Qty, Lot, UpdateTime)
     select newid(), th.ID, l.Part_ID, l.Loc_ID, l.Qty, l.Lot, getdate()
-    from TransHeader th, Label l join LabelStatus ls on ls.ID = l.Status_ID
+    from TransHeader th, Label l join LabelStatus ls on ls.ID = l.LabelStatus_ID
     where th.Number = @TransHeader_Number and th.IsClose = 0 and th.IsCancel = 0 and l.Code = @Label_Code and ls.IsStocked = 1
         and not exists (select 1 from VW_TransLabel t where t.Number = @TransHeader_Number and t.Label_ID = l.ID)
         and not exists (select 1 from ScanFirst f where f.Part_ID <> l.Part_ID or (@IsCheckLot = 'True' and ifnull(f.Lot, '') <> ifnull(l.Lot, ''))
@@ -22,5 +22,5 @@ select case when changes() > 0 then '1' else '0' end as States, @Label_Code as V
     p.Code as Part_Code, p.Name as Part_Name, l.Qty as LabelQty, p.UM, lc.Code as Loc_Code, l.Lot,
     (select count(1) from VW_TransLabel t where t.Number = @TransHeader_Number) as QtyBox
 from (select 1) left join TransHeader th on th.Number = @TransHeader_Number and th.IsClose = 0 and th.IsCancel = 0
-    left join Label l on l.Code = @Label_Code left join LabelStatus ls on ls.ID = l.Status_ID left join Part p on p.ID = l.Part_ID
+    left join Label l on l.Code = @Label_Code left join LabelStatus ls on ls.ID = l.LabelStatus_ID left join Part p on p.ID = l.Part_ID
     left join Loc lc on lc.ID = l.Loc_ID left join ScanFirst f;

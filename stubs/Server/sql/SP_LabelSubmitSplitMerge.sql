@@ -10,10 +10,10 @@ insert into SubmitSplit select case when th.ID is null or t.Qty is null or abs(i
 from (select 1) left join TransHeader th on th.Number = @TransHeader_Number and th.IsClose = 0 and th.IsCancel = 0
     left join (select sum(Qty) as Qty from VW_TransLabel where Number = @TransHeader_Number) t
     left join (select sum(pl.Qty) as Qty from PrintLabel pl join Print p on p.ID = pl.Print_ID where p.Number = @TransHeader_Number) n;
-insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, Ref, EffDate, Supplier_Code, Status_ID, CreateUser, CreateDate,
+insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, Ref, EffDate, Supplier_Code, LabelStatus_ID, CreateUser, CreateDate,
         UpdateUser, UpdateTime, LabelCSInfo)
     select pl.ID, @TransHeader_Number || '-' || pl.Remark, @TransHeader_Number, mt.Code, f.Site_ID, f.Part_ID, f.Loc_ID, pl.Qty, p.SNP, f.Lot, f.Ref,
-        f.EffDate, f.Supplier_Code, f.Status_ID, @User_Code, getdate(), @User_Code, getdate(),
+        f.EffDate, f.Supplier_Code, f.LabelStatus_ID, @User_Code, getdate(), @User_Code, getdate(),
         (select group_concat(LabelCode, ',') from VW_TransLabel where Number = @TransHeader_Number) || (case when mt.Code like 'M%' then ' 合并' else ' 拆分' end)
     from PrintLabel pl join Print p on p.ID = pl.Print_ID join MoveType mt on mt.ID = p.MoveType_ID,
         (select l.* from Label l join TransLabel tl on tl.Label_ID = l.ID join TransDetail td on td.ID = tl.TransDetail_ID
@@ -21,7 +21,7 @@ insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SN
     where p.Number = @TransHeader_Number and pl.Label_ID = '00000000-0000-0000-0000-000000000000' and exists (select 1 from SubmitSplit where States = 1);
 update PrintLabel set Label_ID = ID where Label_ID = '00000000-0000-0000-0000-000000000000' and exists (select 1 from SubmitSplit where States = 1)
     and Print_ID in (select ID from Print where Number = @TransHeader_Number);
-update Label set Qty = 0, Status_ID = (select ID from LabelStatus where Code = '005-3'), UpdateUser = @User_Code, UpdateTime = getdate()
+update Label set Qty = 0, LabelStatus_ID = (select ID from LabelStatus where Code = '005-3'), UpdateUser = @User_Code, UpdateTime = getdate()
     where ID in (select Label_ID from VW_TransLabel where Number = @TransHeader_Number) and exists (select 1 from SubmitSplit where States = 1)
         and ID not in (select pl.Label_ID from PrintLabel pl join Print p on p.ID = pl.Print_ID where p.Number = @TransHeader_Number);
 update TransHeader set IsClose = 1, UpdateUser = @User_Code, UpdateTime = getdate()

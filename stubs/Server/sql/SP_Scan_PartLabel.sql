@@ -5,4 +5,4 @@ select case when l.ID is not null and ifnull(ls.IsStocked, 0) = 1 then '1' when 
     coalesce(l.Code, p.Code, @Label_Code) as Value,
     case when l.ID is not null and ifnull(ls.IsStocked, 0) = 0 then '标签' || l.Code || '不在库存中（' || ifnull(ls.Name, '') || '）'
          when l.ID is null and p.ID is null then '标签或物料' || @Label_Code || '不存在' else '' end as Msg
-from (select 1) left join Label l on l.Code = @Label_Code left join LabelStatus ls on ls.ID = l.Status_ID left join Part p on p.Code = @Label_Code;
+from (select 1) left join Label l on l.Code = @Label_Code left join LabelStatus ls on ls.ID = l.LabelStatus_ID left join Part p on p.Code = @Label_Code;

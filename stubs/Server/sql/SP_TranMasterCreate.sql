@@ -5,7 +5,7 @@
 create temp table if not exists TranCreate (Number text);
 delete from TranCreate;
 insert into TranCreate select mt.Code || substr(strftime('%Y%m%d', getdate()), 3) || printf('%04d', (select count(1) from TransHeader where MoveType_ID = mt.ID) + 1)
-    from MoveType mt, Label l join LabelStatus ls on ls.ID = l.Status_ID and ls.IsStocked = 1 where mt.Code = @MoveTypeCode and l.Code = @LabelID;
+    from MoveType mt, Label l join LabelStatus ls on ls.ID = l.LabelStatus_ID and ls.IsStocked = 1 where mt.Code = @MoveTypeCode and l.Code = @LabelID;
 insert into TransHeader (ID, Number, MoveType_ID, Site_ID, IsClose, IsCancel, UpdateUser, UpdateTime)
     select newid(), c.Number, mt.ID, l.Site_ID, 0, 0, @UserCode, getdate() from TranCreate c, MoveType mt, Label l where mt.Code = @MoveTypeCode and l.Code = @LabelID;
 select case when c.Number is null then 0 else 1 end as States, @LabelID as Value,

@@ -6,6 +6,6 @@ create view VB_Label as select l.ID, l.Code, l.Number, l.FuncType, l.Site_ID, s.
     l.Packlabel_ID, pa.Name as Pack_Name, l.Line, l.Remark, l.EffDate as FIFODate, l.LabelCSInfo, l.LabelSource as LabelSource_Name,
     l.Number as TransHeader_Number, l.FuncType as MoveType_Code, oh.OrderType_Code, oh.Number as OrderHeader_Number, l.Customer_Code
     from Label l left join SYS_Site s on s.ID = l.Site_ID left join Part p on p.ID = l.Part_ID left join Loc lc on lc.ID = l.Loc_ID
-    left join WH w on w.ID = lc.WH_ID left join LabelStatus ls on ls.ID = l.Status_ID
+    left join WH w on w.ID = lc.WH_ID left join LabelStatus ls on ls.ID = l.LabelStatus_ID
     left join Packlabel pk on pk.ID = l.Packlabel_ID left join Pack pa on pa.ID = pk.Pack_ID
     left join OrderLabel ol on ol.Label_ID = l.ID left join OrderDetail od on od.ID = ol.OrderDetail_ID left join OrderHeader oh on oh.ID = od.OrderHeader_ID;
