@@ -1,7 +1,7 @@
 // The 012 WMS part's jobs (issue 15), each from the program's start: log in, open the screen from the 仓库管理 tile (the
 // plug-in is downloaded from the server stand-in and loaded), work it with the screen's commands and the scanner, then read
 // the screen, the database and the Bluetooth printer's file. One server for the part; three app runs side by side (the
-// scanning documents, the queries and inspections, the printing and packing), each on labels and orders of its own.
+// scanning documents, the queries and inspections (as the inspector wms012), the printing and packing), each on data of its own.
 extern alias server;
 using System;
 using System.Collections.Generic;
@@ -24,20 +24,20 @@ namespace JALRANO.Tests
             runs = new Lazy<Dictionary<string, (string, string)>>(() =>
             {
                 var started = new Dictionary<string, string[]> { ["documents"] = WMSTests.Documents, ["queries"] = WMSTests.Queries, ["printing"] = WMSTests.Printing }
-                    .ToDictionary(s => s.Key, s => Task.Run(() => Run(s.Value)));
+                    .ToDictionary(s => s.Key, s => Task.Run(() => Run(s.Key == "queries" ? "wms012" : "admin", s.Key == "queries" ? "user123" : "admin123", s.Value)));
                 return started.ToDictionary(s => s.Key, s => s.Value.Result);
             });
         }
 
         public (string output, string data) this[string run] => runs.Value[run];
 
-        /// <summary>An app run as admin on a device whose one Bluetooth printer is BT012 (the printer of the part's print options).</summary>
-        private (string, string) Run(string[] commands)
+        /// <summary>An app run on a device whose one Bluetooth printer is BT012 (the printer of the part's print options).</summary>
+        private (string, string) Run(string user, string password, string[] commands)
         {
             var data = AppHost.NewFolder();
             Directory.CreateDirectory(Path.Combine(data, "bluetooth"));
             File.WriteAllText(Path.Combine(data, "bluetooth", "BT012"), "");
-            var (output, exit) = AppHost.Run(data, AppHost.LaunchQuery(Server.Port), AppHost.Login("admin", "admin123").Concat(commands).ToArray());
+            var (output, exit) = AppHost.Run(data, AppHost.LaunchQuery(Server.Port), AppHost.Login(user, password).Concat(commands).ToArray());
             Assert.Equal(0, exit);
             return (output, data);
         }
@@ -62,19 +62,19 @@ namespace JALRANO.Tests
         internal static readonly string[] Documents =
         {
             "tap 仓库管理", "wait 托盘入托",
-            "screen job InPallet", "tap 托盘入托", "wait 历史", "scan TP012-09", "wait 托盘无效", "scan TP012-01", "wait button \"TR",
+            "screen job InPallet", "tap 托盘入托", "wait label \"托盘\"", "scan TP012-09", "wait 托盘无效", "scan TP012-01", "wait button \"TR",
             "scan LB012-0005", "wait 已在其他托盘上", "scan LB012-0011", "wait LB012-0011已扫入单据", "scan LB012-0012", "wait LB012-0012已扫入单据",
             "tap ×", "scan LB012-0012", "wait 已从单据", "tap ×", "screen scanned", "tap 提交", "wait 提交成功完成", "back",
-            "screen job OutPallet", "tap 托盘出托", "wait 历史", "scan LB012-0010", "wait 不在托盘上", "scan LB012-0006", "wait LB012-0006已扫入单据",
+            "screen job OutPallet", "tap 托盘出托", "wait button \"提交\"", "scan LB012-0010", "wait 不在托盘上", "scan LB012-0006", "wait LB012-0006已扫入单据",
             "tap 取消", "wait alert", "answer 确定", "wait 单据已经取消", "scan LB012-0006", "wait LB012-0006已扫入单据", "tap 提交", "wait 提交成功完成", "back",
-            "screen job TrQ", "tap 标签移库", "wait 历史", "scan LB012-0013", "wait 储位不能为空", "scan L012-X9", "wait 储位无效", "scan L012-B1",
+            "screen job TrQ", "tap 标签移库", "wait button \"提交\"", "scan LB012-0013", "wait 储位不能为空", "scan L012-X9", "wait 储位无效", "scan L012-B1",
             "wait 储位:L012-B1", "scan LB012-0015", "wait 不在库", "scan LB012-0013", "wait LB012-0013已扫入单据", "scan LB012-0014", "wait LB012-0014已扫入单据",
             "screen job TrQQty", "tap ✎", "enter 11 30", "wait 数量已更改", "screen qty", "back",
             "screen job TrQResume", "tap 标签移库", "wait 历史", "tap 备注▾", "tap 未结", "wait row 1", "row listView 1", "row listView 1", "wait button \"TR",
             "type 6 调拨到成品区", "tap 1", "wait FrmLabelHist", "screen number history", "back", "tap 提交", "wait 提交成功完成", "back",
-            "screen job Split", "tap 拆箱", "wait 历史", "scan LB012-0007", "wait entry = \"25\"", "enter 9 10", "wait row 2", "screen split", "tap 提交",
+            "screen job Split", "tap 拆箱", "wait label \"数量\"", "scan LB012-0007", "wait entry = \"25\"", "enter 9 10", "wait row 2", "screen split", "tap 提交",
             "wait 提交成功完成", "back",
-            "screen job Merge", "tap 合箱", "wait 历史", "scan LB012-0008", "wait LB012-0008已扫入单据", "scan LB012-0009", "wait entry = \"25\"", "screen merge",
+            "screen job Merge", "tap 合箱", "wait label \"数量\"", "scan LB012-0008", "wait LB012-0008已扫入单据", "scan LB012-0009", "wait entry = \"25\"", "screen merge",
             "tap 提交", "wait alert", "answer 确定提交", "wait 提交成功完成",
             "screen job Debug", "tap 备注▾", "tap 调试", "wait alert", "answer 打印测试页", "wait 打印测试", "screen job end",
         };
@@ -90,8 +90,8 @@ namespace JALRANO.Tests
             "screen job LabelPart", "tap 物料标签", "wait 点击查询", "type 3 P012-02", "tap 点击查询", "wait LB012-0012", "screen list", "back",
             "screen job LabelWarehouse", "tap 仓库标签", "wait 点击查询", "tap 4", "wait W012-1", "row listView W012-1", "row listView W012-1",
             "type 6 P012-02", "tap 点击查询", "wait LB012-0012", "screen list", "back",
-            "screen job Inspect", "tap 质检单", "wait QC012-002", "screen open", "tap √", "wait 1 rows",
-            "screen job InspectDetail", "row listView 1", "wait QC012-002", "tap lock", "wait 锁定", "screen frozen", "back", "tap 全部",
+            "screen job Inspect", "tap 质检单", "wait QC012-002", "screen open", "tap √", "wait (1 rows)",
+            "screen job InspectDetail", "row listView QC012-002", "wait 单据：QC012-002", "tap lock", "wait 锁定", "screen frozen", "back", "tap 全部",
             "wait 质检历史列表", "wait QC012-001", "screen history", "back", "back",
             // Last: the camera's scanner view keeps the app busy a while after each command.
             "screen job Mould", "tap 标签查询", "wait 标签信息", "tap btnScan", "wait 请扫描条形码", "camera PIDM012-0001", "wait 基础信息", "tap 基础信息",
@@ -324,8 +324,8 @@ namespace JALRANO.Tests
         {
             var job = Job("queries", "Inspect");
             var open = Shown(job, "open");
+            Assert.Contains("(2 rows)", open);                             // wms012 inspects the 012 parts alone
             Assert.Contains("row 1: 待检 | 标签：LB012-0003 | 物料编码：P012-01 | QC012-001 | A | √", open);
-            Assert.Contains("(2 rows)", open);
             Assert.Equal("True", Scalar("select IsPass from QCS_InspectMaster where Number = 'QC012-001'"));
             Assert.Equal("2", Scalar("select IsPass from QCS_TraceMaster where InspectNumber = 'QC012-001'"));
         }
@@ -339,8 +339,8 @@ namespace JALRANO.Tests
             Assert.Contains("label \"锁定\"", frozen);
             var history = Shown(job, "history");
             Assert.Contains("== 质检历史列表 (FrmInspectMaster) ==", history);
-            Assert.Contains("row 1: 合格 | 标签：LB012-0003", history);
-            Assert.Contains("row 2: 锁定 | 标签：LB012-0004", history);
+            Assert.Contains("合格 | 标签：LB012-0003 | 物料编码：P012-01 | QC012-001", history);
+            Assert.Contains("锁定 | 标签：LB012-0004 | 物料编码：P012-02 | QC012-002", history);
             Assert.Equal("Close", Scalar("select Status from QCS_InspectMaster where Number = 'QC012-002'"));
         }
 

@@ -160,20 +160,28 @@ insert or ignore into SYS_ListBoxDetail values ('WMS_MoveType', 'PKX', '装箱�
 insert or ignore into MDC_InventoryStatus values ('Stock', '在库', 1);
 insert or ignore into MDC_InventoryStatus values ('Out', '出库', 0);
 
--- Master data of site S01: two warehouses with their locations, parts, toolings, pallets; admin and user may use them all.
+-- The quality inspector wms012 (password user123, as user's): the 仓库管理 screens, and the one who inspects the 012 parts.
+-- (Its ID sorts before the other accounts'.)
+insert into SYS_Users (ID, Code, Name, Password, Remark, IsEnable) values ('9f000000-0000-0000-0012-000000000001', 'wms012', '仓库质检员', 'RRvM1pMwIaU=', 'WMS', 1);
+insert into SYS_UserDomain values ('9f000000-0000-0000-0012-000000000001', 'd0000000-0000-0000-0000-000000000001');
+insert into SYS_UserCompany values ('9f000000-0000-0000-0012-000000000001', 'c0000000-0000-0000-0000-000000000001', 1);
+insert into SYS_UserSite values ('9f000000-0000-0000-0012-000000000001', '50000000-0000-0000-0000-000000000001', 1);
+insert into SYS_UserMenu select '9f000000-0000-0000-0012-000000000001', ID from SYS_Menu where Menu_Code = 'WMS' or Menu_Code like 'WMS.%';
+
+-- Master data of site S01: two warehouses with their locations, parts, toolings, pallets; admin, user and wms012 may use them all.
 insert into MDC_Warehouse values ('W012-1', '原料仓', 'S01');
 insert into MDC_Warehouse values ('W012-2', '成品仓', 'S01');
 insert into MDC_Location values ('10000000-0000-0000-0012-000000000001', 'L012-A1', '原料A1', 'W012-1', 'S01', 0);
 insert into MDC_Location values ('10000000-0000-0000-0012-000000000002', 'L012-A2', '原料A2', 'W012-1', 'S01', 0);
 insert into MDC_Location values ('10000000-0000-0000-0012-000000000003', 'L012-B1', '成品B1', 'W012-2', 'S01', 0);
 insert into MDC_Location values ('10000000-0000-0000-0012-000000000004', 'L012-C1', '拆合区C1', 'W012-2', 'S01', 0);
-insert into MDC_WarehouseValid select u.Code, w.WarehouseCode from SYS_Users u, MDC_Warehouse w where u.Code in ('admin', 'user') and w.WarehouseCode like 'W012-%';
-insert into MDC_LocationValid select u.Code, l.LocationCode from SYS_Users u, MDC_Location l where u.Code in ('admin', 'user') and l.LocationCode like 'L012-%';
+insert into MDC_WarehouseValid select u.Code, w.WarehouseCode from SYS_Users u, MDC_Warehouse w where u.Code in ('admin', 'user', 'wms012') and w.WarehouseCode like 'W012-%';
+insert into MDC_LocationValid select u.Code, l.LocationCode from SYS_Users u, MDC_Location l where u.Code in ('admin', 'user', 'wms012') and l.LocationCode like 'L012-%';
 insert into Part (ID, Code, Name, Spec, UM, PartCate_Code, PartCate_Name, SNP) values ('00000000-0012-0000-0000-000000000001', 'P012-01', '轴承座', 'BS-100', '个', 'RM', '原材料', 50),
     ('00000000-0012-0000-0000-000000000002', 'P012-02', '端盖', 'EC-20', '个', 'RM', '原材料', 20),
     ('00000000-0012-0000-0000-000000000003', 'P012-03', '电控箱', 'EB-4', '台', 'FG', '成品', 4),
     ('00000000-0012-0000-0000-000000000004', 'P012-04', '冲压模具', 'M-200', '套', 'MD', '模具', 1);
-insert into MDC_PartValid select u.Code, 'S01', p.Code, 1 from SYS_Users u, Part p where u.Code in ('admin', 'user') and p.Code in ('P012-01', 'P012-02');
+insert into MDC_PartValid select 'wms012', 'S01', Code, 1 from Part where Code in ('P012-01', 'P012-02');
 insert into MDC_Tooling values ('12000000-0000-0000-0012-000000000001', 'T012-01', '冲压夹具', 'S01', 0);
 insert into MDC_Tooling values ('12000000-0000-0000-0012-000000000002', 'T012-02', '焊接夹具', 'S01', 0);
 insert into WMS_Pallet values ('TP012-01', '托盘1', 'S01', 'Open');
