@@ -135,7 +135,7 @@ namespace JALRANO.MRO
                 await AppData.ShowMsg("系统提醒", "请选择设备、故障类型和故障等级！");
                 return false;
             }
-            var isNew = repairOrder.Status == "0";
+            var isNew = string.IsNullOrEmpty(repairOrder.ID);
             var dic = new Dictionary<string, object>();
             dic.Add("ID", isNew ? Guid.NewGuid().ToString() : repairOrder.ID);
             dic.Add("Number", isNew ? await AppData.session.GetNextID(CurrUserMenu, null) : repairOrder.Number);

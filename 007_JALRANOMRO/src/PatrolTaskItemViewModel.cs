@@ -96,7 +96,6 @@ namespace JALRANO.MRO
         {
             if (string.IsNullOrWhiteSpace(ScanText)) return;
             var deviceCode = string.IsNullOrWhiteSpace(strRule) ? ScanText.Trim() : ScanText.Trim().Replace(strRule, "");
-            ScanText = "";
             var dic = new Dictionary<string, object>();
             dic.Add("TableKey", TableKey ?? "");
             dic.Add("DeviceCode", deviceCode);
@@ -106,12 +105,14 @@ namespace JALRANO.MRO
             if (rows.Length == 0)
             {
                 await AppData.ShowMsg("系统提醒", string.Format(await AppData.session.GetMsg("NotExistTask"), deviceCode));
+                ScanText = "";
                 focus?.Invoke();
                 return;
             }
             PatrolTaskViewModel.BindRow(patrolTask, rows[0]);
             IsShowHis = true;
             await BindDataDetail();
+            ScanText = "";
             await GetNext(focus);
         }
 

@@ -369,6 +369,16 @@ namespace JALRANO.Server
             return File.Exists(path) ? File.ReadAllBytes(path) : null;
         }
 
+        /// <summary>Keeps the bytes as &lt;data&gt;/files/&lt;Folder&gt;/&lt;FileName&gt;, which DownloadFile answers.</summary>
+        public bool UploadFile(int SessionID, string Folder, string FileName, byte[] loadbyte)
+        {
+            SessionUser(SessionID);
+            var path = DataPath("files", Folder, FileName);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, loadbyte ?? new byte[0]);
+            return true;
+        }
+
         /// <summary>A print job: the bytes are written to &lt;data&gt;/printers/&lt;printer&gt;/&lt;time&gt;_&lt;doc&gt;.</summary>
         private bool Print(string printer, string docName, byte[] data)
         {

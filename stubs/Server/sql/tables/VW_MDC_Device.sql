@@ -1,0 +1,1 @@
+create view VW_MDC_Device as select * from MDC_Device;
