@@ -1,9 +1,8 @@
 // Stand-in for Xam.Plugin.Media: the host has no camera and no gallery. The camera saves a blank placeholder photo
-// in the device's picture folder ($JALRANO_DATA/Pictures/<Directory>/<Name>); the album answers the newest picture
-// in that folder (nothing chosen when it holds none).
+// in the device's picture folder ($JALRANO_DATA/Pictures/<Directory>/<Name>); the album is the Core's gallery picker
+// (Xamarin.Essentials.MediaPicker: the newest file of $JALRANO_DATA/Pictures, nothing chosen when it holds none).
 using System;
 using System.IO;
-using System.Linq;
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
 
@@ -14,10 +13,6 @@ namespace Plugin.Media.Abstractions
         public string Directory { get; set; }
 
         public string Name { get; set; }
-    }
-
-    public class PickMediaOptions
-    {
     }
 
     public class MediaFile
@@ -40,7 +35,7 @@ namespace Plugin.Media.Abstractions
 
         Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
 
-        Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
+        Task<MediaFile> PickPhotoAsync();
     }
 }
 
@@ -55,8 +50,6 @@ namespace Plugin.Media
             /// <summary>A blank 1x1 PNG.</summary>
             static readonly byte[] placeholder = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC");
 
-            static string Pictures => Android.Headless.DeviceFolders.Sub("Pictures");
-
             public bool IsCameraAvailable => true;
 
             public bool IsTakePhotoSupported => true;
@@ -65,17 +58,17 @@ namespace Plugin.Media
 
             public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
             {
-                var folder = Path.Combine(Pictures, options?.Directory ?? "");
+                var folder = Path.Combine(Android.Headless.DeviceFolders.Sub("Pictures"), options?.Directory ?? "");
                 Directory.CreateDirectory(folder);
                 var path = Path.Combine(folder, options?.Name ?? "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png");
                 File.WriteAllBytes(path, placeholder);
                 return Task.FromResult(new MediaFile(path));
             }
 
-            public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null)
+            public async Task<MediaFile> PickPhotoAsync()
             {
-                var newest = new DirectoryInfo(Pictures).GetFiles("*", SearchOption.AllDirectories).OrderByDescending(f => f.LastWriteTimeUtc).FirstOrDefault();
-                return Task.FromResult(newest == null ? null : new MediaFile(newest.FullName));
+                var picked = await Xamarin.Essentials.MediaPicker.PickPhotoAsync();
+                return picked == null ? null : new MediaFile(picked.FullPath);
             }
         }
     }

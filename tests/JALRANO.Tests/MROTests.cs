@@ -3,6 +3,7 @@
 // run's screen (between two `screen <marker>` commands) and the database.
 extern alias server;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using server::JALRANO.Server;
@@ -100,6 +101,19 @@ namespace JALRANO.Tests
         }
 
         private object Scalar(string sql) => fixture.Server.Database.Scalar(sql);
+
+        [Fact]
+        public void A_stage_moves_only_an_order_at_the_stage_before_it()
+        {
+            // RO007-003 has arrived (30): it is not accepted (20), checked (50) or reported (10) again.
+            foreach (var stage in new[] { "20", "50", "10" })
+            {
+                var sets = fixture.Server.Database.RunProcedure("SP_MRO_RepairOrderStage", new[] { "c0073000-0000-0000-0000-000000000003", stage, "", "admin" }
+                    .Select(v => new KeyValuePair<string, object>(null, v)).ToList());
+                Assert.Empty(sets.Last());
+            }
+            Assert.Equal("30", Scalar("select Status from MRO_RepairOrder where Number = 'RO007-003'"));
+        }
 
         [Fact]
         public void Task_lists_show_the_open_tasks_a_page_at_a_time_and_open_a_tasks_items()
