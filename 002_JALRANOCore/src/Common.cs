@@ -255,6 +255,13 @@ namespace JALRANO.Core
             return values.ConvertTo("").Replace("-", "").Replace("'", "");
         }
         /// <summary>
+        /// 时间部分: the time of day of a date, as a TimePicker shows it.
+        /// </summary>
+        public static TimeSpan DateTimeToTimeSpan(this DateTime value)
+        {
+            return value.TimeOfDay;
+        }
+        /// <summary>
         /// 将传进来的值转为Boolean型
         /// </summary>
         /// <param name="temp">传递过来的对象</param>

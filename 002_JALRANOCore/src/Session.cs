@@ -1586,7 +1586,7 @@ namespace JALRANO.Core
         /// <param name="code"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        public string GetListBoxValue(string ListBoxDetailCode, string code, string name)
+        public string GetListBoxValue(string ListBoxDetailCode, string code, string name = null)
         {
             try
             {

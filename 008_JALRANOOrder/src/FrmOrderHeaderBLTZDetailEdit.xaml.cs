@@ -1,7 +1,6 @@
 using JALRANO.Core;
 using JALRANO.Core.Popup.Pages;
 using JALRANO.Core.Popup.Services;
-using JALRANO.PluginLib.Standard;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,15 +2,10 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JALRANO.Core;
-using JALRANO.Core.ViewModels;
 using Newtonsoft.Json;
-using JALRANO.Core.ScriptsLib;
-using JALRANO.Core.Plugs;
-using static JALRANO.Core.Plugs.RemoteScanForm;
 
 namespace JALRANO.Order
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmOrderHeaderBLTZEdit : ContentPage
     {
         /// <summary>
@@ -21,11 +16,6 @@ namespace JALRANO.Order
         private ScanEntry txtLinkOrder_Number;
         private Button btnLinkOrder;
         private ListView DetailList;
-
-        public FrmOrderHeaderBLTZEdit()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Throws if the key is missing from the application resources or holds a different type.
@@ -328,7 +318,7 @@ namespace JALRANO.Order
             };
             DetailList.Refreshing += DetailListView_RefreshingAsync;
             DetailList.SetBinding(ListView.ItemsSourceProperty, new Binding("OrderDetailListItems"));
-            DetailList.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            DetailList.ItemTemplate = DetailTemplate;
 
             var btnMore = new Button { Text = "加载更多" };
             btnMore.Clicked += BtnMore;

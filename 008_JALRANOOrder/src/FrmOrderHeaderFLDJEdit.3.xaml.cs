@@ -1,9 +1,3 @@
-using JALRANO.Common;
-using JALRANO.Common.Mcat.Model;
-using JALRANO.Common.Model;
-using JALRANO.Common.WMS.Model;
-using JALRANO.Order.Model;
-using JALRANO.Order.View;
 using Newtonsoft.Json.Linq;
 using System;
 using Xamarin.Forms;
