@@ -126,7 +126,7 @@ namespace JALRANO.Order
                 return;
             }
             IsBusy = true;
-            string order = ConvertHelper.ConvertTo(AppData.session.GetSetting("IsOrderHeaderClosed"),"");
+            string order = ConvertHelper.ConvertTo(await AppData.session.GetSetting("IsOrderHeaderClosed"),"");
             string strsql = $"select oh.Number S1,Concat(ProductionLine_Code,' ',ProductionLine_Name) S2,OrderHeader_ID S3 from VW_WOHeader oh " +
                 $" inner join " +
                 $" (select  distinct oh.Number WO_Number " +

@@ -132,7 +132,7 @@ namespace JALRANO.Order
         {
             if (this.IsBusy) return;
             this.IsBusy = true;
-            string isClosed = ConvertHelper.ConvertTo<string>(AppData.session.GetSetting("IsOrderHeaderClosed"), "");
+            string isClosed = ConvertHelper.ConvertTo<string>(await AppData.session.GetSetting("IsOrderHeaderClosed"), "");
             string strSQL = "select oh.Number S1,Concat(ProductionLine_Code,' ',ProductionLine_Name) S2,OrderHeader_ID S3 from VW_WOHeader oh " +
                             " inner join " +
                             " (select  distinct oh.Number WO_Number  " +

@@ -17,6 +17,8 @@ namespace JALRANO.Server
     /// <item>`+` next to a string literal becomes `||`;</item>
     /// <item>`getdate() - n` (days) becomes `datetime(getdate(), '-n days')`; `delete T where` becomes `delete from T where`;</item>
     /// <item>`if [not] exists (query) insert into T (cols) values (vals)` becomes `insert into T (cols) select vals where [not] exists (query)`;</item>
+    /// <item>`merge T a using (source) u on cond when matched then update set x when not matched then insert (cols) values (vals)` becomes
+    /// `update T as a set x from (source) as u where cond; insert into T (cols) select vals from (source) as u where not exists (select 1 from T as a where cond)`;</item>
     /// <item>`getdate()`, `newid()`, `datediff` and `format` stay: Database registers them as SQLite functions.</item>
     /// </list>
     /// A statement `exec [dbo].[SP_X] a, @b, @c = 'x'` is not rewritten: <see cref="ParseExec"/> reads it and the server runs sql/SP_X.sql;
@@ -56,6 +58,27 @@ namespace JALRANO.Server
             sql = RewriteConvert(sql);
             sql = RewriteTop(sql);
             sql = RewriteIfExists(sql);
+            sql = RewriteMerge(sql);
+            return sql;
+        }
+
+        private static string RewriteMerge(string sql)
+        {
+            var matches = Regex.Matches(sql, @"\bmerge\s+(into\s+)?([\w\[\]]+)\s+(as\s+)?(\w+)\s+using\s*\(", I).Cast<Match>().Reverse();
+            foreach (var m in matches)
+            {
+                if (InLiteral(sql, m.Index)) continue;
+                int close = ExpressionEnd(sql, m.Index + m.Length);
+                var clauses = Regex.Match(sql.Substring(close + 1), @"^\s*(as\s+)?(\w+)\s+on\s+(.+?)\s+when\s+matched\s+then\s+update\s+set\s+(.+?)\s+"
+                    + @"when\s+not\s+matched(\s+by\s+target)?\s+then\s+insert\s*(\([^)]*\))\s*values\s*\(", I | RegexOptions.Singleline);
+                if (!clauses.Success) continue;
+                int valuesStart = close + 1 + clauses.Length, valuesEnd = ExpressionEnd(sql, valuesStart);
+                string table = m.Groups[2].Value, target = table + " as " + m.Groups[4].Value, on = clauses.Groups[3].Value;
+                string source = "(" + sql.Substring(m.Index + m.Length, close - m.Index - m.Length) + ") as " + clauses.Groups[2].Value;
+                sql = sql.Substring(0, m.Index) + "update " + target + " set " + clauses.Groups[4].Value + " from " + source + " where " + on + "; insert into "
+                    + table + " " + clauses.Groups[6].Value + " select " + sql.Substring(valuesStart, valuesEnd - valuesStart) + " from " + source
+                    + " where not exists (select 1 from " + target + " where " + on + ")" + sql.Substring(valuesEnd + 1);
+            }
             return sql;
         }
 
