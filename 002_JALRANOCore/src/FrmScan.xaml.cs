@@ -105,6 +105,7 @@ namespace JALRANO.Core
                         }
                         // The caller gets the text before the popup is removed.
                         OnScaned?.Invoke(zResult.Text);
+                        overlay.isClose = true;
                         await PopupNavigation.Instance.RemovePageAsync(this, true);
                     }
                     catch

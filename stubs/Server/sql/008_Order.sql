@@ -1,7 +1,7 @@
 -- 008 Order: the menu screens and their settings, order statuses and reasons, and seed data of site S01: parts P008-01 (a product)
 -- and P008-02/03 (its materials), label L008-0001 of P008-03, locations L008-A1/A2 (storage), L008-X1 (line side, JCXB) and L008-B1
 -- (a bin of planning group PG008-1, served by L008-X1), work order WO008-001 (picked by PT008-001) and WO008-002 (not picked),
--- stock adjustments BLTZ008-001 (with one line) to -011 and the closed BLTZ008-099, damage report BSSQ008-001 bound to L008-A1.
+-- stock adjustments BLTZ008-001 (with two lines) to -011 and the closed BLTZ008-099, damage report BSSQ008-001 bound to L008-A1.
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000801', 'Order_BLTZ', '报料调整', 'Order.BLTZ', null, 'FrmOrderHeaderBLTZList', 'e0000000-0000-0000-0000-000000000008', 'f0000000-0000-0000-0001-000000000801', '90000000-0000-0000-0008-000000000001', null, 'order', 0, 801, null, null, 'b0000000-0000-0000-0000-000000000008');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000802', 'Order_BSSQ', '报损申请', 'Order.BSSQ', null, 'FrmOrderHeaderBSSQList', 'e0000000-0000-0000-0000-000000000008', 'f0000000-0000-0000-0001-000000000802', '90000000-0000-0000-0008-000000000002', null, 'order', 0, 802, null, null, 'b0000000-0000-0000-0000-000000000008');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000803', 'Order_OrderLoc', '单据储位绑定', 'Order.OrderLoc', null, 'FrmOrderLoc', 'e0000000-0000-0000-0000-000000000008', 'f0000000-0000-0000-0001-000000000803', null, null, 'order', 0, 803, null, null, 'b0000000-0000-0000-0000-000000000008');
@@ -75,5 +75,6 @@ insert into OrderHeader (ID, Number, OrderType_ID, Site_ID, Status, OrderDate, R
         '50000000-0000-0000-0000-000000000001', 'Save', getdate(), getdate(), getdate(), i = 12 from n;
 insert into OTHeader values ('00000000-0008-0010-0000-000000000001', '00000000-0008-0007-0000-000000000011', 'H008-01', '', 1, getdate(), 'admin');
 insert into OrderDetail (ID, OrderHeader_ID, Line, Seq, Part_ID, Qty, UM, Type, Remark, DueDate, ReqDate) values
-    ('00000000-0008-0008-0000-000000000011', '00000000-0008-0007-0000-000000000011', 1, 2, '00000000-0008-0002-0000-000000000002', 5, 'PCS', 'R008-01', '', getdate(), getdate());
+    ('00000000-0008-0008-0000-000000000011', '00000000-0008-0007-0000-000000000011', 1, 2, '00000000-0008-0002-0000-000000000002', 5, 'PCS', 'R008-01', '', getdate(), getdate()),
+    ('00000000-0008-0008-0000-000000000012', '00000000-0008-0007-0000-000000000011', 2, 3, '00000000-0008-0002-0000-000000000003', 10, 'PCS', 'R008-01', '', getdate(), getdate());
 insert into OrderLoc values ('00000000-0008-0011-0000-000000000001', '00000000-0008-0007-0000-000000000012', '00000000-0008-0005-0000-000000000001', 'L008-A1', 1, 'admin', getdate());
