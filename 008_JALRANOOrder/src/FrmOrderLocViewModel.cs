@@ -15,7 +15,6 @@ namespace JALRANO.Order
     /// </summary>
     public class FrmOrderLocViewModel : BaseViewModel<FrmOrderLocDetail>
     {
-        readonly UserMenu userMenu;
         string orderID, scanmsg;
         Color scanmsgcolor, backgroundcolor = Color.Transparent;
 
@@ -25,7 +24,6 @@ namespace JALRANO.Order
 
         public FrmOrderLocViewModel(UserMenu userMenu)
         {
-            this.userMenu = userMenu;
         }
 
         public string ScanMsg { get => scanmsg; set => SetProperty(ref scanmsg, value); }

@@ -91,6 +91,12 @@ namespace JALRANO.Tests
         [InlineData( // 006 routing files
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = convert(nvarchar(50),s.ID) where Number = 'X'",
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = cast(s.ID as nvarchar(50)) where Number = 'X'")]
+        [InlineData( // 005 FrmPartValid: a date less days; FrmSplitMerge: delete without from
+            "select Count(1) from LabelValid where UpdateTime >= getdate() - 1;DELETE PrintLabel WHERE Print_ID = @ID",
+            "select Count(1) from LabelValid where UpdateTime >= datetime(getdate(), '-1 days');DELETE from PrintLabel WHERE Print_ID = @ID")]
+        [InlineData( // 005 FrmLabelAvailabilityMaster: an insert unless a row exists
+            "if not exists (select 1 from M where Number='N1') INSERT INTO [dbo].[M] ([ID],[Number]) VALUES ('1','N1');",
+            "INSERT INTO [M] ([ID],[Number]) select '1','N1' where not exists (select 1 from M where Number='N1');")]
         [InlineData( // 008 FrmOrderHeaderBLTZEdit.Save_Clicked
             "merge OTHeader ot using (select @ID ID,@Type Type) u on ot.OrderHeader_ID = u.ID when matched then update set Type = u.Type when not matched then insert(ID, OrderHeader_ID, Type) values(newid(), u.ID, u.Type);",
             "update OTHeader as ot set Type = u.Type from (select @ID ID,@Type Type) as u where ot.OrderHeader_ID = u.ID; insert into OTHeader (ID, OrderHeader_ID, Type) select newid(), u.ID, u.Type from (select @ID ID,@Type Type) as u where not exists (select 1 from OTHeader as ot where ot.OrderHeader_ID = u.ID);")]
