@@ -206,11 +206,19 @@ namespace JALRANO.Server
         /// <paramref name="arguments"/> holds (name or null, value): a positional argument takes the name of its place.
         /// Result sets without rows at the end are not answered: SQLite has no IF, and a T-SQL procedure selects them only in the
         /// branch that has rows (e.g. one table for an error, two with the new number).
+        /// A line `-- return if any rows` ends a part, as T-SQL's `if exists (...) begin select ...; return end`: when a result set
+        /// of the part has rows, the procedure answers the part's result sets and stops; else the next part runs.
         /// </summary>
         public List<Rows> RunProcedure(string name, IList<KeyValuePair<string, object>> arguments)
         {
             var text = ProcedureText(name, arguments, out var parameters);
-            var sets = Query(text, parameters);
+            var parts = Regex.Split(text, @"^--\s*return if any rows\s*$", RegexOptions.Multiline);
+            for (int i = 0; i < parts.Length - 1; i++)
+            {
+                var answered = Query(parts[i], parameters);
+                if (answered.Any(rows => rows.Count > 0)) return answered;
+            }
+            var sets = Query(parts[^1], parameters);
             while (sets.Count > 1 && sets[sets.Count - 1].Count == 0) sets.RemoveAt(sets.Count - 1);
             return sets;
         }

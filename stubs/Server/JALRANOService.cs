@@ -39,12 +39,11 @@ namespace JALRANO.Server
 
         private static string Now() => DateTime.Now.ToString(Database.DateFormat, CultureInfo.InvariantCulture);
 
-        /// <summary>DataSet-style JSON: {"Table":[...],"Table1":[...]}.</summary>
+        /// <summary>DataSet-style JSON: {"Table":[...],"Table1":[...]}; {} when there is no result set (a DataSet without tables).</summary>
         private static string Json(IList<Rows> sets)
         {
             var tables = new Dictionary<string, Rows>();
             for (int i = 0; i < sets.Count; i++) tables[i == 0 ? "Table" : "Table" + i] = sets[i];
-            if (tables.Count == 0) tables["Table"] = new Rows();
             return JsonConvert.SerializeObject(tables);
         }
 
