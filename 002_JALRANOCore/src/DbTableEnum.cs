@@ -42,6 +42,14 @@ namespace JALRANO.Core
         /// </summary>
         [Description("退出")]
         Exit,
+        /// <summary>The name the plug-ins of another Core generation give Open.</summary>
+        InProcess = Open,
+        /// <summary>The name the plug-ins of another Core generation give Save.</summary>
+        Reported = Save,
+        /// <summary>The name the plug-ins of another Core generation give Delete.</summary>
+        Canceled = Delete,
+        /// <summary>The name the plug-ins of another Core generation give Close.</summary>
+        Canceling = Close,
     }
     /// <summary>
     /// 语言枚举
@@ -92,6 +100,10 @@ namespace JALRANO.Core
         Error = 3,
         /// <summary>The name the plug-ins of another Core generation give Error.</summary>
         SYS_ERR = Error,
+        /// <summary>The name 012 (FrmLabelProduceEdit) logs an exception under: an error.</summary>
+        App = Error,
+        /// <summary>The name 012 (FrmLabelExecutiveOrderEdit; "system handling") logs an exception under: an error.</summary>
+        系统处理 = Error,
         /// <summary>The name 001 (PrintHelper) logs a print job under: a message.</summary>
         Print = Message,
         /// <summary>The name 001 (FileHelper; "serialization error") logs a plug-in type it cannot make under: an error.</summary>

@@ -109,6 +109,7 @@ namespace JALRANO.Core
                         }
                         // The caller gets the text before the popup is removed.
                         OnScaned?.Invoke(zResult.Text);
+                        overlay.isClose = true;
                         await PopupNavigation.Instance.RemovePageAsync(this, true);
                     }
                     catch
@@ -137,6 +138,7 @@ namespace JALRANO.Core
             zxing.Options = new ZXingOptions { TryHarder = true, AutoRotate = false, TryInverted = false, PureBarcode = false, CharacterSet = "utf-8", UseCode39ExtendedMode = false };
             overlay = await InitZxingOverlay();
             overlay.BtnClosed.Clicked += BtnClosed_Clicked;
+            overlay.BtnSelectImage.Clicked += BtnSelectImage_Clicked;
         }
 
         private async void BtnClosed_Clicked(object sender, EventArgs e)
@@ -165,7 +167,8 @@ namespace JALRANO.Core
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         OnScaned?.Invoke("");
-                        await Navigation.PopAsync();
+                        overlay.isClose = true;
+                        await PopupNavigation.Instance.RemovePageAsync(this, true);
                     });
                 }
             }

@@ -471,6 +471,46 @@ namespace JALRANO.Utility
             get { return this.partnercodetitle; }
             set { SetProperty(ref partnercodetitle, value); }
         }
+
+        private string movetypecode;
+        /// <summary>
+        /// 移动类型 (005's transfers: TransHeader.MoveType)
+        /// </summary>
+        public string MoveType_Code
+        {
+            get { return this.movetypecode; }
+            set { SetProperty(ref movetypecode, value); }
+        }
+
+        private string tosite;
+        /// <summary>
+        /// 目的地点 (005's transfers)
+        /// </summary>
+        public string ToSite
+        {
+            get { return this.tosite; }
+            set { SetProperty(ref tosite, value); }
+        }
+
+        private bool tolocationissetdefault = true;
+        /// <summary>
+        /// Whether the page starts with the user's default location (LocationCode).
+        /// </summary>
+        public bool TolocationisSetDefault
+        {
+            get { return this.tolocationissetdefault; }
+            set { SetProperty(ref tolocationissetdefault, value); }
+        }
+
+        private bool tlabeldetailisvisiabled;
+        /// <summary>
+        /// Whether the button that lists the labels on the pallet (TLabel) shows.
+        /// </summary>
+        public bool TLabelDetailIsVisiabled
+        {
+            get { return this.tlabeldetailisvisiabled; }
+            set { SetProperty(ref tlabeldetailisvisiabled, value); }
+        }
     }
 
     /// <summary>
@@ -486,6 +526,15 @@ namespace JALRANO.Utility
         PIDLabel,       // PID标签
 
         /// <summary>A work order's labels (006 FrmExecutivePrintList).</summary>
-        工单标签
+        工单标签,
+
+        /// <summary>The labels of a plan order's arrivals (012 FrmLabelProduceEdit).</summary>
+        A1,
+
+        /// <summary>A box label packed from PIDs (012 FrmPackPrint).</summary>
+        Empty,
+
+        /// <summary>The labels of an executive order, up to the quantity still to print (012 FrmLabelExecutiveOrderEdit).</summary>
+        报工可打印数量少于
     }
 }

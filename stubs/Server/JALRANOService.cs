@@ -39,12 +39,11 @@ namespace JALRANO.Server
 
         private static string Now() => DateTime.Now.ToString(Database.DateFormat, CultureInfo.InvariantCulture);
 
-        /// <summary>DataSet-style JSON: {"Table":[...],"Table1":[...]}.</summary>
+        /// <summary>DataSet-style JSON: {"Table":[...],"Table1":[...]}; {} when there is no result set (a DataSet without tables).</summary>
         private static string Json(IList<Rows> sets)
         {
             var tables = new Dictionary<string, Rows>();
             for (int i = 0; i < sets.Count; i++) tables[i == 0 ? "Table" : "Table" + i] = sets[i];
-            if (tables.Count == 0) tables["Table"] = new Rows();
             return JsonConvert.SerializeObject(tables);
         }
 
@@ -88,7 +87,8 @@ namespace JALRANO.Server
         /// <summary>
         /// Login. Answers {tbMessage:[{SessionID,Msg}]} alone on failure (Msg = FscfName, NOUSER, FUSER, FPWD or FSession), and with
         /// tbUser, tbUserRole, tbUserFavored, tbDomain on success (Msg = "Sucess"). An empty password with a session id the server
-        /// still holds for this user is the silent re-login: it keeps that session.
+        /// still holds for this user is the silent re-login: it keeps that session. Passwords are kept as the client's Cryptography
+        /// encrypts them with the key that it sends as <paramref name="check"/> (its serverPWD); the session keeps that key.
         /// </summary>
         public object UserLogin(string userID, string password, string certvalue, string check, string scfName, int dataType, bool isEncrypt, int sessionid, string osCode, string domainCode)
         {
@@ -107,9 +107,9 @@ namespace JALRANO.Server
             }
             else
             {
-                if (!string.Equals((string)user["Password"], password ?? "", StringComparison.Ordinal)) return Fail("FPWD");
-                sid = Convert.ToInt32(db.Scalar("insert into SYS_Session (User_ID, Domain_Code, OSCode, CertValue, LoginTime, LastTime) values (@uid, @domain, @os, @cert, @now, @now); select last_insert_rowid();",
-                    P("@uid", user["ID"], "@domain", domainCode, "@os", osCode, "@cert", certvalue, "@now", Now())));
+                if (!string.Equals((string)user["Password"], JALRANO.Core.Cryptography.Encrypt(password ?? "", check ?? ""), StringComparison.Ordinal)) return Fail("FPWD");
+                sid = Convert.ToInt32(db.Scalar("insert into SYS_Session (User_ID, Domain_Code, OSCode, CertValue, ServerPWD, LoginTime, LastTime) values (@uid, @domain, @os, @cert, @check, @now, @now); select last_insert_rowid();",
+                    P("@uid", user["ID"], "@domain", domainCode, "@os", osCode, "@cert", certvalue, "@check", check ?? "", "@now", Now())));
             }
             var uid = P("@uid", user["ID"]);
             var reply = new Dictionary<string, object>
@@ -140,12 +140,14 @@ namespace JALRANO.Server
                 P("@sid", SessionID, "@user", UserID, "@source", LogScource, "@type", LogType, "@msg", LogMsg, "@text", logText, "@remark", Remark, "@now", Now()));
         }
 
-        /// <summary>False when the current password is wrong; else the user row gets the new password.</summary>
+        /// <summary>False when the current password is wrong; else the user row gets the new password (encrypted with the session's key).</summary>
         public bool ChangePassword(int SessionID, string OldPwd, string NewPwd)
         {
             var user = SessionUser(SessionID);
             if (string.IsNullOrEmpty(NewPwd)) return false;
-            return db.Execute("update SYS_Users set Password = @new where ID = @uid and Password = @old", P("@uid", user["ID"], "@old", OldPwd ?? "", "@new", NewPwd)) == 1;
+            var key = (string)db.Scalar("select ServerPWD from SYS_Session where SessionID = @sid", P("@sid", SessionID));
+            return db.Execute("update SYS_Users set Password = @new where ID = @uid and Password = @old",
+                P("@uid", user["ID"], "@old", JALRANO.Core.Cryptography.Encrypt(OldPwd ?? "", key), "@new", JALRANO.Core.Cryptography.Encrypt(NewPwd, key))) == 1;
         }
 
         /// <summary>{UserCompany:[...], UserSite:[...]} of the user.</summary>
@@ -273,6 +275,10 @@ namespace JALRANO.Server
             changed = 0;
             var exec = TSql.ParseExec(sql, parameter);
             if (exec != null) return db.RunProcedure(exec.Value.Name, exec.Value.Arguments);
+            // A batch that runs a procedure: each statement in turn, the result sets of all of them in order.
+            var statements = TSql.SplitBatch(sql);
+            if (statements.Count > 1 && statements.Any(s => TSql.ParseExec(s, parameter) != null))
+                return statements.SelectMany(s => Run(s, parameter, true, out _)).ToList();
             var sqlite = TSql.ToSqlite(sql);
             if (query) return db.Query(sqlite, parameter);
             changed = db.Execute(sqlite, parameter);
@@ -367,6 +373,16 @@ namespace JALRANO.Server
             SessionUser(SessionID);
             var path = DataPath("files", Folder, FileName);
             return File.Exists(path) ? File.ReadAllBytes(path) : null;
+        }
+
+        /// <summary>Keeps the bytes as &lt;data&gt;/files/&lt;Folder&gt;/&lt;FileName&gt;, which DownloadFile answers.</summary>
+        public bool UploadFile(int SessionID, string Folder, string FileName, byte[] loadbyte)
+        {
+            SessionUser(SessionID);
+            var path = DataPath("files", Folder, FileName);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, loadbyte ?? new byte[0]);
+            return true;
         }
 
         /// <summary>A print job: the bytes are written to &lt;data&gt;/printers/&lt;printer&gt;/&lt;time&gt;_&lt;doc&gt;.</summary>

@@ -33,7 +33,8 @@ namespace JALRANO.Tests
 
     public class ServerTests : IClassFixture<ServerStandInFixture>
     {
-        private const string ServerPWD = "<server-password>";
+        /// <summary>The key the client sends (Session.serverPWD), with which the server keeps passwords.</summary>
+        internal const string ServerPWD = "<server-password>";
         private readonly ServerHost server;
 
         public ServerTests(ServerStandInFixture fixture)
@@ -90,6 +91,15 @@ namespace JALRANO.Tests
         [InlineData( // 006 routing files
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = convert(nvarchar(50),s.ID) where Number = 'X'",
             "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = cast(s.ID as nvarchar(50)) where Number = 'X'")]
+        [InlineData( // 005 FrmPartValid: a date less days; FrmSplitMerge: delete without from
+            "select Count(1) from LabelValid where UpdateTime >= getdate() - 1;DELETE PrintLabel WHERE Print_ID = @ID",
+            "select Count(1) from LabelValid where UpdateTime >= datetime(getdate(), '-1 days');DELETE from PrintLabel WHERE Print_ID = @ID")]
+        [InlineData( // 005 FrmLabelAvailabilityMaster: an insert unless a row exists
+            "if not exists (select 1 from M where Number='N1') INSERT INTO [dbo].[M] ([ID],[Number]) VALUES ('1','N1');",
+            "INSERT INTO [M] ([ID],[Number]) select '1','N1' where not exists (select 1 from M where Number='N1');")]
+        [InlineData( // 008 FrmOrderHeaderBLTZEdit.Save_Clicked
+            "merge OTHeader ot using (select @ID ID,@Type Type) u on ot.OrderHeader_ID = u.ID when matched then update set Type = u.Type when not matched then insert(ID, OrderHeader_ID, Type) values(newid(), u.ID, u.Type);",
+            "update OTHeader as ot set Type = u.Type from (select @ID ID,@Type Type) as u where ot.OrderHeader_ID = u.ID; insert into OTHeader (ID, OrderHeader_ID, Type) select newid(), u.ID, u.Type from (select @ID ID,@Type Type) as u where not exists (select 1 from OTHeader as ot where ot.OrderHeader_ID = u.ID);")]
         [InlineData( // N'..' loses its N; literals are never rewritten
             "select * from T where Lot = N'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'",
             "select * from T where Lot = 'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'")]
@@ -146,15 +156,6 @@ namespace JALRANO.Tests
             Assert.Equal("admin-x", db.RunProcedure(positional.Name, positional.Arguments)[0][0]["Result"]);
             var named = TSql.ParseExec("exec SP_Test @Suffix = '-y', @Code = 'user'", null).Value;
             Assert.Equal("user-y", db.RunProcedure(named.Name, named.Arguments)[0][0]["Result"]);
-
-            // A result set with a column "Return" is T-SQL's `select ...; return`: with rows the results end with it, with none it is left out.
-            File.WriteAllText(Path.Combine(sqlFolder, "SP_Return.sql"), "-- SP_Return @Code\nselect 1 as \"Return\", 'NOUSER' as Msg where not exists "
-                + "(select 1 from SYS_Users where Code = @Code);\nselect Name from SYS_Users where Code = @Code;\nselect 'OK' as Msg;");
-            var refused = db.RunProcedure("SP_Return", new[] { new KeyValuePair<string, object>(null, "nobody") });
-            Assert.Equal(new[] { "Msg" }, Assert.Single(Assert.Single(refused)).Keys);
-            Assert.Equal("NOUSER", refused[0][0]["Msg"]);
-            var done = db.RunProcedure("SP_Return", new[] { new KeyValuePair<string, object>(null, "admin") });
-            Assert.Equal(new object[] { "系统管理员", "OK" }, done.Select(set => Assert.Single(set).Values.Single()));
         }
 
         [Fact]

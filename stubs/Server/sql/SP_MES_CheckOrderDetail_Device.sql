@@ -8,9 +8,10 @@ create temp table CheckItem as select i.ID, i.MID as CheckID,
     case when i.ID is null then 'NotExistCheckItem' when c.CheckStatus <> 'Checking' then 'CheckOrderClosed'
         when ifnull(@CheckValue, '') = '' then 'CheckValueEmpty' end as Msg
     from (select 1) left join MES_CheckOrderDetail i on i.ID = @DetailID left join MES_CheckOrder c on c.ID = i.MID;
-select 1 as "Return", 1 as States, ifnull(@CheckValue, '') as Value, Msg from CheckItem where Msg is not null;
+select 1 as States, ifnull(@CheckValue, '') as Value, Msg from CheckItem where Msg is not null;
+-- return if any rows
 update MES_CheckOrderDetail set CheckValue = @CheckValue, CheckResult = (@CheckResult = 'True'), EndDate = getdate(), UpdateUser = @UserID
-    where ID = (select ID from CheckItem where Msg is null);
+    where ID = @DetailID;
 select 'CheckValueSaved' as Msg, c.CheckStatus, c.OKQty, c.NGQty, 0 as IsBeginDate, c.BeginDate, c.CheckStatus = 'Checked' as IsEndDate, c.CheckResult
     from CheckItem s join MES_CheckOrder c on c.ID = s.CheckID;
 select * from MES_CheckOrderDetail where ID = @DetailID;

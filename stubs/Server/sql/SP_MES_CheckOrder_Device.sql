@@ -14,11 +14,12 @@ create temp table Scan as select so.ID as ScatterOrderID, d.DeviceCode, c.ID as 
         and so.ScatterOrderStatus in ('Register', 'Start', 'Pause', 'Stop')
     left join MES_CheckOrder c on c.ScatterOrderID = so.ID and c.DeviceCode = @PID and c.CheckGroupType = @CheckType and c.IsDelete = 0;
 update Scan set Msg = 'NotExistCheckRule' where Msg is null and RuleID is null;
-select 1 as "Return", case Msg when 'ExistCheckOrder' then 2 else 1 end as States, Msg, c.ID, c.Number, c.BeginDate, c.CheckStatus, c.OKQty, c.NGQty
+select case Msg when 'ExistCheckOrder' then 2 else 1 end as States, Msg, c.ID, c.Number, c.BeginDate, c.CheckStatus, c.OKQty, c.NGQty
     from Scan left join MES_CheckOrder c on c.ID = Scan.CheckID where Msg is not null;
+-- return if any rows
 insert into MES_CheckOrder (ID, Number, CheckGroupType, ScatterOrderID, PID, DeviceCode, WorkStationCode, SiteCode, CheckRuleID, CheckStatus,
     BeginDate, CreateUser, CreateDate)
     select NewID, NewNumber, @CheckType, ScatterOrderID, @PID, @PID, @WorkStationCode, @SiteCode, RuleID, 'Checking', getdate(), @UserID, getdate()
-    from Scan where Msg is null;
+    from Scan;
 select 'NewCheckOrder' as Msg;
 select c.ID, c.Number, c.CheckStatus, c.OKQty, c.NGQty from Scan join MES_CheckOrder c on c.ID = Scan.NewID;

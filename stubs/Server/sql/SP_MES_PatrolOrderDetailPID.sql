@@ -13,11 +13,12 @@ create temp table Scan as select o.ID as OrderID, so.ID as ScatterOrderID, c.ID 
     left join MES_ScatterOrder so on so.Number = @ScatterOrderNumber and so.IsDelete = 0
     left join MES_PatrolOrderDetailPID c on c.MID = o.ID and c.PID = @PID;
 update Scan set Msg = 'NotExistCheckRule' where Msg is null and RuleID is null;
-select 1 as "Return", case Msg when 'ExistCheckOrder' then 2 else 1 end as States, Msg, c.ID, c.BeginDate, c.CheckStatus,
+select case Msg when 'ExistCheckOrder' then 2 else 1 end as States, Msg, c.ID, c.BeginDate, c.CheckStatus,
     o.CheckOrderQty as CheckQty, o.OKQty, o.NGQty from Scan left join MES_PatrolOrderDetailPID c on c.ID = Scan.CheckID
     left join VW_QCS_CheckOrder o on o.ID = Scan.OrderID where Msg is not null;
+-- return if any rows
 insert into MES_PatrolOrderDetailPID (ID, MID, PID, ScatterOrderID, CheckRuleID, CheckStatus, BeginDate, CreateUser, CreateDate)
-    select NewID, OrderID, @PID, ScatterOrderID, RuleID, 'Checking', getdate(), @UserID, getdate() from Scan where Msg is null;
+    select NewID, OrderID, @PID, ScatterOrderID, RuleID, 'Checking', getdate(), @UserID, getdate() from Scan;
 select 'NewCheckPID' as Msg;
 select c.ID, c.CheckStatus, o.CheckOrderQty as CheckQty, o.OKQty, o.NGQty from Scan join MES_PatrolOrderDetailPID c on c.ID = Scan.NewID
     join VW_QCS_CheckOrder o on o.ID = c.MID;

@@ -13,10 +13,11 @@ create temp table Scan as select so.ID as ScatterOrderID, so.SiteCode, f.Value a
     left join SYS_FuncD f on f.FuncID = @FuncID and f.FuncType = 'MES_CheckType'
     left join MES_CheckOrder c on c.ScatterOrderID = so.ID and c.PID = @PID and c.CheckGroupType = f.Value and c.IsDelete = 0;
 update Scan set Msg = 'NotExistCheckRule' where Msg is null and RuleID is null;
-select 1 as "Return", case Msg when 'ExistCheckOrder' then 2 else 1 end as States, Msg, c.ID, c.Number, c.BeginDate, c.CheckStatus, c.OKQty, c.NGQty
+select case Msg when 'ExistCheckOrder' then 2 else 1 end as States, Msg, c.ID, c.Number, c.BeginDate, c.CheckStatus, c.OKQty, c.NGQty
     from Scan left join MES_CheckOrder c on c.ID = Scan.CheckID where Msg is not null;
+-- return if any rows
 insert into MES_CheckOrder (ID, Number, CheckGroupType, ScatterOrderID, PID, WorkStationCode, SiteCode, CheckRuleID, CheckStatus, BeginDate, CreateUser, CreateDate)
     select NewID, NewNumber, CheckGroupType, ScatterOrderID, @PID, @WorkStationCode, SiteCode, RuleID, 'Checking', getdate(), @UserID, getdate()
-    from Scan where Msg is null;
+    from Scan;
 select 'NewCheckOrder' as Msg;
 select c.ID, c.Number, c.CheckStatus, c.OKQty, c.NGQty from Scan join MES_CheckOrder c on c.ID = Scan.NewID;

@@ -10,11 +10,12 @@ create temp table Scan as select o.ID as OrderID, c.ID as CheckID, newid() as Ne
         when c.CheckStatus = 'Checked' then 'PIDChecked' when c.ID is not null then 'ExistCheckOrder' end as Msg
     from (select 1) left join QCS_CheckOrder o on o.Number = @Number and o.IsDelete = 0 left join MES_PatrolOrderDetailPID c on c.MID = o.ID and c.PID = @PID;
 update Scan set Msg = 'NotExistCheckRule' where Msg is null and RuleID is null;
-select 1 as "Return", case Msg when 'ExistCheckOrder' then 2 else 1 end as States, Msg, c.ID, c.BeginDate, c.CheckStatus, c.CheckResult,
+select case Msg when 'ExistCheckOrder' then 2 else 1 end as States, Msg, c.ID, c.BeginDate, c.CheckStatus, c.CheckResult,
     o.CheckOrderQty, o.OKQty, o.NGQty from Scan left join MES_PatrolOrderDetailPID c on c.ID = Scan.CheckID
     left join VW_QCS_CheckOrder o on o.ID = Scan.OrderID where Msg is not null;
+-- return if any rows
 insert into MES_PatrolOrderDetailPID (ID, MID, PID, CheckRuleID, CheckStatus, BeginDate, CreateUser, CreateDate)
-    select NewID, OrderID, @PID, RuleID, 'Checking', getdate(), @UserID, getdate() from Scan where Msg is null;
+    select NewID, OrderID, @PID, RuleID, 'Checking', getdate(), @UserID, getdate() from Scan;
 select 'NewCheckPID' as Msg, 0 as CheckResult;
 select c.ID, c.CheckStatus, o.CheckOrderQty, o.OKQty, o.NGQty from Scan join MES_PatrolOrderDetailPID c on c.ID = Scan.NewID
     join VW_QCS_CheckOrder o on o.ID = c.MID;

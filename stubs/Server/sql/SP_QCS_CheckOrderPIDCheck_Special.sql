@@ -8,9 +8,10 @@ create temp table CheckItem as select i.ID, i.MID as CheckID, c.MID as OrderID,
     case when i.ID is null then 'NotExistCheckItem' when c.CheckStatus <> 'Checking' then 'CheckOrderClosed'
         when ifnull(@CheckValue, '') = '' then 'CheckValueEmpty' end as Msg
     from (select 1) left join MES_PatrolOrderDetailPIDCheck i on i.ID = @CheckID left join MES_PatrolOrderDetailPID c on c.ID = i.MID;
-select 1 as "Return", 1 as States, ifnull(@CheckValue, '') as Value, Msg from CheckItem where Msg is not null;
+select 1 as States, ifnull(@CheckValue, '') as Value, Msg from CheckItem where Msg is not null;
+-- return if any rows
 update MES_PatrolOrderDetailPIDCheck set CheckValue = @CheckValue, CheckResult = (@IsCheck = 'True'), PartTarckMethodVal = @PartTarckMethodVal, EndDate = getdate(), UpdateUser = @UserID
-    where ID = (select ID from CheckItem where Msg is null);
+    where ID = @CheckID;
 select 'CheckValueSaved' as Msg, o.CheckStatus as MCheckStatus, c.CheckStatus, o.CheckOrderQty, o.CheckOrderQty as CheckQty, o.OKQty, o.NGQty, 0 as IsBeginDate,
     c.BeginDate, c.CheckStatus = 'Checked' as IsEndDate, c.CheckResult
     from CheckItem s join MES_PatrolOrderDetailPID c on c.ID = s.CheckID join VW_QCS_CheckOrder o on o.ID = s.OrderID;
