@@ -61,6 +61,11 @@ namespace JALRANO.Tests
             ["DV"] = ("设备点检", "齿轮箱体", "0.6", "0.8"),
         };
 
+        public static TheoryData<string> Lists => new() { "PS", "QC", "RK", "SH", "SP", "PT" };
+        public static TheoryData<string> Samples => new() { "PS", "QC", "RK", "SH", "SP" };
+        public static TheoryData<string> Typed => new() { "PS", "QC", "RK", "SH", "SP", "PC", "DV" };
+        public static TheoryData<string> All => new() { "PS", "QC", "RK", "SH", "SP", "PT", "PC", "DV" };
+
         private static string[] Steps(params string[] steps) => steps;
 
         /// <summary>The list: its first page, then more.</summary>
@@ -116,8 +121,8 @@ namespace JALRANO.Tests
             .Concat(Steps("screen PC list", "tap 工序检验", "wait 工序工票：WO006-001")).Concat(CheckTwo("PC", "PC-A1", "PC-A2"))
             .Concat(Steps("screen PC again", "enter txtScanText PC-A1", "wait PC-A1已检验", "wait 选择", "back", "wait FrmMainDetail"))
             // 设备点检: a device the site does not have, then two devices.
-            .Concat(Steps("screen DV list", "tap 设备点检", "wait 工序工票：WO006-001", "screen DV unknown", "enter txtScanText D006-09", "wait 不存在",
-                "wait 设备编码")).Concat(CheckTwo("DV", "D006-01", "D006-02")).Concat(Steps("back", "wait FrmMainDetail"));
+            .Concat(Steps("screen DV list", "tap 设备点检", "wait 工序工票：WO006-001", "screen DV unknown", "enter txtScanText SB006-09", "wait 不存在",
+                "wait 设备编码")).Concat(CheckTwo("DV", "SB006-01", "SB006-02")).Concat(Steps("back", "wait FrmMainDetail"));
 
         /// <summary>user has no work station: a product scanned on an order family's order is refused; 工序检验 and 设备点检 load no ticket.</summary>
         public static IEnumerable<string> NoWorkStationSteps() => new[] { "PS", "QC", "RK", "SH", "SP" }.SelectMany(f => Steps(
@@ -144,6 +149,9 @@ namespace JALRANO.Tests
             return end < 0 ? after : after.Substring(0, end);
         }
 
+        /// <summary>Where a family's check items are: the process and device checks' table, else the product checks'.</summary>
+        private static string ItemTable(string f) => f == "PC" || f == "DV" ? "MES_CheckOrderDetail" : "MES_PatrolOrderDetailPIDCheck";
+
         private static int RunOf(string f) => new[] { "PS", "QC", "RK", "SH" }.Contains(f) ? 0 : 1;
 
         private object Scalar(string sql, string number) =>
@@ -152,18 +160,13 @@ namespace JALRANO.Tests
         // ---------------------------------------------------------------- browse and open
 
         [Theory]
-        [InlineData("PS")]
-        [InlineData("QC")]
-        [InlineData("RK")]
-        [InlineData("SH")]
-        [InlineData("SP")]
-        [InlineData("PT")]
+        [MemberData(nameof(Lists))]
         public void A_list_shows_the_orders_of_the_screens_check_type_a_page_at_a_time_and_opens_one(string f)
         {
             var list = Slice(RunOf(f), f + " list");
             Assert.Contains("== " + Families[f].Menu + " (Frm", list);
             Assert.Matches("list potrolCheckList \\(20 rows\\)\n      row 1: [^\n]*检验单号：" + f + "006-903", list);
-            Assert.Matches("row 3: [^\n]*检验单号：" + f + "006-901 \\| [^\n]*状态：  (待检|检验中)", list);
+            Assert.Matches("row 3: [^\n]*检验单号：" + f + "006-901 \\| [^\n]*状态：  (未检验|检验中)", list);
             Assert.Contains("button listViewMore \"加载更多\"", list);
             var more = Slice(RunOf(f), f + " more");
             Assert.Contains("(24 rows)", more);
@@ -188,7 +191,7 @@ namespace JALRANO.Tests
             Assert.Contains("label lblContent \"已让步接收\"", ops);
             // Refreshed, the accepted order (row 1) offers no operation: 免检 is order 902's.
             var refreshed = Slice(0, f + " refreshed");
-            Assert.Contains("row 1: 检验单号：" + f + "006-903 | 检验状态：  已检   | 组织信息：S01  一厂\n", refreshed);
+            Assert.Contains("row 1: 检验单号：" + f + "006-903 | 检验状态：  已检验   | 组织信息：S01  一厂\n", refreshed);
             Assert.Contains("label lblContent \"已免检\"", refreshed);
             var closed = "select CheckStatus || ' ' || CheckMethod || ' ' || CheckResult || ' ' || CheckType from QCS_CheckOrder where Number = @n";
             Assert.Equal("Checked CompleteCheck 1 " + checkType, Scalar(closed, f + "006-903"));
@@ -198,11 +201,7 @@ namespace JALRANO.Tests
         // ---------------------------------------------------------------- checking products
 
         [Theory]
-        [InlineData("PS")]
-        [InlineData("QC")]
-        [InlineData("RK")]
-        [InlineData("SH")]
-        [InlineData("SP")]
+        [MemberData(nameof(Samples))]
         public void Products_are_checked_item_by_item_until_the_orders_sample_is_done(string f)
         {
             var check = Slice(RunOf(f), f + " check");
@@ -217,13 +216,7 @@ namespace JALRANO.Tests
         }
 
         [Theory]
-        [InlineData("PS")]
-        [InlineData("QC")]
-        [InlineData("RK")]
-        [InlineData("SH")]
-        [InlineData("SP")]
-        [InlineData("PC")]
-        [InlineData("DV")]
+        [MemberData(nameof(Typed))]
         public void A_typed_value_is_judged_by_the_items_limits(string f)
         {
             var items = Slice(RunOf(f), f + " check");
@@ -231,39 +224,24 @@ namespace JALRANO.Tests
             var outside = items.IndexOf("> enter txtInput " + Families[f].Outside + "\n", StringComparison.Ordinal);
             Assert.Contains("label \"合格\"", items.Substring(within, outside - within).Split("> tap 下一项")[0]);
             Assert.Contains("label \"不合格\"", items.Substring(outside).Split("> tap 下一项")[0]);
-            var table = f == "PC" || f == "DV" ? "MES_CheckOrderDetail" : "MES_PatrolOrderDetailPIDCheck";
             Assert.Equal(Families[f].Within + ":1 " + Families[f].Outside + ":0", fixture.Server.Database.Scalar("select group_concat(CheckValue || ':' || CheckResult, ' ') from "
-                + table + " where Sort = 2 and CheckValue in ('" + Families[f].Within + "', '" + Families[f].Outside + "')"));
+                + ItemTable(f) + " where Sort = 2 and CheckValue in ('" + Families[f].Within + "', '" + Families[f].Outside + "')"));
         }
 
         [Theory]
-        [InlineData("PS", "MES_PatrolOrderDetailPIDCheck")]
-        [InlineData("QC", "MES_PatrolOrderDetailPIDCheck")]
-        [InlineData("RK", "MES_PatrolOrderDetailPIDCheck")]
-        [InlineData("SH", "MES_PatrolOrderDetailPIDCheck")]
-        [InlineData("SP", "MES_PatrolOrderDetailPIDCheck")]
-        [InlineData("PT", "MES_PatrolOrderDetailPIDCheck")]
-        [InlineData("PC", "MES_CheckOrderDetail")]
-        [InlineData("DV", "MES_CheckOrderDetail")]
-        public void An_items_note_is_saved_when_the_note_loses_focus(string f, string table)
+        [MemberData(nameof(All))]
+        public void An_items_note_is_saved_when_the_note_loses_focus(string f)
         {
-            Assert.Equal(1L, Convert.ToInt64(fixture.Server.Database.Scalar("select count(*) from " + table + " where Note = '首件" + f + "'")));
+            Assert.Equal(1L, Convert.ToInt64(fixture.Server.Database.Scalar("select count(*) from " + ItemTable(f) + " where Note = '首件" + f + "'")));
         }
 
         [Theory]
-        [InlineData("PS")]
-        [InlineData("QC")]
-        [InlineData("RK")]
-        [InlineData("SH")]
-        [InlineData("SP")]
-        [InlineData("PT")]
-        [InlineData("PC")]
-        [InlineData("DV")]
+        [MemberData(nameof(All))]
         public void The_current_products_items_and_the_history(string f)
         {
             var current = Print(Slice(RunOf(f), f + " current"), "tap 本次检验项目");
             var history = Print(Slice(RunOf(f), f + " history"), "tap 检验历史");
-            var (first, second) = f == "PT" ? ("PT-A1", "P006-0009") : f == "DV" ? ("D006-01", "D006-02") : (f + "-A1", f + "-A2");
+            var (first, second) = f == "PT" ? ("PT-A1", "P006-0009") : f == "DV" ? ("SB006-01", "SB006-02") : (f + "-A1", f + "-A2");
             // The items of the product just checked.
             Assert.Contains("(2 rows)\n      row 1: 检验产品标识：" + second, current);
             Assert.DoesNotContain(first, current);
@@ -280,11 +258,7 @@ namespace JALRANO.Tests
         // ---------------------------------------------------------------- refusals
 
         [Theory]
-        [InlineData("PS")]
-        [InlineData("QC")]
-        [InlineData("RK")]
-        [InlineData("SH")]
-        [InlineData("SP")]
+        [MemberData(nameof(Samples))]
         public void A_product_is_not_checked_without_a_work_station(string f)
         {
             Assert.Contains("label lblContent \"未设置工位，请先设置用户的工位\"", Slice(2, f + " noworkstation"));
@@ -336,9 +310,9 @@ namespace JALRANO.Tests
         public void A_process_check_and_a_device_check_are_made_per_product_and_device_of_the_ticket()
         {
             var checks = "select group_concat(Number || ' ' || PID || ' ' || CheckGroupType || ' ' || CheckStatus || ' ' || OKQty || '/' || NGQty, '; ') from MES_CheckOrder where Number like @n";
-            Assert.Equal("WO006-001-1 PC-A1 Process Checked 2/0; WO006-001-2 PC-A2 Process Checked 0/2; WO006-001-3 D006-01 Device Checked 2/0; WO006-001-4 D006-02 Device Checked 0/2",
+            Assert.Equal("WO006-001-1 PC-A1 Process Checked 2/0; WO006-001-2 PC-A2 Process Checked 0/2; WO006-001-3 SB006-01 Device Checked 2/0; WO006-001-4 SB006-02 Device Checked 0/2",
                 Scalar(checks, "WO006-001-%"));
-            Assert.Contains("label lblContent \"设备D006-09不存在\"", Slice(1, "DV unknown"));
+            Assert.Contains("label lblContent \"设备SB006-09不存在\"", Slice(1, "DV unknown"));
         }
     }
 }

@@ -1,6 +1,6 @@
 -- 006 MES: its menu screens (both halves), the settings of the check screens, and the check-order family's seed: parts, work
 -- stations, devices, executive orders, tickets, check rules, check orders (two a family, and 21 older ones a list family for its second
--- page), a patrol product's check begun hours ago. admin works at WS006-01 (device D006-01); user has no work station.
+-- page), a patrol product's check begun a day ago. admin works at WS006-01; user has no work station.
 -- Columns: ID, Func_ID, Menu_Name, Menu_Code, Menu_Remark, Object_Item, Upper_ID, Object_ID, CodeRules_ID, Images_ID, Images_Code, IsDialog, Sort,
 -- EditPlugin_ID, Object_EditItem, Plugin_ID.
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000601', 'MES_PSCheck', '成品检验', 'MES.PSCheckOrder', null, 'FrmPSCheckOrder', 'e0000000-0000-0000-0000-000000000006', 'f0000000-0000-0000-0001-000000000601', null, null, 'check', 0, 601, null, null, 'b0000000-0000-0000-0000-000000000006');
@@ -36,14 +36,13 @@ insert into SYS_FuncD values ('MES_PatrolCheck', 'MES_CheckType', 'Patrol', '巡
 insert into SYS_FuncD values ('MES_PatrolCheck', 'Setting', ',Patrol', '扫描前缀,检验类型');
 insert into SYS_FuncD values ('MES_ProcessCheck', 'MES_CheckType', 'Process', '工序检验');
 insert into SYS_FuncD values ('MES_DeviceCheck', 'MES_CheckType', 'Device', '设备点检');
--- admin's work station and device: the screens read them as Default.<SetID> (Session.GetUserSetting), the tickets' SQL as WorkStation.
+-- admin's work station: the screens read it as Default.WorkStation (Session.GetUserSetting), the tickets' SQL as WorkStation.
 insert into SYS_UserSetting values ('admin', 'Default.WorkStation', 'WS006-01');
-insert into SYS_UserSetting values ('admin', 'Default.DeviceCode', 'D006-01');
 insert into SYS_UserSetting values ('admin', 'WorkStation', 'WS006-01');
 
-insert or ignore into SYS_ListBoxDetail values ('MES_CheckStatus', 'NotCheck', '待检', 'zh_Hans', null, 1);
+insert or ignore into SYS_ListBoxDetail values ('MES_CheckStatus', 'NotCheck', '未检验', 'zh_Hans', null, 1);
 insert or ignore into SYS_ListBoxDetail values ('MES_CheckStatus', 'Checking', '检验中', 'zh_Hans', null, 2);
-insert or ignore into SYS_ListBoxDetail values ('MES_CheckStatus', 'Checked', '已检', 'zh_Hans', null, 3);
+insert or ignore into SYS_ListBoxDetail values ('MES_CheckStatus', 'Checked', '已检验', 'zh_Hans', null, 3);
 insert or ignore into SYS_ListBoxDetail values ('MES_CheckStatus', 'CloseCheck', '已关闭', 'zh_Hans', null, 4);
 insert or ignore into SYS_ListBoxDetail values ('MES_CheckStatus', 'CancelCheck', '已取消', 'zh_Hans', null, 5);
 insert or ignore into SYS_ListBoxDetail values ('WMS_CheckMethod', 'Check', '检验', 'zh_Hans', null, 1);
@@ -51,8 +50,8 @@ insert or ignore into SYS_ListBoxDetail values ('WMS_CheckMethod', 'RepeatCheck'
 insert or ignore into SYS_ListBoxDetail values ('WMS_CheckMethod', 'CompleteCheck', '让步接收', 'zh_Hans', null, 3);
 insert or ignore into SYS_ListBoxDetail values ('WMS_CheckMethod', 'ExemptCheck', '免检', 'zh_Hans', null, 4);
 insert or ignore into SYS_ListBoxDetail values ('RuleType', '0', '判定', 'zh_Hans', null, 1);
-insert or ignore into SYS_ListBoxDetail values ('RuleType', '1', '数值', 'zh_Hans', null, 2);
-insert or ignore into SYS_ListBoxDetail values ('RuleType', '2', '字符', 'zh_Hans', null, 3);
+insert or ignore into SYS_ListBoxDetail values ('RuleType', '1', '上下限', 'zh_Hans', null, 2);
+insert or ignore into SYS_ListBoxDetail values ('RuleType', '2', '匹配字符', 'zh_Hans', null, 3);
 insert or ignore into SYS_ListBoxDetail values ('MES_InputType', 'Manual', '手工', 'zh_Hans', null, 1);
 insert or ignore into SYS_ListBoxDetail values ('MES_InputType', 'Interface', '接口', 'zh_Hans', null, 2);
 insert or ignore into SYS_ListBoxDetail values ('MES_ScatterOrderStatus', 'Release', '下达', 'zh_Hans', null, 1);
@@ -82,18 +81,18 @@ insert into Part (ID, Code, Name, Spec, UM) values ('00000000-0000-0000-0006-000
 insert into Part (ID, Code, Name, Spec, UM) values ('00000000-0000-0000-0006-000000000002', 'P006-02', '电机端盖', 'EC-80', 'PCS');
 insert into MDC_WorkStation values ('00000000-0000-0000-0006-000000000401', 'WS006-01', '装配一工位', 'S01', 'Assembly', 0);
 insert into MDC_WorkStation values ('00000000-0000-0000-0006-000000000402', 'WS006-02', '装配二工位', 'S01', 'Assembly', 0);
-insert into MDC_Device values ('00000000-0000-0000-0006-000000000501', 'D006-01', '压装机', 'S01', 0);
-insert into MDC_Device values ('00000000-0000-0000-0006-000000000502', 'D006-02', '拧紧机', 'S01', 0);
+insert into MDC_Device values ('00000000-0000-0000-0006-000000000501', 'SB006-01', '压装机', 'S01', 0);
+insert into MDC_Device values ('00000000-0000-0000-0006-000000000502', 'SB006-02', '拧紧机', 'S01', 0);
 
 -- Executive orders, their steps (OP10 checked by product), and tickets: WO006-001 started at WS006-01, WO006-002 registered there,
 -- WO006-003 started at WS006-02.
-insert into MES_ExecutiveOrder values ('00000000-0000-0000-0006-000000000101', 'EO006-001', 'P006-01', 100, 'Start', 'S01', null, '2026-12-01 08:00:00', '2026-12-20 18:00:00', 0, 0, 'admin', '2026-12-01 08:00:00');
-insert into MES_ExecutiveOrder values ('00000000-0000-0000-0006-000000000102', 'EO006-002', 'P006-02', 60, 'Start', 'S01', null, '2026-12-02 08:00:00', '2026-12-22 18:00:00', 0, 0, 'admin', '2026-12-02 08:00:00');
+insert into MES_ExecutiveOrder values ('00000000-0000-0000-0006-000000000101', 'EO006-001', 'P006-01', 100, 'Start', 'S01', null, '2026-11-01 08:00:00', '2026-12-20 18:00:00', 0, 0, 'admin', '2026-12-01 08:00:00');
+insert into MES_ExecutiveOrder values ('00000000-0000-0000-0006-000000000102', 'EO006-002', 'P006-02', 60, 'Start', 'S01', null, '2026-11-02 08:00:00', '2026-12-22 18:00:00', 0, 0, 'admin', '2026-12-02 08:00:00');
 insert into MES_ExecutiveOrderRouting values ('00000000-0000-0000-0006-000000000201', '00000000-0000-0000-0006-000000000101', 10, 'OP10', '装配', 'Assembly', 1, 'Manual');
 insert into MES_ExecutiveOrderRouting values ('00000000-0000-0000-0006-000000000202', '00000000-0000-0000-0006-000000000101', 20, 'OP20', '终检', 'Assembly', 0, 'Manual');
 insert into MES_ExecutiveOrderRouting values ('00000000-0000-0000-0006-000000000203', '00000000-0000-0000-0006-000000000102', 10, 'OP10', '装配', 'Assembly', 1, 'Manual');
 insert into MES_ScatterOrder (ID, Number, ExecutiveOrderID, ProcessStep, PartCode, Qty, ScatterOrderStatus, WorkStationID, DeviceCode, OrderDate, StartDate, CreateUser, CreateDate)
-    values ('00000000-0000-0000-0006-000000000301', 'WO006-001', '00000000-0000-0000-0006-000000000101', 10, 'P006-01', 50, 'Start', '00000000-0000-0000-0006-000000000401', 'D006-01', '2026-12-01 08:00:00', '2026-12-01 09:00:00', 'admin', '2026-12-01 08:00:00');
+    values ('00000000-0000-0000-0006-000000000301', 'WO006-001', '00000000-0000-0000-0006-000000000101', 10, 'P006-01', 50, 'Start', '00000000-0000-0000-0006-000000000401', 'SB006-01', '2026-12-01 08:00:00', '2026-12-01 09:00:00', 'admin', '2026-12-01 08:00:00');
 insert into MES_ScatterOrder (ID, Number, ExecutiveOrderID, ProcessStep, PartCode, Qty, ScatterOrderStatus, WorkStationID, OrderDate, CreateUser, CreateDate)
     values ('00000000-0000-0000-0006-000000000302', 'WO006-002', '00000000-0000-0000-0006-000000000101', 20, 'P006-01', 50, 'Register', '00000000-0000-0000-0006-000000000401', '2026-12-01 08:00:00', 'admin', '2026-12-01 08:00:00');
 insert into MES_ScatterOrder (ID, Number, ExecutiveOrderID, ProcessStep, PartCode, Qty, ScatterOrderStatus, WorkStationID, OrderDate, StartDate, CreateUser, CreateDate)

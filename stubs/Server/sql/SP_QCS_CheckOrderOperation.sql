@@ -1,7 +1,7 @@
 -- SP_QCS_CheckOrderOperation @CheckType, @OperationType, @Number, @UserID
--- 来料检验 (QCS): an open check order @Number of @CheckType is checked again from the start (RepeatCheck: its products' checks are dropped),
--- accepted as it is (CompleteCheck, 让步接收) or exempted (ExemptCheck, 免检); CheckMethod keeps which. One table: States (0 done, 1
--- refused: no such open order) and Msg.
+-- 来料, 成品, 入库, 出货检验 (QCS, CompletePS, RK, Ship): an open check order @Number of @CheckType is checked again from the
+-- start (RepeatCheck: its products' checks are dropped), accepted as it is (CompleteCheck, 让步接收) or exempted (ExemptCheck, 免检);
+-- CheckMethod keeps which. One table: States (0 done, 1 refused: no such open order) and Msg.
 select 1 as States, 'CheckOrderClosed' as Msg
     where not exists (select 1 from QCS_CheckOrder where Number = @Number and CheckType = @CheckType and CheckStatus in ('NotCheck', 'Checking'));
 -- return if any rows

@@ -1,18 +1,2 @@
--- SP_QCS_CheckOrderPIDCheck_Special @CheckID, @CheckValue, @PartTarckMethodVal, @IsCheck, @UserID
--- 专检 (Special): a check item (@CheckID) gets its value and result (@IsCheck: 'True' or 'False', as the client judged it by the item's
--- rule); the product's check and its order close when their items are done (MES_PatrolOrderDetailPIDCheck's trigger). Refused (one
--- table: States 1, Value, Msg, the text taking the value, Value, States): no such item, a closed check, an empty value. Else two tables:
--- the order's and the check's status and counts (IsEndDate: the product's check is done); the item.
-drop table if exists temp.CheckItem;
-create temp table CheckItem as select i.ID, i.MID as CheckID, c.MID as OrderID,
-    case when i.ID is null then 'NotExistCheckItem' when c.CheckStatus <> 'Checking' then 'CheckOrderClosed'
-        when ifnull(@CheckValue, '') = '' then 'CheckValueEmpty' end as Msg
-    from (select 1) left join MES_PatrolOrderDetailPIDCheck i on i.ID = @CheckID left join MES_PatrolOrderDetailPID c on c.ID = i.MID;
-select 1 as States, ifnull(@CheckValue, '') as Value, Msg from CheckItem where Msg is not null;
--- return if any rows
-update MES_PatrolOrderDetailPIDCheck set CheckValue = @CheckValue, CheckResult = (@IsCheck = 'True'), PartTarckMethodVal = @PartTarckMethodVal, EndDate = getdate(), UpdateUser = @UserID
-    where ID = @CheckID;
-select 'CheckValueSaved' as Msg, o.CheckStatus as MCheckStatus, c.CheckStatus, o.CheckOrderQty, o.CheckOrderQty as CheckQty, o.OKQty, o.NGQty, 0 as IsBeginDate,
-    c.BeginDate, c.CheckStatus = 'Checked' as IsEndDate, c.CheckResult
-    from CheckItem s join MES_PatrolOrderDetailPID c on c.ID = s.CheckID join VW_QCS_CheckOrder o on o.ID = s.OrderID;
-select * from MES_PatrolOrderDetailPIDCheck where ID = @CheckID;
+-- SP_QCS_CheckOrderPIDCheck_Special = SP_QCS_CheckOrderPIDCheck
+-- 专检 (Special): a check item's value and track value saved as 来料检验's.
