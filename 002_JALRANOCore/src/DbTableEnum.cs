@@ -92,6 +92,16 @@ namespace JALRANO.Core
         Error = 3,
         /// <summary>The name the plug-ins of another Core generation give Error.</summary>
         SYS_ERR = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        Other = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        system = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        报错 = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        Form = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        Exception = Error,
         /// <summary>The name 001 (PrintHelper) logs a print job under: a message.</summary>
         Print = Message,
         /// <summary>The name 001 (FileHelper; "serialization error") logs a plug-in type it cannot make under: an error.</summary>

@@ -36,7 +36,13 @@ namespace JALRANO.Core
     public enum PrintType
     {
         BarCode,
+        /// <summary>The name the plug-ins of another Core generation give BarCode (the production label printer).</summary>
+        生产标签打印 = BarCode,
+        /// <summary>The name the plug-ins of another Core generation give BarCode (the label printer).</summary>
+        LP = BarCode,
         Laser,
+        /// <summary>The name the plug-ins of another Core generation give Laser.</summary>
+        LaserPrint = Laser,
         NiceLabel,
         /// <summary>Labels built from the format rows whose PrintType text is "Code".</summary>
         Code,

@@ -78,16 +78,16 @@ namespace JALRANO.LabelPrint
                             this.viewModel.Functype = jt.Value<string>("Value");
                             break;
                         case "FormatCode":
-                            this.viewModel.formatCode = Core.ConvertHelper.ConvertTo<string>(jt["Value"], "");
+                            this.viewModel.formatCode = ConvertHelper.ConvertTo<string>(jt["Value"], "");
                             break;
                         case "DataSource":
-                            this.viewModel.strPartDataSource = Core.ConvertHelper.ConvertTo<string>(jt["Value"], "");
+                            this.viewModel.strPartDataSource = ConvertHelper.ConvertTo<string>(jt["Value"], "");
                             break;
                         case "ReportID":
-                            this.viewModel.ReportID = Core.ConvertHelper.ConvertTo<string>(jt["Value"], "");
+                            this.viewModel.ReportID = ConvertHelper.ConvertTo<string>(jt["Value"], "");
                             break;
                         case "Setting":
-                            this.viewModel.Setting = Core.ConvertHelper.ConvertTo<string>(jt["Value"], "");
+                            this.viewModel.Setting = ConvertHelper.ConvertTo<string>(jt["Value"], "");
                             break;
                     }
                 }
@@ -101,8 +101,8 @@ namespace JALRANO.LabelPrint
             DateTime now = await Core.AppData.session.GetServerTime();
             // Server time is used so the effective date and default lot do not depend on the
             // device clock. The lot is an eight-digit yyyyMMdd string.
-            this.Model.EffDate = Core.ConvertHelper.ConvertTo<DateTime>(now);
-            this.Model.Lot = Core.ConvertHelper.ConvertToString(now, "yyyyMMdd");
+            this.Model.EffDate = ConvertHelper.ConvertTo<DateTime>(now);
+            this.Model.Lot = ConvertHelper.ConvertToString(now, "yyyyMMdd");
             this.Model.Ref = "";
             this.Model.ScanMsg = "";
         }
@@ -117,8 +117,8 @@ namespace JALRANO.LabelPrint
             this.Model.PrintQty = 0;
             this.Model.BoxQty = 0;
             DateTime now = await Core.AppData.session.GetServerTime();
-            this.Model.EffDate = Core.ConvertHelper.ConvertTo<DateTime>(now);
-            this.Model.Lot = Core.ConvertHelper.ConvertToString(now, "yyyyMMdd");
+            this.Model.EffDate = ConvertHelper.ConvertTo<DateTime>(now);
+            this.Model.Lot = ConvertHelper.ConvertToString(now, "yyyyMMdd");
             this.Model.Ref = "";
             this.viewModel.SetMsg("", false);
         }
@@ -188,8 +188,8 @@ namespace JALRANO.LabelPrint
                 if (Item != null)
                 {
                     this.Model.Part_Code = Item.S1;
-                    this.Model.SNP = Core.ConvertHelper.ConvertTo<Int32>(Item.S3, 0);
-                    this.Model.PrintQty = Core.ConvertHelper.ConvertTo<Int32>(Item.S3, 0);
+                    this.Model.SNP = ConvertHelper.ConvertTo<Int32>(Item.S3, 0);
+                    this.Model.PrintQty = ConvertHelper.ConvertTo<Int32>(Item.S3, 0);
                     this.Model.BoxQty = 1;
                     this.Model.Lot = Item.S4;
                 }
@@ -227,7 +227,7 @@ namespace JALRANO.LabelPrint
                 // Number of labels is PrintQty divided by SNP, rounded up. For PrintQty 250 and
                 // SNP 100: 250 % 100 = 50 > 0, so (250 - 50) / 100 + 1 = 3. For PrintQty 200 it is
                 // exactly 2.
-                int BoxQty = (PrintQty % SNP) > 0 ? Core.ConvertHelper.ConvertTo<int>((PrintQty - (PrintQty % SNP)) / SNP) + 1 : Core.ConvertHelper.ConvertTo<int>(PrintQty / SNP);
+                int BoxQty = (PrintQty % SNP) > 0 ? ConvertHelper.ConvertTo<int>((PrintQty - (PrintQty % SNP)) / SNP) + 1 : ConvertHelper.ConvertTo<int>(PrintQty / SNP);
                 this.Model.BoxQty = BoxQty;
             }
         }

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace JALRANO.LabelPrint
 {
-	[XamlFilePath("标签生成\\物料退回标签打印\\FrmLabelTLPrint.xaml")]
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class FrmLabelTLPrint : ContentPage
 	{

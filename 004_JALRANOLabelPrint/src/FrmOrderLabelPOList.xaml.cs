@@ -1,9 +1,4 @@
 using JALRANO.Core;
-using JALRANO.Core.Common;
-using JALRANO.LabelPrint.JSONEntities;
-using JALRANO.LabelPrint.PoJsonEntities;
-using JALRANO.UIHelper.Standard.AppHelper;
-using JALRANO.UIHelper.Standard.CustomControls;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

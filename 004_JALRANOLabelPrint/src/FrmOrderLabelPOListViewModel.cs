@@ -7,7 +7,6 @@ using JALRANO.Core;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Dynamic;
-using static JALRANO.LabelPrint.StringResources;
 
 namespace JALRANO.LabelPrint
 {

@@ -1,6 +1,4 @@
 using JALRANO.Core;
-using JALRANO.Core.Entities.Material;
-using JALRANO.PluginLib.ViewModels;
 
 using Newtonsoft.Json.Linq;
 

@@ -1,7 +1,6 @@
 using JALRANO.Core;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using JALRANO.Core.Model;
 
 namespace JALRANO.LabelPrint
 {

@@ -1,8 +1,5 @@
 using Microsoft.Win32;
 using JALRANO.Core;
-using JALRANO.Core.Help;
-using JALRANO.Core.Utility;
-using JALRANO.MaterialEntities;
 using JALRANO.PluginLib;
 using Newtonsoft.Json.Linq;
 using System;

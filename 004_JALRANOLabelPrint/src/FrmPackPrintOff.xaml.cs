@@ -49,6 +49,8 @@ namespace JALRANO.LabelPrint
             if (CurrSetting != null)
             {
                 AppData.IsAllowClose = false;
+                // While the page shows, the hardware scanner's input comes here.
+                AppData.OnPageScaned += AppData_OnPageScaned;
                 if (isFirstLoad)
                 {
                     await PageLanguage.InitBarButton(btnScan, "scanlable", "");
@@ -58,6 +60,11 @@ namespace JALRANO.LabelPrint
 
                 }
             }
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            AppData.OnPageScaned -= AppData_OnPageScaned;
         }
         private async Task LoadData()
         {

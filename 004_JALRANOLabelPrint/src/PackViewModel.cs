@@ -321,7 +321,7 @@ namespace JALRANO.LabelPrint
 
         }
 
-        public void Cencal(string msg, bool isError)
+        public void Cencal(string msg, bool isError = false)
         {
             CurrBoxLabel.Number = "";
             CurrBoxLabel.ID = "";
