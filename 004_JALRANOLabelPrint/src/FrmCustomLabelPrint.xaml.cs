@@ -151,8 +151,8 @@ namespace JALRANO.LabelPrint
                 GridModel Item = value as GridModel;
                 if (Item != null)
                 {
-                    this.Model.Site_ID = Item.S1;
-                    this.Model.Site_Code = Item.S2;
+                    this.Model.Site_ID = Item.S3;
+                    this.Model.Site_Code = Item.S1;
                 }
             };
             await PopupNavigation.Instance.PushAsync(frm);

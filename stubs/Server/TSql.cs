@@ -15,6 +15,7 @@ namespace JALRANO.Server
     /// <item>`convert(type, x)` becomes `cast(x as type)`;</item>
     /// <item>`select [distinct] top n ...` becomes `select [distinct] ... limit n` (the limit closes that select);</item>
     /// <item>`+` next to a string literal becomes `||`;</item>
+    /// <item>`delete X where` becomes `delete from X where`; `format(` becomes `tsql_format(` (a SQLite function of Database);</item>
     /// <item>`getdate()`, `newid()` and `datediff` stay: Database registers them as SQLite functions.</item>
     /// </list>
     /// A statement `exec [dbo].[SP_X] a, @b, @c = 'x'` is not rewritten: <see cref="ParseExec"/> reads it and the server runs sql/SP_X.sql.
@@ -43,6 +44,8 @@ namespace JALRANO.Server
                 piece = Regex.Replace(piece, @"\[(FN_\w+)\]", "$1", I);
                 piece = Regex.Replace(piece, @"\bisnull\s*\(", "ifnull(", I);
                 piece = Regex.Replace(piece, @"\bdatediff\s*\(\s*(\w+)\s*,", "datediff('$1',", I);
+                piece = Regex.Replace(piece, @"\bdelete\s+(?!from\b)(\w+\s+where\b)", "delete from $1", I);
+                piece = Regex.Replace(piece, @"\bformat\s*\(", "tsql_format(", I);
                 if (i > 0) piece = Regex.Replace(piece, @"^(\s*)\+", "$1||");
                 if (i + 1 < parts.Count) piece = Regex.Replace(piece, @"\+(\s*N?)$", "||$1");
                 text.Append(piece);

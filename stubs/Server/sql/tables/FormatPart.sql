@@ -1,0 +1,1 @@
+create table FormatPart (FormatHeader_ID text not null, PartCode text not null);

@@ -1,0 +1,1 @@
+create view VW_FormatHeader as select * from FormatHeader;

@@ -1,0 +1,1 @@
+create view VW_FormatPart as select * from FormatPart;

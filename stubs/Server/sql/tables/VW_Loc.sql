@@ -1,0 +1,1 @@
+create view VW_Loc as select * from Loc;

@@ -1,0 +1,1 @@
+create view VW_UserPartner as select * from UserPartner;
