@@ -312,11 +312,12 @@ namespace JALRANO.Server
             return row?.Values.FirstOrDefault();
         }
 
-        /// <summary>The number of rows changed.</summary>
+        /// <summary>The number of rows changed; a query (a procedure, a select) answers the number of rows it reads.</summary>
         public int DoSQL(int SessionID, string sql, Dictionary<string, object> parameter)
         {
             SessionUser(SessionID);
-            var sets = Run(sql, parameter, false, out var changed);
+            var query = System.Text.RegularExpressions.Regex.IsMatch(sql ?? "", @"^\s*select\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            var sets = Run(sql, parameter, query, out var changed);
             return sets == null ? changed : sets.Sum(s => s.Count);
         }
 

@@ -113,7 +113,7 @@ from d;
 -- B004-0002 (packed online for WO004-001: PID004-0101, PID004-0102), and one trace label taken out of it before (PID004-0109).
 with l(k, c, n, p, q) as (values ('1', 'ASN004-001-2-001', 'ASN004-001', 'P004-02', 20), ('2', 'TL004-001-1-001', 'TL004-001', 'P004-01', 10),
     ('3', 'B004-0001', 'PK004', 'P004-02', 3), ('4', 'B004-0002', 'WO004-001', 'P004-01', 2))
-insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, Status_ID, CreateUser, CreateDate)
+insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, LabelStatus_ID, CreateUser, CreateDate)
 select '00000000-0004-0000-0008-00000000000' || k, c, n, 'LP004', '50000000-0000-0000-0000-000000000001', (select ID from Part where Code = p),
     '00000000-0004-0000-0001-000000000001', q, q, '20261201', '00000000-0004-0000-0000-000000000000', 'admin', '2026-12-01 09:00:00'
 from l;

@@ -11,7 +11,7 @@ insert into LabelCreate select null, case when not exists (select 1 from Part wh
     ifnull((select Site_ID from Loc where Code = @Loc), (select us.Site_ID from SYS_UserSite us join SYS_Users u on u.ID = us.User_ID where u.Code = @User order by us.IsDefault desc)),
     (select ID from Part where Code = @PartCode), (select ID from Loc where Code = @Loc), cast(@SNP as real), cast(@PrintQty as real);
 update LabelCreate set States = case when Msg = 'LabelCreated' then '1' else '0' end;
-insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, Ref, EffDate, Supplier_Code, Status_ID, CreateUser, CreateDate)
+insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, Ref, EffDate, Supplier_Code, LabelStatus_ID, CreateUser, CreateDate)
     with recursive n(i) as (select 1 union all select i + 1 from n, LabelCreate c where c.States = '1' and i * c.SNP < c.PrintQty)
     select newid(), @Number || '-' || substr('00' || i, -3), @Number, @FuncType, c.Site_ID, c.Part_ID, c.Loc_ID, min(c.SNP, c.PrintQty - (i - 1) * c.SNP),
         c.SNP, @Lot, @Ref, @Effdate, nullif(@SupplierCode, ''), (select ID from LabelStatus where Code = '0'), @User, getdate()

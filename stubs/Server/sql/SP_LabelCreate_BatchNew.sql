@@ -15,7 +15,7 @@ create temp table if not exists NewLabel (ID text, Code text, Qty real);
 delete from NewLabel;
 insert into NewLabel with recursive n(i) as (select 1 union all select i + 1 from n, LineLabel c where c.States = '1' and i * c.SNP < c.PrintQty)
     select newid(), c.Prefix || '-' || substr('00' || (c.Done + i), -3), min(c.SNP, c.PrintQty - (i - 1) * c.SNP) from n, LineLabel c where c.States = '1';
-insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, Ref, EffDate, Status_ID, CreateUser, CreateDate)
+insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, Ref, EffDate, LabelStatus_ID, CreateUser, CreateDate)
     select n.ID, n.Code, c.Number, @FuncType, c.Site_ID, c.Part_ID, c.Loc_ID, n.Qty, c.SNP, @Lot, @Ref, @PrintDate, (select ID from LabelStatus where Code = '0'), @User, getdate()
     from NewLabel n, LineLabel c;
 insert into OrderLabel select newid(), @ID, ID, getdate() from NewLabel;
