@@ -49,7 +49,9 @@ namespace JALRANO.Server
             connection.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture));
             connection.CreateFunction("newid", () => Guid.NewGuid().ToString());
             connection.CreateFunction("datediff", (string unit, string from, string to) => DateDiff(unit, from, to));
-            connection.CreateFunction("tsql_format", (string value, string format) => TSqlFormat(value, format));
+            // format(date, 'yyyy-MM-dd'): a date as .NET formats it, as SQL Server's format does.
+            connection.CreateFunction("format", (string value, string format) =>
+                DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date.ToString(format, CultureInfo.InvariantCulture) : value);
             // A function file sql/FN_X.sql is a scalar function (the first column of its first row) wherever a value stands.
             foreach (var file in Directory.GetFiles(sqlFolder, "FN_*.sql"))
             {
@@ -79,14 +81,6 @@ namespace JALRANO.Server
                 using (var create = Command("create table " + table + " as " + body, values)) create.ExecuteNonQuery();
                 return m.Groups[1].Value + " " + table;
             });
-        }
-
-        /// <summary>T-SQL's format(value, format): a date or a number in the .NET format; null when the value is neither.</summary>
-        private static string TSqlFormat(string value, string format)
-        {
-            if (DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)) return date.ToString(format, CultureInfo.InvariantCulture);
-            if (decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number)) return number.ToString(format, CultureInfo.InvariantCulture);
-            return null;
         }
 
         private static long? DateDiff(string unit, string from, string to)
@@ -210,20 +204,16 @@ namespace JALRANO.Server
         /// <summary>
         /// Runs sql/&lt;name&gt;.sql. Its first line names its parameters in order: "-- SP_X @A, @B".
         /// <paramref name="arguments"/> holds (name or null, value): a positional argument takes the name of its place.
+        /// Result sets without rows at the end are not answered: SQLite has no IF, and a T-SQL procedure selects them only in the
+        /// branch that has rows (e.g. one table for an error, two with the new number).
         /// </summary>
         public List<Rows> RunProcedure(string name, IList<KeyValuePair<string, object>> arguments)
         {
             var text = ProcedureText(name, arguments, out var parameters);
             var sets = Query(text, parameters);
-            // As the selects of a T-SQL procedure that its checks skip: a procedure whose first line says so leaves out its empty
-            // result sets at the end.
-            if (text.Split('\n')[0].Contains(TrailingEmptySetsLeftOut))
-                while (sets.Count > 0 && sets[sets.Count - 1].Count == 0) sets.RemoveAt(sets.Count - 1);
+            while (sets.Count > 1 && sets[sets.Count - 1].Count == 0) sets.RemoveAt(sets.Count - 1);
             return sets;
         }
-
-        /// <summary>The words on a procedure's first line that leave out its empty result sets at the end.</summary>
-        public const string TrailingEmptySetsLeftOut = "(empty result sets at the end are left out)";
 
         /// <summary>The text of sql/&lt;name&gt;.sql and the values of its parameters for these arguments.</summary>
         private string ProcedureText(string name, IList<KeyValuePair<string, object>> arguments, out Dictionary<string, object> parameters)

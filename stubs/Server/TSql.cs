@@ -15,10 +15,12 @@ namespace JALRANO.Server
     /// <item>`convert(type, x)` becomes `cast(x as type)`;</item>
     /// <item>`select [distinct] top n ...` becomes `select [distinct] ... limit n` (the limit closes that select);</item>
     /// <item>`+` next to a string literal becomes `||`;</item>
-    /// <item>`delete X where` becomes `delete from X where`; `format(` becomes `tsql_format(` (a SQLite function of Database);</item>
-    /// <item>`getdate()`, `newid()` and `datediff` stay: Database registers them as SQLite functions.</item>
+    /// <item>`getdate() - n` (days) becomes `datetime(getdate(), '-n days')`; `delete T where` becomes `delete from T where`;</item>
+    /// <item>`if [not] exists (query) insert into T (cols) values (vals)` becomes `insert into T (cols) select vals where [not] exists (query)`;</item>
+    /// <item>`getdate()`, `newid()`, `datediff` and `format` stay: Database registers them as SQLite functions.</item>
     /// </list>
-    /// A statement `exec [dbo].[SP_X] a, @b, @c = 'x'` is not rewritten: <see cref="ParseExec"/> reads it and the server runs sql/SP_X.sql.
+    /// A statement `exec [dbo].[SP_X] a, @b, @c = 'x'` is not rewritten: <see cref="ParseExec"/> reads it and the server runs sql/SP_X.sql;
+    /// in a batch, <see cref="SplitBatch"/> gives each statement on its own.
     /// </summary>
     public static class TSql
     {
@@ -44,8 +46,8 @@ namespace JALRANO.Server
                 piece = Regex.Replace(piece, @"\[(FN_\w+)\]", "$1", I);
                 piece = Regex.Replace(piece, @"\bisnull\s*\(", "ifnull(", I);
                 piece = Regex.Replace(piece, @"\bdatediff\s*\(\s*(\w+)\s*,", "datediff('$1',", I);
-                piece = Regex.Replace(piece, @"\bdelete\s+(?!from\b)(\w+\s+where\b)", "delete from $1", I);
-                piece = Regex.Replace(piece, @"\bformat\s*\(", "tsql_format(", I);
+                piece = Regex.Replace(piece, @"\bgetdate\s*\(\s*\)\s*([-+])\s*(\d+)\b", "datetime(getdate(), '$1$2 days')", I);
+                piece = Regex.Replace(piece, @"\bdelete\s+(?!from\b)([\w\[\]]+)\s+where\b", "delete from $1 where", I);
                 if (i > 0) piece = Regex.Replace(piece, @"^(\s*)\+", "$1||");
                 if (i + 1 < parts.Count) piece = Regex.Replace(piece, @"\+(\s*N?)$", "||$1");
                 text.Append(piece);
@@ -53,6 +55,48 @@ namespace JALRANO.Server
             sql = text.ToString();
             sql = RewriteConvert(sql);
             sql = RewriteTop(sql);
+            sql = RewriteIfExists(sql);
+            return sql;
+        }
+
+        /// <summary>
+        /// The statements of a batch: it is cut at each `;` and before each `insert`, `update`, `delete` or `exec` that starts a
+        /// statement (T-SQL needs no `;` between statements), outside literals and parentheses.
+        /// </summary>
+        public static List<string> SplitBatch(string sql)
+        {
+            var statements = new List<string>();
+            int depth = 0, start = 0;
+            for (int i = 0; i < sql.Length; i++)
+            {
+                char c = sql[i];
+                if (c == '\'') { i = LiteralEnd(sql, i) - 1; continue; }
+                if (c == '(') depth++;
+                else if (c == ')') depth--;
+                else if (depth == 0 && (c == ';' || (char.IsLetter(c) && (i == 0 || !char.IsLetterOrDigit(sql[i - 1]) && sql[i - 1] != '_' && sql[i - 1] != '@')
+                    && Regex.IsMatch(sql.Substring(i), @"^(insert|update|delete|exec|execute)\b", I) && sql.Substring(start, i - start).Trim().Length > 0)))
+                {
+                    statements.Add(sql.Substring(start, i - start));
+                    start = c == ';' ? i + 1 : i;
+                }
+            }
+            statements.Add(sql.Substring(start));
+            return statements.Where(s => s.Trim().Length > 0).ToList();
+        }
+
+        private static string RewriteIfExists(string sql)
+        {
+            var matches = Regex.Matches(sql, @"\bif\s+(not\s+)?exists\s*\(", I).Cast<Match>().Reverse();
+            foreach (var m in matches)
+            {
+                if (InLiteral(sql, m.Index)) continue;
+                int close = ExpressionEnd(sql, m.Index + m.Length);
+                var insert = Regex.Match(sql.Substring(close + 1), @"^\s*(insert\s+into\s+[\w\[\]\.]+\s*\([^)]*\))\s*values\s*\(", I);
+                if (!insert.Success) continue;
+                int valuesStart = close + 1 + insert.Length, valuesEnd = ExpressionEnd(sql, valuesStart);
+                sql = sql.Substring(0, m.Index) + insert.Groups[1].Value + " select " + sql.Substring(valuesStart, valuesEnd - valuesStart)
+                    + " where " + m.Groups[1].Value + "exists (" + sql.Substring(m.Index + m.Length, close - m.Index - m.Length) + ")" + sql.Substring(valuesEnd + 1);
+            }
             return sql;
         }
 

@@ -93,9 +93,6 @@ namespace JALRANO.Tests
         [InlineData( // 004 FrmPackPrintIn: T-SQL's delete without from
             "delete OrderPID where OrderDetail_ID =@OrderDetail_ID; delete from PIDLabel where ID = @ID",
             "delete from OrderPID where OrderDetail_ID =@OrderDetail_ID; delete from PIDLabel where ID = @ID")]
-        [InlineData( // 004 OrderMasterDetailODViewModel: format is the T-SQL function
-            "Convert(nvarchar(50),ForMat(getdate(),'yyyyMMdd')) Lot",
-            "cast(tsql_format(getdate(),'yyyyMMdd') as nvarchar(50)) Lot")]
         [InlineData( // N'..' loses its N; literals are never rewritten
             "select * from T where Lot = N'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'",
             "select * from T where Lot = 'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'")]

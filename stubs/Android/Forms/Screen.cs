@@ -396,6 +396,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                         Walk(vc.View, inRow, names);
                         foreach (var i in inRow.Where(i => i.Kind == "button" || i.Kind == "tap")) { i.Row = row; items.Add(i); }
                     }
+                    if (lv.Footer is View footer) Walk(footer, items, names);
                     return;
                 case WebView w: items.Add(new Item { Kind = "web", Element = e, Name = name, Text = (w.Source as UrlWebViewSource)?.Url }); return;
                 case CollectionView cv: items.Add(new Item { Kind = "list", Element = e, Name = name, Extra = ItemRows(cv, false) }); return;

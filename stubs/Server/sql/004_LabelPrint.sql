@@ -1,6 +1,6 @@
 -- 004 LabelPrint: the menu screens, their settings, messages, and the data of site S01 to try them on: parts P004-01..03 (locations
 -- L004-A1, PDPY-004, VMI-PDPY-004; suppliers V004-01 (consignment, type 40) and V004-02; customer C004-01), orders of each screen's type
--- (ASN004-001/002, OD004-001, PO004-001, QJ004-001, TL004-001, PK004-001, ASNS004-001 for SO004-001, WO004-001/002), a line's label
+-- (ASN004-001/002, OD004-001, PO004-001, QJ004-001 (21 lines), TL004-001, PK004-001, ASNS004-001 for SO004-001, WO004-001/002), a line's label
 -- to reprint, a packed box B004-0002 (trace labels PID004-0101/0102) and an empty box label B004-0001 for offline packing.
 
 -- Menu screens (tile LabelPrint, plug-in JALRANO.LabelPrint); the custom label screens number their labels by the LabelNo rule.
@@ -108,6 +108,11 @@ with d(h, ln, p, q, r, lot) as (values ('01', 1, 'P004-01', 250, null, null), ('
 insert into OrderDetail (ID, OrderHeader_ID, Line, Seq, Part_ID, Qty, UM, Ref, Lot)
 select '00000000-0004-0000-0006-000000000' || h || ln, '00000000-0004-0000-0005-0000000000' || h, ln, ln * 10, (select ID from Part where Code = p), q, 'PCS', r, lot
 from d;
+
+-- QJ004-001 has 21 lines: a page of 20 and one more.
+with recursive n(i) as (select 2 union all select i + 1 from n where i < 21)
+insert into OrderDetail (ID, OrderHeader_ID, Line, Seq, Part_ID, Qty, UM) select '00000000-0004-0000-0006-0000000005' || substr('0' || i, -2),
+    '00000000-0004-0000-0005-000000000005', i, i * 10, '00000000-0004-0000-0002-000000000003', 10, 'PCS' from n;
 
 -- Labels already printed: ASN004-001 line 2 (20 of 40) and TL004-001 (10 of 30); the box labels B004-0001 (empty, 3 pieces) and
 -- B004-0002 (packed online for WO004-001: PID004-0101, PID004-0102), and one trace label taken out of it before (PID004-0109).

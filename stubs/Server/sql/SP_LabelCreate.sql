@@ -1,4 +1,4 @@
--- SP_LabelCreate @Func_ID, @Number, @FuncType, @Effdate, @Loc, @PartCode, @PrintQty, @SNP, @User, @Lot, @Ref, @SupplierCode (empty result sets at the end are left out)
+-- SP_LabelCreate @Func_ID, @Number, @FuncType, @Effdate, @Loc, @PartCode, @PrintQty, @SNP, @User, @Lot, @Ref, @SupplierCode
 -- Labels of a part (FrmCustomLabelPrint, _PD): PrintQty in labels of SNP each (the last one the rest), coded <Number>-<nnn>, at the
 -- location's site (no location: the user's default site), status '0' (new). Refused when the part, the location or the supplier is
 -- unknown. Results: States ('1' made, '0' refused); Msg (a message code); the labels made (Code, ID), left out when refused.

@@ -1,4 +1,4 @@
--- SP_LabelCreate_BatchNew @Func_ID, @ID, @FuncType, @SNP, @PrintDate, @PrintQty, @Location, @Lot, @Ref, @FiFoDate, @User, @Part_ID (empty result sets at the end are left out)
+-- SP_LabelCreate_BatchNew @Func_ID, @ID, @FuncType, @SNP, @PrintDate, @PrintQty, @Location, @Lot, @Ref, @FiFoDate, @User, @Part_ID
 -- The labels of an order line @ID (FrmOrderLabelDetail, FrmPackPrintIn): PrintQty in labels of SNP each (the last one the rest), coded
 -- <order>-<line>-<nnn> on from the line's labels, at the order's site and the location, status '0' (new), linked to the line (OrderLabel).
 -- Refused when the line is not open or PrintQty is more than is left to print. Results: States; Msg (a message code); the labels made

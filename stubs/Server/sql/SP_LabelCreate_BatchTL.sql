@@ -1,4 +1,4 @@
--- SP_LabelCreate_BatchTL @Func_ID, @ID, @FuncType, @SNP, @PrintDate, @PrintQty, @Location, @Lot, @Ref, @FiFoDate, @User, @Part_ID (empty result sets at the end are left out)
+-- SP_LabelCreate_BatchTL @Func_ID, @ID, @FuncType, @SNP, @PrintDate, @PrintQty, @Location, @Lot, @Ref, @FiFoDate, @User, @Part_ID
 -- The labels of a movement order's line @ID (FrmOrderLabelDetailTL): as SP_LabelCreate_BatchNew, the line's labels made on from its
 -- own, linked to the line; refused when the line is not open or PrintQty is more than is left to print.
 create temp table if not exists LineLabel (States text, Msg text, Number text, Prefix text, Done integer, Site_ID text, Part_ID text, Loc_ID text, SNP real, PrintQty real);

@@ -1,4 +1,4 @@
--- SP_PackPrint_Label @Func_ID, @LabelID, @User (empty result sets at the end are left out)
+-- SP_PackPrint_Label @Func_ID, @LabelID, @User
 -- Offline packing (FrmPackPrintOff): the box label scanned first. Results: States, Value (the label), Msg; then the label's site and part,
 -- the work order line its trace labels are packed for (ID, Number; empty before the first one: the order is chosen on the screen), WOQty
 -- the line's quantity, Qty the box's (the label's quantity), PackQty the line's packed pieces; left out when the label is unknown or its
