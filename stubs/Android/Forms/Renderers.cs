@@ -195,7 +195,12 @@ namespace Xamarin.Forms.Platform.Android
     {
         public PageRenderer(AContext context) : base(context) { }
         protected override void OnAttachedToWindow() { base.OnAttachedToWindow(); ((IPageController)Element)?.SendAppearing(); }
-        protected override void OnDetachedFromWindow() { ((IPageController)Element)?.SendDisappearing(); base.OnDetachedFromWindow(); }
+        protected override void OnDetachedFromWindow()
+        {
+            ((IPageController)Element)?.SendDisappearing();
+            if (Element?.Parent is Application app && app.MainPage != Element) Headless.Screen.Current.PopupClosed(Element);
+            base.OnDetachedFromWindow();
+        }
     }
 
     /// <summary>NavigationPage / TabbedPage: the page leaving disappears, the new current page appears.</summary>

@@ -29,6 +29,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
         static bool installed;
         readonly List<object> dialogs = new List<object>();
         List<Item> lastItems = new List<Item>();
+        readonly HashSet<Page> popupsShown = new HashSet<Page>();
 
         sealed class Item
         {
@@ -277,6 +278,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 Platform.EnsureRenderers(page, ActivityHost.Top);
                 var title = string.IsNullOrWhiteSpace(page.Title) ? page.GetType().Name : page.Title + " (" + page.GetType().Name + ")";
                 heading = "== " + title + (popup ? " [popup]" : "") + " ==";
+                if (popup) lock (popupsShown) popupsShown.Add(page);
                 var names = Names(page);
                 foreach (var t in page.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = names.GetValueOrDefault(t) });
                 Walk(page, items, names);
@@ -415,6 +417,16 @@ namespace Xamarin.Forms.Platform.Android.Headless
 
         /// <summary>A label's text: its formatted text's spans if it has one, else its text (Forms keeps only one of the two).</summary>
         static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
+
+        /// <summary>A popup closed that no print showed (it came and went within one command): its texts are a message of the next
+        /// print, as a toast's are.</summary>
+        internal void PopupClosed(Page page)
+        {
+            lock (popupsShown) if (popupsShown.Remove(page)) return;
+            var texts = new List<string>();
+            Texts(page, texts);
+            Display.Transient("popup " + page.GetType().Name + ": " + string.Join(" | ", texts));
+        }
 
         static void Texts(Element e, List<string> into)
         {

@@ -1,7 +1,7 @@
 -- 004 LabelPrint: the menu screens, their settings, messages, and the data of site S01 to try them on: parts P004-01..03 (locations
 -- L004-A1, PDPY-004, VMI-PDPY-004; suppliers V004-01 (consignment, type 40) and V004-02; customer C004-01), orders of each screen's type
 -- (ASN004-001/002, OD004-001, PO004-001, QJ004-001 (21 lines), TL004-001, PK004-001, ASNS004-001 for SO004-001, WO004-001/002), a line's label
--- to reprint, a packed box B004-0002 (trace labels PID004-0101/0102) and an empty box label B004-0001 for offline packing.
+-- to reprint, a packed box B004-0002 (trace labels PID004-0101/0102) and empty box labels B004-0001, B004-0003 for offline packing.
 
 -- Menu screens (tile LabelPrint, plug-in JALRANO.LabelPrint); the custom label screens number their labels by the LabelNo rule.
 with m(k, f, n, o) as (values ('401', 'Custom', '自定义标签打印', 'FrmCustomLabelPrint'), ('402', 'CustomPD', '寄售标签打印', 'FrmCustomLabelPrint_PD'),
@@ -114,10 +114,10 @@ with recursive n(i) as (select 2 union all select i + 1 from n where i < 21)
 insert into OrderDetail (ID, OrderHeader_ID, Line, Seq, Part_ID, Qty, UM) select '00000000-0004-0000-0006-0000000005' || substr('0' || i, -2),
     '00000000-0004-0000-0005-000000000005', i, i * 10, '00000000-0004-0000-0002-000000000003', 10, 'PCS' from n;
 
--- Labels already printed: ASN004-001 line 2 (20 of 40) and TL004-001 (10 of 30); the box labels B004-0001 (empty, 3 pieces) and
+-- Labels already printed: ASN004-001 line 2 (20 of 40) and TL004-001 (10 of 30); the box labels B004-0001 and B004-0003 (empty, 3 pieces) and
 -- B004-0002 (packed online for WO004-001: PID004-0101, PID004-0102), and one trace label taken out of it before (PID004-0109).
 with l(k, c, n, p, q) as (values ('1', 'ASN004-001-2-001', 'ASN004-001', 'P004-02', 20), ('2', 'TL004-001-1-001', 'TL004-001', 'P004-01', 10),
-    ('3', 'B004-0001', 'PK004', 'P004-02', 3), ('4', 'B004-0002', 'WO004-001', 'P004-01', 2))
+    ('3', 'B004-0001', 'PK004', 'P004-02', 3), ('4', 'B004-0002', 'WO004-001', 'P004-01', 2), ('5', 'B004-0003', 'PK004', 'P004-02', 3))
 insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, LabelStatus_ID, CreateUser, CreateDate)
 select '00000000-0004-0000-0008-00000000000' || k, c, n, 'LP004', '50000000-0000-0000-0000-000000000001', (select ID from Part where Code = p),
     '00000000-0004-0000-0001-000000000001', q, q, '20261201', '00000000-0004-0000-0000-000000000000', 'admin', '2026-12-01 09:00:00'
