@@ -1,9 +1,9 @@
 // Stands in for the display and the touch panel: the TEXT SCREEN. After each command it prints the top
 // page (the top popup on the activity's window, else the current page of the navigation stack): its title,
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
-// pickers, toolbar items, list and carousel rows, tap targets with their images), then the open alert /
+// pickers, toolbar items, the tabs of a tabbed page, list and carousel rows and list footers, tap targets with their images), then the open alert /
 // action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
-// (on a carousel: a tap on that item), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
+// (on a carousel: a tap on that item), pull (a list pulled down: its refresh), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
 // Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
 // ActionSheetSignalName).
 using System;
@@ -62,6 +62,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     case "enter": Type(rest, true); break;
                     case "tap": MainLoop.Invoke(() => Tap(rest)); break;
                     case "row": MainLoop.Invoke(() => Row(rest)); break;
+                    case "pull": MainLoop.Invoke(() => Pull(rest)); break;
                     case "pick": MainLoop.Invoke(() => Pick(rest)); break;
                     case "answer": MainLoop.Invoke(() => Answer(rest)); break;
                     case "scan": Scan(rest); break;
@@ -131,6 +132,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 case Switch s: s.IsToggled = !s.IsToggled; return;
                 case CheckBox c: c.IsChecked = !c.IsChecked; return;
                 case ToolbarItem t: ((IMenuItemController)t).Activate(); return;
+                case Page p when p.Parent is TabbedPage tabs: tabs.CurrentPage = p; return;
                 case InputView iv:
                     iv.Focus();
                     var r = Platform.GetRenderer(iv);
@@ -169,6 +171,13 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     tapped.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(tapped);
                     return;
             }
+        }
+
+        /// <summary>`pull &lt;list&gt;`: the finger pulls the list down, which refreshes a list that allows it.</summary>
+        void Pull(string target)
+        {
+            if (!(Find(target, i => i.Kind == "list")?.Element is ListView lv && lv.IsPullToRefreshEnabled)) throw new InvalidOperationException("no list to pull: " + target);
+            lv.BeginRefresh();
         }
 
         void Pick(string args)
@@ -281,6 +290,13 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 if (popup) lock (popupsShown) popupsShown.Add(page);
                 var names = Names(page);
                 foreach (var t in page.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = names.GetValueOrDefault(t) });
+                // A tab of a tabbed page: the tabbed page's toolbar items and its tabs (a tap shows that tab).
+                if (page.Parent is TabbedPage tabs)
+                {
+                    var tabNames = Names(tabs);
+                    foreach (var t in tabs.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = tabNames.GetValueOrDefault(t) });
+                    foreach (var tab in tabs.Children) items.Add(new Item { Kind = "tab", Element = tab, Text = tab.Title });
+                }
                 Walk(page, items, names);
             }
             lastItems = items;

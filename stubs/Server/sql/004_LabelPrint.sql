@@ -63,28 +63,28 @@ insert or ignore into SYS_Message values ('LabelScanned', 'zh_Hans', '外箱标�
 insert or ignore into SYS_Message values ('PackExtracted', 'zh_Hans', '拆包成功');
 insert or ignore into SYS_Message values ('NotPackPID', 'zh_Hans', '追溯码未包装');
 
-insert or ignore into LabelStatus values ('00000000-0004-0000-0000-000000000000', '0', '新建', 0);
-insert or ignore into LabelStatus values ('00000000-0004-0000-0000-000000000010', '10', '在库', 1);
-insert or ignore into LabelStatus values ('00000000-0004-0000-0000-000000000099', '99', '作废', 0);
+insert or ignore into LabelStatus (ID, Code, Name, IsStocked) values ('00000000-0004-0000-0000-000000000000', '0', '新建', 0);
+insert or ignore into LabelStatus (ID, Code, Name, IsStocked) values ('00000000-0004-0000-0000-000000000010', '10', '在库', 1);
+insert or ignore into LabelStatus (ID, Code, Name, IsStocked) values ('00000000-0004-0000-0000-000000000099', '99', '作废', 0);
 insert or ignore into OrderType values ('ASN', '到货计划'), ('OD', '订单'), ('PO', '采购订单'), ('QJ', '器具'), ('TL', '退料单'),
     ('PK+', '拣货单'), ('SO', '销售订单'), ('ASNS+', '发货通知'), ('WO', '工单');
 
 -- The label format F004 (Bluetooth label text: code and quantity) and its report R004 (server printers).
-insert into FormatHeader values ('00000000-0004-0000-0007-000000000001', 'F004', '004 标签', 'Code', 1, 0);
-insert into FormatDetail values ('00000000-0004-0000-0007-000000000001', 1, 1, '标签:', null, 'Code'), ('00000000-0004-0000-0007-000000000001', 1, 2, 'Code', null, 'Code'),
+insert into FormatHeader (ID, Code, Name, PrintType, PrintQty, IsDefault) values ('00000000-0004-0000-0007-000000000001', 'F004', '004 标签', 'Code', 1, 0);
+insert into FormatDetail (FormatHeader_ID, Line, Type, Content, ShowFormat, PrintType) values ('00000000-0004-0000-0007-000000000001', 1, 1, '标签:', null, 'Code'), ('00000000-0004-0000-0007-000000000001', 1, 2, 'Code', null, 'Code'),
     ('00000000-0004-0000-0007-000000000001', 2, 1, '数量:', null, 'Code'), ('00000000-0004-0000-0007-000000000001', 2, 2, 'Qty', null, 'Code'),
     ('00000000-0004-0000-0007-000000000001', 1, 1, 'R004', null, 'Report');
 insert into SYS_Report values ('R004', 'R004', '物料标签');
 
-insert into WH values ('00000000-0004-0000-0000-000000000001', 'W004-01', '成品仓', '50000000-0000-0000-0000-000000000001');
-insert into Loc values ('00000000-0004-0000-0001-000000000001', 'L004-A1', '货架A1', '50000000-0000-0000-0000-000000000001', '00000000-0004-0000-0000-000000000001', null),
+insert into WH (ID, Code, Name, Site_ID) values ('00000000-0004-0000-0000-000000000001', 'W004-01', '成品仓', '50000000-0000-0000-0000-000000000001');
+insert into Loc (ID, Code, Name, Site_ID, WH_ID, InventoryStatus_ID) values ('00000000-0004-0000-0001-000000000001', 'L004-A1', '货架A1', '50000000-0000-0000-0000-000000000001', '00000000-0004-0000-0000-000000000001', null),
     ('00000000-0004-0000-0001-000000000002', 'PDPY-004', '配送区', '50000000-0000-0000-0000-000000000001', '00000000-0004-0000-0000-000000000001', null),
     ('00000000-0004-0000-0001-000000000003', 'VMI-PDPY-004', '寄售配送区', '50000000-0000-0000-0000-000000000001', '00000000-0004-0000-0000-000000000001', null);
-insert into Part values ('00000000-0004-0000-0002-000000000001', 'P004-01', '齿轮', 'M3', 'PCS', 'C004', '机加件', 100, 1),
+insert into Part (ID, Code, Name, Spec, UM, PartCate_Code, PartCate_Name, SNP, IsEnable) values ('00000000-0004-0000-0002-000000000001', 'P004-01', '齿轮', 'M3', 'PCS', 'C004', '机加件', 100, 1),
     ('00000000-0004-0000-0002-000000000002', 'P004-02', '轴承', '6204', 'PCS', 'C004', '机加件', 20, 1),
     ('00000000-0004-0000-0002-000000000003', 'P004-03', '螺栓', 'M8', 'PCS', 'C005', '标准件', 50, 1);
-insert into PartSite select ID, '50000000-0000-0000-0000-000000000001', SNP, 'L004-A1', 1 from Part where Code like 'P004-%';
-insert into Partner values ('00000000-0004-0000-0003-000000000001', 'V004-01', '华东寄售供应商', 'Supplier', '40'),
+insert into PartSite (Part_ID, Site_ID, SNP, SLoc, IsEnable) select ID, '50000000-0000-0000-0000-000000000001', SNP, 'L004-A1', 1 from Part where Code like 'P004-%';
+insert into Partner (ID, Code, Name, PartnerType, SupplierType_Code) values ('00000000-0004-0000-0003-000000000001', 'V004-01', '华东寄售供应商', 'Supplier', '40'),
     ('00000000-0004-0000-0003-000000000002', 'V004-02', '华北供应商', 'Supplier', '10'),
     ('00000000-0004-0000-0003-000000000003', 'C004-01', '上海客户', 'Customer', null);
 
@@ -122,13 +122,13 @@ insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SN
 select '00000000-0004-0000-0008-00000000000' || k, c, n, 'LP004', '50000000-0000-0000-0000-000000000001', (select ID from Part where Code = p),
     '00000000-0004-0000-0001-000000000001', q, q, '20261201', '00000000-0004-0000-0000-000000000000', 'admin', '2026-12-01 09:00:00'
 from l;
-insert into OrderLabel values ('00000000-0004-0000-0009-000000000001', '00000000-0004-0000-0006-000000000012', '00000000-0004-0000-0008-000000000001', '2026-12-01 09:00:00'),
+insert into OrderLabel (ID, OrderDetail_ID, Label_ID, UpdateTime) values ('00000000-0004-0000-0009-000000000001', '00000000-0004-0000-0006-000000000012', '00000000-0004-0000-0008-000000000001', '2026-12-01 09:00:00'),
     ('00000000-0004-0000-0009-000000000002', '00000000-0004-0000-0006-000000000061', '00000000-0004-0000-0008-000000000002', '2026-12-01 09:00:00'),
     ('00000000-0004-0000-0009-000000000004', '00000000-0004-0000-0006-000000000071', '00000000-0004-0000-0008-000000000004', '2026-12-01 09:00:00');
-insert into PIDLabel values ('00000000-0004-0000-000a-000000000101', 'PID004-0101', '00000000-0004-0000-0006-000000000071', '00000000-0004-0000-0008-000000000004',
+insert into PIDLabel (ID, PID, OrderDetail_ID, Label_ID, Status, Type, CreateUser, CreateDate, UpdateUser, UpdateTime) values ('00000000-0004-0000-000a-000000000101', 'PID004-0101', '00000000-0004-0000-0006-000000000071', '00000000-0004-0000-0008-000000000004',
         'Close', 'On-Line', 'admin', '2026-12-01 09:00:00', 'admin', '2026-12-01 09:00:00'),
     ('00000000-0004-0000-000a-000000000102', 'PID004-0102', '00000000-0004-0000-0006-000000000071', '00000000-0004-0000-0008-000000000004',
         'Close', 'On-Line', 'admin', '2026-12-01 09:00:00', 'admin', '2026-12-01 09:00:00');
-insert into OrderPID select 'o' || substr(ID, 2), OrderDetail_ID, ID from PIDLabel where PID like 'PID004-%';
+insert into OrderPID (ID, OrderDetail_ID, PID_ID) select 'o' || substr(ID, 2), OrderDetail_ID, ID from PIDLabel where PID like 'PID004-%';
 insert into PIDExtract values ('00000000-0004-0000-000b-000000000109', 'PID004-0109', '00000000-0004-0000-0008-000000000004',
     '00000000-0004-0000-0006-000000000071', 'On-Line', 'admin', '2026-12-01 10:00:00');

@@ -16,7 +16,7 @@ insert into NewLabel with recursive n(i) as (select 1 union all select i + 1 fro
 insert into Label (ID, Code, Number, FuncType, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, Ref, EffDate, LabelStatus_ID, CreateUser, CreateDate)
     select n.ID, n.Code, c.Number, @FuncType, c.Site_ID, c.Part_ID, c.Loc_ID, n.Qty, c.SNP, @Lot, @Ref, @PrintDate, (select ID from LabelStatus where Code = '0'), @User, getdate()
     from NewLabel n, LineLabel c;
-insert into OrderLabel select newid(), @ID, ID, getdate() from NewLabel;
+insert into OrderLabel (ID, OrderDetail_ID, Label_ID, UpdateTime) select newid(), @ID, ID, getdate() from NewLabel;
 select States from LineLabel;
 select Msg from LineLabel;
 select n.Code, n.ID, p.Code as Part_Code, n.Qty, @Lot as Lot from NewLabel n, LineLabel c join Part p on p.ID = c.Part_ID order by n.Code;

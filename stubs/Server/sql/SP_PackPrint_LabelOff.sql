@@ -10,7 +10,7 @@ insert into PIDAdd select null, case when not exists (select 1 from Label where 
     when (select count(*) from PIDLabel p join Label l on l.ID = p.Label_ID where l.Code = @LabelID) >= cast(@SNP as real) then 'BoxFull'
     when cast(@UnPackQty as real) <= 0 then 'OverPackQty' else 'PIDAdded' end;
 update PIDAdd set States = case when Msg = 'PIDAdded' then '1' else '0' end;
-insert into PIDLabel select newid(), @PID, @ID, (select ID from Label where Code = @LabelID), 'Open', 'Off-Line', @User, getdate(), @User, getdate()
+insert into PIDLabel (ID, PID, OrderDetail_ID, Label_ID, Status, Type, CreateUser, CreateDate, UpdateUser, UpdateTime) select newid(), @PID, @ID, (select ID from Label where Code = @LabelID), 'Open', 'Off-Line', @User, getdate(), @User, getdate()
     from PIDAdd where States = '1';
-insert into OrderPID select newid(), @ID, ID from PIDLabel where PID = @PID and (select States from PIDAdd) = '1';
+insert into OrderPID (ID, OrderDetail_ID, PID_ID) select newid(), @ID, ID from PIDLabel where PID = @PID and (select States from PIDAdd) = '1';
 select States, @PID as Value, Msg from PIDAdd;

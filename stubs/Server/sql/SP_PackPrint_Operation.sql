@@ -8,6 +8,6 @@ insert into PIDAdd select null, case when not exists (select 1 from OrderDetail 
     when (select count(*) from PIDLabel where OrderDetail_ID = @OrderDetail_ID) >= (select Qty from OrderDetail where ID = @OrderDetail_ID) then 'OverPackQty'
     else 'PIDAdded' end;
 update PIDAdd set States = case when Msg = 'PIDAdded' then '1' else '0' end;
-insert into PIDLabel select newid(), @PID, @OrderDetail_ID, null, 'Open', 'On-Line', @User, getdate(), @User, getdate() from PIDAdd where States = '1';
-insert into OrderPID select newid(), @OrderDetail_ID, ID from PIDLabel where PID = @PID and (select States from PIDAdd) = '1';
+insert into PIDLabel (ID, PID, OrderDetail_ID, Label_ID, Status, Type, CreateUser, CreateDate, UpdateUser, UpdateTime) select newid(), @PID, @OrderDetail_ID, null, 'Open', 'On-Line', @User, getdate(), @User, getdate() from PIDAdd where States = '1';
+insert into OrderPID (ID, OrderDetail_ID, PID_ID) select newid(), @OrderDetail_ID, ID from PIDLabel where PID = @PID and (select States from PIDAdd) = '1';
 select States, @PID as Value, Msg from PIDAdd;
