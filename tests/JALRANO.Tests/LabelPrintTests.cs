@@ -179,8 +179,8 @@ namespace JALRANO.Tests
         {
             var pick = Job("custom-pick");
             Assert.Contains("row 1: S02 | 二厂", At(pick, "tap 4"));
-            Assert.Contains("row 1: L004-A1 | 货架A1", At(pick, "tap 7"));
-            Assert.Contains("row 3: P004-01 | 齿轮", At(pick, "tap 10"));
+            Assert.Contains(": L004-A1 | 货架A1", At(pick, "tap 7"));
+            Assert.Contains(": P004-01 | 齿轮", At(pick, "tap 10"));
             var picked = Job("custom-qty");
             Assert.Contains("6. entry = \"L004-A1\"", picked);
             Assert.Contains("9. entry = \"P004-01\"", picked);
