@@ -1,7 +1,6 @@
 using JALRANO.Core;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -9,21 +8,13 @@ namespace JALRANO.LabelPrint
 {
     /// <summary>
     /// FrmSendAGVHeader: the open order lines of the order type ReqType at the user's site that are not sent to the AGV yet;
-    /// SendOrder hands the ticked lines to the AGV interface (SP_IFAGV_Send; Setting: the task type the interface gets).
+    /// SendOrder hands the ticked lines to the AGV interface (SP_IFAGV_Send; Setting: the task type the interface gets). The list, its
+    /// paging and messages are those of OrderPrintPKViewModel.
     /// </summary>
-    public class SendAGVHeaderViewModel : BaseViewModel<GridModel>
+    public class SendAGVHeaderViewModel : OrderPrintPKViewModel
     {
-        public ObservableCollection<GridModel> ModelItems { get; set; }
-
         public string ReqType;
-        public string Setting;
-        public string Code;
-        public int Pageidx;
-        public int PageSize = 20;
         private readonly string system;
-        private bool _isShowEmptyListItems;
-        private string _showListItemsMsg;
-        private bool _isshowmore;
 
         public SendAGVHeaderViewModel() : this("AGV")
         {
@@ -32,26 +23,9 @@ namespace JALRANO.LabelPrint
         protected SendAGVHeaderViewModel(string system)
         {
             this.system = system;
-            ModelItems = new ObservableCollection<GridModel>();
         }
 
-        public bool IsShowEmptyListItems
-        {
-            get { return _isShowEmptyListItems; }
-            set { SetProperty(ref _isShowEmptyListItems, value); }
-        }
-        public string ShowListItemsMsg
-        {
-            get { return _showListItemsMsg; }
-            set { SetProperty(ref _showListItemsMsg, value); }
-        }
-        public bool IsShowMore
-        {
-            get { return _isshowmore; }
-            set { SetProperty(ref _isshowmore, value); }
-        }
-
-        public async Task GetOrderList()
+        public new async Task GetOrderList()
         {
             try
             {
@@ -107,7 +81,7 @@ namespace JALRANO.LabelPrint
         }
 
         /// <summary>Each ticked line (order number, part) goes to the interface once.</summary>
-        public async Task SendOrder()
+        public new async Task SendOrder()
         {
             foreach (var item in ModelItems.Where(m => m.B1).ToList())
             {

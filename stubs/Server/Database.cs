@@ -221,6 +221,9 @@ namespace JALRANO.Server
             var file = Path.Combine(sqlFolder, name + ".sql");
             if (!File.Exists(file)) throw new InvalidOperationException("No procedure " + name + " (sql/" + name + ".sql)");
             var text = File.ReadAllText(file);
+            // A procedure that does what another does names it on its first line: "-- SP_X = SP_Y".
+            var same = Regex.Match(text, @"^--\s*\w+\s*=\s*(\w+)");
+            if (same.Success) return ProcedureText(same.Groups[1].Value, arguments, out parameters);
             var header = text.Split('\n')[0];
             var names = Regex.Matches(header, @"@\w+").Select(m => m.Value).ToList();
             parameters = names.ToDictionary(n => n, n => (object)null, StringComparer.OrdinalIgnoreCase);

@@ -65,7 +65,8 @@ namespace JALRANO.Tests
                 Open("器具标签打印", "(20 rows)"), new[] { "screen #qj", "tap 加载更多", "wait (21 rows)", "screen #tl" },
                 Open("物料退回标签打印", "(1 rows)"), new[] { "screen #tl-detail", "tap 5", "wait (FrmOrderLabelDetailTL)", "tap 打印" },
                 Print("服务:Printer1", "FrmOrderLabelDetailTL"), new[] { "wait 已打印数量：30", "screen #tl-hist", "tap 重打印", "wait (2 rows)",
-                "tap 全部重打印", "wait 您确定全部重新打印吗", "answer 确定" }, Print("服务:Printer1", "FrmLabelTLPrint"), new[] { "screen #end" } }
+                "tap 全部重打印", "wait 您确定全部重新打印吗", "answer 确定" }, Print("服务:Printer1", "FrmLabelTLPrint"), new[] { "tap 2" },
+                Print("服务:Printer2", "FrmLabelTLPrint"), new[] { "screen #end" } }
                 .SelectMany(s => s).ToArray(),
 
             new[] { Menu, new[] { "tap 拣货单发送", "wait (1 rows)", "screen #pk", "tap 3" }, Shown("FrmOrderPrintPK"),
@@ -323,7 +324,7 @@ namespace JALRANO.Tests
         }
 
         [Fact]
-        public void ReturnLabels_ListDetailPrintAndReprint()
+        public void ReturnLabels_ListDetailPrint_ReprintAllOrOne()
         {
             Assert.Contains("row 1: 单号：TL004-001 | 地点：S01   | 物料编码：P004-01 | 物料名称：齿轮 | 单据数量：30    已打印数量：10 | 可打印：20", Job("tl"));
             Assert.Contains("== 物料退回标签打印明细 (FrmOrderLabelDetailTL) ==", Job("tl-detail"));
@@ -332,6 +333,7 @@ namespace JALRANO.Tests
             Assert.Contains("== 物料退回标签打印明细重打印 (FrmLabelTLPrint) ==", hist);
             Assert.Contains("row 2: 标签编码：TL004-001-1-002  | Qty：20", hist);
             Assert.Contains(Printed("Printer1"), p => p.Contains("TL004-001-1-001") && p.Contains("TL004-001-1-002"));
+            Assert.Contains(Printed("Printer2"), p => p.Contains("TL004-001-1-001") && !p.Contains("TL004-001-1-002"));
         }
 
         // ---------------------------------------------------------------- sending to AGV / WCS

@@ -54,9 +54,9 @@ insert or ignore into SYS_Message values ('LabelCreated', 'zh_Hans', '标签已�
 insert or ignore into SYS_Message values ('NotOrderLine', 'zh_Hans', '单据行不存在或已关闭');
 insert or ignore into SYS_Message values ('OverPrintQty', 'zh_Hans', '打印数量超过未打印数量');
 insert or ignore into SYS_Message values ('PIDAdded', 'zh_Hans', '追溯码已装箱');
-insert or ignore into SYS_Message values ('PIDPacked', 'zh_Hans', '追溯码已在箱中');
+insert or ignore into SYS_Message values ('PIDInBox', 'zh_Hans', '追溯码已在箱中');
 insert or ignore into SYS_Message values ('OverPackQty', 'zh_Hans', '工单已全部装箱');
-insert or ignore into SYS_Message values ('NotLabel', 'zh_Hans', '外箱标签不存在');
+insert or ignore into SYS_Message values ('NotBoxLabel', 'zh_Hans', '外箱标签不存在');
 insert or ignore into SYS_Message values ('BoxPacked', 'zh_Hans', '外箱已包装完成');
 insert or ignore into SYS_Message values ('BoxFull', 'zh_Hans', '外箱已装满');
 insert or ignore into SYS_Message values ('LabelScanned', 'zh_Hans', '外箱标签已扫描');

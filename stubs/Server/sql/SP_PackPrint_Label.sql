@@ -5,7 +5,7 @@
 -- box is packed (its trace labels closed).
 create temp table if not exists BoxLabel (States text, Msg text, Label_ID text, OrderDetail_ID text);
 delete from BoxLabel;
-insert into BoxLabel select null, case when l.ID is null then 'NotLabel'
+insert into BoxLabel select null, case when l.ID is null then 'NotBoxLabel'
         when exists (select 1 from PIDLabel where Label_ID = l.ID and Status = 'Close') then 'BoxPacked' else 'LabelScanned' end,
     l.ID, (select OrderDetail_ID from PIDLabel where Label_ID = l.ID)
     from (select 1) left join Label l on l.Code = @LabelID;

@@ -4,9 +4,9 @@
 -- (UnPackQty). Result: States ('1' added, '0' refused), Value (the PID), Msg.
 create temp table if not exists PIDAdd (States text, Msg text);
 delete from PIDAdd;
-insert into PIDAdd select null, case when not exists (select 1 from Label where Code = @LabelID) then 'NotLabel'
+insert into PIDAdd select null, case when not exists (select 1 from Label where Code = @LabelID) then 'NotBoxLabel'
     when not exists (select 1 from OrderDetail where ID = @ID) then 'NotOrderLine'
-    when exists (select 1 from PIDLabel where PID = @PID) then 'PIDPacked'
+    when exists (select 1 from PIDLabel where PID = @PID) then 'PIDInBox'
     when (select count(*) from PIDLabel p join Label l on l.ID = p.Label_ID where l.Code = @LabelID) >= cast(@SNP as real) then 'BoxFull'
     when cast(@UnPackQty as real) <= 0 then 'OverPackQty' else 'PIDAdded' end;
 update PIDAdd set States = case when Msg = 'PIDAdded' then '1' else '0' end;

@@ -4,7 +4,7 @@
 create temp table if not exists PIDAdd (States text, Msg text);
 delete from PIDAdd;
 insert into PIDAdd select null, case when not exists (select 1 from OrderDetail where ID = @OrderDetail_ID) then 'NotOrderLine'
-    when exists (select 1 from PIDLabel where PID = @PID) then 'PIDPacked'
+    when exists (select 1 from PIDLabel where PID = @PID) then 'PIDInBox'
     when (select count(*) from PIDLabel where OrderDetail_ID = @OrderDetail_ID) >= (select Qty from OrderDetail where ID = @OrderDetail_ID) then 'OverPackQty'
     else 'PIDAdded' end;
 update PIDAdd set States = case when Msg = 'PIDAdded' then '1' else '0' end;
