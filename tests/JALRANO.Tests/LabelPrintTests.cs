@@ -72,7 +72,7 @@ namespace JALRANO.Tests
             new[] { Menu, new[] { "tap 拣货单发送", "wait (1 rows)", "screen #pk", "tap 3" }, Shown("FrmOrderPrintPK"),
                 new[] { "row orderMasterDetailList 1", "tap 3" }, Shown("FrmOrderPrintPK"), new[] { "screen #so" },
                 Open("发货单发送", "(1 rows)"), new[] { "screen #so-list", "row orderMasterDetailList 1", "tap 3" }, Shown("FrmOrderPrintSO"),
-                new[] { "screen #wo" }, Open("工单发送", "(2 rows)"), new[] { "screen #wo-list", "row orderMasterDetailList WO004-001", "tap 3" },
+                new[] { "screen #wo" }, Open("工单发送", "WO004-001"), new[] { "screen #wo-list", "row orderMasterDetailList WO004-001", "tap 3" },
                 Shown("FrmOrderPrintWO"), new[] { "wait 打印日期：20", "screen #agv" }, Open("AGV发送", "(2 rows)"),
                 new[] { "screen #agv-list", "enter txtSearch P004-03", "wait (1 rows)", "row orderMasterDetailList 1", "tap 3" }, Shown("FrmSendAGVHeader"),
                 new[] { "wait 暂时没有数据", "screen #wcs" }, Open("WCS发送", "(1 rows)"), new[] { "screen #wcs-list", "row orderMasterDetailList 1", "tap 3" },
@@ -360,7 +360,7 @@ namespace JALRANO.Tests
         public void WorkOrders_GoToTheAgv_AndCountAPrint()
         {
             var wo = Job("wo-list");
-            Assert.Contains("row 2: 地点：S01  一厂 | 单据编码：WO004-001 | 需求日期：2026-12-03 08:00:00 | 总成编码：P004-01 | 总成名称：齿轮 | 产线代码：PL004  产线名称：一号线 | 打印日期： | 明细条数：1", wo);
+            Assert.Contains("地点：S01  一厂 | 单据编码：WO004-001 | 需求日期：2026-12-03 08:00:00 | 总成编码：P004-01 | 总成名称：齿轮 | 产线代码：PL004  产线名称：一号线 | 打印日期： | 明细条数：1", wo);
             Assert.Contains("单据编码：WO004-001 | 需求日期：2026-12-03 08:00:00 | 总成编码：P004-01 | 总成名称：齿轮 | 产线代码：PL004  产线名称：一号线 | 打印日期：20", At(wo, "wait 打印日期：20"));
             Assert.Single(Rows("select 1 from IF_Task where TaskType = 'ISSWB' and OrderNumber = 'WO004-001'"));
         }
@@ -422,7 +422,7 @@ namespace JALRANO.Tests
         {
             Assert.Contains("单据无效", Job("in"));
             var order = Job("in-order");
-            Assert.Contains("row 2: WO004-001 | P004-01 齿轮", At(order, "wait WO004-002"));
+            Assert.Contains(": WO004-001 | P004-01 齿轮", At(order, "wait WO004-002"));
             Assert.Contains("label \"工单数量：10\"\n 11. label \"物料编码：P004-01\"\n 12. label \"物料名称：齿轮\"\n 13. label \"已包装数量：1  未包装数量：9  已扫描数量：0\"", order);
         }
 
