@@ -93,8 +93,8 @@ namespace JALRANO.Tests
                 "wait 请选择生产工单", "scan WO004-002", "wait 订单数量：6", "scan PID004-0401", "wait 已扫描数：1", "tap 绑定" },
                 Shown("FrmPackPrintOff"), new[] { "screen #off-delete", "tap 全部删除" },
                 Shown("FrmPackPrintOff"), new[] { "screen #off-cancel", "tap 清空界面" },
-                Shown("FrmPackPrintOff"), new[] { "screen #extract-list" }, Open("拆包记录", "(2 rows)"),
-                new[] { "screen #pack-list" }, Open("包装记录", "(6 rows)"), new[] { "tap 1", "wait 请扫描条形码", "camera B004-0001", "wait (3 rows)", "screen #end" } }
+                Shown("FrmPackPrintOff"), new[] { "screen #extract-list" }, Open("拆包记录", "PID004-0101"),
+                new[] { "screen #pack-list" }, Open("包装记录", "PID004-0303"), new[] { "tap 1", "wait 请扫描条形码", "camera B004-0001", "wait (3 rows)", "screen #end" } }
                 .SelectMany(s => s).ToArray(),
         };
 

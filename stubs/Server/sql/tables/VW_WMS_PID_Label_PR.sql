@@ -1,7 +1,7 @@
--- Packing records (FrmPackListQry): each packed trace label (PID) with its box label (LabelID), work order, part and counts.
-create view VW_WMS_PID_Label_PR as select p.Number, p.Type as FuncType, case p.Type when 'Off-Line' then '离线包装' else '在线包装' end as MoveName,
-    p.Site_Code as SiteCode, p.Site_Name as SiteName, p.Label_Code as LabelID, p.PID, p.Part_Code as PartCode, p.Part_Name as PartName,
-    p.Part_Spec as PartSpec, p.Number as ExecutiveOrderNumber, lb.SNP, p.Qty, p.PackQty, p.UnPackQty, p.Status as WarehouseName,
-    p.UpdateUser as CreateUser, u.Name as CreateUserName, p.UpdateTime as CreateDate
-    from VW_PIDLabel p left join Label lb on lb.ID = p.Label_ID
-    left join SYS_Users u on u.Code = p.UpdateUser where p.Status = 'Close';
+-- The PIDs packed (FrmPackListQry): in a box being filled or done; 004's trace labels packed in boxes (PIDLabel) in the same columns.
+-- CreateDate (004's list orders by it): when the piece was packed.
+create view VW_WMS_PID_Label_PR as select *, (select UpdateDate from WMS_PID d where d.PID = v.PID) as CreateDate
+    from VW_WMS_PID_Label v where Status in ('Open', 'Close')
+    union all select p.PID, p.Number, p.Number, p.Status, p.Site_Code, p.Part_Code, p.Part_Name, p.Part_Spec, p.Qty, p.PackQty, p.UnPackQty,
+        p.Type, p.Label_Code, lb.SNP, p.Site_Name, p.Status, case p.Type when 'Off-Line' then '离线包装' else '在线包装' end, p.UpdateTime
+    from VW_PIDLabel p left join Label lb on lb.ID = p.Label_ID where p.Status = 'Close';
