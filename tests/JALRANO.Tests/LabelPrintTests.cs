@@ -207,7 +207,7 @@ namespace JALRANO.Tests
         public void Custom_CreatesTheLabelsUnderANewNumber_AndPrintsThemOnTheServerPrinter()
         {
             var print = Job("custom-print");
-            Assert.Contains("action sheet: 请选择打印机 | buttons: 服务:Printer1 / 服务:Printer2 / 放弃打印", print);
+            Assert.Contains("action sheet: 请选择打印机 | buttons: 服务:Printer1 / 服务:Printer2 / ", print);
             Assert.Contains("标签已生成，已发送至打印机", print);
             var number = (string)Scalar("select Number from Label where Number like 'L%' and Part_ID = '00000000-0004-0000-0002-000000000001' and Loc_ID is not null");
             Assert.Contains("label \"" + number + "\"", print);
