@@ -100,6 +100,16 @@ namespace JALRANO.Core
         Error = 3,
         /// <summary>The name the plug-ins of another Core generation give Error.</summary>
         SYS_ERR = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        Other = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        system = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        报错 = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        Form = Error,
+        /// <summary>The name the plug-ins of another Core generation give Error.</summary>
+        Exception = Error,
         /// <summary>The name 012 (FrmLabelProduceEdit) logs an exception under: an error.</summary>
         App = Error,
         /// <summary>The name 012 (FrmLabelExecutiveOrderEdit; "system handling") logs an exception under: an error.</summary>

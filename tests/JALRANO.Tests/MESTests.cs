@@ -89,10 +89,10 @@ namespace JALRANO.Tests
             .Concat(Judge(true, Families[f].Within, "type txtNote 首件" + f, "tap txtInput"))
             .Concat(Steps("tap 扫描", "wait 请扫描条形码", "camera " + second))
             .Concat(Judge(false, Families[f].Outside))
-            .Concat(Items(f));
+            .Concat(Items(f, second));
 
-        private static IEnumerable<string> Items(string f) => Steps("screen " + f + " current", "tap 本次检验项目", "wait 检验项目历史", "back",
-            "wait 本次检验项目", "screen " + f + " history", "tap 检验历史", "wait 检验项目历史", "back", "wait 本次检验项目");
+        private static IEnumerable<string> Items(string f, string second) => Steps("screen " + f + " current", "tap 本次检验项目", "wait 检验项目历史", "wait " + second, "back",
+            "wait 本次检验项目", "screen " + f + " history", "tap 检验历史", "wait 检验项目历史", "wait " + second, "back", "wait 本次检验项目");
 
         private static IEnumerable<string> Operation(string f, string op, string done) => Steps("tap " + op, "wait 确定" + op, "answer 确定" + op, "wait " + done, "wait 加载更多");
 
@@ -114,7 +114,7 @@ namespace JALRANO.Tests
             .Concat(Browse("PT")).Concat(Open("PT")).Concat(Steps("screen PT interval", "enter txtScanText PT-A1",
                 "wait 未达到规定间隔时间", "wait 下一项【1/2】", "tap 取消", "screen PT check", "enter txtScanText P006-0009", Judged(true), "tap 下一项",
                 "wait 下一项【2/2】", "tap OK", Judged(true), "type txtNote 首件PT", "tap txtInput", "tap 下一项", "wait 全部完成", "wait 本次检验项目"))
-            .Concat(Items("PT"))
+            .Concat(Items("PT", "P006-0009"))
             .Concat(Steps("back", "wait 加载更多", "screen PT noorder", "row potrolCheckList 4", "wait 工序工票单号", "enter txtScanText WO006-999",
                 "wait 未找到", "wait 选择", "back", "wait 加载更多", "back", "wait FrmMainDetail"))
             // 工序检验: the ticket started at WS006-01 is loaded; a product checked twice is refused.
@@ -239,9 +239,9 @@ namespace JALRANO.Tests
         [MemberData(nameof(All))]
         public void The_current_products_items_and_the_history(string f)
         {
-            var current = Print(Slice(RunOf(f), f + " current"), "tap 本次检验项目");
-            var history = Print(Slice(RunOf(f), f + " history"), "tap 检验历史");
             var (first, second) = f == "PT" ? ("PT-A1", "P006-0009") : f == "DV" ? ("SB006-01", "SB006-02") : (f + "-A1", f + "-A2");
+            var current = Print(Slice(RunOf(f), f + " current"), "wait " + second);
+            var history = Print(Slice(RunOf(f), f + " history"), "wait " + second);
             // The items of the product just checked.
             Assert.Contains("(2 rows)\n      row 1: 检验产品标识：" + second, current);
             Assert.DoesNotContain(first, current);

@@ -2,7 +2,7 @@
 // page (the top popup on the activity's window, else the current page of the navigation stack): its title,
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
 // pickers, toolbar items, the tabs of a tabbed page, list and carousel rows and list footers, tap targets with their images), then the open alert /
-// action sheet, the HUD and the toasts and popups closed since the last print. Commands: screen, type, enter, tap, row
+// action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
 // (on a carousel: a tap on that item), pull (a list pulled down: its refresh), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
 // Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
 // ActionSheetSignalName).
@@ -29,7 +29,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
         static bool installed;
         readonly List<object> dialogs = new List<object>();
         List<Item> lastItems = new List<Item>();
-        List<string> printed = new List<string>();
+        readonly HashSet<Page> popupsShown = new HashSet<Page>();
 
         sealed class Item
         {
@@ -84,11 +84,11 @@ namespace Xamarin.Forms.Platform.Android.Headless
 
         // ---------------------------------------------------------------- commands
 
-        /// <summary>`wait &lt;text&gt;`: waits until the screen (with the messages since the last print, or those the last print showed) shows the text, at most 30 s.</summary>
+        /// <summary>`wait &lt;text&gt;`: waits until the screen (with the messages since the last print) shows the text, at most 30 s.</summary>
         void WaitFor(string text)
         {
             var until = DateTime.UtcNow.AddSeconds(30);
-            while (!printed.Any(m => m.Contains(text)) && !MainLoop.Invoke<string>(() => Render(true)).Contains(text))
+            while (!MainLoop.Invoke<string>(() => Render(true)).Contains(text))
             {
                 if (DateTime.UtcNow > until) throw new TimeoutException("the screen did not show " + text);
                 Thread.Sleep(100);
@@ -258,7 +258,6 @@ namespace Xamarin.Forms.Platform.Android.Headless
             var activity = ActivityHost.Top;
             if (activity != null && activity.Window.DecorView is global::Android.Views.ViewGroup decor)
             {
-                if (watched.Add(decor)) decor.ChildViewRemoved += PopupClosed;
                 for (int i = decor.ChildCount - 1; i >= 0; i--)
                     if (decor.GetChildAt(i) is IVisualElementRenderer r && r.Element is Page p) { popup = true; return p; }
             }
@@ -272,17 +271,6 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 else if (page is IPageContainer<Page> c && c.CurrentPage != null && c.CurrentPage != page) page = c.CurrentPage;
                 else return page;
             }
-        }
-
-        static readonly HashSet<object> watched = new HashSet<object>();
-
-        /// <summary>A popup's texts when it closes, a message for the next print (a message popup may show and close within one command).</summary>
-        static void PopupClosed(object sender, global::Android.Views.ViewGroup.ChildViewRemovedEventArgs e)
-        {
-            if (!(e.Child is IVisualElementRenderer r && r.Element is Page p)) return;
-            var texts = new List<string>();
-            Texts(p, texts);
-            Display.Transient("popup closed: " + string.Join(" | ", texts));
         }
 
         /// <summary>Numbers the elements of the top page into <see cref="lastItems"/> (what the commands find) and returns
@@ -299,6 +287,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                 Platform.EnsureRenderers(page, ActivityHost.Top);
                 var title = string.IsNullOrWhiteSpace(page.Title) ? page.GetType().Name : page.Title + " (" + page.GetType().Name + ")";
                 heading = "== " + title + (popup ? " [popup]" : "") + " ==";
+                if (popup) lock (popupsShown) popupsShown.Add(page);
                 var names = Names(page);
                 foreach (var t in page.ToolbarItems) items.Add(new Item { Kind = "toolbar", Element = t, Text = t.Text, Name = names.GetValueOrDefault(t) });
                 // A tab of a tabbed page: the tabbed page's toolbar items and its tabs (a tap shows that tab).
@@ -330,8 +319,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     sb.AppendLine("action sheet: " + s.Title + " | buttons: " + string.Join(" / ", s.Buttons.Concat(new[] { s.Destruction, s.Cancel }).Where(x => x != null)));
             }
             if (Display.Hud is string hud) sb.AppendLine("hud: " + hud);
-            var messages = peek ? Display.PeekTransient() : printed = Display.TakeTransient();
-            foreach (var t in messages) sb.AppendLine(t);
+            foreach (var t in peek ? Display.PeekTransient() : Display.TakeTransient()) sb.AppendLine(t);
             return sb.ToString().TrimEnd('\n', '\r');
         }
 
@@ -445,6 +433,16 @@ namespace Xamarin.Forms.Platform.Android.Headless
 
         /// <summary>A label's text: its formatted text's spans if it has one, else its text (Forms keeps only one of the two).</summary>
         static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
+
+        /// <summary>A popup closed that no print showed (it came and went within one command): its texts are a message of the next
+        /// print, as a toast's are.</summary>
+        internal void PopupClosed(Page page)
+        {
+            lock (popupsShown) if (popupsShown.Remove(page)) return;
+            var texts = new List<string>();
+            Texts(page, texts);
+            Display.Transient("popup " + page.GetType().Name + ": " + string.Join(" | ", texts));
+        }
 
         static void Texts(Element e, List<string> into)
         {

@@ -1,0 +1,2 @@
+-- SP_LabelCreate_BatchTL = SP_LabelCreate_BatchNew
+-- The labels of a movement order's line (FrmOrderLabelDetailTL), made as an order line's are.
