@@ -14,6 +14,8 @@ namespace JALRANO.Core
     public partial class FrmScan : PopupPage
     {
         public event OnEventHandler OnScaned;
+        /// <summary>The popup was closed without a scan (its close button or the back key).</summary>
+        public event OnEventHandler OnCancel;
 
         public delegate void OnEventHandler(string value);
 
@@ -94,6 +96,8 @@ namespace JALRANO.Core
                         // results for the same code.
                         zxing.IsAnalyzing = false;
                         zxing.IsScanning = false;
+                        // The overlay's scan line stops with the scanner, as when the popup is closed.
+                        overlay.isClose = true;
                         // A scanned web address opens in a browser page, the popup stays open, and
                         // OnScaned is not raised.
                         if (ConvertHelper.IsUrl(zResult.Text))
@@ -140,6 +144,7 @@ namespace JALRANO.Core
         private async void BtnClosed_Clicked(object sender, EventArgs e)
         {
             overlay.isClose = true;
+            OnCancel?.Invoke("");
             await PopupNavigation.Instance.RemovePageAsync(this, true);
         }
 
@@ -227,6 +232,7 @@ namespace JALRANO.Core
             {
                 overlay.isClose = true;
             }
+            OnCancel?.Invoke("");
             return base.OnBackButtonPressed();
         }
     }

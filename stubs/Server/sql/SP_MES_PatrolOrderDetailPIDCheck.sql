@@ -1,0 +1,2 @@
+-- SP_MES_PatrolOrderDetailPIDCheck = SP_QCS_CheckOrderPIDCheck
+-- 巡检 (Patrol): a check item's value and track value saved as 来料检验's.

@@ -1,0 +1,2 @@
+-- SP_QCS_CheckOrderOperation_CompletePS = SP_QCS_CheckOrderOperation
+-- 成品检验 (CompletePS): 重检, 让步接收, 免检 as 来料检验's.

@@ -1,0 +1,2 @@
+-- SP_QCS_CheckOrderOperation_RK = SP_QCS_CheckOrderOperation
+-- 入库检验 (RK): 重检, 让步接收, 免检 as 来料检验's.

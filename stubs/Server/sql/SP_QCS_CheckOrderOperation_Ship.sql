@@ -1,0 +1,2 @@
+-- SP_QCS_CheckOrderOperation_Ship = SP_QCS_CheckOrderOperation
+-- 出货检验 (Ship): 重检, 让步接收, 免检 as 来料检验's.

@@ -1,0 +1,2 @@
+-- SP_QCS_CheckOrderPIDCheck_CompletePS = SP_QCS_CheckOrderPIDCheck
+-- 成品检验 (CompletePS): a check item's value saved as 来料检验's.

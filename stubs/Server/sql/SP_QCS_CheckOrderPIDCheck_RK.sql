@@ -1,0 +1,2 @@
+-- SP_QCS_CheckOrderPIDCheck_RK = SP_QCS_CheckOrderPIDCheck
+-- 入库检验 (RK): a check item's value saved as 来料检验's.

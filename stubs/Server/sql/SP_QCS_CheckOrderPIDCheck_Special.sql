@@ -1,0 +1,2 @@
+-- SP_QCS_CheckOrderPIDCheck_Special = SP_QCS_CheckOrderPIDCheck
+-- 专检 (Special): a check item's value and track value saved as 来料检验's.

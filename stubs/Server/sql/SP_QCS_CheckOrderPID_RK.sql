@@ -1,0 +1,2 @@
+-- SP_QCS_CheckOrderPID_RK = SP_QCS_CheckOrderPID_CompletePS
+-- 入库检验 (RK): a product scanned into its order's check as 成品检验's.

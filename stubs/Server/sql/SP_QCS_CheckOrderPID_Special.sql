@@ -1,0 +1,2 @@
+-- SP_QCS_CheckOrderPID_Special = SP_QCS_CheckOrderPID_CompletePS
+-- 专检 (Special): a product scanned into its order's check as 成品检验's.
