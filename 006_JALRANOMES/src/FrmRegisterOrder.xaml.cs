@@ -332,6 +332,7 @@ where RegisterType = '{0}' and RegisterStatus = '{1}' and IsEnable = 1 and IsDel
                 var rows = rst["Table"].ToArray();
                 if (rows.Length > 0)
                 {
+                    processOrder.RegisterStuffList = new System.Collections.ObjectModel.ObservableCollection<RegisterStuff>();
                     foreach (var dr in rows)
                     {
                         RegisterStuff rs = new RegisterStuff();
@@ -343,6 +344,7 @@ where RegisterType = '{0}' and RegisterStatus = '{1}' and IsEnable = 1 and IsDel
                             rs.RegisterStatusColor = (Color)Application.Current.Resources["SucessColor"];
                         else
                             rs.RegisterStatusColor = (Color)Application.Current.Resources["ErrorColor"];
+                        processOrder.RegisterStuffList.Add(rs);
                     }
                 }
             }

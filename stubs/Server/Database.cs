@@ -65,18 +65,19 @@ namespace JALRANO.Server
         }
 
         /// <summary>
-        /// A function file after `from` or `join` is a table function: `FN_X(args)` (arguments literals, numbers or parameters of the call)
-        /// becomes a temporary table holding the rows of sql/FN_X.sql run with those arguments.
+        /// A function file after `from` or `join` is a table function: `FN_X(args)` (arguments literals, numbers or parameters of the call,
+        /// or queries, whose values they are) becomes a temporary table holding the rows of sql/FN_X.sql run with those arguments.
         /// </summary>
         private string ExpandTableFunctions(string sql, IDictionary<string, object> parameters)
         {
-            var call = new Regex(@"\b(from|join)\s+\[?(FN_\w+)\]?\s*\(([^()]*)\)", RegexOptions.IgnoreCase);
+            var call = new Regex(@"\b(from|join)\s+\[?(FN_\w+)\]?\s*\(((?>[^()]+|\((?<d>)|\)(?<-d>))*)\)", RegexOptions.IgnoreCase);
             return call.Replace(sql, m =>
             {
                 if (!File.Exists(Path.Combine(sqlFolder, m.Groups[2].Value + ".sql"))) return m.Value;
-                var exec = TSql.ParseExec("exec " + m.Groups[2].Value + " " + m.Groups[3].Value, parameters)
-                    ?? throw new InvalidOperationException("Cannot read the arguments of " + m.Value);
-                var body = ProcedureText(exec.Name, exec.Arguments, out var values);
+                var arguments = m.Groups[3].Value.Contains('(') ? Rows("select " + m.Groups[3].Value, parameters).First().Values
+                    .Select(v => new KeyValuePair<string, object>(null, v)).ToList() : (TSql.ParseExec("exec " + m.Groups[2].Value + " " + m.Groups[3].Value, parameters)
+                    ?? throw new InvalidOperationException("Cannot read the arguments of " + m.Value)).Arguments;
+                var body = ProcedureText(m.Groups[2].Value, arguments, out var values);
                 var table = "temp.fn" + Guid.NewGuid().ToString("N");
                 using (var create = Command("create table " + table + " as " + body, values)) create.ExecuteNonQuery();
                 return m.Groups[1].Value + " " + table;
@@ -197,6 +198,9 @@ namespace JALRANO.Server
                 case bool b: return b ? 1 : 0;
                 case DateTime d: return d.ToString(DateFormat, CultureInfo.InvariantCulture);
                 case Guid g: return g.ToString();
+                // A date in the client's short form (12/14/2026, 2026/12/14) compares with the tables' dates, as SQL Server converts it.
+                case string text when Regex.IsMatch(text, @"^(\d{1,2}/\d{1,2}/\d{4}|\d{4}/\d{1,2}/\d{1,2})$")
+                    && DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date): return date.ToString("yyyy-MM-dd");
                 default: return value;
             }
         }

@@ -29,8 +29,9 @@ create table SYS_UserSetting (UserID text not null, SetID text not null, SetValu
 create table SYS_Message (Code text not null, Lang text not null, Text text not null, primary key (Code, Lang));
 create table SYS_Word (Code text not null, Lang text not null, Name text not null, Remark text, primary key (Code, Lang));
 create table SYS_PageWord (Func_ID text not null, Lang text not null, Table_Code text not null, Field_Code text not null, Word_Name text not null);
+-- (Rows are neither deleted nor disabled here: IsDelete 0, IsEnable 1.)
 create table SYS_ListBoxDetail (ListBoxDetailID text not null, ListBoxDetailCode text not null, ListBoxDetailName text not null, Lang text not null,
-    Parameter text, Sort integer, primary key (ListBoxDetailID, ListBoxDetailCode, Lang));
+    Parameter text, Sort integer, IsDelete BIT as (0), IsEnable BIT as (1), primary key (ListBoxDetailID, ListBoxDetailCode, Lang));
 
 -- Plug-ins: the DLL bytes are not stored; they come from each part's build output (Namespace.dll).
 create table SYS_Plugin (ID text primary key, Code text not null unique, Name text not null, Namespace text not null unique);

@@ -1,4 +1,6 @@
--- Each work station with the ticket started there (if any).
+-- Each work station with the ticket started there (if any) and its open shift (if any).
 create view VW_MES_WorkStationStatus as select ws.WorkStationCode, ws.WorkStationName, ws.SiteCode, so.ID as ScatterOrderID,
-    so.Number as ScatterOrderNumber, so.ScatterOrderStatus, null as ProcessOrderID, null as ProcessDate, null as ShiftCode
-    from MDC_WorkStation ws left join MES_ScatterOrder so on so.WorkStationID = ws.ID and so.ScatterOrderStatus = 'Start' and so.IsDelete = 0;
+    so.Number as ScatterOrderNumber, so.ScatterOrderStatus, po.ID as ProcessOrderID, po.ProcessDate, po.ShiftCode, sh.ShiftName, po.ProcessOrderType
+    from MDC_WorkStation ws left join MES_ScatterOrder so on so.WorkStationID = ws.ID and so.ScatterOrderStatus = 'Start' and so.IsDelete = 0
+    left join MES_ProcessOrder po on po.WorkStationCode = ws.WorkStationCode and po.ProcessOrderType = 'Open'
+    left join MDC_Shift sh on sh.ShiftCode = po.ShiftCode and sh.SiteCode = ws.SiteCode;
