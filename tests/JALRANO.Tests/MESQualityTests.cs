@@ -36,7 +36,6 @@ namespace JALRANO.Tests
             var (output, exit) = AppHost.Run(data, AppHost.LaunchQuery(Server.Port),
                 AppHost.Login("admin", "admin123").Concat(new[] { "tap 生产执行", "wait 设备点检" }).Concat(steps).ToArray());
             Assert.Equal(0, exit);
-            File.WriteAllText("/tmp/i13b/run-" + steps.First().Replace(' ', '-') + ".txt", output);
             Assert.DoesNotContain("crash:", output);
             return (output, data);
         }
