@@ -264,7 +264,7 @@ namespace JALRANO.Tests
         [Fact]
         public void OrderLabels_ACameraScanFindsTheOrder()
         {
-            var scan = At(Job("master-scan"), "camera ASN004-001");
+            var scan = At(Job("master-scan"), "wait (2 rows)");
             Assert.Contains("search = \"ASN004-001\"", scan);
             Assert.Contains("list  (2 rows)", scan);
         }

@@ -1,6 +1,6 @@
 -- 006 MES: its menu screens (both halves), the settings of the check screens, and the check-order family's seed: parts, work
 -- stations, devices, executive orders, tickets, check rules, check orders (two a family, and 21 older ones a list family for its second
--- page), a patrol product's check begun a day ago. admin works at WS006-01; user has no work station.
+-- page), a patrol product's check begun a day ago. admin works at WS006-01 (device SB006-01); user has no work station.
 -- Columns: ID, Func_ID, Menu_Name, Menu_Code, Menu_Remark, Object_Item, Upper_ID, Object_ID, CodeRules_ID, Images_ID, Images_Code, IsDialog, Sort,
 -- EditPlugin_ID, Object_EditItem, Plugin_ID.
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000601', 'MES_PSCheck', '成品检验', 'MES.PSCheckOrder', null, 'FrmPSCheckOrder', 'e0000000-0000-0000-0000-000000000006', 'f0000000-0000-0000-0001-000000000601', null, null, 'check', 0, 601, null, null, 'b0000000-0000-0000-0000-000000000006');
@@ -36,8 +36,9 @@ insert into SYS_FuncD values ('MES_PatrolCheck', 'MES_CheckType', 'Patrol', '巡
 insert into SYS_FuncD values ('MES_PatrolCheck', 'Setting', ',Patrol', '扫描前缀,检验类型');
 insert into SYS_FuncD values ('MES_ProcessCheck', 'MES_CheckType', 'Process', '工序检验');
 insert into SYS_FuncD values ('MES_DeviceCheck', 'MES_CheckType', 'Device', '设备点检');
--- admin's work station: the screens read it as Default.WorkStation (Session.GetUserSetting), the tickets' SQL as WorkStation.
+-- admin's work station and device: the screens read them as Default.<SetID> (Session.GetUserSetting), the tickets' SQL as WorkStation.
 insert into SYS_UserSetting values ('admin', 'Default.WorkStation', 'WS006-01');
+insert into SYS_UserSetting values ('admin', 'Default.DeviceCode', 'SB006-01');
 insert into SYS_UserSetting values ('admin', 'WorkStation', 'WS006-01');
 
 insert or ignore into SYS_ListBoxDetail values ('MES_CheckStatus', 'NotCheck', '未检验', 'zh_Hans', null, 1);
