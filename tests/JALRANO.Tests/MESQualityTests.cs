@@ -82,9 +82,11 @@ namespace JALRANO.Tests
                 "wait 详细信息 (FrmScatterOrderScrapList)", "wait SC006-201"));
 
         public static IEnumerable<string> ShopFloorSteps() =>
-            // 上下班 at WS006-01 (open, E006-202 on): the camera cancelled, then E006-201's card by the camera (on), by the wedge (off).
+            // 上下班 at WS006-01 (open, E006-202 on): the camera cancelled, then E006-201's card by the camera (on), by the wedge (off);
+            // E006-202 off closes the shift, E006-201 opens the next.
             Steps("screen shift", "tap 上下班", "wait 已开班", "tap 1", "wait 请扫描条形码", "back", "wait 上下班确认", "tap 1", "wait 请扫描条形码",
-                "camera E006-201", "wait 张三 上班", "wait 上下班确认", "enter 10 E006-201", "wait 张三 下班", "wait 上下班确认", "enter 10 E006-999",
+                "camera E006-201", "wait 张三 上班", "wait 上下班确认", "enter 10 E006-201", "wait 张三 下班", "wait 上下班确认", "enter 10 E006-202",
+                "wait 李四 下班", "wait 未开班", "enter 10 E006-201", "wait 开班，E006-201", "wait 已开班", "enter 10 E006-999",
                 "wait 不存在", "wait 上下班确认", "back", "wait FrmMainDetail")
             // 工单登记: the ticket's camera cancelled, WO006-002 picked, E006-201 registered; an unknown card by the camera.
             .Concat(Steps("screen register", "tap 工单登记", "wait 工单登记确认", "tap 10", "wait 请扫描条形码", "back", "wait 工单登记确认", "tap 》"))
@@ -181,10 +183,13 @@ namespace JALRANO.Tests
             Assert.Contains("label \"工作班次：D 白班\"", slice);
             Assert.Contains("label lblContent \"E006-201 张三 上班\"", slice);
             Assert.Contains("label lblContent \"E006-201 张三 下班\"", slice);
+            Assert.Contains("label \"开班状态：未开班\"", AppHost.After(slice, "wait 李四 下班"));
+            Assert.Contains("label lblContent \"开班，E006-201 张三 上班\"", slice);
             Assert.Contains("label lblContent \"员工卡号E006-999不存在\"", slice);
-            // E006-202 stays on: the shift stays open.
-            Assert.Equal("E006-201:off E006-202:on", Scalar("select group_concat(State, ' ') from (select s.StaffCode || ':' || case when s.OffTime is null then 'on' else 'off' end"
-                + " as State from MES_ProcessOrder po join MES_ProcessOrderStaff s on s.MID = po.ID where po.WorkStationCode = @n and po.ProcessOrderType = 'Open' order by s.StaffCode)", "WS006-01"));
+            // The seeded shift closed with its last card off; the next one holds E006-201.
+            Assert.Equal("Close E006-201:off E006-202:off; Open E006-201:on", Scalar("select group_concat(State, '; ') from (select po.ProcessOrderType || ' ' || group_concat(s.StaffCode"
+                + " || ':' || case when s.OffTime is null then 'on' else 'off' end, ' ') as State from MES_ProcessOrder po join (select * from MES_ProcessOrderStaff order by StaffCode) s"
+                + " on s.MID = po.ID where po.WorkStationCode = @n group by po.ID order by po.ProcessOrderType)", "WS006-01"));
         }
 
         [Fact]
