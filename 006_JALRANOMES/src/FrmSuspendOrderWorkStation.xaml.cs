@@ -198,7 +198,9 @@ namespace JALRANO.MES
                 // The card code is shared by the SearchBar and the Entry through the binding, so
                 // both show the scanned value.
                 suspendOrder.CardCode = result; //设置员工卡号
+                IsBusy = false;
             };
+            frmScan.OnCancel += (result) => IsBusy = false;
             await PopupNavigation.Instance.PushAsync(frmScan, true);
         }
         private void Reson_Clicked(object sender, EventArgs e)

@@ -92,9 +92,9 @@ namespace JALRANO.Tests
             .Concat(Steps("screen register", "tap 工单登记", "wait 工单登记确认", "tap 10", "wait 请扫描条形码", "back", "wait 工单登记确认", "tap 》"))
             .Concat(Pick("WO006-002", "工序步骤：20")).Concat(Steps("type 13 E006-201", "tap 工单登记确认", "wait 登记成功", "wait 登记结果：On",
                 "tap 1", "wait 请扫描条形码", "camera E006-999", "wait E006-999不存在", "wait 工单登记确认", "back", "wait FrmMainDetail"))
-            // 生产暂停: no reason, then E006-202's card by the camera and a reason: WS006-01's ticket pauses; an unknown card.
+            // 生产暂停: no reason; the camera cancelled, then E006-202's card by the camera and a reason: WS006-01's ticket pauses; an unknown card.
             .Concat(Steps("screen suspend", "tap 生产暂停", "wait 生产暂停确认", "tap 生产暂停确认", "wait 暂停原因不能为空", "wait 员工刷卡：", "tap 1",
-                "wait 请扫描条形码", "camera E006-202", "wait 生产暂停确认", "type 8 设备故障", "tap 生产暂停确认",
+                "wait 请扫描条形码", "back", "wait 员工刷卡：", "tap 1", "wait 请扫描条形码", "camera E006-202", "wait 生产暂停确认", "type 8 设备故障", "tap 生产暂停确认",
                 "wait 创建日期：" + DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "type 8 换模", "type 14 E006-999",
                 "tap 生产暂停确认", "wait 员工E006-999不存在", "wait 生产暂停确认", "back", "wait FrmMainDetail"))
             // 工单标签打印: EO006-201's four labels made and printed; searched again, the first reprinted.
