@@ -44,7 +44,7 @@ insert into MES_ProcessOrder values ('00000000-0000-0000-0006-000000002071', 'WS
 insert into MES_ProcessOrderStaff values ('00000000-0000-0000-0006-000000002072', '00000000-0000-0000-0006-000000002071', 'E006-202', datetime('now', 'localtime'), null);
 
 insert into MES_ExecutiveOrder (ID, Number, PartCode, Qty, ExecutiveOrderStatus, SiteCode, BeginDate, EndDate, CreateUser, CreateDate)
-    values ('00000000-0000-0000-0006-000000002001', 'EO006-201', 'P006-01', 4, 'Start', 'S01', '2026-12-01 08:00:00', '2026-12-30 18:00:00', 'admin', '2026-12-01 08:00:00');
+    values ('00000000-0000-0000-0006-000000002001', 'EO006-201', 'P006-01', 4, 'Start', 'S01', '2026-11-20 08:00:00', '2026-12-30 18:00:00', 'admin', '2026-12-01 08:00:00');
 insert into MES_ExecutiveOrderRouting (ID, MID, ProcessStep, ProcessStepCode, ProcessStepName, ProcessType, IsProcessCheck, ReportWorkMethod)
     values ('00000000-0000-0000-0006-000000002011', '00000000-0000-0000-0006-000000002001', 10, 'OP10', '机加', 'Machining', 0, 'Manual');
 insert into MES_ExecutiveOrderRouting (ID, MID, ProcessStep, ProcessStepCode, ProcessStepName, ProcessType, IsProcessCheck, ReportWorkMethod)
