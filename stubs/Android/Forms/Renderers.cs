@@ -213,6 +213,17 @@ namespace Xamarin.Forms.Platform.Android
         {
             base.OnElementChanged(e);
             shown = Current;
+            if (e.OldElement is INavigationPageController old) old.PopRequested -= Popping;
+            if (e.NewElement is INavigationPageController navigation) navigation.PopRequested += Popping;
+        }
+
+        /// <summary>A pop ends after the main loop's turn, as a device's animated pop does: the page leaves the stack then.</summary>
+        static void Popping(object sender, NavigationRequestedEventArgs e) => e.Task = Popped();
+
+        static async System.Threading.Tasks.Task<bool> Popped()
+        {
+            await System.Threading.Tasks.Task.Yield();
+            return true;
         }
 
         Page Current => (Element as IPageContainer<Page>)?.CurrentPage;

@@ -78,8 +78,16 @@ namespace Xamarin.Forms.Platform.Android.Headless
             }
             catch (Exception e) { error = (e.InnerException ?? e).Message; }
             MainLoop.WaitIdle();
-            var text = MainLoop.Invoke(() => Render());
+            var text = Print();
             return error == null ? text : "! " + error + "\n" + text;
+        }
+
+        /// <summary>The print, read again when the app changed the page from another thread while it was being read.</summary>
+        string Print(bool peek = false)
+        {
+            for (int i = 0; ; i++)
+                try { return MainLoop.Invoke(() => Render(peek)); }
+                catch (InvalidOperationException) when (i < 5) { Thread.Sleep(100); }
         }
 
         // ---------------------------------------------------------------- commands
@@ -88,7 +96,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
         void WaitFor(string text)
         {
             var until = DateTime.UtcNow.AddSeconds(30);
-            while (!MainLoop.Invoke<string>(() => Render(true)).Contains(text))
+            while (!Print(true).Contains(text))
             {
                 if (DateTime.UtcNow > until) throw new TimeoutException("the screen did not show " + text);
                 Thread.Sleep(100);
