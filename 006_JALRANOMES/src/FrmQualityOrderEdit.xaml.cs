@@ -150,10 +150,10 @@ namespace JALRANO.MES
                     if ("0".Equals(result))
                     {
                         await JALRANO.Core.AppData.ShowMsg("操作成功", JALRANO.Core.Common.ConvertTo<string>(data[0]["MSG"], ""), false, 2000);
+                        this.Navigation.RemovePage(this);
                         FrmQualityOrderList newpage = new FrmQualityOrderList(CurrUserMenu);
                         newpage.Title = this.Title;
                         await this.Navigation.PushAsync(newpage);
-                        this.Navigation.RemovePage(this);
                     }
                     else
                     {

@@ -59,10 +59,10 @@ namespace JALRANO.MES
             $"  update MES_QualityOrder set QualityOrderStatus = 'Remove' where ID = '{qualityOrder.ID}';";
         if (await Core.AppData.session.DoSQL(SQL) > 0)
         {
+          Navigation.RemovePage(this);
           FrmQualityOrderList frmList = new FrmQualityOrderList(CurrUserMenu);
           frmList.Title = this.Title;
           await Navigation.PushAsync(frmList);
-          Navigation.RemovePage(this);
         }
         else
           await Core.AppData.ShowMsg("系统提示", "更新数据失败");

@@ -206,10 +206,10 @@ namespace JALRANO.MES
                 );
                 if (await AppData.session.DoSQL(strSQL) > 0)
                 {
+                    Navigation.RemovePage(this);
                     FrmScatterOrderScrapList frmscatterorderScraplist = new FrmScatterOrderScrapList(CurrUserMenu);
                     frmscatterorderScraplist.Title = Title;
                     await Navigation.PushAsync(frmscatterorderScraplist);
-                    Navigation.RemovePage(this);
                 }
                 else
                     await AppData.ShowMsg("系统提示", "更新数据失败", true, 1500);
@@ -238,10 +238,10 @@ namespace JALRANO.MES
                 );
                 if (await AppData.session.DoSQL(strSQL) > 0)
                 {
+                    Navigation.RemovePage(this);
                     FrmScatterOrderScrapList frmscatterorderScraplist = new FrmScatterOrderScrapList(CurrUserMenu);
                     frmscatterorderScraplist.Title = Title;
                     await Navigation.PushAsync(frmscatterorderScraplist);
-                    Navigation.RemovePage(this);
                 }
                 else
                     await AppData.ShowMsg("系统提示", "更新数据失败", true, 1500);
