@@ -197,6 +197,9 @@ namespace JALRANO.Server
                 case bool b: return b ? 1 : 0;
                 case DateTime d: return d.ToString(DateFormat, CultureInfo.InvariantCulture);
                 case Guid g: return g.ToString();
+                // A date in the client's short form (12/14/2026, 2026/12/14) compares with the tables' dates, as SQL Server converts it.
+                case string text when Regex.IsMatch(text, @"^(\d{1,2}/\d{1,2}/\d{4}|\d{4}/\d{1,2}/\d{1,2})$")
+                    && DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date): return date.ToString("yyyy-MM-dd");
                 default: return value;
             }
         }

@@ -273,6 +273,12 @@ namespace JALRANO.Server
         private List<Rows> Run(string sql, Dictionary<string, object> parameter, bool query, out int changed)
         {
             changed = 0;
+            if (TSql.HasControlFlow(sql))
+            {
+                var sets = new List<Rows>();
+                RunStatements(TSql.ParseBatch(sql), new Dictionary<string, object>(parameter ?? new Dictionary<string, object>()), sets, ref changed);
+                return query ? sets : null;
+            }
             var exec = TSql.ParseExec(sql, parameter);
             if (exec != null) return db.RunProcedure(exec.Value.Name, exec.Value.Arguments);
             // A batch that runs a procedure: each statement in turn, the result sets of all of them in order.
@@ -283,6 +289,34 @@ namespace JALRANO.Server
             if (query) return db.Query(sqlite, parameter);
             changed = db.Execute(sqlite, parameter);
             return null;
+        }
+
+        /// <summary>
+        /// A batch with control flow, statement by statement: a variable is a parameter of the statements after it; `if` runs the branch its
+        /// condition picks; `return` ends the batch (answers false).
+        /// </summary>
+        private bool RunStatements(List<TSql.Statement> statements, Dictionary<string, object> parameters, List<Rows> sets, ref int changed)
+        {
+            foreach (var statement in statements)
+            {
+                if (statement.Return) return false;
+                if (statement.Variable != null)
+                    parameters[statement.Variable] = db.Scalar(TSql.ToSqlite("select " + statement.Text), parameters);
+                else if (statement.Then != null)
+                {
+                    var holds = Convert.ToInt64(db.Scalar(TSql.ToSqlite("select case when " + statement.Text + " then 1 else 0 end"), parameters)) == 1;
+                    var branch = holds ? statement.Then : statement.Else;
+                    if (branch != null && !RunStatements(branch, parameters, sets, ref changed)) return false;
+                }
+                else
+                {
+                    var answered = Run(statement.Text, parameters, System.Text.RegularExpressions.Regex.IsMatch(statement.Text, @"^(select|exec)",
+                        System.Text.RegularExpressions.RegexOptions.IgnoreCase), out var count);
+                    if (answered != null) sets.AddRange(answered);
+                    changed += count;
+                }
+            }
+            return true;
         }
 
         public object GetData(int SessionID, string sql, Dictionary<string, object> parameter)

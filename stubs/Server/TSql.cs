@@ -19,8 +19,11 @@ namespace JALRANO.Server
     /// <item>`if [not] exists (query) insert into T (cols) values (vals)` becomes `insert into T (cols) select vals where [not] exists (query)`;</item>
     /// <item>`merge T a using (source) u on cond when matched then update set x when not matched then insert (cols) values (vals)` becomes
     /// `update T as a set x from (source) as u where cond; insert into T (cols) select vals from (source) as u where not exists (select 1 from T as a where cond)`;</item>
+    /// <item>`insert T (` becomes `insert into T (`; `< =` and `> =` lose their space; a quoted number after `<`, `>`, `<=`, `>=` loses its quotes;</item>
     /// <item>`getdate()`, `newid()`, `datediff` and `format` stay: Database registers them as SQLite functions.</item>
     /// </list>
+    /// A batch with T-SQL's control flow (`declare`, `begin ... end`, `return`) is read by <see cref="ParseBatch"/> into statements that
+    /// the server runs one by one: a variable becomes a parameter of the statements after it, `if` runs the branch its condition picks.
     /// A statement `exec [dbo].[SP_X] a, @b, @c = 'x'` is not rewritten: <see cref="ParseExec"/> reads it and the server runs sql/SP_X.sql;
     /// in a batch, <see cref="SplitBatch"/> gives each statement on its own.
     /// </summary>
@@ -39,6 +42,8 @@ namespace JALRANO.Server
                 var (isLiteral, piece) = parts[i];
                 if (isLiteral)
                 {
+                    // A number compared by order is a number, as SQL Server converts it.
+                    if (i > 0 && Regex.IsMatch(piece, @"^'-?\d+(\.\d+)?'$") && Regex.IsMatch(parts[i - 1].Item2, @"[<>]\s*=?\s*$")) piece = piece.Trim('\'');
                     text.Append(piece);
                     continue;
                 }
@@ -50,6 +55,8 @@ namespace JALRANO.Server
                 piece = Regex.Replace(piece, @"\bdatediff\s*\(\s*(\w+)\s*,", "datediff('$1',", I);
                 piece = Regex.Replace(piece, @"\bgetdate\s*\(\s*\)\s*([-+])\s*(\d+)\b", "datetime(getdate(), '$1$2 days')", I);
                 piece = Regex.Replace(piece, @"\b(delete)\s+(?!from\b)([\w\[\]]+)\s+(where)\b", "$1 from $2 $3", I);
+                piece = Regex.Replace(piece, @"\binsert\s+(?!into\b)(?=[\w\[])", "insert into ", I);
+                piece = Regex.Replace(piece, @"([<>])\s+=", "$1=");
                 if (i > 0) piece = Regex.Replace(piece, @"^(\s*)\+", "$1||");
                 if (i + 1 < parts.Count) piece = Regex.Replace(piece, @"\+(\s*N?)$", "||$1");
                 text.Append(piece);
@@ -243,9 +250,118 @@ namespace JALRANO.Server
             if (text.StartsWith("N'", StringComparison.OrdinalIgnoreCase)) text = text.Substring(1);
             if (text.StartsWith("'")) return text.Substring(1, text.Length - 2).Replace("''", "'");
             if (text.Equals("null", StringComparison.OrdinalIgnoreCase)) return null;
+            if (Regex.IsMatch(text, @"^[A-Za-z_]\w*$")) return text; // a bare word is a string, as T-SQL reads it
             if (long.TryParse(text, out var whole)) return whole;
             if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var real)) return real;
             throw new InvalidOperationException("Cannot read exec argument " + text);
+        }
+
+        /// <summary>
+        /// A statement of a batch with control flow: a plain statement (<see cref="Text"/>); a variable set (<see cref="Variable"/> takes
+        /// the value of `select Text`, from `declare @v T [= x]` or `select [top n] @v = x ...`); `if Text` with its branches; `return`.
+        /// </summary>
+        public class Statement
+        {
+            public string Text, Variable;
+            public List<Statement> Then, Else;
+            public bool Return;
+        }
+
+        /// <summary>Whether the batch uses T-SQL's control flow (`declare`, `begin`, `return`) outside literals.</summary>
+        public static bool HasControlFlow(string sql) => Split(sql ?? "").Any(p => !p.Item1 && Regex.IsMatch(p.Item2, @"\b(declare|begin|return)\b", I));
+
+        /// <summary>The statements of a batch with control flow.</summary>
+        public static List<Statement> ParseBatch(string sql)
+        {
+            int i = 0;
+            return ParseBlock(sql, ref i, false);
+        }
+
+        private static readonly Regex Boundary = new Regex(@"\G(insert|update|delete|exec|execute|declare|if|else|begin|end|return|case|select)\b", I);
+
+        private static List<Statement> ParseBlock(string sql, ref int i, bool inBlock)
+        {
+            var statements = new List<Statement>();
+            while (true)
+            {
+                while (i < sql.Length && (char.IsWhiteSpace(sql[i]) || sql[i] == ';')) i++;
+                if (i >= sql.Length) return statements;
+                if (inBlock && WordAt(sql, i) == "end") { i += 3; return statements; }
+                statements.Add(ParseStatement(sql, ref i));
+            }
+        }
+
+        private static Statement ParseStatement(string sql, ref int i)
+        {
+            var word = WordAt(sql, i);
+            if (word == "begin") { i += 5; return new Statement { Text = "1", Then = ParseBlock(sql, ref i, true) }; }
+            if (word == "return") { i += 6; return new Statement { Return = true }; }
+            if (word == "if")
+            {
+                int end = StatementEnd(sql, i + 2, true);
+                var branch = new Statement { Text = sql.Substring(i + 2, end - i - 2).Trim() };
+                i = end;
+                branch.Then = new List<Statement> { ParseStatement(sql, ref i) };
+                int next = i;
+                while (next < sql.Length && (char.IsWhiteSpace(sql[next]) || sql[next] == ';')) next++;
+                if (WordAt(sql, next) == "else")
+                {
+                    i = next + 4;
+                    while (i < sql.Length && char.IsWhiteSpace(sql[i])) i++;
+                    branch.Else = new List<Statement> { ParseStatement(sql, ref i) };
+                }
+                return branch;
+            }
+            var declare = Regex.Match(sql.Substring(i), @"^declare\s+(@\w+)\s+\w+(\s*\([^)]*\))?\s*(=)?", I);
+            if (declare.Success)
+            {
+                i += declare.Length;
+                if (!declare.Groups[3].Success) return new Statement { Variable = declare.Groups[1].Value, Text = "null" };
+                int end = StatementEnd(sql, i, false);
+                var set = new Statement { Variable = declare.Groups[1].Value, Text = sql.Substring(i, end - i).Trim() };
+                i = end;
+                return set;
+            }
+            int stop = StatementEnd(sql, i + Math.Max(word?.Length ?? 0, 1), false);
+            var text = sql.Substring(i, stop - i).Trim();
+            i = stop;
+            var assign = Regex.Match(text, @"^select\s+(top\s*\(?\s*\d+\s*\)?\s+)?(@\w+)\s*=\s*(.*)$", I | RegexOptions.Singleline);
+            return assign.Success ? new Statement { Variable = assign.Groups[2].Value, Text = assign.Groups[3].Value } : new Statement { Text = text };
+        }
+
+        /// <summary>The keyword that starts at <paramref name="i"/> (lower case), or null.</summary>
+        private static string WordAt(string sql, int i)
+        {
+            if (i >= sql.Length || i > 0 && (char.IsLetterOrDigit(sql[i - 1]) || "_@#.[".Contains(sql[i - 1]))) return null;
+            var m = Boundary.Match(sql, i);
+            return m.Success ? m.Value.ToLowerInvariant() : null;
+        }
+
+        /// <summary>
+        /// Where the statement from <paramref name="from"/> ends: at a `;` or at the next statement's keyword, outside literals, parentheses
+        /// and `case ... end`; a condition also ends before `select`.
+        /// </summary>
+        private static int StatementEnd(string sql, int from, bool condition)
+        {
+            int depth = 0, cases = 0;
+            for (int i = from; i < sql.Length; i++)
+            {
+                char c = sql[i];
+                if (c == '\'') { i = LiteralEnd(sql, i) - 1; continue; }
+                if (c == '[') { int close = sql.IndexOf(']', i); if (close > 0) i = close; continue; }
+                if (c == '(') depth++;
+                else if (c == ')') depth--;
+                else if (depth == 0 && c == ';') return i;
+                else if (depth == 0 && char.IsLetter(c))
+                {
+                    var word = WordAt(sql, i);
+                    if (word == "case") cases++;
+                    else if (word == "end" && cases > 0) cases--;
+                    else if (word == "else" && cases > 0) { }
+                    else if (word != null && (word != "select" || condition)) return i;
+                }
+            }
+            return sql.Length;
         }
     }
 }

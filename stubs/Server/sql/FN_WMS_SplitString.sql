@@ -1,0 +1,1 @@
+-- FN_WMS_SplitString = FN_SplitString
