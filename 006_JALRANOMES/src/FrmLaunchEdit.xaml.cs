@@ -269,7 +269,7 @@ namespace JALRANO.MES
                 if (typeFunc.Length > 0)
                 {
                     var funcID = typeFunc.FirstOrDefault().Value<string>("FuncID");
-                    var lstMenu = AppData.session.CurrentUser.ListRole.Where(a => a.FuncID.Equals(funcID));
+                    var lstMenu = AppData.session.CurrentUser.ListRole.Where(a => funcID.Equals(a.FuncID));
                     if (lstMenu.Count() > 0)
                     {
                         var staff = result["Table1"].ToArray();
