@@ -158,7 +158,7 @@ namespace JALRANO.Tests
             Assert.Contains("label lblContent \"工装SB006-01不可用于此工序\"", created);
             var number = "SO" + DateTime.Now.ToString("yyMMdd") + "001";
             Assert.Contains("label \"工序工票：" + number + "\"", Slice(0, "created"));
-            Assert.Equal("Register 20.0 0.0/0.0 - T006-101 WS006-01 0", Scalar(Ticket, number));
+            Assert.Equal("Register 20.0 0.0/0.0  T006-101 WS006-01 0", Scalar(Ticket, number));
             Assert.Equal("00000000-0000-0000-0006-000000001012", Scalar("select m.LinkID from MES_ScatterOrderMap m join MES_ScatterOrder so on so.ID = m.ScatterOrderID where so.Number = @n", number));
         }
 

@@ -100,6 +100,9 @@ namespace JALRANO.Tests
         [InlineData( // 008 FrmOrderHeaderBLTZEdit.Save_Clicked
             "merge OTHeader ot using (select @ID ID,@Type Type) u on ot.OrderHeader_ID = u.ID when matched then update set Type = u.Type when not matched then insert(ID, OrderHeader_ID, Type) values(newid(), u.ID, u.Type);",
             "update OTHeader as ot set Type = u.Type from (select @ID ID,@Type Type) as u where ot.OrderHeader_ID = u.ID; insert into OTHeader (ID, OrderHeader_ID, Type) select newid(), u.ID, u.Type from (select @ID ID,@Type Type) as u where not exists (select 1 from OTHeader as ot where ot.OrderHeader_ID = u.ID);")]
+        [InlineData( // 006 FrmLaunchEdit: insert without into, `< =`, a number compared in quotes
+            "insert MES_Submitted(ID,ProcessStatus) values('1', case when 30< = FN_MES_GetSubmittedCount('SO1')+2 then 'Complete' else 'Normal' end);select Number from MES_ScatterOrder where FN_MES_GetReportCount(Number) < '22'",
+            "insert into MES_Submitted(ID,ProcessStatus) values('1', case when 30<= FN_MES_GetSubmittedCount('SO1')+2 then 'Complete' else 'Normal' end);select Number from MES_ScatterOrder where FN_MES_GetReportCount(Number) < 22")]
         [InlineData( // N'..' loses its N; literals are never rewritten
             "select * from T where Lot = N'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'",
             "select * from T where Lot = 'L1' and Remark = 'top 1 with(nolock) isnull( N''x'' a+b'")]
