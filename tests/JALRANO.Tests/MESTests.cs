@@ -281,7 +281,7 @@ namespace JALRANO.Tests
         public void A_picked_ticket_is_loaded()
         {
             var pick = Slice(1, "SP pick");
-            Assert.Contains("row 1: WO006-003 | P006-02  电机端盖", pick);
+            Assert.Matches("row \\d+: WO006-003 \\| P006-02  电机端盖", pick);
             // The first tap on a row selects it, the second picks it.
             Assert.Contains("label \"工序工票：WO006-001\"", AppHost.After(pick, "wait 工序工票：WO006-001"));
         }

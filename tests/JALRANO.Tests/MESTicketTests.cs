@@ -203,6 +203,7 @@ namespace JALRANO.Tests
         {
             var trace = AppHost.After(Slice(1, "trace"), "tap 3");
             Assert.Contains("label \"追溯标签编码：PID006-101\"", trace);
+            Assert.Contains("label \"生产工单单号：EO006-101\"", trace);
             Assert.Contains("list scatterList (2 rows)", trace);
             Assert.Contains("row 1: 工序工票单号：WO006-106 | 工票状态：  完工", trace);
             Assert.Contains("row 2: 工序工票单号：WO006-107 | 工票状态：  开工", trace);
