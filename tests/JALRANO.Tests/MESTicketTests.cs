@@ -60,8 +60,8 @@ namespace JALRANO.Tests
             "wait 状态：", "back", "wait WO006-108", "screen voided", "back", "wait 设备点检",
             "screen dispatch", "tap 生产派工", "wait scatterList", "type 2 WO006-105", "tap 3", "wait 下达", "tap 生产派工", "wait 派工数量",
             "type 5 15", "tap 扫描设备", "wait 请扫描", "camera SB006-02", "wait 设备：SB006-02", "tap 14", "wait 工序工票：WO006-105", "back", "wait scatterList",
-            "screen new", "type 2 EO006-102", "tap 3", "wait 新建", "tap 新建", "wait 派工数量", "type 5 20", "tap 10", "wait T006-101",
-            "row listView T006-101", "row listView T006-101", "wait 工装夹具：T006-101", "tap 扫描工装", "wait 请扫描", "camera SB006-01",
+            "screen new", "type 2 EO006-102", "tap 3", "wait 新建", "tap 新建", "wait 派工数量", "type 5 20", "tap 10", "wait TL006-101",
+            "row listView TL006-101", "row listView TL006-101", "wait 工装夹具：TL006-101", "tap 扫描工装", "wait 请扫描", "camera SB006-01",
             "wait 不可用于此工序", "wait 确认创建", "tap 确认创建", "wait 工序工票：SO", "screen created",
         };
 
@@ -158,7 +158,7 @@ namespace JALRANO.Tests
             Assert.Contains("label lblContent \"工装SB006-01不可用于此工序\"", created);
             var number = "SO" + DateTime.Now.ToString("yyMMdd") + "001";
             Assert.Contains("label \"工序工票：" + number + "\"", Slice(0, "created"));
-            Assert.Equal("Register 20.0 0.0/0.0  T006-101 WS006-01 0", Scalar(Ticket, number));
+            Assert.Equal("Register 20.0 0.0/0.0  TL006-101 WS006-01 0", Scalar(Ticket, number));
             Assert.Equal("00000000-0000-0000-0006-000000001012", Scalar("select m.LinkID from MES_ScatterOrderMap m join MES_ScatterOrder so on so.ID = m.ScatterOrderID where so.Number = @n", number));
         }
 

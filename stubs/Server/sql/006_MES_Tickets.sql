@@ -14,10 +14,7 @@ insert or ignore into SYS_ListBoxDetail values ('MES_ScatterOrderStatus', 'New',
 insert or ignore into SYS_ListBoxDetail values ('MES_ProcessStatus', 'Normal', '正常', 'zh_Hans', null, 1);
 insert or ignore into SYS_ListBoxDetail values ('MES_ProcessStatus', 'Complete', '完工', 'zh_Hans', null, 2);
 insert or ignore into SYS_ListBoxDetail values ('MES_ProcessStatus', 'Remove', '已撤销', 'zh_Hans', null, 3);
-insert or ignore into SYS_ListBoxDetail values ('MES_ExecutiveOrderStatus', 'Release', '下达', 'zh_Hans', null, 1);
-insert or ignore into SYS_ListBoxDetail values ('MES_ExecutiveOrderStatus', 'Register', '派工', 'zh_Hans', null, 2);
-insert or ignore into SYS_ListBoxDetail values ('MES_ExecutiveOrderStatus', 'Start', '生产中', 'zh_Hans', null, 3);
-insert or ignore into SYS_ListBoxDetail values ('MES_ExecutiveOrderStatus', 'Complete', '完工', 'zh_Hans', null, 4);
+insert or ignore into SYS_ListBoxDetail values ('MES_ExecutiveOrderStatus', 'Register', '已派工', 'zh_Hans', null, 4);
 insert or ignore into SYS_ListBoxDetail values ('PriceMode', 'Piece', '计件', 'zh_Hans', null, 1);
 insert or ignore into SYS_Message values ('Detail', 'zh_Hans', '详细');
 insert or ignore into SYS_Message values ('Hist', 'zh_Hans', '历史');
@@ -25,14 +22,14 @@ insert or ignore into SYS_Message values ('New', 'zh_Hans', '新建');
 
 insert into MDC_Department (ID, DepartmentCode, DepartmentName, SiteCode) values ('00000000-0000-0000-0006-000000001091', 'D006-101', '装配车间', 'S01');
 insert into MDC_Staff (ID, StaffCode, StaffName, SiteCode, DepartmentCode) values ('00000000-0000-0000-0006-000000001092', 'E006-101', '李师傅', 'S01', 'D006-101');
-insert into MDC_Tooling (ID, DeviceCode, DeviceName, SiteCode) values ('00000000-0000-0000-0006-000000001093', 'T006-101', '压装夹具', 'S01');
+insert into MDC_Tooling (ID, DeviceCode, DeviceName, SiteCode) values ('00000000-0000-0000-0006-000000001093', 'TL006-101', '压装夹具', 'S01');
 insert into MES_PiecePrice values ('P006-01', 'OP110', 'Piece', 0.5);
 insert into MES_PiecePrice values ('P006-01', 'OP120', 'Piece', 0.8);
 
 insert into MES_ExecutiveOrder (ID, Number, PartCode, Qty, ExecutiveOrderStatus, SiteCode, BeginDate, EndDate, CreateUser, CreateDate)
-    values ('00000000-0000-0000-0006-000000001011', 'EO006-101', 'P006-01', 200, 'Register', 'S01', '2026-12-01 08:00:00', '2026-12-30 18:00:00', 'admin', '2026-12-01 08:00:00');
+    values ('00000000-0000-0000-0006-000000001011', 'EO006-101', 'P006-01', 200, 'Register', 'S01', '2026-11-20 08:00:00', '2026-12-30 18:00:00', 'admin', '2026-12-01 08:00:00');
 insert into MES_ExecutiveOrder (ID, Number, PartCode, Qty, ExecutiveOrderStatus, SiteCode, BeginDate, EndDate, CreateUser, CreateDate)
-    values ('00000000-0000-0000-0006-000000001012', 'EO006-102', 'P006-02', 80, 'Register', 'S01', '2026-12-02 08:00:00', '2026-12-30 18:00:00', 'admin', '2026-12-02 08:00:00');
+    values ('00000000-0000-0000-0006-000000001012', 'EO006-102', 'P006-02', 80, 'Register', 'S01', '2026-11-21 08:00:00', '2026-12-30 18:00:00', 'admin', '2026-12-02 08:00:00');
 insert into MES_ExecutiveOrderRouting (ID, MID, ProcessStep, ProcessStepCode, ProcessStepName, ProcessType, IsProcessCheck, ReportWorkMethod)
     values ('00000000-0000-0000-0006-000000001021', '00000000-0000-0000-0006-000000001011', 10, 'OP110', '压装', 'Assembly', 0, 'Manual');
 insert into MES_ExecutiveOrderRouting (ID, MID, ProcessStep, ProcessStepCode, ProcessStepName, ProcessType, IsProcessCheck, ReportWorkMethod)
