@@ -80,12 +80,12 @@ namespace JALRANO.MES
                         // model passed to the launch page matches the stored row.
                         scatterOrder.Qty = scatterOrder.PQty;
                         scatterOrder.ScatterOrderStatus = "Register";
-                        // This page is taken out of the stack once the launch page is pushed (a page
-                        // already removed pushes nothing), so Back from the launch page skips this edit page.
+                        // This page is taken out of the stack before the launch page is pushed, so
+                        // Back from the launch page skips this edit page.
+                        Navigation.RemovePage(this);
                         FrmLaunchEdit fle = new FrmLaunchEdit(CurrUserMenu, scatterOrder);
                         fle.Title = this.Title;
                         await Navigation.PushAsync(fle);
-                        Navigation.RemovePage(this);
                     }
                     else
                     {
@@ -228,10 +228,10 @@ values (newid(),@ID,'{2}',1,0,'{6}',getdate());update MES_ExecutiveOrder set Exe
                     // match.
                     scatterOrder.ScatterOrderStatus = "Register";
                     scatterOrder.Qty = scatterOrder.PQty;
+                    Navigation.RemovePage(this);
                     FrmLaunchEdit fle = new FrmLaunchEdit(CurrUserMenu, scatterOrder);
                     fle.Title = Title;
                     await Navigation.PushAsync(fle);
-                    Navigation.RemovePage(this);
                 }
                 else
                 {
