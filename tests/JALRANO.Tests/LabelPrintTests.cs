@@ -179,9 +179,9 @@ namespace JALRANO.Tests
         public void Custom_PicksSiteLocationAndPart_ThePartFillsItsPackAndLatestLot()
         {
             var pick = Job("custom-pick");
-            Assert.Contains("row 1: S02 | 二厂", At(pick, "tap 4"));
-            Assert.Contains(": L004-A1 | 货架A1", At(pick, "tap 7"));
-            Assert.Contains(": P004-01 | 齿轮", At(pick, "tap 10"));
+            Assert.Contains("row 1: S02 | 二厂", At(pick, "wait 二厂"));
+            Assert.Contains(": L004-A1 | 货架A1", At(pick, "wait L004-A1"));
+            Assert.Contains(": P004-01 | 齿轮", At(pick, "wait 齿轮"));
             var picked = Job("custom-qty");
             Assert.Contains("6. entry = \"L004-A1\"", picked);
             Assert.Contains("9. entry = \"P004-01\"", picked);
