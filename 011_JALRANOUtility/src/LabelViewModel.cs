@@ -77,6 +77,7 @@ namespace JALRANO.Utility
                     try
                     {
                         var dataItem = data["Table"].First;
+                        LabelBase.B1 = dataItem == null;
                         if (dataItem != null)
                         {
                             LabelBase.S1 = Common.ConvertTo(dataItem["LabelID"], string.Empty);
@@ -108,7 +109,7 @@ namespace JALRANO.Utility
                         else
                         {
                             LabelBase.S1 = id;
-                            LabelBase.S2 = "NotContext";
+                            LabelBase.S2 = await AppData.session.GetMsg("NotContext");
                         }
                     }
                     catch (Exception ex)

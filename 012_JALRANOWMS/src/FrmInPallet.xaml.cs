@@ -139,6 +139,7 @@ namespace JALRANO.WMS
             }
             else
             {
+                tranModel.TLabelIsEnabled = false;
                 if (tranModel.ReqIsVisiabled && string.IsNullOrWhiteSpace(tranModel.Req))
                 {
                     tranModel.TLabelIsEnabled = false;

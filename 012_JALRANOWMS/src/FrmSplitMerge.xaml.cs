@@ -186,6 +186,9 @@ namespace JALRANO.WMS
             {
                 isCSLabel = false;
             }
+            // The rows and the total are the server's (after a delete too): none when no label is left.
+            qtydrs.Clear();
+            tranModel.Qty = 0;
             await GetTranLabel((JToken[] rtall) =>
             {
                 if (isCSUpdLabel)

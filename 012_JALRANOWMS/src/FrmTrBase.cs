@@ -273,7 +273,7 @@ namespace JALRANO.WMS
         }
 
         /// <summary>
-        /// 加载未完成单据后执行
+        /// 加载未完成单据后执行 (also after a label is deleted: the document as the server now holds it)
         /// </summary>
         public virtual void LoadNotComplete(JToken token)
         {
@@ -304,7 +304,7 @@ namespace JALRANO.WMS
 
         /// <summary>
         /// 校验条码: runs the page's scan procedure; its first row says whether the label was taken (States 1) and
-        /// carries the label's part, lot, quantity and the document's box count.
+        /// carries the label's part, lot, quantity and the document's box count. A deleted label is no last label to change.
         /// </summary>
         public virtual async Task Validlable(string sql, string labelid, bool isdel, string PKMfunctype, string strreq, decimal qty, bool isfifo)
         {
@@ -315,7 +315,6 @@ namespace JALRANO.WMS
             {
                 var dsresult = await AppData.session.GetData(sql);
                 var row = dsresult?["Table"]?.FirstOrDefault();
-                tranModel.LabelID = "";
                 if (row == null)
                 {
                     SetMsg(msgNotMessage, true);
@@ -327,18 +326,25 @@ namespace JALRANO.WMS
                     SetMsg(m, true);
                     return;
                 }
-                lastLabelID = labelid;
+                lastLabelID = isdel ? "" : labelid;
                 tranModel.PartCode = Common.ConvertTo(row["PartCode"], "");
                 tranModel.LabelQty = Common.ConvertTo(row["TranQty"], 0m);
                 tranModel.QtyBox = Common.ConvertTo(row["QtyBox"], 0);
                 tranModel.ScanMsg = string.Format(msgScanLabelRet, tranModel.PartCode, row["PartName"], row["Lot"], tranModel.LabelQty);
                 SetBox();
                 SetMsg(m);
-                ValidlableSucess(row);
+                if (isdel)
+                    LoadNotComplete(row);
+                else
+                    ValidlableSucess(row);
             }
             catch (Exception ex)
             {
                 SetMsg(ex.Message, true);
+            }
+            finally
+            {
+                tranModel.LabelID = "";
             }
         }
 

@@ -59,8 +59,8 @@ namespace JALRANO.WMS
         /// </summary>
         public async Task GetPIDDetailList(PackPrintSetting setting)
         {
-            // Number is only filled by an earlier box lookup, so the list is not refreshed until a
-            // box is loaded.
+            // Number is filled by an extraction's answer, so the list is not refreshed until a
+            // PID has left its box.
             if (string.IsNullOrWhiteSpace(CurrBoxLabel.Number))
                 return;
 
@@ -196,8 +196,11 @@ namespace JALRANO.WMS
                             msg = await AppData.session.GetMsg(MessageCode);
                             SetMsg(msg, isError);
 
-                            // Number is not updated from this result, so the list refresh relies
-                            // on the box loaded earlier.
+                            // The record (the second table) names the box the PID left, whose
+                            // remaining pieces the list then shows.
+                            var record = ss["Table1"]?.FirstOrDefault();
+                            CurrBoxLabel.Number = Common.ConvertTo<string>(record?["Number"], "");
+                            CurrBoxLabel.LabelID = Common.ConvertTo<string>(record?["LabelID"], "");
                             await GetPIDDetailList(setting);
 
 

@@ -1,8 +1,8 @@
 -- SP_WMS_Pack_LabelID @MoveCode, @LabelID, @FuncID, @UserID
 -- A box label scanned to pack into (FrmPack): its open box of the move type (WMS_PrintMaster), made when there is none: the
 -- label's part, work order (its PlanOrderCode) and quantity (SNP). One row: States 2 with the box (Number, part, the work order's
--- Qty, PackQty, UnPackQty, SNP), or States 0 (Msg W012NotLabel / W012BoxClosed).
-select 0 as States, 'W012NotLabel' as Msg, @LabelID as Value where not exists (select 1 from WMS_Label where LabelID = @LabelID)
+-- Qty, PackQty, UnPackQty, SNP), or States 0 (Msg W012NotBoxLabel / W012BoxClosed).
+select 0 as States, 'W012NotBoxLabel' as Msg, @LabelID as Value where not exists (select 1 from WMS_Label where LabelID = @LabelID)
 union all select 0, 'W012BoxClosed', @LabelID where not exists (select 1 from WMS_PrintMaster where FuncType = @MoveCode and LabelID = @LabelID and Status = 'Open')
     and exists (select 1 from WMS_PrintMaster where LabelID = @LabelID and Status = 'Close');
 -- return if any rows
