@@ -63,8 +63,10 @@ namespace JALRANO.Tests
         {
             "tap 仓库管理", "wait 托盘入托",
             "screen job InPallet", "tap 托盘入托", "wait label \"托盘\"", "scan TP012-09", "wait 托盘无效", "scan TP012-01", "wait button \"TR",
-            "scan LB012-0005", "wait 已在其他托盘上", "scan LB012-0011", "wait LB012-0011已扫入单据", "scan LB012-0012", "wait LB012-0012已扫入单据",
-            "tap ×", "scan LB012-0012", "wait 已从单据", "tap ×", "screen scanned", "tap 提交", "wait 提交成功完成", "back",
+            "scan LB012-0005", "wait 已在其他托盘上", "scan LB012-0011", "wait LB012-0011已扫入单据", "back", "tap 托盘入托", "wait label \"托盘\"",
+            "tap 备注▾", "tap 未结", "wait row 1", "row listView 1", "row listView 1", "wait button \"TR", "scan LB012-0012", "wait LB012-0012已扫入单据",
+            "screen resumed", "tap ×", "scan LB012-0012", "wait 已从单据", "tap ×", "tap ✎", "enter 15 7", "wait 1500", "screen scanned", "tap 提交",
+            "wait 提交成功完成", "back",
             "screen job OutPallet", "tap 托盘出托", "wait button \"提交\"", "scan LB012-0010", "wait 不在托盘上", "scan LB012-0006", "wait LB012-0006已扫入单据",
             "tap 取消", "wait alert", "answer 确定", "wait 单据已经取消", "scan LB012-0006", "wait LB012-0006已扫入单据", "tap 提交", "wait 提交成功完成", "back",
             "screen job TrQ", "tap 标签移库", "wait button \"提交\"", "scan LB012-0013", "wait 储位不能为空", "scan L012-X9", "wait 储位无效", "scan L012-B1",
@@ -75,15 +77,19 @@ namespace JALRANO.Tests
             "screen job Split", "tap 拆箱", "wait label \"数量\"", "scan LB012-0007", "wait entry = \"25\"", "enter 9 10", "wait row 2", "screen split", "tap 提交",
             "wait 提交成功完成", "back",
             "screen job Merge", "tap 合箱", "wait label \"数量\"", "scan LB012-0008", "wait LB012-0008已扫入单据", "scan LB012-0009", "wait entry = \"25\"", "screen merge",
+            "scan LB012-0013", "wait entry = \"75\"", "tap ×", "scan LB012-0013", "wait 已从单据", "tap ×", "wait entry = \"25\"", "screen deleted",
             "tap 提交", "wait alert", "answer 确定提交", "wait 提交成功完成",
-            "screen job Debug", "tap 备注▾", "tap 调试", "wait alert", "answer 打印测试页", "wait 打印测试", "screen job end",
+            "screen job Debug", "tap 备注▾", "tap 调试", "wait alert", "answer 打印测试页", "wait 打印测试", "back",
+            "screen job MergeLabel", "tap 合箱改标签", "wait label \"数量\"", "enter 4 LB012-0013", "wait LB012-0013已扫入单据", "scan LB012-0002",
+            "wait row 1", "screen rows", "tap 提交", "wait alert", "answer 确定提交", "wait 提交成功完成", "screen job end",
         };
 
         internal static readonly string[] Queries =
         {
             "tap 仓库管理", "wait 标签查询",
             "screen job Label", "tap 标签查询", "wait 标签信息", "enter txtLabelID LB012-0001", "wait 原料A1", "screen base", "tap 操作历史",
-            "wait TR2612010001", "screen hist", "row trlListView 1", "wait FrmTranLabel", "screen tran", "back", "back",
+            "wait TR2612010001", "screen hist", "row trlListView 1", "wait FrmTranLabel", "screen tran", "back", "tap 标签信息",
+            "enter txtLabelID NOPE-01", "wait 暂时没有数据", "screen unknown", "back",
             "screen job LabelHist", "tap 移库历史", "wait TR2612010001", "screen list", "back",
             "screen job LabelLocation", "tap 储位标签", "wait 点击查询", "tap 》", "wait L012-A2", "row listView L012-A2", "row listView L012-A2",
             "wait LB012-0006", "screen list", "row listView 1", "wait 标签信息", "screen detail", "back", "back",
@@ -108,13 +114,13 @@ namespace JALRANO.Tests
             "wait (FrmLabelProduceEdit) ==", "screen printed", "back", "back",
             "screen job LocationPrint", "tap 储位标签打印", "wait L012-A1", "screen list", "tap 打印", "wait 打印完成", "wait (FrmLocationPrintList) ==", "back",
             "screen job ToolingPrint", "tap 工装标签打印", "wait T012-01", "tap 打印", "wait 打印完成", "wait (FrmToolingList) ==", "back",
-            "screen job Pack", "tap 产品装箱", "wait 外箱标签", "enter 2 BX012-0001", "wait 请扫描PID装箱", "enter 6 SN012-9999", "wait PID不存在",
+            "screen job Pack", "tap 产品装箱", "wait 外箱标签", "enter 2 BX012-9999", "wait 箱标签不存在", "enter 2 BX012-0001", "wait 请扫描PID装箱", "enter 6 SN012-9999", "wait PID不存在",
             "enter 6 SN012-0001", "wait SN012-0001", "enter 6 SN012-0001", "wait PID已装箱", "enter 6 SN012-0002", "wait SN012-0002",
             "enter 6 SN012-0003", "wait SN012-0003", "screen three", "enter 6 SN012-0004", "wait 箱已装满", "screen full", "back",
             "screen job PackPrint", "tap 装箱打印", "wait 检验标签", "enter 3 SN012-0005", "wait SN012-0005", "enter 3 SN012-0006", "wait SN012-0006",
             "tap ✎", "enter 6 2", "wait alert", "screen confirm", "answer 确定更改", "wait 整箱完成", "screen closed",
             "tap ✎", "enter 3 SN012-0007", "wait SN012-0007", "enter 3 SN012-0008", "wait 已包装数量：8", "screen full", "back",
-            "screen job PackExtract", "tap 装箱提取", "wait 追溯标签", "enter 3 SN012-0010", "wait 已从箱中提取", "screen extracted", "back",
+            "screen job PackExtract", "tap 装箱提取", "wait 追溯标签", "enter 3 SN012-0010", "wait 已从箱中提取", "wait SN012-0012", "screen extracted", "back",
             "screen job PackQry", "tap 装箱查询", "wait 单据号码", "type 2 BX012-0009", "tap 3", "wait SN012-0011", "screen list", "back",
             "screen job PackExtractQry", "tap 提取查询", "wait SN012-0013", "screen list", "screen job end",
         };
@@ -166,6 +172,22 @@ namespace JALRANO.Tests
             Assert.Equal("TP012-01", Scalar("select PalletCode from VW_WMS_Label where LabelID = 'LB012-0011'"));
             Assert.Null(Scalar("select PalletCode from VW_WMS_Label where LabelID = 'LB012-0012'"));
             Assert.Equal("Close", Scalar("select tm.Status from WMS_TranMaster tm join WMS_TranLabel tl on tl.Number = tm.Number where tl.LabelID = 'LB012-0011'"));
+        }
+
+        [Fact]
+        public void InPallet_AResumedDocumentWithAPalletTakesLabels()
+        {
+            var resumed = Shown(Job("documents", "InPallet"), "resumed");
+            Assert.Contains("entry = \"TP012-01\" [disabled]", resumed);
+            Assert.Contains("标签LB012-0012已扫入单据TR", resumed);
+        }
+
+        [Fact]
+        public void InPallet_ALabelDeletedIsNoLabelToChange()
+        {
+            var scanned = Shown(Job("documents", "InPallet"), "scanned");
+            Assert.Contains("entry = \"7\"", scanned);
+            Assert.DoesNotContain("LB012-0012", scanned);
         }
 
         [Fact]
@@ -243,6 +265,20 @@ namespace JALRANO.Tests
         }
 
         [Fact]
+        public void Merge_ADeleteLeavesTheServersTotal()
+        {
+            Assert.Contains("entry = \"25\"", Shown(Job("documents", "Merge"), "deleted"));
+        }
+
+        [Fact]
+        public void MergeLabel_LabelsMergeIntoATargetLabel()
+        {
+            Assert.Contains("row 1: 标签：LB012-0002 |    数量： | 50", Shown(Job("documents", "MergeLabel"), "rows"));
+            Assert.Equal(100.0, Scalar("select Qty from WMS_Label where LabelID = 'LB012-0013'"));
+            Assert.Equal("Close", Scalar("select LabelStatus from WMS_Label where LabelID = 'LB012-0002'"));
+        }
+
+        [Fact]
         public void SplitMerge_TheAdminsTestPageGoesToTheDefaultPrinter()
         {
             var job = Job("documents", "Debug");
@@ -267,6 +303,15 @@ namespace JALRANO.Tests
             var tran = Shown(job, "tran");
             Assert.Contains("== 操作历史明细 (FrmTranLabel) ==", tran);
             Assert.Contains("label \"从：L012-A2\"", tran);
+        }
+
+        [Fact]
+        public void Label_AnUnknownLabelSaysSoAndShowsNoOldData()
+        {
+            var unknown = Shown(Job("queries", "Label"), "unknown");
+            Assert.Contains("label \"暂时没有数据\"", unknown);
+            Assert.DoesNotContain("在库", unknown);
+            Assert.DoesNotContain("原料A1", unknown);
         }
 
         [Fact]
@@ -403,6 +448,14 @@ namespace JALRANO.Tests
         }
 
         [Fact]
+        public void Pack_AnUnknownBoxLabelHasItsOwnMessage()
+        {
+            var job = Job("printing", "Pack");
+            Assert.Contains("label \"箱标签不存在\"", job);
+            Assert.DoesNotContain("{1}", job);
+        }
+
+        [Fact]
         public void PackPrint_FullBoxesGetTheirLabelsPrinted_ASmallerBoxClosesAtOnce()
         {
             var job = Job("printing", "PackPrint");
@@ -423,6 +476,14 @@ namespace JALRANO.Tests
             Assert.Contains("label \"已包装数量：3  未包装数量：2\"", extracted);
             Assert.Equal("New", Scalar("select Status from WMS_PID where PID = 'SN012-0010'"));
             Assert.Equal("BX012-0009", Scalar("select LabelID from WMS_PIDExtract where PID = 'SN012-0010'"));
+        }
+
+        [Fact]
+        public void PackExtract_TheListShowsThePiecesLeftInTheBox()
+        {
+            var extracted = Shown(Job("printing", "PackExtract"), "extracted");
+            Assert.Contains("(3 rows)", extracted);
+            Assert.Contains("row 2: 追溯标签：SN012-0011", extracted);
         }
 
         [Fact]
