@@ -86,3 +86,8 @@ insert into MES_PIDRegister (ID, Number, CheckGroup, SiteCode, PID, PartCode, Re
         'user', '2026-12-11 10:00:00');
 insert into MES_PIDRegisterDetail values ('00000000-0000-0000-0006-000000002083', '00000000-0000-0000-0006-000000002082', 'PID006-202-1', 'P006-01', 1);
 insert into MES_PIDRegisterDetail values ('00000000-0000-0000-0006-000000002084', '00000000-0000-0000-0006-000000002082', 'PID006-202-2', 'P006-02', 1);
+
+-- PID登记 (issue 24): the menu's code rule numbers a new registration; PID006-301, a piece of EO006-201, to register.
+insert into SYS_CodeRules (ID, Code, Name, Prefix, DateFormat, SerialLength) values ('90000000-0000-0000-0006-000000000203', 'MES_PIDRegister', 'PID登记单', 'PR', 'yyMMdd', 3);
+update SYS_Menu set CodeRules_ID = '90000000-0000-0000-0006-000000000203' where Func_ID = 'MES_PIDRegister';
+insert into WMS_PID (PID, ExecutiveOrderNumber, SiteCode, PartCode) values ('PID006-301', 'EO006-201', 'S01', 'P006-01');
