@@ -1,6 +1,7 @@
 // 006 MES, quality, scrap, shop floor and labels (issue 13): each job from the program's start (生产执行 → a screen) on the seed of
-// stubs/Server/sql/006_MES_Quality.sql. One server stand-in; two app runs side by side, whose steps touch different rows: the quality
-// and scrap orders; the work station (shift, registration, suspension), the work order's labels and the PID registrations. Each fact
+// stubs/Server/sql/006_MES_Quality.sql. One server stand-in; three app runs side by side, whose steps touch different rows: the quality
+// and scrap orders; the work station (shift, registration, suspension), the work order's labels and the PID registrations; the production
+// line PL006-01 of the account line006 (stubs/Server/sql/006_MES_Line.sql). Each fact
 // reads its slice of a run (from "screen <job>" to the next such marker), the database and the Bluetooth printer's file.
 extern alias server;
 using System;
@@ -22,19 +23,19 @@ namespace JALRANO.Tests
         public MESQualityFixture()
         {
             runs = new Lazy<(string, string)[]>(() => Task.WhenAll(Task.Run(() => Run(MESQualityTests.QualitySteps())),
-                Task.Run(() => Run(MESQualityTests.ShopFloorSteps()))).Result);
+                Task.Run(() => Run(MESQualityTests.ShopFloorSteps())), Task.Run(() => Run(MESQualityTests.LineSteps(), "line006", "user123"))).Result);
         }
 
         public (string output, string data) this[int run] => runs.Value[run];
 
-        /// <summary>An admin run on a device whose one Bluetooth printer is BT006 (the printer of 工单标签打印's print option).</summary>
-        private (string, string) Run(IEnumerable<string> steps)
+        /// <summary>An admin run (or the account's) on a device whose one Bluetooth printer is BT006 (the printer of 工单标签打印's print option).</summary>
+        private (string, string) Run(IEnumerable<string> steps, string user = "admin", string password = "admin123")
         {
             var data = AppHost.NewFolder();
             Directory.CreateDirectory(Path.Combine(data, "bluetooth"));
             File.WriteAllText(Path.Combine(data, "bluetooth", "BT006"), "");
             var (output, exit) = AppHost.Run(data, AppHost.LaunchQuery(Server.Port),
-                AppHost.Login("admin", "admin123").Concat(new[] { "tap 生产执行", "wait 设备点检" }).Concat(steps).ToArray());
+                AppHost.Login(user, password).Concat(new[] { "tap 生产执行", "wait 设备点检" }).Concat(steps).ToArray());
             Assert.Equal(0, exit);
             Assert.DoesNotContain("crash:", output);
             return (output, data);
@@ -103,7 +104,21 @@ namespace JALRANO.Tests
                 "back", "wait FrmMainDetail"))
             // PID登记: PR006-202 and its pieces; a new one.
             .Concat(Steps("screen pid", "tap PID登记", "wait PR006-202", "row trlListView PR006-202", "wait PID明细", "tap PID明细", "wait PID006-202-2",
-                "back", "wait PID明细", "back", "wait PR006-202", "screen pid new", "tap new", "wait PID明细", "back", "wait PR006-202"));
+                "back", "wait PID明细", "back", "wait PR006-202", "screen pid new", "tap new", "wait PID明细", "back", "wait PR006-202"))
+            // A new one: no PID, an unknown one, then PID006-301 by the camera and a remark, saved; opened, its remark and 关联 changed, saved.
+            .Concat(Steps("screen pid save", "tap new", "wait PID明细", "tap 保存", "wait PID不能为空", "enter txtPID PID006-999", "wait PID006-999不存在",
+                "tap 保存", "wait PID明细", "tap 5", "wait 请扫描条形码", "camera PID006-301", "wait 齿轮箱体", "type txtRemark 新件", "tap 保存", "wait PR2",
+                "row trlListView PR2", "wait 新件", "type txtRemark 改过", "tap 14", "tap 保存", "wait PR006-202", "back", "wait FrmMainDetail"));
+
+        public static IEnumerable<string> LineSteps() =>
+            // line006 on PL006-01: 工单开工 before the line's shift opens; 上下班 opens it with E006-201's card; 工单开工 lists the line's tickets,
+            // WO006-301 starts and pauses; 工单登记 registers E006-202 on it.
+            Steps("screen line launch", "tap 工单开工", "wait 未找到工位开班信息", "wait WO006-302", "back", "wait FrmMainDetail",
+                "screen line shift", "tap 上下班", "wait 未开班", "enter 10 E006-201", "wait 开班，E006-201", "wait 已开班", "back", "wait FrmMainDetail",
+                "screen line tickets", "tap 工单开工", "wait WO006-302", "row scatterList WO006-301", "wait 重新开工", "tap 开工", "wait 已开工", "wait 状态：开工",
+                "tap 暂停", "wait 已暂停", "wait 状态：暂停", "back", "wait FrmLaunch", "back", "wait FrmMainDetail",
+                "screen line register", "tap 工单登记", "wait 工单登记确认", "type 8 WO006-301", "type 13 E006-202", "tap 工单登记确认", "wait 登记成功",
+                "wait 登记结果：On", "back", "wait FrmMainDetail");
 
         /// <summary>What run <paramref name="run"/> printed from "screen &lt;marker&gt;" to the next marker.</summary>
         private string Slice(int run, string marker)
@@ -232,13 +247,41 @@ namespace JALRANO.Tests
             var slice = Slice(1, "pid");
             Assert.Contains("row 1: 单号：PR006-202 | 创建：admin(系统管理员)", slice);
             var edit = AppHost.After(slice, "row trlListView PR006-202");
-            Assert.Contains("label \"PID：PID006-202\"", edit);
+            Assert.Contains("entry txtPID = \"PID006-202\"", edit);
             Assert.Matches("label \"抽检\"\n *\\d+\\. switch on\n *\\d+\\. label \"关联\"\n *\\d+\\. switch on\n *\\d+\\. label \"成品外定点\"\n *\\d+\\. switch off", edit);
             Assert.Contains("row 2: 零件：P006-02 电机端盖  | 追溯ID：PID006-202-2", AppHost.After(slice, "tap PID明细"));
             // A new registration: its check group, every flag on.
             var created = Slice(1, "pid new");
             Assert.Contains("label \"检验组：PID\"", created);
-            Assert.DoesNotContain("switch off", AppHost.After(created, "wait PID明细").Split("> back")[0]);
+            Assert.DoesNotContain("switch off\n", AppHost.After(created, "wait PID明细").Split("> back")[0]);
+        }
+
+        [Fact]
+        public void A_PID_registration_is_saved_new_then_edited_and_an_empty_or_unknown_PID_is_refused()
+        {
+            var slice = Slice(1, "pid save");
+            Assert.Contains("label \"PID不能为空\"", slice);
+            Assert.Contains("label \"PID006-999不存在\"", slice);
+            Assert.Matches("row 1: 单号：PR\\d{9} \\| 创建：admin", AppHost.After(slice, "wait PR2"));
+            Assert.Equal("PID006-301 P006-01 改过 1 0 PID006-301", Scalar("select r.PID || ' ' || r.PartCode || ' ' || r.Remark || ' ' || r.IsND || ' ' || r.IsGL"
+                + " || ' ' || group_concat(d.PID) from MES_PIDRegister r join MES_PIDRegisterDetail d on d.MID = r.ID where r.Number like @n group by r.ID", "PR2%"));
+        }
+
+        [Fact]
+        public void A_line_user_opens_the_lines_shift_and_starts_registers_the_lines_tickets()
+        {
+            Assert.Contains("label lblContent \"未找到工位开班信息!\"", Slice(2, "line launch"));
+            var shift = Slice(2, "line shift");
+            Assert.Contains("label \"工组编码：PL006-01\"", shift);
+            Assert.Contains("label lblContent \"开班，E006-201 张三 上班\"", shift);
+            var tickets = Slice(2, "line tickets");
+            Assert.Contains("row 2: 工序工票单号：WO006-302 | 工票状态：  派工", tickets);
+            Assert.Contains("label lblContent \"工票WO006-301已暂停\"", tickets);
+            Assert.Contains("label lblContent \"李四（E006-202）登记成功\"", Slice(2, "line register"));
+            Assert.Equal("Open E006-201", Scalar("select po.ProcessOrderType || ' ' || s.StaffCode from MES_ProcessOrder po join MES_ProcessOrderStaff s on s.MID = po.ID"
+                + " where po.WorkStationCode = @n", "PL006-01"));
+            Assert.Equal("Pause WO006-301", Scalar("select so.ScatterOrderStatus || ' ' || r.ScatterOrderNumber from VW_MES_RegisterOrder r join MES_ScatterOrder so"
+                + " on so.ID = r.ScatterOrderID where r.RegisterCode = @n", "E006-202"));
         }
     }
 }
