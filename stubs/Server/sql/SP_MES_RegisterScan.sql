@@ -1,7 +1,8 @@
 -- SP_MES_RegisterScan @ScatterOrderNumber, @Code, @RegisterType, @RegisterStatus, @WorkStationCode, @UserID
 -- Registers a staff member or device (@RegisterType Staff, Device) of the work station's site (no station: the ticket's) on a ticket not
--- yet complete, in a status (@RegisterStatus, e.g. On). Refused (one table: States 0, Value, Msg NotExistScatterOrder / NotExistRegisterCode) for a ticket or code
--- that is not there; else two tables: the resource (ResourceCode, RegisterName) and its registration.
+-- yet complete, in a status (@RegisterStatus, e.g. On). Refused (one table: States 0, Value, Msg NotExistScatterOrder /
+-- NotExistRegisterCode) for a ticket or code that is not there; else two tables: the resource (ResourceCode, RegisterName) and its
+-- registration.
 select 0 as States, @ScatterOrderNumber as Value, 'NotExistScatterOrder' as Msg where not exists (select 1 from MES_ScatterOrder
     where Number = @ScatterOrderNumber and IsDelete = 0 and ScatterOrderStatus in ('Release', 'Register', 'Start', 'Pause', 'Stop'))
 union all select 0, @Code, 'NotExistRegisterCode' where not exists (select 1 from (select ifnull((select SiteCode from MDC_WorkStation
