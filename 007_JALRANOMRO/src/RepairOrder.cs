@@ -916,7 +916,14 @@ namespace JALRANO.MRO
                 {
                     return;
                 }
-                await JALRANO.Core.AppData.session.GetData(strWhere, null).ContinueWith((a) =>
+                System.Collections.Generic.Dictionary<string, object> dic = null;
+                if (!string.IsNullOrWhiteSpace(Code))
+                {
+                    // The search box (or a scan) keeps the orders of that device.
+                    strWhere = "select * from (" + strWhere + ") t where DeviceCode = @Code";
+                    dic = new System.Collections.Generic.Dictionary<string, object> { { "Code", Code } };
+                }
+                await JALRANO.Core.AppData.session.GetData(strWhere, dic).ContinueWith((a) =>
                 {
                     if (a.IsCompleted)
                     {
