@@ -43,7 +43,7 @@ insert or ignore into SYS_Message values ('New', 'zh_Hans', '新建');
 insert or ignore into SYS_Message values ('NotExistTask', 'zh_Hans', '设备{0}没有待检的任务');
 insert or ignore into SYS_Message values ('ExistCheckOrderComplete', 'zh_Hans', '检验项目已全部完成');
 
--- Master data of site S01: devices, the equipment department, staff (admin is 王工, user is 赵工); admin's site and department.
+-- Master data of site S01: devices, the equipment department, staff (admin is 王工, user is 赵工); admin's and user's site and department.
 insert into MDC_Device values ('c0070000-0000-0000-0000-000000000001', 'M007-01', '空压机', 'S01', 0);
 insert into MDC_Device values ('c0070000-0000-0000-0000-000000000002', 'M007-02', '冲床', 'S01', 0);
 insert into MDC_Department values ('c0070000-0000-0000-0000-000000000011', 'D007-01', '设备部', 'S01', 0);
@@ -51,6 +51,8 @@ insert into MDC_Staff values ('c0070000-0000-0000-0000-000000000021', 'E007-01',
 insert into MDC_Staff values ('c0070000-0000-0000-0000-000000000022', 'E007-02', '赵工', 'S01', 'D007-01', 'user', 0);
 insert or ignore into SYS_UserSetting values ('admin', 'SiteCode', 'S01');
 insert or ignore into SYS_UserSetting values ('admin', 'Department', 'D007-01');
+insert or ignore into SYS_UserSetting values ('user', 'SiteCode', 'S01');
+insert or ignore into SYS_UserSetting values ('user', 'Department', 'D007-01');
 
 -- Patrol task PT007-001 (first planned): 空压机 M007-01 and 冲床 M007-02, three items each (判定, 上下限 0.6~0.8, 匹配字符 M007);
 -- PT007-000 checked 空压机 before (its values are the items' history); PT007-101..120 wait on 冲床, so the list has a second page.
