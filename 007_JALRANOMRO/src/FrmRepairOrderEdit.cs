@@ -33,7 +33,6 @@ namespace JALRANO.MRO
             repairOrder = order;
             Setting = setting;
             InitializeComponent();
-            BindingContext = repairOrder;
         }
 
         protected override async void OnAppearing()
@@ -46,6 +45,8 @@ namespace JALRANO.MRO
                 await AppData.session.GetListBox("MRO_RepairOrderStatus");
                 await AppData.session.GetListBox("MRO_FaultLevel");
                 await AppData.session.GetListBox("MRO_FaultType");
+                // Bound once the list boxes are loaded, so the status shows when no list page loaded them (006's 报修).
+                BindingContext = repairOrder;
                 await Utility.Utility.LoadImages(slImg, repairOrder.ID);
             }
         }
@@ -126,7 +127,8 @@ namespace JALRANO.MRO
         }
 
         /// <summary>
-        /// The report: a new order gets its id and number (the menu's code rule); the photos are uploaded and listed under the order.
+        /// The report: a new order gets its id and number (the menu's code rule); the photos are uploaded and listed under the order,
+        /// each under a name of its own (the order's number and a unique part).
         /// </summary>
         async Task<bool> Save()
         {
@@ -159,7 +161,7 @@ namespace JALRANO.MRO
             repairOrder.Number = (string)dic["Number"];
             foreach (var path in photos.ToList())
             {
-                var fileName = Path.GetFileName(path);
+                var fileName = repairOrder.Number + "_" + Guid.NewGuid().ToString("N") + Path.GetExtension(path);
                 if (!await AppData.session.UploadFile("MRO", fileName, path))
                 {
                     await AppData.ShowMsg("系统提醒", "图片上传失败！");
