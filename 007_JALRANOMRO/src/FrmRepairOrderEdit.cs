@@ -33,6 +33,7 @@ namespace JALRANO.MRO
             repairOrder = order;
             Setting = setting;
             InitializeComponent();
+            BindingContext = repairOrder;
         }
 
         protected override async void OnAppearing()
@@ -45,7 +46,8 @@ namespace JALRANO.MRO
                 await AppData.session.GetListBox("MRO_RepairOrderStatus");
                 await AppData.session.GetListBox("MRO_FaultLevel");
                 await AppData.session.GetListBox("MRO_FaultType");
-                // Bound once the list boxes are loaded, so the status shows when no list page loaded them (006's 报修).
+                // Bound again once the list boxes are loaded, so the status shows when no list page loaded them (006's 报修).
+                BindingContext = null;
                 BindingContext = repairOrder;
                 await Utility.Utility.LoadImages(slImg, repairOrder.ID);
             }

@@ -1,6 +1,6 @@
-// Part 007 MRO's jobs, each from the program's start: one server stand-in and one app run (admin) carry them all in turn,
-// the task lists, the patrol and maintenance checks, the repair lists and the repair page; each test reads its part of the
-// run's screen (between two `screen <marker>` commands) and the database.
+// Part 007 MRO's jobs, each from the program's start: one server stand-in and one app run (admin, then user) carry them all in
+// turn, 006's 报修, the task lists, the patrol and maintenance checks, the repair lists and the repair page, user's report; each
+// test reads its part of the run's screen (between two `screen <marker>` commands) and the database.
 extern alias server;
 using System;
 using System.Collections.Generic;
@@ -27,11 +27,17 @@ namespace JALRANO.Tests
 
         private static readonly string[] Script =
         {
-            // The task lists: a page, the next page, a task's items; the maintenance list.
+            // 006's 工单开工 → 报修 opens the report before any 007 page has loaded the list boxes.
+            "tap 生产执行", "wait 设备点检", "tap 工单开工", "wait WO006-108", "row scatterList WO006-101", "wait 工序工票：WO006-101",
+            "tap 报修", "wait 单据状态：  新建", "screen repair from ticket", "back", "wait 工序工票：WO006-101", "back", "wait WO006-108",
+            "back", "wait 设备点检", "back", "wait 设备维修",
+            // The task lists: a page, the next page, a task's items, a pull back to the first page; the maintenance list, pulled.
             "tap 设备维修", "wait 巡检任务", "tap 巡检任务", "wait PT007-118", "screen patrol tasks",
             "tap 加载更多", "wait PT007-120", "screen patrol tasks more",
-            "row patrolTaskList 1", "wait 检验项目历史", "screen patrol task items", "back", "back",
-            "wait 保养任务", "tap 保养任务", "wait MT007-001", "screen maintenance tasks", "back",
+            "row patrolTaskList 1", "wait 检验项目历史", "screen patrol task items", "back",
+            "wait PT007-120", "pull patrolTaskList", "wait 加载更多", "screen patrol tasks pulled", "back",
+            "wait 保养任务", "tap 保养任务", "wait MT007-001", "screen maintenance tasks", "pull patrolTaskList", "wait MT007-001",
+            "screen maintenance tasks pulled", "back",
             // The patrol check of 空压机: an unknown device, the camera scan, OK, a value out of limits, cancel and scan again,
             // the item's history, the last item, the record.
             "wait 巡检执行", "tap 巡检执行", "wait txtScanText", "type txtScanText M007-99", "tap 扫描", "wait txtScanText = \"\"", "screen patrol unknown device",
@@ -59,8 +65,14 @@ namespace JALRANO.Tests
             "wait 维修验收", "tap 维修验收", "wait 验收确认", "tap 验收确认", "wait 验收确认 (FrmRepairOrderEdit)", "tap 验收确认",
             "wait 维修验收 (FrmRepairOrderList)", "screen repair stages done", "back",
             // The new report again, with its uploaded photos, is cancelled.
-            "wait 设备报修", "tap 设备报修", "wait RO007-004", "row repairOrderList 5", "wait IMG_", "screen repair reopened",
+            "wait 设备报修", "tap 设备报修", "wait RO007-004", "row repairOrderList 5", "wait [image RO", "screen repair reopened",
             "tap 取消", "wait 确认要取消报修单", "answer 确定", "wait 设备报修 (FrmRepairOrderList)", "screen repair cancelled",
+            // The search box keeps the orders of the device typed.
+            "type 3 M007-02", "tap 4", "wait 暂时没有数据", "screen repair searched", "back",
+            // user reports a fault under its own site and department.
+            "wait 更多", "tap 更多", "wait 注销", "tap 注销", "wait txtPwd", "enter txtUserID user", "enter txtPwd user123", "wait JALRANO 集团",
+            "answer JALRANO 集团", "wait JALRANO 测试环境 (FrmMainDetail)", "wait 1000", "tap 设备维修", "wait 设备报修", "tap 设备报修", "wait RO007-004",
+            "tap new", "wait 报修人员：E007", "screen user new", "back", "wait 设备报修 (FrmRepairOrderList)", "screen done",
         };
 
         private string Run()
@@ -103,6 +115,50 @@ namespace JALRANO.Tests
         private object Scalar(string sql) => fixture.Server.Database.Scalar(sql);
 
         [Fact]
+        public void Task_lists_are_pulled_back_to_their_first_page()
+        {
+            var patrol = Between("patrol tasks pulled", "maintenance tasks");
+            Assert.Contains("list patrolTaskList (20 rows)", patrol);
+            Assert.Contains("button \"加载更多\"", patrol);
+            Assert.DoesNotContain("! no list to pull", Between("maintenance tasks", "maintenance tasks pulled"));
+        }
+
+        [Fact]
+        public void The_repair_lists_search_keeps_the_orders_of_the_device()
+        {
+            var searched = Between("repair searched", "user new");
+            Assert.Contains("search = \"M007-02\"", searched);
+            Assert.Contains("list repairOrderList (0 rows)", searched);
+        }
+
+        [Fact]
+        public void A_reports_photos_are_kept_under_names_of_their_own()
+        {
+            var number = (string)Scalar("select Number from MRO_RepairOrder where Number not like 'RO007-%'");
+            var name = (string)Scalar($"select f.FileName from MDC_FileList f join MRO_RepairOrder r on r.ID = f.ColumnID where r.Number = '{number}' order by f.FileName limit 1");
+            Assert.Matches("^" + number + "_[0-9a-f]{32}\\.png$", name);
+            Assert.True(File.Exists(Path.Combine(fixture.Server.DataFolder, "files", "MRO", name)));
+            Assert.Contains("[image " + name + "]", Between("repair reopened", "repair cancelled"));
+        }
+
+        [Fact]
+        public void User_reports_a_fault_under_its_own_site_and_department()
+        {
+            var added = Between("user new", "done");
+            Assert.Contains("label \"组织编码：S01  一厂\"", added);
+            Assert.Contains("label \"部门信息：D007-01 设备部\"", added);
+            Assert.Contains("label \"报修人员：E007-02  赵工\"", added);
+        }
+
+        [Fact]
+        public void The_report_opened_from_a_work_ticket_shows_its_status()
+        {
+            var report = Between("repair from ticket", "patrol tasks");
+            Assert.Contains("== 新建 (FrmRepairOrderEdit) ==", report);
+            Assert.Contains("label \"单据状态：  新建  \"", report);
+        }
+
+        [Fact]
         public void A_stage_moves_only_an_order_at_the_stage_before_it()
         {
             // RO007-003 has arrived (30): it is not accepted (20), checked (50) or reported (10) again.
@@ -131,7 +187,7 @@ namespace JALRANO.Tests
             Assert.Contains("== 巡检任务-检验项目历史 (FrmPatrolTaskItems) ==", items);
             Assert.Contains("list potrolCheckList (3 rows)", items);
             Assert.Contains("row 2: 设备信息：M007-01  空压机 | 检验项目内容：气压(MPa) | 检验项目方式：上下限", items);
-            var maintenance = Between("maintenance tasks", "patrol first item");
+            var maintenance = Between("maintenance tasks", "maintenance tasks pulled");
             Assert.Contains("list patrolTaskList (1 rows)", maintenance);
             Assert.Contains("row 1: 巡检任务单号：MT007-001", maintenance);
         }
@@ -197,7 +253,6 @@ namespace JALRANO.Tests
             Assert.Equal("M007-01|M|2|电机过热|S01|E007-01|admin|1",
                 Scalar($"select DeviceCode || '|' || FaultType || '|' || FaultLevel || '|' || FaultContent || '|' || SiteCode || '|' || StaffCode || '|' || CreateUser || '|' || (ReportDate is not null) from MRO_RepairOrder where Number = '{number}'"));
             var files = Path.Combine(fixture.Server.DataFolder, "files", "MRO");
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(files, "album.png")));
             Assert.Equal(2L, Convert.ToInt64(Scalar($"select count(*) from MDC_FileList f join MRO_RepairOrder r on r.ID = f.ColumnID where r.Number = '{number}' and f.BusinessType = 'MRO'")));
             Assert.Equal(2, Directory.GetFiles(files).Length);
             // RO007-001 went through the stages, each by admin in turn, the remark kept; RO007-002 waits where it was.
@@ -207,7 +262,6 @@ namespace JALRANO.Tests
             // Opened again, the report shows its uploaded photos; cancelled, it is 15.
             var reopened = Between("repair reopened", "repair cancelled");
             Assert.Contains("label \"设备报修单号：" + number + "\"", reopened);
-            Assert.Contains("[image album.png]", reopened);
             Assert.Equal("15", Scalar($"select Status from MRO_RepairOrder where Number = '{number}'"));
         }
     }
