@@ -46,6 +46,9 @@ namespace JALRANO.MRO
                 await AppData.session.GetListBox("MRO_RepairOrderStatus");
                 await AppData.session.GetListBox("MRO_FaultLevel");
                 await AppData.session.GetListBox("MRO_FaultType");
+                // Bound again once the list boxes are loaded, so the status shows when no list page loaded them (006's 报修).
+                BindingContext = null;
+                BindingContext = repairOrder;
                 await Utility.Utility.LoadImages(slImg, repairOrder.ID);
             }
         }
@@ -126,7 +129,8 @@ namespace JALRANO.MRO
         }
 
         /// <summary>
-        /// The report: a new order gets its id and number (the menu's code rule); the photos are uploaded and listed under the order.
+        /// The report: a new order gets its id and number (the menu's code rule); the photos are uploaded and listed under the order,
+        /// each under a name of its own (the order's number and a unique part).
         /// </summary>
         async Task<bool> Save()
         {
@@ -159,7 +163,7 @@ namespace JALRANO.MRO
             repairOrder.Number = (string)dic["Number"];
             foreach (var path in photos.ToList())
             {
-                var fileName = Path.GetFileName(path);
+                var fileName = repairOrder.Number + "_" + Guid.NewGuid().ToString("N") + Path.GetExtension(path);
                 if (!await AppData.session.UploadFile("MRO", fileName, path))
                 {
                     await AppData.ShowMsg("系统提醒", "图片上传失败！");
