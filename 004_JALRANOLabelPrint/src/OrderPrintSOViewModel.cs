@@ -45,13 +45,12 @@ namespace JALRANO.LabelPrint
         {
             try
             {
-                var ordertype = "";
+                var ordertype = Setting;
                 var customercode = "";
                 if (Setting.Split('|').Length>1)
                 {
                     ordertype= Setting.Split('|')[0].ToString();
                     customercode = Setting.Split('|')[1].ToString();
-                    Setting = ordertype;
                 }
                 var sql = @"select distinct ASNS.Number,SO.Number as SO_Number,ASNS.Site_Code,ASNS.Site_Name,ASNS.ReqDate,ASNS.DueDate
                             ,SO.Customer_Code,SO.Customer_Name,getdate() PrintDate,ASNS.Status,ASNS.PrintCount,ASNS.CreateUser,ASNS.ShipTo,ASNS.UpdateTime,ASNS.UpdateUser
@@ -61,7 +60,7 @@ namespace JALRANO.LabelPrint
 
                 var ps = new Dictionary<string, object>();
                 ps.Add("Site_ID", AppData.session.CurrentUser.Site_ID);
-                ps.Add("Setting", Setting);
+                ps.Add("Setting", ordertype);
 
                 if (!string.IsNullOrEmpty(Code))
                 {

@@ -162,6 +162,9 @@ namespace JALRANO.LabelPrint
                         cp.UnPackQty = r["UnPackQty"].ConvertTo<decimal>();
                         // Status comes from the WarehouseName column.
                         cp.Status = r["WarehouseName"].ConvertTo<string>();
+                        cp.CreateUser = r["CreateUser"].ConvertTo<string>();
+                        cp.CreateUserName = r["CreateUserName"].ConvertTo<string>();
+                        cp.CreateDate = r["CreateDate"].ConvertTo<DateTime>();
                         cp.ParentCollection = PackModelItems;
                         PackModelItems.Add(cp);
                     }

@@ -441,6 +441,7 @@ namespace JALRANO.Order
             if (await AppData.session.DoSQL(strsql, sqlParams) > 0)
             {
                 Model.IsNew = false;
+                foreach (var od in Model.OrderDetailListItems) od.IsNew = false;
                 Model.IsEdit = true;
                 txtLinkOrder_Number.IsReadOnly = true;
                 btnLinkOrder.IsEnabled = false;

@@ -201,6 +201,9 @@ namespace JALRANO.Server
                 // A date in the client's short form (12/14/2026, 2026/12/14) compares with the tables' dates, as SQL Server converts it.
                 case string text when Regex.IsMatch(text, @"^(\d{1,2}/\d{1,2}/\d{4}|\d{4}/\d{1,2}/\d{1,2})$")
                     && DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date): return date.ToString("yyyy-MM-dd");
+                // So is its date and time (12/18/2026 10:45:00).
+                case string text when Regex.IsMatch(text, @"^\d{1,2}/\d{1,2}/\d{4} \d{1,2}:\d{2}:\d{2}$")
+                    && DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var time): return time.ToString(DateFormat, CultureInfo.InvariantCulture);
                 default: return value;
             }
         }

@@ -69,11 +69,13 @@ insert or ignore into LabelStatus (ID, Code, Name, IsStocked) values ('00000000-
 insert or ignore into OrderType values ('ASN', '到货计划'), ('OD', '订单'), ('PO', '采购订单'), ('QJ', '器具'), ('TL', '退料单'),
     ('PK+', '拣货单'), ('SO', '销售订单'), ('ASNS+', '发货通知'), ('WO', '工单');
 
--- The label format F004 (Bluetooth label text: code and quantity) and its report R004 (server printers).
+-- The label format F004 (Code rows: label text of code and quantity; Report rows: the report R004, its command type, its data)
+-- and its report R004 (server printers; on a Bluetooth printer the report's text).
 insert into FormatHeader (ID, Code, Name, PrintType, PrintQty, IsDefault) values ('00000000-0004-0000-0007-000000000001', 'F004', '004 标签', 'Code', 1, 0);
 insert into FormatDetail (FormatHeader_ID, Line, Type, Content, ShowFormat, PrintType) values ('00000000-0004-0000-0007-000000000001', 1, 1, '标签:', null, 'Code'), ('00000000-0004-0000-0007-000000000001', 1, 2, 'Code', null, 'Code'),
     ('00000000-0004-0000-0007-000000000001', 2, 1, '数量:', null, 'Code'), ('00000000-0004-0000-0007-000000000001', 2, 2, 'Qty', null, 'Code'),
-    ('00000000-0004-0000-0007-000000000001', 1, 1, 'R004', null, 'Report');
+    ('00000000-0004-0000-0007-000000000001', 1, 1, 'R004', null, 'Report'), ('00000000-0004-0000-0007-000000000001', 2, 1, '@Type ZPL', null, 'Report'),
+    ('00000000-0004-0000-0007-000000000001', 3, 1, '@Data', null, 'Report');
 insert into SYS_Report values ('R004', 'R004', '物料标签');
 
 insert into WH (ID, Code, Name, Site_ID) values ('00000000-0004-0000-0000-000000000001', 'W004-01', '成品仓', '50000000-0000-0000-0000-000000000001');
