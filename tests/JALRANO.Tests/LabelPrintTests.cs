@@ -19,6 +19,7 @@ namespace JALRANO.Tests
     {
         public ServerHost Server { get; } = ServerHost.Start(0, AppHost.NewFolder("jalrano-server-"));
         public string PackData { get; } = AppHost.NewFolder();
+        public string CustomData { get; } = AppHost.NewFolder();
         private readonly Lazy<Dictionary<string, string>> outputs;
 
         static readonly string[] Menu = { "tap 标签打印", "wait 自定义标签打印" };
@@ -49,7 +50,8 @@ namespace JALRANO.Tests
                 "wait (FrmCustomLabelPrint_PD)", "enter 9 P004-02", "screen #pd-vmi", "tap 打印", "wait 寄售储位必须选择供应商", "screen #pd-supplier",
                 "enter 22 V004-99" }, Shown("FrmCustomLabelPrint_PD"), new[] { "tap 23", "wait 华东寄售供应商", "row listView V004-01",
                 "row listView V004-01", "wait (FrmCustomLabelPrint_PD)", "screen #pd-print", "tap 打印" }, Print("服务:Printer2", "FrmCustomLabelPrint_PD"),
-                new[] { "screen #end" } }.SelectMany(s => s).ToArray(),
+                Open("自定义标签打印", Today), new[] { "enter 9 P004-02", "enter 14 45", "screen #custom-bt", "tap 打印" },
+                Print("蓝牙:BT004", "FrmCustomLabelPrint"), new[] { "wait 1000", "screen #end" } }.SelectMany(s => s).ToArray(),
 
             new[] { Menu, new[] { "tap 到货标签打印", "wait (3 rows)", "screen #master-list", "type 2 ASN004-002", "tap 3", "wait (1 rows)", "screen #master-scan",
                 "tap 1", "wait 请扫描条形码", "camera ASN004-001", "wait (2 rows)", "screen #detail-open", "tap 6", "wait (FrmOrderLabelDetail)",
@@ -72,7 +74,7 @@ namespace JALRANO.Tests
             new[] { Menu, new[] { "tap 拣货单发送", "wait (1 rows)", "screen #pk", "tap 3" }, Shown("FrmOrderPrintPK"),
                 new[] { "row orderMasterDetailList 1", "tap 3" }, Shown("FrmOrderPrintPK"), new[] { "screen #so" },
                 Open("发货单发送", "(1 rows)"), new[] { "screen #so-list", "row orderMasterDetailList 1", "tap 3" }, Shown("FrmOrderPrintSO"),
-                new[] { "screen #wo" }, Open("工单发送", "WO004-001"), new[] { "screen #wo-list", "row orderMasterDetailList WO004-001", "tap 3" },
+                new[] { "wait 2000", "screen #so-sent", "screen #wo" }, Open("工单发送", "WO004-001"), new[] { "screen #wo-list", "row orderMasterDetailList WO004-001", "tap 3" },
                 Shown("FrmOrderPrintWO"), new[] { "wait 打印日期：20", "screen #agv" }, Open("AGV发送", "(2 rows)"),
                 new[] { "screen #agv-list", "enter txtSearch P004-03", "wait (1 rows)", "row orderMasterDetailList 1", "tap 3" }, Shown("FrmSendAGVHeader"),
                 new[] { "wait 暂时没有数据", "screen #wcs" }, Open("WCS发送", "(1 rows)"), new[] { "screen #wcs-list", "row orderMasterDetailList 1", "tap 3" },
@@ -102,9 +104,12 @@ namespace JALRANO.Tests
         {
             outputs = new Lazy<Dictionary<string, string>>(() =>
             {
-                Directory.CreateDirectory(Path.Combine(PackData, "bluetooth"));
-                File.WriteAllText(Path.Combine(PackData, "bluetooth", "BT004"), "");
-                var runs = Runs.Select((commands, i) => Task.Run(() => AppHost.Run(i == Runs.Length - 1 ? PackData : AppHost.NewFolder(),
+                foreach (var data in new[] { PackData, CustomData })
+                {
+                    Directory.CreateDirectory(Path.Combine(data, "bluetooth"));
+                    File.WriteAllText(Path.Combine(data, "bluetooth", "BT004"), "");
+                }
+                var runs = Runs.Select((commands, i) => Task.Run(() => AppHost.Run(i == Runs.Length - 1 ? PackData : i == 0 ? CustomData : AppHost.NewFolder(),
                     AppHost.LaunchQuery(Server.Port), AppHost.Login("admin", "admin123").Concat(commands).ToArray()))).ToArray();
                 var jobs = new Dictionary<string, string>();
                 foreach (var (output, exit) in runs.Select(r => r.Result))
@@ -207,7 +212,7 @@ namespace JALRANO.Tests
         public void Custom_CreatesTheLabelsUnderANewNumber_AndPrintsThemOnTheServerPrinter()
         {
             var print = Job("custom-print");
-            Assert.Contains("action sheet: 请选择打印机 | buttons: 服务:Printer1 / 服务:Printer2 / ", print);
+            Assert.Contains("action sheet: 请选择打印机 | buttons: 蓝牙:BT004 / 服务:Printer1 / 服务:Printer2 / ", print);
             Assert.Contains("标签已生成，已发送至打印机", print);
             var number = (string)Scalar("select Number from Label where Number like 'L%' and Part_ID = '00000000-0004-0000-0002-000000000001' and Loc_ID is not null");
             Assert.Contains("label \"" + number + "\"", print);
@@ -215,6 +220,17 @@ namespace JALRANO.Tests
             Assert.Equal(new[] { number + "-001", number + "-002", number + "-003", number + "-004", number + "-005" }, labels.Select(l => (string)l["Code"]));
             Assert.All(labels, l => Assert.Equal(50.0, Convert.ToDouble(l["Qty"])));
             Assert.Contains(Printed("Printer1"), p => p.StartsWith("物料标签") && labels.All(l => p.Contains((string)l["Code"])));
+        }
+
+        [Fact]
+        public void Custom_ABluetoothPrinterGetsTheReportOfTheLabelsJustMade()
+        {
+            Assert.Contains("标签已生成，已发送至打印机", Job("custom-bt"));
+            var labels = Rows("select Code, Qty from VB_Label where Part_Code = 'P004-02' and Number like 'L%' and ifnull(Supplier_Code, '') = '' order by Code");
+            Assert.Equal(new[] { 20.0, 20.0, 5.0 }, labels.Select(l => Convert.ToDouble(l["Qty"])));
+            var printed = File.ReadAllText(Path.Combine(fixture.CustomData, "bluetooth", "BT004")).Replace("\r", "").Split('\n');
+            Assert.Equal("物料标签", printed[0]);
+            Assert.All(labels, l => Assert.Contains(printed, line => line.Contains("\t" + l["Code"] + "\t") && line.Contains("\t" + l["Qty"] + "\t")));
         }
 
         [Fact]
@@ -357,6 +373,24 @@ namespace JALRANO.Tests
         }
 
         [Fact]
+        public void ShipNotices_StayThoseOfTheSettingsCustomerAfterASend()
+        {
+            var sent = Job("so-sent");
+            Assert.Contains("list orderMasterDetailList (1 rows)\n      row 1: 地点：S01  一厂 | 单据编码：ASNS004-001", sent);
+            Assert.DoesNotContain("ASNS004-002", sent);
+        }
+
+        [Fact]
+        public void WorkOrders_ListEachOrderOnce_WithItsCountOfLines()
+        {
+            var wo = Job("wo-list");
+            var list = wo.Substring(0, wo.IndexOf("\n> ", StringComparison.Ordinal));
+            var rows = list.Split('\n').Where(line => line.Contains("单据编码：WO008-001 |")).ToList();
+            Assert.Single(rows);
+            Assert.EndsWith("总成编码：P008-01 | 总成名称：控制器 | 产线代码：PL008-1  产线名称：一线 | 打印日期： | 明细条数：3", rows[0]);
+        }
+
+        [Fact]
         public void WorkOrders_GoToTheAgv_AndCountAPrint()
         {
             var wo = Job("wo-list");
@@ -415,6 +449,12 @@ namespace JALRANO.Tests
             var box = At(list, "wait (3 rows)");
             Assert.DoesNotContain("B004-0002", box);
             Assert.Contains("追溯标签：PID004-0303", box);
+        }
+
+        [Fact]
+        public void PackList_ShowsWhoPackedAndWhen()
+        {
+            Assert.Contains("追溯标签：PID004-0102 | 装箱人员/时间：admin  系统管理员  12/01/2026 09:00:00", Job("pack-list"));
         }
 
         [Fact]

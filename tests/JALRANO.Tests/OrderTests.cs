@@ -46,13 +46,15 @@ namespace JALRANO.Tests
                 "tap image ic_successstatus.png", "wait 暂时没有数据", "screen no report", "tap image scanlable.png", "wait FrmScan",
                 "camera BSSQ008-001", "wait 包装破损", "tap 编辑", "wait FrmOrderHeaderBLTZEdit", "screen report", "back",
                 "wait FrmOrderHeaderBSSQList", "tap 新建", "wait 状态：  保存", "tap 10", "wait 一线线边仓", "row listView 1", "row listView 1",
-                "wait FrmOrderHeaderBLTZEdit", "type 18 退回报损", "tap 保存", "wait 保存成功", "screen report saved",
+                "wait FrmOrderHeaderBLTZEdit", "type 18 退回报损", "tap 新建明细", "wait FrmOrderHeaderBLTZDetailEdit", "enter 2 L008-0001",
+                "wait P008-03", "type 5 3", "tap 确认", "wait FrmOrderHeaderBLTZEdit", "tap 保存", "wait 保存成功", "screen report saved",
+                "wait FrmOrderHeaderBLTZEdit", "tap 3", "wait 选择状态", "answer 已发布", "tap 保存", "wait 保存成功", "screen report saved again",
                 "wait FrmOrderHeaderBLTZEdit", "back", "wait FrmOrderHeaderBSSQList", "back",
                 // 单据储位绑定: orders scanned, locations bound and removed.
                 "wait 单据储位绑定", "tap 单据储位绑定", "wait FrmOrderLoc", "enter 3 BSSQ008-404", "wait 不存在", "screen unknown order",
                 "enter 3 BSSQ008-001", "wait 请扫描库位", "screen order", "enter 7 L008-Z9", "wait 库位L008-Z9不存在", "screen unknown location",
                 "enter 7 L008-A1", "wait 已绑定单据", "screen bound already", "enter 7 L008-A2", "wait 已绑定库位", "screen bound",
-                "tap 10", "wait (1 rows)", "screen removed", "tap 4", "wait BSSQ008-001", "screen orders", "row listView 1", "row listView 1",
+                "tap 10", "wait (1 rows)", "screen removed", "tap 4", "wait BSSQ008-001", "screen orders", "row listView BSSQ008-001", "row listView BSSQ008-001",
                 "wait 请扫描库位", "screen picked", "tap 5", "wait 1000", "tap scanlable", "wait FrmScan", "camera BSSQ008-001",
                 "wait 请扫描库位", "screen scanned order"));
         }
@@ -182,6 +184,20 @@ namespace JALRANO.Tests
         }
 
         [Fact]
+        public void A_second_save_of_a_new_damage_report_writes_its_status_and_its_line_once()
+        {
+            Assert.Contains("lblContent \"保存成功\"", Slice("answer 已发布", "screen report saved again"));
+            Assert.Equal("Released 1", Scalar("select Status || ' ' || (select count(*) from OrderDetail where OrderHeader_ID = oh.ID) from OrderHeader oh where Remark = '退回报损'"));
+        }
+
+        [Fact]
+        public void A_damage_report_saved_from_the_app_with_its_date_and_time_is_offered_to_bind()
+        {
+            var orders = Slice("screen orders", "row listView BSSQ008-001");
+            Assert.Contains(": " + Scalar("select Number from OrderHeader where Remark = '退回报损'") + " | L008-X1", orders);
+        }
+
+        [Fact]
         public void An_orders_storage_locations_are_bound_and_removed()
         {
             Assert.Contains("label \"单据BSSQ008-404不存在\"", Slice("screen unknown order", "enter 3 BSSQ008-001"));
@@ -196,7 +212,7 @@ namespace JALRANO.Tests
             Assert.Contains("list  (1 rows)\n      row 1: 库位：L008-A2 | ×", Slice("screen removed", "tap 4"));
             Assert.Equal("L008-A1 0|L008-A2 1", Scalar("select group_concat(Loc_Code || ' ' || IsEnable, '|') from (select * from OrderLoc where OrderHeader_ID = '00000000-0008-0007-0000-000000000012' order by Loc_Code)"));
             // The order picked from the list of the function's orders, or scanned by the camera, shows its locations again.
-            Assert.Contains("row 1: BSSQ008-001 | L008-A1", Slice("screen orders", "row listView 1"));
+            Assert.Contains(": BSSQ008-001 | L008-A1", Slice("screen orders", "row listView BSSQ008-001"));
             Assert.Contains("list  (1 rows)\n      row 1: 库位：L008-A2 | ×", Slice("screen picked", "tap 5"));
             Assert.Contains("entry = \"BSSQ008-001\" [disabled]", AppHost.After(runs.Jobs, "screen scanned order"));
         }

@@ -1,7 +1,8 @@
 -- 004 LabelPrint: the menu screens, their settings, messages, and the data of site S01 to try them on: parts P004-01..03 (locations
--- L004-A1, PDPY-004, VMI-PDPY-004; suppliers V004-01 (consignment, type 40) and V004-02; customer C004-01), orders of each screen's type
--- (ASN004-001/002, OD004-001, PO004-001, QJ004-001 (21 lines), TL004-001, PK004-001, ASNS004-001 for SO004-001, WO004-001/002), a line's label
--- to reprint, a packed box B004-0002 (trace labels PID004-0101/0102) and empty box labels B004-0001, B004-0003 for offline packing.
+-- L004-A1, PDPY-004, VMI-PDPY-004; suppliers V004-01 (consignment, type 40) and V004-02; customers C004-01, C004-02), orders of each screen's type
+-- (ASN004-001/002, OD004-001, PO004-001, QJ004-001 (21 lines), TL004-001, PK004-001, ASNS004-001 for SO004-001, ASNS004-002 for
+-- C004-02's SO004-002, WO004-001/002), a line's label to reprint, a packed box B004-0002 (trace labels PID004-0101/0102)
+-- and empty box labels B004-0001, B004-0003 for offline packing.
 
 -- Menu screens (tile LabelPrint, plug-in JALRANO.LabelPrint); the custom label screens number their labels by the LabelNo rule.
 with m(k, f, n, o) as (values ('401', 'Custom', '自定义标签打印', 'FrmCustomLabelPrint'), ('402', 'CustomPD', '寄售标签打印', 'FrmCustomLabelPrint_PD'),
@@ -88,7 +89,7 @@ insert into Part (ID, Code, Name, Spec, UM, PartCate_Code, PartCate_Name, SNP, I
 insert into PartSite (Part_ID, Site_ID, SNP, SLoc, IsEnable) select ID, '50000000-0000-0000-0000-000000000001', SNP, 'L004-A1', 1 from Part where Code like 'P004-%';
 insert into Partner (ID, Code, Name, PartnerType, SupplierType_Code) values ('00000000-0004-0000-0003-000000000001', 'V004-01', '华东寄售供应商', 'Supplier', '40'),
     ('00000000-0004-0000-0003-000000000002', 'V004-02', '华北供应商', 'Supplier', '10'),
-    ('00000000-0004-0000-0003-000000000003', 'C004-01', '上海客户', 'Customer', null);
+    ('00000000-0004-0000-0003-000000000003', 'C004-01', '上海客户', 'Customer', null), ('00000000-0004-0000-0003-000000000004', 'C004-02', '北京客户', 'Customer', null);
 
 -- Orders: ID 00000000-0004-0000-0005-<n>, lines 00000000-0004-0000-0006-<n><line>.
 with o(k, n, t, p, l, loc, pl, ship, d) as (values ('01', 'ASN004-001', 'ASN', 'V004-02', null, null, null, null, 5), ('02', 'ASN004-002', 'ASN', 'V004-02', null, null, null, null, 6),
@@ -96,7 +97,8 @@ with o(k, n, t, p, l, loc, pl, ship, d) as (values ('01', 'ASN004-001', 'ASN', '
     ('05', 'QJ004-001', 'QJ', null, null, null, null, null, 5), ('06', 'TL004-001', 'TL', null, null, null, null, null, 4),
     ('07', 'WO004-001', 'WO', null, null, null, 'PL004', null, 3), ('08', 'WO004-002', 'WO', null, null, null, 'PL004', null, 4),
     ('09', 'PK004-001', 'PK+', null, '07', 'L004-A1', null, null, 3), ('10', 'SO004-001', 'SO', 'C004-01', null, null, null, null, 7),
-    ('11', 'ASNS004-001', 'ASNS+', 'C004-01', '10', null, null, '上海', 7))
+    ('11', 'ASNS004-001', 'ASNS+', 'C004-01', '10', null, null, '上海', 7), ('12', 'SO004-002', 'SO', 'C004-02', null, null, null, null, 7),
+    ('13', 'ASNS004-002', 'ASNS+', 'C004-02', '12', null, null, '北京', 7))
 insert into OrderHeader (ID, Number, OrderType_Code, Site_ID, Partner_ID, LinkOrder_ID, Loc_Code, ProductionLine_Code, ProductionLine_Name, ShipTo,
     Status, OrderDate, ReqDate, DueDate, CreateUser, CreateDate, UpdateUser, UpdateTime)
 select '00000000-0004-0000-0005-0000000000' || k, n, t, '50000000-0000-0000-0000-000000000001', (select ID from Partner where Code = p),
