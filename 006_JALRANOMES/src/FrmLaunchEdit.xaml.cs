@@ -52,7 +52,7 @@ namespace JALRANO.MES
 
         async void LookPicture_Clicked(object sender, EventArgs e)
         {
-            var lst = await AppData.session.GetData("select f.FileName,f.ID,f.IsPhysicalPath from MDC_FileLists f inner join [MDC_Record_File] rf on f.ID = rf.FileID " +
+            var lst = await AppData.session.GetData("select f.FileName,f.ID,f.IsPhysicalPath,f.FilePath from MDC_FileLists f inner join [MDC_Record_File] rf on f.ID = rf.FileID " +
                 "inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = convert(nvarchar(50),s.ID) inner join VW_MES_ScatterOrder so on so.ExecutiveOrderID = s.MID and so.ProcessStep = s.ProcessStep where so.Number = '" +
                 SqlText(scatterOrder.Number) + "'", null);
             await ImagePopup.ShowImage(lst);

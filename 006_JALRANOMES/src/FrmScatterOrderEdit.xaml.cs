@@ -104,11 +104,11 @@ namespace JALRANO.MES
             // RoutingDetailID.
             if(scatterOrder.ScatterOrderStatus=="New")
             {
-                SqlStr = @"select f.FileName,f.ID,f.IsPhysicalPath from MDC_FileLists f inner join [MDC_Record_File] rf on f.ID = rf.FileID inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = convert(nvarchar(50),s.ID) where Number = '" + SqlText(scatterOrder.Number) + "' and ProcessStep = '"+SqlText(scatterOrder.ProcessStep)+"'";
+                SqlStr = @"select f.FileName,f.ID,f.IsPhysicalPath,f.FilePath from MDC_FileLists f inner join [MDC_Record_File] rf on f.ID = rf.FileID inner join VW_MES_ExecutiveOrderRouting s on rf.RecordID = convert(nvarchar(50),s.ID) where Number = '" + SqlText(scatterOrder.Number) + "' and ProcessStep = '"+SqlText(scatterOrder.ProcessStep)+"'";
             }
             else
             {
-                SqlStr = @"select f.FileName,f.ID,f.IsPhysicalPath from MDC_FileLists f inner join [MDC_Record_File] rf on f.ID = rf.FileID inner join VW_MES_ScatterOrder s on rf.RecordID = convert(nvarchar(50),s.RoutingDetailID) where Number = '" + SqlText(scatterOrder.Number) + "'";
+                SqlStr = @"select f.FileName,f.ID,f.IsPhysicalPath,f.FilePath from MDC_FileLists f inner join [MDC_Record_File] rf on f.ID = rf.FileID inner join VW_MES_ScatterOrder s on rf.RecordID = convert(nvarchar(50),s.RoutingDetailID) where Number = '" + SqlText(scatterOrder.Number) + "'";
             }
              await ImagePopup.ShowImage(await JALRANO.Core.AppData.session.GetData(SqlStr));
         }

@@ -41,6 +41,13 @@ namespace JALRANO.Server
             DataFolder = Path.GetFullPath(builder.Configuration["Data"] ?? Path.Combine(AppContext.BaseDirectory, "data"));
             Directory.CreateDirectory(DataFolder);
             Directory.CreateDirectory(Path.Combine(DataFolder, "apk"));
+            // The seed's files (stubs/Server/files/) are put in <data>/files/ at each start, as the seed rows in the database.
+            foreach (var file in Directory.EnumerateFiles(Path.Combine(AppContext.BaseDirectory, "files"), "*", SearchOption.AllDirectories))
+            {
+                var to = Path.Combine(DataFolder, Path.GetRelativePath(AppContext.BaseDirectory, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to, true);
+            }
             var pluginFolders = (builder.Configuration["Plugins"] ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries).Select(Path.GetFullPath).ToList();
             Database = new Database(Path.Combine(DataFolder, "jalrano.db"), Path.Combine(AppContext.BaseDirectory, "sql"));
             var service = new JALRANOService(Database, DataFolder, pluginFolders);
