@@ -60,6 +60,12 @@ insert into MES_SubmittedDetail (ID, MID, Status, EmployeesQty, ProcessingQty, I
 -- PID006-101 went through WO006-106 (step 10) and is in WO006-107 (step 20).
 insert into MES_PIDProcess values ('00000000-0000-0000-0006-000000001061', 'PID006-101', '00000000-0000-0000-0006-000000001006', 'Complete', 'admin', '2026-12-04 10:00:00');
 insert into MES_PIDProcess values ('00000000-0000-0000-0006-000000001062', 'PID006-101', '00000000-0000-0000-0006-000000001007', 'Start', 'admin', '2026-12-05 10:00:00');
--- The drawing of EO006-101's step 10.
-insert into MDC_FileLists values ('00000000-0000-0000-0006-000000001071', 'EO006-101-OP110.png', 0);
+-- The drawing of EO006-101's step 10 (a blank placeholder image, stubs/Server/files/Drawing/).
+insert into MDC_FileLists values ('00000000-0000-0000-0006-000000001071', 'EO006-101-OP110.png', 0, 'Drawing');
 insert into MDC_Record_File values ('00000000-0000-0000-0006-000000001072', '00000000-0000-0000-0006-000000001021', '00000000-0000-0000-0006-000000001071');
+
+-- The pickers of FrmLaunchEdit (工作中心) and FrmScatterOrderEdit (班组): S01's work centres and shift groups (issue 23).
+insert into MDC_WorkCenter (ID, WorkCenterCode, WorkCenterName, SiteCode) values ('00000000-0000-0000-0006-000000002301', 'WC006-01', '装配中心', 'S01'),
+    ('00000000-0000-0000-0006-000000002302', 'WC006-02', '包装中心', 'S01');
+insert into MDC_ShiftGroup (ID, ShiftGroupCode, ShiftGroupName, SiteCode) values ('00000000-0000-0000-0006-000000002311', 'G006-01', '甲班', 'S01'),
+    ('00000000-0000-0000-0006-000000002312', 'G006-02', '乙班', 'S01');
