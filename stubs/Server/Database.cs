@@ -209,7 +209,8 @@ namespace JALRANO.Server
         /// Runs sql/&lt;name&gt;.sql. Its first line names its parameters in order: "-- SP_X @A, @B".
         /// <paramref name="arguments"/> holds (name or null, value): a positional argument takes the name of its place.
         /// Result sets without rows at the end are not answered: SQLite has no IF, and a T-SQL procedure selects them only in the
-        /// branch that has rows (e.g. one table for an error, two with the new number).
+        /// branch that has rows (e.g. one table for an error, two with the new number); a procedure whose file has a line
+        /// `-- answer every result set` answers them all, as one that selects each in every branch.
         /// A line `-- return if any rows` ends a part, as T-SQL's `if exists (...) begin select ...; return end`: when a result set
         /// of the part has rows, the procedure answers the part's result sets and stops; else the next part runs.
         /// </summary>
@@ -223,7 +224,8 @@ namespace JALRANO.Server
                 if (answered.Any(rows => rows.Count > 0)) return answered;
             }
             var sets = Query(parts[^1], parameters);
-            while (sets.Count > 1 && sets[sets.Count - 1].Count == 0) sets.RemoveAt(sets.Count - 1);
+            if (!Regex.IsMatch(text, @"^--\s*answer every result set\s*$", RegexOptions.Multiline))
+                while (sets.Count > 1 && sets[sets.Count - 1].Count == 0) sets.RemoveAt(sets.Count - 1);
             return sets;
         }
 

@@ -1,5 +1,6 @@
 -- SP_MES_GetStaffSalary @StaffCode
 -- A staff member (Table) and the tickets of his reports not revoked (Table1): the good pieces (Qty) and their wage (PriceCost).
+-- answer every result set
 select st.StaffCode, st.StaffName, st.SiteCode, s.SiteName, st.DepartmentCode, st.DepartmentName
     from VW_MDC_Staff st left join MDC_Site s on s.SiteCode = st.SiteCode where st.StaffCode = @StaffCode and st.IsDelete = 0;
 select so.ID, so.Number, so.ScatterOrderStatus, so.PartCode, so.PartName, so.PartSpec, so.SiteCode, so.SiteName, so.WorkStationCode,
