@@ -87,6 +87,7 @@ namespace JALRANO.Tests
         private static IEnumerable<string> CheckTwo(string f, string first, string second) =>
             Steps("screen " + f + " check", "enter txtScanText " + first)
             .Concat(Judge(true, Families[f].Within, "type txtNote 首件" + f, "tap txtInput"))
+            .Concat(RunOf(f) == 0 ? Steps("tap 本次检验项目", "wait 检验项目历史", "wait " + first, "back", "wait 本次检验项目") : Steps())
             .Concat(Steps("tap 扫描", "wait 请扫描条形码", "camera " + second))
             .Concat(Judge(false, Families[f].Outside))
             .Concat(Items(f, second));
@@ -101,7 +102,7 @@ namespace JALRANO.Tests
             .Concat(Steps("pull potrolCheckList", "wait (20 rows)", "screen " + f + " refreshed")).Concat(Operation(f, "免检", "已免检"))
             .Concat(Open(f)).Concat(CheckTwo(f, f + "-A1", f + "-A2"))
             // A third product: the order's sample (two) is checked, it is closed.
-            .Concat(Steps("screen " + f + " closed", "type txtScanText " + f + "-A3", "tap 扫描", "wait 已完成或已关闭", "wait 选择"))
+            .Concat(Steps("screen " + f + " closed", "type txtScanText " + f + "-A3", "tap 扫描", "wait 已完成或已关闭", "wait 检验历史"))
             .Concat(Steps("back", "wait 加载更多", "back", "wait FrmMainDetail")));
 
         public static IEnumerable<string> TicketFamilySteps() =>
@@ -275,6 +276,27 @@ namespace JALRANO.Tests
             var noOrder = Slice(run, f + " noorder");
             Assert.Contains("placeholder \"工序工票单号\"", noOrder);
             Assert.Contains("label lblContent \"工序工票单号未找到!\"", noOrder);
+        }
+
+        [Theory]
+        [InlineData("PS")]
+        [InlineData("QC")]
+        [InlineData("RK")]
+        [InlineData("SH")]
+        public void An_orders_detail_page_offers_no_ticket_pick(string f)
+        {
+            Assert.DoesNotContain("button \"选择\"", Slice(0, f + " check"));
+        }
+
+        [Theory]
+        [InlineData("PS")]
+        [InlineData("QC")]
+        [InlineData("RK")]
+        [InlineData("SH")]
+        public void A_products_items_show_their_own_results(string f)
+        {
+            // The first product's items, each judged OK: the first too, judged before the product's check was done.
+            Assert.Matches("row 1: 检验产品标识：" + f + "-A1 \\| [^\n]*\\| 通过 \\| 检验项目结果： \\| √ \\|", Print(Slice(0, f + " check"), "wait " + f + "-A1"));
         }
 
         [Fact]

@@ -55,13 +55,15 @@ namespace JALRANO.Tests
             "tap 暂停", "wait 已暂停", "wait 状态：暂停", "tap 暂停", "wait 不可暂停", "wait 状态：暂停",
             "screen repair", "tap 报修", "wait 提交", "tap 11", "wait listView", "row listView 1", "row listView 1", "tap 13", "wait listView",
             "row listView 1", "row listView 1", "tap 提交", "wait 操作成功", "wait 工序工票：WO006-101",
-            "screen drawings", "tap 图纸", "wait ImagePopup", "back", "wait 工序工票：WO006-101", "back", "wait WO006-104",
+            "screen drawings", "tap 图纸", "wait EO006-101-OP110.png", "back", "wait 工序工票：WO006-101", "back", "wait WO006-104",
             "screen void", "row scatterList WO006-104", "wait 工序工票：WO006-104", "tap 作废", "wait 确定作废", "answer 确定作废", "wait 已作废",
             "wait 状态：", "back", "wait WO006-108", "screen voided", "back", "wait 设备点检",
             "screen dispatch", "tap 生产派工", "wait scatterList", "type 2 WO006-105", "tap 3", "wait 下达", "tap 生产派工", "wait 派工数量",
             "type 5 15", "tap 扫描设备", "wait 请扫描", "camera SB006-02", "wait 设备：SB006-02", "tap 14", "wait 工序工票：WO006-105", "back", "wait scatterList",
             "screen new", "type 2 EO006-102", "tap 3", "wait 新建", "tap 新建", "wait 派工数量", "type 5 20", "tap 10", "wait TL006-101",
-            "row listView TL006-101", "row listView TL006-101", "wait 工装夹具：TL006-101", "tap 扫描工装", "wait 请扫描", "camera SB006-01",
+            "row listView TL006-101", "row listView TL006-101", "wait 工装夹具：TL006-101", "tap 班组：", "wait G006-02", "row listView G006-02",
+            "row listView G006-02", "wait 班组：乙班", "tap 供应商：", "wait V006-201", "row listView V006-201", "row listView V006-201",
+            "wait 供应商：华东铸造", "tap 扫描工装", "wait 请扫描", "camera SB006-01",
             "wait 不可用于此工序", "wait 确认创建", "tap 确认创建", "wait 工序工票：SO", "screen created",
         };
 
@@ -70,7 +72,8 @@ namespace JALRANO.Tests
         {
             "screen report list", "tap 完工报工", "wait WO006-102",
             "screen report", "row scatterList WO006-103", "wait 工序工票：WO006-103", "tap 完工报工", "wait 合格数", "type 8 20", "type 9 2",
-            "tap 报工人：", "wait E006-101", "row listView E006-101", "row listView E006-101", "wait 报工人：李师傅", "tap 完工报工",
+            "tap 报工人：", "wait E006-101", "row listView E006-101", "row listView E006-101", "wait 报工人：李师傅", "tap 工作中心：", "wait WC006-02",
+            "row listView WC006-02", "row listView WC006-02", "wait 工作中心：包装中心", "tap 完工报工",
             "wait 您确定完工报工吗", "answer 确定报工", "wait 是否生成新工票分批流转", "answer 返回", "wait 合格：20",
             "screen report history", "tap 报工历史", "wait BG", "back", "wait 工序工票：WO006-103", "back", "wait WO006-102",
             "screen split", "row scatterList WO006-102", "wait 工序工票：WO006-102", "tap 完工报工", "wait 合格数", "type 8 10", "type 9 0",
@@ -78,7 +81,8 @@ namespace JALRANO.Tests
             "screen history", "tap btnHist", "wait BG006-101", "tap 9", "wait 确定要撤销单据吗", "answer 确定撤销", "wait 已撤销", "wait 开始时间", "back", "wait WO006-107",
             "back", "wait 设备点检",
             "screen trace", "tap 追溯查询", "wait scatterList", "type 2 PID006-101", "tap 3", "wait WO006-107", "back", "wait 设备点检",
-            "screen salary", "tap 计件工资", "wait 员工", "type 2 E006-101", "tap 3", "wait 李师傅", "screen end",
+            "screen salary", "tap 计件工资", "wait 员工", "type 2 E006-101", "tap 3", "wait 李师傅",
+            "screen salary none", "type 2 E006-201", "tap 3", "wait 张三", "screen end",
         };
 
         /// <summary>What run <paramref name="run"/> printed from "screen &lt;marker&gt;" to the next marker.</summary>
@@ -129,6 +133,21 @@ namespace JALRANO.Tests
         public void A_tickets_drawings_open_in_the_image_popup()
         {
             Assert.Contains("== ImagePopup [popup] ==", AppHost.After(Slice(0, "drawings"), "tap 图纸"));
+        }
+
+        [Fact]
+        public void A_steps_drawing_is_shown()
+        {
+            // EO006-101's step 10 has a drawing, downloaded from the server's files/.
+            Assert.Contains("carousel carView (1 rows)\n      row 1: image EO006-101-OP110.png", AppHost.After(Slice(0, "drawings"), "wait EO006-101-OP110.png"));
+        }
+
+        [Fact]
+        public void The_work_centre_shift_group_and_supplier_are_picked_from_the_sites_rows()
+        {
+            Assert.Contains("row 2: WC006-02 | 包装中心", Slice(1, "report"));
+            Assert.Equal("00000000-0000-0000-0006-000000002302", Scalar("select WorkCenterID from MES_Submitted where ScatterOrderNumber = @n", "WO006-103"));
+            Assert.Equal("G006-02 V006-201", Scalar("select ShiftGroup || ' ' || SupplierCode from MES_ScatterOrder where Number = @n", "SO" + DateTime.Now.ToString("yyMMdd") + "001"));
         }
 
         [Fact]
@@ -218,6 +237,14 @@ namespace JALRANO.Tests
             // The report made above (20 good pieces at 0.5) and the seeded ones of WO006-106 (48 at 0.5).
             Assert.Contains("工序工票单号：WO006-103 | 工票状态：  开工   | 工位信息：WS006-01  装配一工位 | 加工类型：Assembly | 工序名称：压装 | 物料名称：齿轮箱体 | 工序单价：10 | 计件方式：计件 | 计件数量：20", salary);
             Assert.Contains("工序单价：24 | 计件方式：计件 | 计件数量：48", salary);
+        }
+
+        [Fact]
+        public void A_staff_member_without_reports_shows_with_no_tickets()
+        {
+            var none = AppHost.After(Slice(1, "salary none"), "tap 3");
+            Assert.Contains("label \"员工：E006-201 张三\"", none);
+            Assert.DoesNotContain("WO006-", none);
         }
     }
 }
