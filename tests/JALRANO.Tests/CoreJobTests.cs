@@ -271,12 +271,17 @@ namespace JALRANO.Tests
             var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), Then(AppHost.Login("admin", "admin123"),
                 "tap 系统", "wait 注册用户", "tap 注册用户", "wait 详细信息", "back", "back", "wait 1000", "screen",
                 "tap 更多", "tap 注销", "wait txtUserID", "enter txtUserID user", "enter txtPwd user123", "wait JALRANO 集团", "answer JALRANO 集团",
-                "wait JALRANO 测试环境 (FrmMainDetail)", "wait 1000", "screen"));
+                "wait JALRANO 测试环境 (FrmMainDetail)", "wait 1000", "screen", "tap 更多", "tap 注销", "wait txtUserID"));
             Assert.Contains("3. tap \"注册用户\"", At(output, "screen"));      // admin's strip
             var next = AppHost.After(output, "screen");
             Assert.Contains("3. tap \"标签盘点\"", next);
             Assert.DoesNotContain("注册用户", next);
             Assert.Equal("", File.ReadAllText(Path.Combine(data, "Documents", "JALRANO", "QStartItems.tmp")));
+
+            // The next start after 注销 shows one login: once it is done, the menu is on top.
+            var (again, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), "wait txtUserID", "enter txtUserID admin", "enter txtPwd admin123",
+                "wait JALRANO 集团", "answer JALRANO 集团", "wait JALRANO 测试环境 (FrmMainDetail)", "wait 1500", "screen");
+            Assert.StartsWith("> screen\n== JALRANO 测试环境 (FrmMainDetail) ==", AppHost.After(again, "screen"));
         }
 
         // ---------------------------------------------------------------- the rules they rest on

@@ -34,13 +34,13 @@ namespace JALRANO.Core.Popup.Services
 
             public Task PushAsync(PopupPage page, bool animate = true)
             {
+                if (popupStack.Contains(page))
+                {
+                    throw new InvalidOperationException("The page has been pushed already. Pop or remove the page before to push it again");
+                }
+                popupStack.Add(page);
                 return Device.InvokeOnMainThreadAsync(async () =>
                 {
-                    if (popupStack.Contains(page))
-                    {
-                        throw new InvalidOperationException("The page has been pushed already. Pop or remove the page before to push it again");
-                    }
-                    popupStack.Add(page);
                     animate = CanBeAnimated(animate, page);
                     page.PreparingAnimation(animate);
                     await Platform.AddAsync(page);
