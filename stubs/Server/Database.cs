@@ -28,6 +28,8 @@ namespace JALRANO.Server
             if (File.Exists(file)) File.Delete(file);
             connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file, Pooling = false }.ToString());
             connection.Open();
+            // SQLite then names an un-aliased column by the query's text (t2.qty), which Query names as SQL Server does (qty).
+            Execute("pragma short_column_names = 0");
             RegisterFunctions();
             Execute(File.ReadAllText(Path.Combine(sqlFolder, "schema.sql")));
             // The parts' tables and views: one file an object, whichever parts use it (a view may name a table made after it).
@@ -140,7 +142,7 @@ namespace JALRANO.Server
                     {
                         var row = new Dictionary<string, object>();
                         for (int i = 0; i < reader.FieldCount; i++)
-                            row[reader.GetName(i)] = Value(reader, i);
+                            row[ColumnName(reader.GetName(i))] = Value(reader, i);
                         rows.Add(row);
                     }
                     sets.Add(rows);
@@ -160,6 +162,13 @@ namespace JALRANO.Server
         {
             var row = Rows(sql, parameters).FirstOrDefault();
             return row == null ? null : row.Values.First();
+        }
+
+        /// <summary>A column as SQL Server names it: an un-aliased column as the query writes it, without its table (t2.[qty]: qty).</summary>
+        private static string ColumnName(string name)
+        {
+            var written = Regex.Match(name, @"^(?:[\[""`]?\w+[\]""`]?\s*\.\s*)*[\[""`]?(\w+)[\]""`]?$");
+            return written.Success ? written.Groups[1].Value : name;
         }
 
         /// <summary>A value as SQL Server would type it: bit columns are bool, whole numbers that fit are int.</summary>

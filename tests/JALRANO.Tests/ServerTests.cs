@@ -140,6 +140,16 @@ namespace JALRANO.Tests
         }
 
         [Fact]
+        public void Query_NamesAnUnaliasedColumnAsTheQueryWritesIt()
+        {
+            // As SQL Server: t2.code is "code" (the table declares Code), [t2].[name] is "name"; an alias and * keep theirs.
+            var client = Client(server);
+            var row = (JObject)JObject.Parse(client.GetData(SessionOf(Login(client, "admin", "admin123")), "select t2.code, [t2].[name], t2.Remark as remark, d.* "
+                + "from SYS_Users t2 join SYS_Domain d on d.Code = 'JALRANO' where t2.Code = 'admin'", new Dictionary<string, object>()).ToString())["Table"][0];
+            Assert.Equal(new[] { "code", "name", "remark", "ID", "Code", "Name" }, row.Properties().Select(p => p.Name));
+        }
+
+        [Fact]
         public void Exec_RunsTheProcedureFileWithPositionalAndNamedArguments()
         {
             // 009/012 write both forms.
