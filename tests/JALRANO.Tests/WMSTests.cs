@@ -326,7 +326,7 @@ namespace JALRANO.Tests
             var open = Shown(job, "open");
             Assert.Contains("(2 rows)", open);                             // wms012 inspects the 012 parts alone
             Assert.Contains("row 1: 待检 | 标签：LB012-0003 | 物料编码：P012-01 | QC012-001 | A | √", open);
-            Assert.Equal("True", Scalar("select IsPass from QCS_InspectMaster where Number = 'QC012-001'"));
+            Assert.Equal(true, Scalar("select IsPass from QCS_InspectMaster where Number = 'QC012-001'"));
             Assert.Equal("2", Scalar("select IsPass from QCS_TraceMaster where InspectNumber = 'QC012-001'"));
         }
 
