@@ -66,7 +66,7 @@ namespace JALRANO.LabelScan
             await PageLanguage.InitBarButton(toolbarItem, "scanlable", "");
         }
 
-        private async System.Threading.Tasks.Task Loaddata(string strwh, string strPartCode)
+        private async System.Threading.Tasks.Task Loaddata(string strwh, string strPartCode, bool isRefsh = false)
         {
             Exception ex = null;
             if (string.IsNullOrWhiteSpace(strwh))
@@ -89,7 +89,7 @@ namespace JALRANO.LabelScan
                 try
                 {
                     object obj = await AppData.session.GetValue("select sum(Qty) Qty" + sql, parameters);
-                    if (drs.Count > 0)
+                    if (!isRefsh && drs.Count > 0)
                     {
                         drs.Clear();
                     }
@@ -103,6 +103,7 @@ namespace JALRANO.LabelScan
                     {
                         ItemContent.S3 = ConvertHelper.ConvertToString(obj, "f2");
                     }
+                    listViewMore.IsVisible = sqlvalue.Length == pagesize;
                 }
                 catch (Exception ex3)
                 {
@@ -118,6 +119,8 @@ namespace JALRANO.LabelScan
             else
             {
                 drs.Clear();
+                listViewMore.IsVisible = false;
+                ItemContent.S3 = "0";
                 await AppData.ShowMsg("NotContent", "暂时没有数据", false, 1500);
             }
             await AppData.CloseWaitForm();
@@ -205,7 +208,8 @@ namespace JALRANO.LabelScan
         private async void BtnMore_Clicked(object sender, EventArgs e)
         {
             listViewMore.IsVisible = false;
-            await Loaddata(ItemContent.S1, ItemContent.S2);
+            pageindex += 1;
+            await Loaddata(ItemContent.S1, ItemContent.S2, true);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace JALRANO.LabelScan
         public const string msgScanLabelRet = "品号:{0}\r\n品名:{1}\r\n数量:{2} {3}\r\n储位:{4}\r\n批号:{5}";
 
         public delegate void OnEventHandler(bool loaded);
-        /// <summary>Raised on the main thread once the settings and the open document are loaded.</summary>
+        /// <summary>Raised on the main thread once the settings are loaded; then the open document loads.</summary>
         public event OnEventHandler OnLoaded;
 
         public UserMenu CurrUserMenu;
@@ -66,7 +66,7 @@ namespace JALRANO.LabelScan
             {
                 await tbScan.InitBarButton("scanlable", "");
                 await Loaddata();
-            }).ContinueWith(a => Device.BeginInvokeOnMainThread(() => OnLoaded?.Invoke(a.IsCompletedSuccessfully)));
+            }).ContinueWith(a => Device.InvokeOnMainThreadAsync(() => OnLoaded?.Invoke(a.IsCompletedSuccessfully))).Unwrap().ContinueWith(a => LoadTRM(""));
         }
 
         protected override void OnDisappearing()
@@ -110,7 +110,6 @@ namespace JALRANO.LabelScan
             tranModel.ToLocationTitle = "储位";
             tranModel.ReqTitle = "验证单号";
             tranModel.ToLocationIsEnabled = true;
-            await LoadTRM("");
         }
 
         /// <summary>

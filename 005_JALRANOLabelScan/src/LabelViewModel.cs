@@ -36,7 +36,15 @@ namespace JALRANO.LabelScan
         {
             var data = await AppData.session.GetData("select * from VB_Label where Code = @Code;select * from VW_TransLabel where LabelCode = @Code order by UpdateTime desc",
                 new Dictionary<string, object> { { "Code", labelcode } });
-            Fill(LabelBase, data?["Table"]?.FirstOrDefault() ?? new JObject { ["Code"] = labelcode, ["LabelStatus_Name"] = "NotContent" });
+            var label = data?["Table"]?.FirstOrDefault();
+            if (label == null)
+            {
+                // No such label: SP_Scan_PartLabel's message (标签或物料…不存在) is shown, as the sibling pages show theirs.
+                var scan = await AppData.session.GetData("exec [dbo].[SP_Scan_PartLabel] @Label_Code,@Func_ID, @User_Code",
+                    new Dictionary<string, object> { { "Label_Code", labelcode }, { "Func_ID", Guid.Empty }, { "User_Code", AppData.session.CurrentUser.Code } });
+                await AppData.ShowMsg("NotContent", ConvertHelper.ConvertTo(scan?["Table"]?.FirstOrDefault()?["Msg"], ""));
+            }
+            Fill(LabelBase, label ?? new JObject());
             Device.BeginInvokeOnMainThread(() =>
             {
                 TrlListItems.Clear();

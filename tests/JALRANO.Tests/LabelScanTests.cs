@@ -38,17 +38,22 @@ namespace JALRANO.Tests
             "tap 操作历史", "wait row 1:", "screen history", "row trlListView 1", "wait FrmTranLabel", "screen transaction", "back",
             "wait row 1:", "tap 条码信息", "wait txtLabelID",
             "tap 打印", "wait 请选择打印机", "answer 服务:Printer1", "wait 1500", "tap 打印", "wait 请选择打印机", "answer 蓝牙:BT005", "wait 1500",
-            "enter txtLabelID L005-0009", "wait 知道了", "screen out of stock", "answer 知道了", "wait 已出库", "screen out shown", "back",
+            "enter txtLabelID L005-0009", "wait 知道了", "screen out of stock", "answer 知道了", "wait 已出库", "screen out shown",
+            "enter txtLabelID XX-404", "wait 不存在", "screen unknown label", "wait 2000", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 包装标签", "wait txtPackLabel", "enter txtPackLabel P005-02", "wait L005-0007", "screen pack",
             "row listView 1", "wait P005-02", "screen pack label", "back", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 库位标签", "wait txtLocation", "tap 4", "wait L005-B1", "row listView L005-B1", "row listView L005-B1",
             "wait L005-0018", "screen location", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 仓库标签", "wait 点击查询", "tap 4", "wait W005-02", "row listView W005-02", "row listView W005-02",
-            "wait 仓库标签 (FrmLabelWarehouse)", "tap 7", "wait P005-04", "row listView P005-02", "row listView P005-02", "wait 仓库标签 (FrmLabelWarehouse)",
-            "tap 点击查询", "wait L005-0015", "screen warehouse", "row listView 1", "wait LOT-C", "screen warehouse label", "back", "back",
+            "wait 仓库标签 (FrmLabelWarehouse)", "tap 点击查询", "wait (30 rows)", "screen warehouse page", "tap 加载更多", "wait (35 rows)", "screen warehouse more",
+            "tap 7", "wait P005-04", "row listView P005-02", "row listView P005-02", "wait 仓库标签 (FrmLabelWarehouse)",
+            "tap 点击查询", "wait (1 rows)", "screen warehouse", "row listView 1", "wait LOT-C", "screen warehouse label", "back",
+            "wait 仓库标签 (FrmLabelWarehouse)", "type 6 P005-99", "tap 点击查询", "wait 暂时没有数据", "wait 2000", "screen warehouse none", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 物料标签", "wait txtCode", "enter txtCode L005-0017", "wait L005-0018", "screen part",
             "enter txtCode XYZ", "wait 请输入/扫描标准标签/物料", "screen part refused", "wait 物料标签 (FrmLabelPart)", "back",
-            "wait 标签扫描 (FrmMainDetail)", "tap 质检", "wait QC005-002", "screen inspections", "row listView 1", "wait 质检单明细", "tap 2", "wait 合格",
+            "wait 标签扫描 (FrmMainDetail)", "tap 质检", "wait QC005-002", "screen inspections", "row listView QC005-002", "wait 质检单明细", "tap lock",
+            "wait 锁定", "back", "wait 质检 (FrmInspectMaster)", "back", "wait 标签扫描 (FrmMainDetail)", "tap 质检", "wait QC005-001", "wait 1000", "screen locked",
+            "row listView 1", "wait 质检单明细", "tap 2", "wait 合格",
             "screen passed", "back", "wait 质检 (FrmInspectMaster)", "tap 4", "wait (1 rows)", "screen quick pass", "tap 1", "wait 质检历史列表",
             "wait (2 rows)", "screen inspected",
         };
@@ -63,7 +68,8 @@ namespace JALRANO.Tests
             "tap 5", "wait L005-A1", "row listView L005-A1", "row listView L005-A1", "wait 托盘绑定 (FrmInPallet)", "enter txtPallet P005-01",
             "wait txtLabel = \"\" [focused]", "scan L005-0014", "watch 2000", "tap tbCancel", "wait 确定要取消当前单据", "answer 确定", "watch 2000",
             "screen cancelled", "back",
-            "wait 标签扫描 (FrmMainDetail)", "tap 标签拆分", "wait Mode1", "scan L005-0003", "wait 数量:30", "screen split scanned",
+            "wait 标签扫描 (FrmMainDetail)", "tap 标签拆分", "wait Mode1", "scan L005-0003", "wait 数量:30", "screen split scanned", "back",
+            "wait 标签扫描 (FrmMainDetail)", "tap 标签拆分", "wait SPL", "wait 2000", "screen split reopened",
             "enter TxtInputNum 10", "wait 结果明细", "screen split rows", "tap 确认", "wait 标签拆分 (FrmSplitMerge)",
             "tap tbSubmit", "wait 请选择打印机", "answer 服务:Printer1", "wait 提交成功完成", "screen split done",
             "tap 历史", "wait row 2:", "screen split history", "row trlListView 1", "wait 重新打印标签", "tap 重新打印标签", "wait 请选择打印机",
@@ -178,6 +184,14 @@ namespace JALRANO.Tests
         }
 
         [Fact]
+        public void An_unknown_label_is_said_not_shown_by_a_message_key()
+        {
+            var unknown = LabelScanRuns.Between(runs.LabelsRun, "enter txtLabelID XX-404", "unknown label");
+            Assert.Contains("label lblContent \"标签或物料XX-404不存在\"", unknown);
+            Assert.DoesNotContain("NotContent", unknown);
+        }
+
+        [Fact]
         public void The_labels_on_a_pallet_with_their_total_and_one_opened()
         {
             var pack = At(runs.LabelsRun, "pack");
@@ -210,6 +224,18 @@ namespace JALRANO.Tests
         }
 
         [Fact]
+        public void The_stock_labels_of_a_warehouse_are_paged_and_a_query_without_labels_totals_nothing()
+        {
+            var page = At(runs.LabelsRun, "warehouse page");
+            Assert.Contains("list listView (30 rows)", page);
+            Assert.Contains("button listViewMore \"加载更多\"", page);
+            var more = At(runs.LabelsRun, "warehouse more");
+            Assert.Contains("list listView (35 rows)", more);
+            Assert.DoesNotContain("加载更多", more);
+            Assert.Contains("label \"总计：\"\n  9. label \"0\"", At(runs.LabelsRun, "warehouse none"));
+        }
+
+        [Fact]
         public void The_stock_labels_of_the_part_of_a_scanned_label_and_a_code_that_is_neither()
         {
             var part = At(runs.LabelsRun, "part");
@@ -229,6 +255,12 @@ namespace JALRANO.Tests
             Assert.Contains("row 2: 合格 | 标签：L005-0002", history);
             Assert.Equal("Close", runs.Scalar("select Status from QCS_InspectMaster where Number = 'QC005-002'"));
             Assert.Equal("2", runs.Scalar("select IsPass from QCS_TraceMaster where LabelID = 'L005-0002'"));
+        }
+
+        [Fact]
+        public void A_locked_inspection_stays_in_the_open_list_as_locked()
+        {
+            Assert.Contains("row 2: 锁定 | 标签：L005-0002 | 物料编码：P005-01 | QC005-002", At(runs.LabelsRun, "locked"));
         }
 
         // ---------------------------------------------------------------- transfers
@@ -271,6 +303,20 @@ namespace JALRANO.Tests
             Assert.Equal("10.0,20.0", runs.Scalar($"select group_concat(Qty, ',') from (select Qty from Label where Code like '{number}-%' order by Code)"));
             Assert.Equal("005-3", runs.Scalar("select LabelStatus_Code from VB_Label where Code = 'L005-0003'"));
             Assert.Contains(number + "-2", runs.Printed("Printer1"));
+        }
+
+        [Fact]
+        public void A_reopened_split_shows_the_quantity_and_lot_of_its_label()
+        {
+            var reopened = LabelScanRuns.Between(runs.TransfersRun, "tap 标签拆分", "split reopened");
+            Assert.Contains("数量:30 PCS", reopened);
+            Assert.Contains("批号:LOT-A", reopened);
+        }
+
+        [Fact]
+        public void A_reopened_split_takes_a_quantity()
+        {
+            Assert.Contains("entry TxtInputNum = \"\"\n", At(runs.TransfersRun, "split reopened"));
         }
 
         [Fact]
