@@ -81,7 +81,9 @@ namespace JALRANO.Tests
             "tap 提交", "wait alert", "answer 确定提交", "wait 提交成功完成",
             "screen job Debug", "tap 备注▾", "tap 调试", "wait alert", "answer 打印测试页", "wait 打印测试", "back",
             "screen job MergeLabel", "tap 合箱改标签", "wait label \"数量\"", "enter 4 LB012-0013", "wait LB012-0013已扫入单据", "scan LB012-0002",
-            "wait row 1", "screen rows", "tap 提交", "wait alert", "answer 确定提交", "wait 提交成功完成", "screen job end",
+            "wait row 1", "screen rows", "tap 提交", "wait alert", "answer 确定提交", "wait 提交成功完成", "wait (FrmSplitMerge) ==", "back",
+            "screen job SplitLabel", "tap 拆箱改标签", "wait label \"数量\"", "scan LB012-0014", "wait entry = \"50\"", "enter 9 20", "wait row 2",
+            "tap +", "wait row 3", "screen rows", "tap 提交", "wait 提交成功完成", "screen job end",
         };
 
         internal static readonly string[] Queries =
@@ -276,6 +278,18 @@ namespace JALRANO.Tests
             Assert.Contains("row 1: 标签：LB012-0002 |    数量： | 50", Shown(Job("documents", "MergeLabel"), "rows"));
             Assert.Equal(100.0, Scalar("select Qty from WMS_Label where LabelID = 'LB012-0013'"));
             Assert.Equal("Close", Scalar("select LabelStatus from WMS_Label where LabelID = 'LB012-0002'"));
+        }
+
+        [Fact]
+        public void SplitLabel_ALabelGivesUpNewLabelsWithPlus()
+        {
+            var rows = Shown(Job("documents", "SplitLabel"), "rows");
+            Assert.Contains("row 1: 标签：LB012-0014 |    数量： | 10", rows);
+            Assert.Contains("row 3: 标签：2 |    数量： | 20", rows);
+            var number = (string)Scalar("select Number from WMS_TranLabel where LabelID = 'LB012-0014' and FuncType = 'SPLL'");
+            Assert.Equal(10.0, Scalar("select Qty from WMS_Label where LabelID = 'LB012-0014'"));
+            Assert.Equal(2, Count("select count(*) from WMS_Label where LabelID in ('" + number + "-1', '" + number + "-2') and Qty = 20"));
+            Assert.Contains("标签:LB012-0014\r\n物料:P012-01\r\n数量:10\r\n标签:" + number + "-1\r\n物料:P012-01\r\n数量:20\r\n标签:" + number + "-2", Printed("documents"));
         }
 
         [Fact]

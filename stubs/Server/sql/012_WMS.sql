@@ -24,6 +24,7 @@ insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001218', 'WMS_PackEx
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001219', 'WMS_PackQry', '装箱查询', 'WMS.PackQry', null, 'FrmPackListQry', 'e0000000-0000-0000-0000-000000000012', 'f0000000-0000-0000-0001-000000001219', null, null, 'wms', 0, 1219, null, null, 'b0000000-0000-0000-0000-000000000012');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001220', 'WMS_PackPrint', '装箱打印', 'WMS.PackPrint', null, 'FrmPackPrint', 'e0000000-0000-0000-0000-000000000012', 'f0000000-0000-0000-0001-000000001220', null, null, 'wms', 0, 1220, null, null, 'b0000000-0000-0000-0000-000000000012');
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001221', 'WMS_MergeLabel', '合箱改标签', 'WMS.MergeLabel', null, 'FrmSplitMerge', 'e0000000-0000-0000-0000-000000000012', 'f0000000-0000-0000-0001-000000001221', '90000000-0000-0000-0012-000000000001', null, 'wms', 0, 1221, null, null, 'b0000000-0000-0000-0000-000000000012');
+insert into SYS_Menu values ('e0000000-0000-0000-0001-000000001222', 'WMS_SplitLabel', '拆箱改标签', 'WMS.SplitLabel', null, 'FrmSplitMerge', 'e0000000-0000-0000-0000-000000000012', 'f0000000-0000-0000-0001-000000001222', '90000000-0000-0000-0012-000000000001', null, 'wms', 0, 1222, null, null, 'b0000000-0000-0000-0000-000000000012');
 
 -- The documents of the scanning screens are numbered TR<yyMMdd><0001>.
 insert into SYS_CodeRules (ID, Code, Name, Prefix, DateFormat, SerialLength) values ('90000000-0000-0000-0012-000000000001', 'WMS_TranNumber', '标签交易单号', 'TR', 'yyMMdd', 4);
@@ -43,6 +44,9 @@ insert into SYS_FuncD values ('WMS_Merge', 'Setting', 'C', 'S 拆箱 / C 合箱'
 insert into SYS_FuncD values ('WMS_MergeLabel', 'MoveCode', 'MRGL', '合箱改标签');
 insert into SYS_FuncD values ('WMS_MergeLabel', 'Setting', 'C', 'S 拆箱 / C 合箱');
 insert into SYS_FuncD values ('WMS_MergeLabel', 'IsCSUpdLabel', '1', '合入目标标签');
+insert into SYS_FuncD values ('WMS_SplitLabel', 'MoveCode', 'SPLL', '拆箱改标签');
+insert into SYS_FuncD values ('WMS_SplitLabel', 'Setting', 'S', 'S 拆箱 / C 合箱');
+insert into SYS_FuncD values ('WMS_SplitLabel', 'IsCSUpdLabel', '1', '从标签拆出新标签');
 insert into SYS_FuncD values ('WMS_LabelHist', 'MoveCode', 'TRQ', '标签移库的历史');
 insert into SYS_FuncD values ('WMS_EOLabel', 'MoveCode', 'EO', '执行单');
 insert into SYS_FuncD values ('WMS_ProduceLabel', 'MoveCode', 'DH', '到货计划');
@@ -77,6 +81,7 @@ insert into MDC_PrintOption values ('WMS_ProduceLabel', 'A1', 'S01', null, 'F012
 insert into MDC_PrintOption values ('WMS_Split', 'Package', 'S01', null, 'F012-LBL', 'BT012', 'PrintDirectly', 1, 'Code', null);
 insert into MDC_PrintOption values ('WMS_Merge', 'Package', 'S01', null, 'F012-LBL', 'BT012', 'PrintDirectly', 1, 'Code', null);
 insert into MDC_PrintOption values ('WMS_MergeLabel', 'Package', 'S01', null, 'F012-LBL', 'BT012', 'PrintDirectly', 1, 'Code', null);
+insert into MDC_PrintOption values ('WMS_SplitLabel', 'Package', 'S01', null, 'F012-LBL', 'BT012', 'PrintDirectly', 1, 'Code', null);
 insert into MDC_PrintOption values ('WMS_PackPrint', 'Empty', 'S01', null, 'F012-BOX', 'BT012', 'PrintDirectly', 1, 'Code', null);
 insert into WMS_FormatDetail values ('F012-LBL', 1, 1, 1, '标签:', null, 'Code');
 insert into WMS_FormatDetail values ('F012-LBL', 1, 2, 2, 'LabelID', null, 'Code');
