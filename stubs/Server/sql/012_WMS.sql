@@ -256,9 +256,9 @@ insert into WMS_PID (PID, ExecutiveOrderNumber, SiteCode, PartCode) values ('SN0
     ('SN012-0008', 'EO012-002', 'S01', 'P012-03'), ('SN012-0013', 'EO012-003', 'S01', 'P012-03');
 insert into WMS_PrintMaster (Number, FuncType, ExecutiveOrderNumber, SiteCode, PartCode, SNP, Status, LabelID, UpdateUser, UpdateDate)
     values ('BXEO012-003-01', 'PK', 'EO012-003', 'S01', 'P012-03', 4, 'Close', 'BX012-0009', 'admin', '2026-12-03 09:00:00');
-insert into WMS_PID (PID, ExecutiveOrderNumber, SiteCode, PartCode, Number, Status) values ('SN012-0009', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close'),
-    ('SN012-0010', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close'), ('SN012-0011', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close'),
-    ('SN012-0012', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close');
+insert into WMS_PID (PID, ExecutiveOrderNumber, SiteCode, PartCode, Number, Status, UpdateUser, UpdateDate) values ('SN012-0009', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close', 'admin', '2026-12-03 09:00:00'),
+    ('SN012-0010', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close', 'admin', '2026-12-03 09:00:00'), ('SN012-0011', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close', 'admin', '2026-12-03 09:00:00'),
+    ('SN012-0012', 'EO012-003', 'S01', 'P012-03', 'BXEO012-003-01', 'Close', 'admin', '2026-12-03 09:00:00');
 insert into WMS_PIDExtract (PID, Number, FuncType, LabelID, CreateUser, CreateDate) values ('SN012-0013', 'BXEO012-003-01', 'PKX', 'BX012-0009', 'admin', '2026-12-03 10:00:00');
 
 -- Plan orders (FuncType DH): PO012-001 line 1 released for labels, line 2 not yet.
