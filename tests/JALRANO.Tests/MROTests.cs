@@ -112,7 +112,12 @@ namespace JALRANO.Tests
             return output.Substring(start, end - start);
         }
 
-        private object Scalar(string sql) => fixture.Server.Database.Scalar(sql);
+        /// <summary>A value of the database after the run (a fact may read it before any screen).</summary>
+        private object Scalar(string sql)
+        {
+            _ = fixture.Output;
+            return fixture.Server.Database.Scalar(sql);
+        }
 
         [Fact]
         public void Task_lists_are_pulled_back_to_their_first_page()
