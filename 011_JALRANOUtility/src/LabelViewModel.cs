@@ -161,7 +161,7 @@ namespace JALRANO.Utility
                         else
                         {
                             IsShowEmptyTrlListItems = true;
-                            ShowTrlListItemsMsg = "NotContext";
+                            ShowTrlListItemsMsg = await AppData.session.GetMsg("NotContext");
                         }
                     }
                     catch (Exception ex)
@@ -196,7 +196,7 @@ namespace JALRANO.Utility
                             else
                             {
                                 ModelBase.S1 = null;
-                                ModelBase.S2 = "NotContext";
+                                ModelBase.S2 = await AppData.session.GetMsg("NotContext");
                             }
                         }
                         catch (Exception ex)
@@ -240,7 +240,7 @@ namespace JALRANO.Utility
                             else
                             {
                                 IsShowEmptyModelHist = true;
-                                ShowEmptyModelHistMsg = "NotContext";
+                                ShowEmptyModelHistMsg = await AppData.session.GetMsg("NotContext");
                             }
 
                         }
@@ -254,7 +254,7 @@ namespace JALRANO.Utility
                 else
                 {
                     LabelBase.S1 = id;
-                    LabelBase.S2 = "NotContext";
+                    LabelBase.S2 = await AppData.session.GetMsg("NotContext");
                 }
             }
             catch (Exception ex)

@@ -91,7 +91,7 @@ namespace JALRANO.Tests
             "tap 仓库管理", "wait 标签查询",
             "screen job Label", "tap 标签查询", "wait 标签信息", "enter txtLabelID LB012-0001", "wait 原料A1", "screen base", "tap 操作历史",
             "wait TR2612010001", "screen hist", "row trlListView 1", "wait FrmTranLabel", "screen tran", "back", "tap 标签信息",
-            "enter txtLabelID NOPE-01", "wait 暂时没有数据", "screen unknown", "back",
+            "enter txtLabelID NOPE-01", "wait 暂时没有数据", "screen unknown", "tap 操作历史", "wait FrmLabelHist", "screen unknown hist", "back",
             "screen job LabelHist", "tap 移库历史", "wait TR2612010001", "screen list", "back",
             "screen job LabelLocation", "tap 储位标签", "wait 点击查询", "tap 》", "wait L012-A2", "row listView L012-A2", "row listView L012-A2",
             "wait LB012-0006", "screen list", "row listView 1", "wait 标签信息", "screen detail", "back", "back",
@@ -326,6 +326,14 @@ namespace JALRANO.Tests
             Assert.Contains("label \"暂时没有数据\"", unknown);
             Assert.DoesNotContain("在库", unknown);
             Assert.DoesNotContain("原料A1", unknown);
+        }
+
+        [Fact]
+        public void Label_TheHistoryOfAnUnknownLabelSaysNoDataInWords()
+        {
+            var hist = Shown(Job("queries", "Label"), "unknown hist");
+            Assert.Contains("label \"暂时没有数据\"", hist);
+            Assert.DoesNotContain("NotContext", hist);
         }
 
         [Fact]
