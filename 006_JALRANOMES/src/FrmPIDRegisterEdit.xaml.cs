@@ -86,7 +86,8 @@ namespace JALRANO.MES
                     ["IsND"] = pidRegister.IsND, ["IsGL"] = pidRegister.IsGL, ["IsCPWD"] = pidRegister.IsCPWD, ["IsJWGZ"] = pidRegister.IsJWGZ,
                     ["IsZRGZ"] = pidRegister.IsZRGZ, ["IsTY"] = pidRegister.IsTY, ["UserID"] = AppData.session.CurrentUser.UserID,
                 };
-                string sql = "update MES_PIDRegister set PID = @PID, PartCode = @PartCode, Remark = @Remark, IsND = @IsND, IsGL = @IsGL, IsCPWD = @IsCPWD, "
+                string sql = "update MES_PIDRegisterDetail set PID = @PID, PartCode = @PartCode where MID = @ID and PID = (select PID from MES_PIDRegister where ID = @ID); "
+                    + "update MES_PIDRegister set PID = @PID, PartCode = @PartCode, Remark = @Remark, IsND = @IsND, IsGL = @IsGL, IsCPWD = @IsCPWD, "
                     + "IsJWGZ = @IsJWGZ, IsZRGZ = @IsZRGZ, IsTY = @IsTY, UpdateUser = @UserID, UpdateDate = getdate() where ID = @ID";
                 if (string.IsNullOrEmpty(pidRegister.ID))
                 {

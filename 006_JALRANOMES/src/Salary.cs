@@ -281,7 +281,7 @@ namespace JALRANO.MES
                 {
                     var staffitems = sqlvalue["Table"].ToArray();
                     // Only the first staff row is used. With an empty "Table", FirstOrDefault
-                    // gives null and SetStaff leaves the previous staff values in place.
+                    // gives null and SetStaff empties the staff values but the code typed.
                     SetStaff(staffitems.FirstOrDefault());
 
                     var salaryItems = sqlvalue["Table1"].ToArray();
@@ -374,6 +374,8 @@ namespace JALRANO.MES
 
                 }
             }
+            else
+                staff.StaffName = staff.SiteCode = staff.SiteName = staff.DepartmentCode = staff.DepartmentName = "";
         }
     }
 }

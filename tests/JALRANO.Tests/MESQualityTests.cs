@@ -108,7 +108,10 @@ namespace JALRANO.Tests
             // A new one: no PID, an unknown one, then PID006-301 by the camera and a remark, saved; opened, its remark and 关联 changed, saved.
             .Concat(Steps("screen pid save", "tap new", "wait PID明细", "tap 保存", "wait PID不能为空", "enter txtPID PID006-999", "wait PID006-999不存在",
                 "tap 保存", "wait PID明细", "tap 5", "wait 请扫描条形码", "camera PID006-301", "wait 齿轮箱体", "type txtRemark 新件", "tap 保存", "wait PR2",
-                "row trlListView PR2", "wait 新件", "type txtRemark 改过", "tap 14", "tap 保存", "wait PR006-202", "back", "wait FrmMainDetail"));
+                "row trlListView PR2", "wait 新件", "type txtRemark 改过", "tap 14", "tap 保存", "wait PR006-202", "back", "wait FrmMainDetail"))
+            // PR006-201 (seeded) with another PID and remark, saved.
+            .Concat(Steps("screen pid seeded", "tap PID登记", "wait PR006-201", "row trlListView PR006-201", "wait PID明细", "enter txtPID PID006-202",
+                "wait 电机端盖", "type txtRemark 换件", "tap 保存", "wait PR006-202", "back", "wait FrmMainDetail"));
 
         public static IEnumerable<string> LineSteps() =>
             // line006 on PL006-01: 工单开工 before the line's shift opens; 上下班 opens it with E006-201's card; 工单开工 lists the line's tickets,
@@ -265,6 +268,14 @@ namespace JALRANO.Tests
             Assert.Matches("row 1: 单号：PR\\d{9} \\| 创建：admin", AppHost.After(slice, "wait PR2"));
             Assert.Equal("PID006-301 P006-01 改过 1 0 PID006-301", Scalar("select r.PID || ' ' || r.PartCode || ' ' || r.Remark || ' ' || r.IsND || ' ' || r.IsGL"
                 + " || ' ' || group_concat(d.PID) from MES_PIDRegister r join MES_PIDRegisterDetail d on d.MID = r.ID where r.Number like @n group by r.ID", "PR2%"));
+        }
+
+        [Fact]
+        public void A_seeded_PID_registration_is_saved_and_its_piece_follows_its_PID()
+        {
+            Assert.DoesNotContain("不存在", Slice(1, "pid seeded"));
+            Assert.Equal("PID006-202 P006-02 换件 PID006-202", Scalar("select r.PID || ' ' || r.PartCode || ' ' || r.Remark || ' ' || group_concat(d.PID)"
+                + " from MES_PIDRegister r join MES_PIDRegisterDetail d on d.MID = r.ID where r.Number = @n group by r.ID", "PR006-201"));
         }
 
         [Fact]

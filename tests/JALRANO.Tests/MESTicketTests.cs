@@ -82,7 +82,8 @@ namespace JALRANO.Tests
             "back", "wait 设备点检",
             "screen trace", "tap 追溯查询", "wait scatterList", "type 2 PID006-101", "tap 3", "wait WO006-107", "back", "wait 设备点检",
             "screen salary", "tap 计件工资", "wait 员工", "type 2 E006-101", "tap 3", "wait 李师傅",
-            "screen salary none", "type 2 E006-201", "tap 3", "wait 张三", "screen end",
+            "screen salary none", "type 2 E006-201", "tap 3", "wait 张三",
+            "screen salary unknown", "type 2 E-404", "tap 3", "wait 员工：E-404 \"", "screen end",
         };
 
         /// <summary>What run <paramref name="run"/> printed from "screen &lt;marker&gt;" to the next marker.</summary>
@@ -245,6 +246,14 @@ namespace JALRANO.Tests
             var none = AppHost.After(Slice(1, "salary none"), "tap 3");
             Assert.Contains("label \"员工：E006-201 张三\"", none);
             Assert.DoesNotContain("WO006-", none);
+        }
+
+        [Fact]
+        public void An_unknown_staff_code_shows_no_staff_member()
+        {
+            var unknown = AppHost.After(Slice(1, "salary unknown"), "tap 3");
+            Assert.Contains("label \"员工：E-404 \"", unknown);
+            Assert.Contains("label \"组织编码：  \"", unknown);
         }
     }
 }

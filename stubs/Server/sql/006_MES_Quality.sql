@@ -78,7 +78,7 @@ insert into MES_ScatterOrderScrap (ID, Number, SiteCode, SourceOrderID, DutyProc
 insert into MES_ScatterOrderScrapDetail (ID, MID, Line, ScarpQty, ScarpLot, NGReason, ScarpReason, CreateUser, CreateDate)
     values ('00000000-0000-0000-0006-000000002052', '00000000-0000-0000-0006-000000002051', 1, 2, 'L261205', 'NG01', 'SR01', 'admin', '2026-12-08 10:00:00');
 
--- PID registrations of the check group PID: PR006-202 holds two pieces.
+-- PID registrations of the check group PID: PR006-201 holds its PID's piece, PR006-202 two pieces.
 insert into MES_PIDRegister (ID, Number, CheckGroup, SiteCode, PID, PartCode, Remark, IsND, IsGL, CreateUser, CreateDate, UpdateUser, UpdateDate)
     values ('00000000-0000-0000-0006-000000002081', 'PR006-201', 'PID', 'S01', 'PID006-201', 'P006-01', '首件', 1, 0, 'admin', '2026-12-09 10:00:00', null, null);
 insert into MES_PIDRegister (ID, Number, CheckGroup, SiteCode, PID, PartCode, Remark, IsND, IsGL, CreateUser, CreateDate, UpdateUser, UpdateDate)
@@ -86,6 +86,9 @@ insert into MES_PIDRegister (ID, Number, CheckGroup, SiteCode, PID, PartCode, Re
         'user', '2026-12-11 10:00:00');
 insert into MES_PIDRegisterDetail values ('00000000-0000-0000-0006-000000002083', '00000000-0000-0000-0006-000000002082', 'PID006-202-1', 'P006-01', 1);
 insert into MES_PIDRegisterDetail values ('00000000-0000-0000-0006-000000002084', '00000000-0000-0000-0006-000000002082', 'PID006-202-2', 'P006-02', 1);
+insert into MES_PIDRegisterDetail values ('00000000-0000-0000-0006-000000002085', '00000000-0000-0000-0006-000000002081', 'PID006-201', 'P006-01', 1);
+-- Their PIDs, pieces of EO006-201 and EO006-002 (not packed).
+insert into WMS_PID (PID, ExecutiveOrderNumber, SiteCode, PartCode) values ('PID006-201', 'EO006-201', 'S01', 'P006-01'), ('PID006-202', 'EO006-002', 'S01', 'P006-02');
 
 -- PID登记 (issue 24): the menu's code rule numbers a new registration; PID006-301, a piece of EO006-201, to register.
 insert into SYS_CodeRules (ID, Code, Name, Prefix, DateFormat, SerialLength) values ('90000000-0000-0000-0006-000000000203', 'MES_PIDRegister', 'PID登记单', 'PR', 'yyMMdd', 3);
