@@ -168,6 +168,9 @@ namespace JALRANO.WMS
                         if (this.isCSUpdLabel)
                         {
                             this.isCSLabel = true;
+                            this.CLQty = 0;
+                            this.tranModel.TLabelIsEnabled = "C".Equals(strSetting);
+                            this.tranModel.LabelIDIsEnabled = !this.tranModel.TLabelIsEnabled;
                         }
                         qtydrs.Clear();
                         SetBox();

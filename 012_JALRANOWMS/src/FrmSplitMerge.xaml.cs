@@ -523,11 +523,14 @@ namespace JALRANO.WMS
                     tranModel.LabelIDIsEnabled = true;
                     tranModel.QtyIsEnabled = false;
                     tranModel.SubmitIsVisiabled = false;
-                    // After a cancel, isCSLabel is restored to the value it had on load, because
-                    // scanning may have cleared it.
+                    // After a cancel, isCSLabel, CLQty and the merge's entries are restored to what
+                    // they were on load, because scanning may have changed them.
                     if (isCSUpdLabel)
                     {
                         isCSLabel = true;
+                        CLQty = 0;
+                        tranModel.TLabelIsEnabled = "C".Equals(strSetting);
+                        tranModel.LabelIDIsEnabled = !tranModel.TLabelIsEnabled;
                     }
                     qtydrs.Clear();
                     SetBox();

@@ -82,6 +82,10 @@ namespace JALRANO.Tests
             "screen job Debug", "tap 备注▾", "tap 调试", "wait alert", "answer 打印测试页", "wait 打印测试", "back",
             "screen job MergeLabel", "tap 合箱改标签", "wait label \"数量\"", "enter 4 LB012-0013", "wait LB012-0013已扫入单据", "scan LB012-0002",
             "wait row 1", "screen rows", "tap 提交", "wait alert", "answer 确定提交", "wait 提交成功完成", "wait (FrmSplitMerge) ==", "back",
+            "screen job MergeLabelAgain", "tap 合箱改标签", "wait label \"数量\"", "enter 4 LB012-2901", "wait LB012-2901已扫入单据", "scan LB012-2902",
+            "wait row 1", "tap 提交", "wait alert", "answer 确定提交", "wait 提交成功完成", "enter 4 LB012-2903", "wait LB012-2903已扫入单据", "scan LB012-2904",
+            "wait row 1", "tap 取消", "wait alert", "answer 确定取消", "wait 单据已经取消", "enter 4 LB012-2903", "wait LB012-2903已扫入单据", "scan LB012-2904",
+            "wait row 1", "tap 提交", "wait alert", "answer 确定提交", "wait 提交成功完成", "wait (FrmSplitMerge) ==", "back",
             "screen job SplitLabel", "tap 拆箱改标签", "wait label \"数量\"", "scan LB012-0014", "wait entry = \"50\"", "enter 9 20", "wait row 2",
             "tap +", "wait row 3", "screen rows", "tap 提交", "wait 提交成功完成", "screen job end",
         };
@@ -515,6 +519,14 @@ namespace JALRANO.Tests
             var list = Shown(Job("printing", "PackExtractQry"), "list");
             Assert.Contains("追溯标签：SN012-0013", list);
             Assert.DoesNotContain("SN012-0011", list);
+        }
+
+        [Fact]
+        public void MergeLabel_AfterASubmitOrACancelTheNextMergeTakesItsOwnTarget()
+        {
+            Job("documents", "MergeLabelAgain");                        // each target entered in the target entry again
+            Assert.Equal(30.0, Scalar("select Qty from WMS_Label where LabelID = 'LB012-2901'"));
+            Assert.Equal(35.0, Scalar("select Qty from WMS_Label where LabelID = 'LB012-2903'"));
         }
     }
 }

@@ -199,7 +199,7 @@ insert into WMS_Pallet values ('TP012-01', '托盘1', 'S01', 'Open');
 insert into WMS_Pallet values ('TP012-02', '托盘2', 'S01', 'Open');
 insert into MDC_Mould values ('M012-0001', '上盖冲压模', 'MD-01', 'EB-4', '850kg', 'SKD11', '冲压车间', '连续模', '1x2', '4', '模具一组', '2026-03-01');
 
--- Labels: LB012-0001..0014 in stock (0007..0009 in L012-C1 to split and merge, the others in W012-1; 0005, 0006 on pallet TP012-02),
+-- Labels: LB012-0001..0014 in stock (0007..0009 and 2901..2904 in L012-C1 to split and merge, the others in W012-1; 0005, 0006 on pallet TP012-02),
 -- 0015 out of stock, the mould M012-0001, the boxes BX012-0001 (to pack) and BX012-0009 (packed).
 insert into WMS_Label (LabelID, SiteCode, LocationCode, PartCode, Lot, Qty, LabelStatus, CreateUser, CreateDate)
     values ('LB012-0001', 'S01', 'L012-A1', 'P012-01', 'LOT0121', 50, 'Open', 'admin', '2026-12-01 08:00:00'),
@@ -217,6 +217,10 @@ insert into WMS_Label (LabelID, SiteCode, LocationCode, PartCode, Lot, Qty, Labe
            ('LB012-0013', 'S01', 'L012-A1', 'P012-01', 'LOT0126', 50, 'Open', 'admin', '2026-12-01 08:00:00'),
            ('LB012-0014', 'S01', 'L012-A1', 'P012-01', 'LOT0126', 50, 'Open', 'admin', '2026-12-01 08:00:00'),
            ('LB012-0015', 'S01', 'L012-A1', 'P012-01', 'LOT0121', 50, 'Close', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-2901', 'S01', 'L012-C1', 'P012-01', 'LOT0124', 20, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-2902', 'S01', 'L012-C1', 'P012-01', 'LOT0124', 10, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-2903', 'S01', 'L012-C1', 'P012-01', 'LOT0124', 30, 'Open', 'admin', '2026-12-01 08:00:00'),
+           ('LB012-2904', 'S01', 'L012-C1', 'P012-01', 'LOT0124', 5, 'Open', 'admin', '2026-12-01 08:00:00'),
            ('M012-0001', 'S01', 'L012-B1', 'P012-04', null, 1, 'Open', 'admin', '2026-03-01 08:00:00'),
            ('BX012-0001', 'S01', 'L012-B1', 'P012-03', null, 4, 'Open', 'admin', '2026-12-02 08:00:00'),
            ('BX012-0009', 'S01', 'L012-B1', 'P012-03', null, 4, 'Open', 'admin', '2026-12-03 08:00:00');
