@@ -113,6 +113,10 @@ namespace JALRANO.LabelScan
                     await AppData.ShowMsg("ex", ex.Message,true,1500);
                 }
             }
+            else if (isRefsh)
+            {
+                listViewMore.IsVisible = false;
+            }
             else
             {
                 drs.Clear();

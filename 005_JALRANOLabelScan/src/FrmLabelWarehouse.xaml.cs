@@ -116,7 +116,7 @@ namespace JALRANO.LabelScan
                     await AppData.ShowMsg("ex", ex4.Message, true, 1500);
                 }
             }
-            else
+            else if (!isRefsh)
             {
                 drs.Clear();
                 listViewMore.IsVisible = false;

@@ -106,6 +106,7 @@ namespace JALRANO.LabelScan
                     await AppData.ShowMsg("ex", ex.Message,true,1500);
                 }
             }
+            else if (isRefsh) listViewMore.IsVisible = false;
             else
             {
                 drs.Clear();

@@ -41,14 +41,18 @@ namespace JALRANO.Tests
             "enter txtLabelID L005-0009", "wait 知道了", "screen out of stock", "answer 知道了", "wait 已出库", "screen out shown",
             "enter txtLabelID XX-404", "wait 不存在", "screen unknown label", "wait 2000", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 包装标签", "wait txtPackLabel", "enter txtPackLabel P005-02", "wait L005-0007", "screen pack",
-            "row listView 1", "wait P005-02", "screen pack label", "back", "back",
+            "row listView 1", "wait P005-02", "screen pack label", "back",
+            "wait 包装标签 (FrmPackLabels)", "enter txtPackLabel P005-29",
+            "wait (10 rows)", "tap 加载更多", "wait (20 rows)", "tap 加载更多", "wait (30 rows)", "tap 加载更多", "wait 2000", "screen pack full", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 库位标签", "wait txtLocation", "tap 4", "wait L005-B1", "row listView L005-B1", "row listView L005-B1",
-            "wait L005-0018", "screen location", "back",
+            "wait L005-0018", "screen location", "enter txtLocation L005-29",
+            "wait (10 rows)", "tap 加载更多", "wait (20 rows)", "tap 加载更多", "wait (30 rows)", "tap 加载更多", "wait 2000", "screen location full", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 仓库标签", "wait 点击查询", "tap 4", "wait W005-02", "row listView W005-02", "row listView W005-02",
             "wait 仓库标签 (FrmLabelWarehouse)", "tap 点击查询", "wait (30 rows)", "screen warehouse page", "tap 加载更多", "wait (35 rows)", "screen warehouse more",
             "tap 7", "wait P005-04", "row listView P005-02", "row listView P005-02", "wait 仓库标签 (FrmLabelWarehouse)",
             "tap 点击查询", "wait (1 rows)", "screen warehouse", "row listView 1", "wait LOT-C", "screen warehouse label", "back",
-            "wait 仓库标签 (FrmLabelWarehouse)", "type 6 P005-99", "tap 点击查询", "wait 暂时没有数据", "wait 2000", "screen warehouse none", "back",
+            "wait 仓库标签 (FrmLabelWarehouse)", "type 6 P005-99", "tap 点击查询", "wait 暂时没有数据", "wait 2000", "screen warehouse none",
+            "type 3 W005-29", "type 6", "tap 点击查询", "wait (30 rows)", "tap 加载更多", "wait 2000", "screen warehouse full", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 物料标签", "wait txtCode", "enter txtCode L005-0017", "wait L005-0018", "screen part",
             "enter txtCode XYZ", "wait 请输入/扫描标准标签/物料", "screen part refused", "wait 物料标签 (FrmLabelPart)", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 质检", "wait QC005-002", "screen inspections", "row listView QC005-002", "wait 质检单明细", "tap lock",
@@ -233,6 +237,20 @@ namespace JALRANO.Tests
             Assert.Contains("list listView (35 rows)", more);
             Assert.DoesNotContain("加载更多", more);
             Assert.Contains("label \"总计：\"\n  9. label \"0\"", At(runs.LabelsRun, "warehouse none"));
+        }
+
+        [Fact]
+        public void More_after_a_full_last_page_keeps_the_rows_and_the_total()
+        {
+            // P005-29, L005-29 and W005-29 hold exactly 30 labels: the page after the last is empty and only hides 加载更多.
+            foreach (var (marker, total) in new[] { ("pack full", "30  PCS"), ("location full", "30  PCS"), ("warehouse full", "30.00") })
+            {
+                var full = At(runs.LabelsRun, marker);
+                Assert.Contains("list listView (30 rows)", full);
+                Assert.Contains("label \"" + total + "\"", full);
+                Assert.DoesNotContain("加载更多", full);
+                Assert.DoesNotContain("暂时没有数据", LabelScanRuns.Between(runs.LabelsRun, "tap 加载更多", marker));
+            }
         }
 
         [Fact]
