@@ -5,6 +5,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace JALRANO.Tests
@@ -69,6 +70,12 @@ namespace JALRANO.Tests
             Assert.True(host.WaitForExit(120000), "the host did not end");
             return ((output + errors.Result).Replace("\r", ""), host.ExitCode);
         }
+
+        /// <summary>A message popup showed <paramref name="text"/>: printed while open (its lblContent), or, when it came and went
+        /// between two prints (a slow machine), as the closed popup's texts, the last of which is lblContent.</summary>
+        public static void Message(string text, string output) =>
+            Assert.True(output.Contains("label lblContent \"" + text + "\"") || Regex.IsMatch(output, "\npopup \\w+: (.* \\| )?" + Regex.Escape(text) + "\n"),
+                "no message " + text + " in:\n" + output);
 
         /// <summary>What the screen printed from the last time <paramref name="command"/> was given.</summary>
         public static string After(string output, string command)

@@ -191,7 +191,7 @@ namespace JALRANO.Tests
         public void An_unknown_label_is_said_not_shown_by_a_message_key()
         {
             var unknown = LabelScanRuns.Between(runs.LabelsRun, "enter txtLabelID XX-404", "unknown label");
-            Assert.Contains("label lblContent \"标签或物料XX-404不存在\"", unknown);
+            AppHost.Message("标签或物料XX-404不存在", unknown);
             Assert.DoesNotContain("NotContent", unknown);
         }
 

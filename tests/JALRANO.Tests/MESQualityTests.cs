@@ -141,8 +141,8 @@ namespace JALRANO.Tests
         {
             var slice = Slice(0, "quality new");
             Assert.Matches("row \\d+: 工序工票单号：WO006-201 \\| 工票状态：  完工 [^\n]*\\| 新建", slice);
-            Assert.Contains("label lblContent \"质检良品数量与不良品数量之和不等于工票可质检数量\"", slice);
-            Assert.Contains("label lblContent \"工票质检完成\"", slice);
+            AppHost.Message("质检良品数量与不良品数量之和不等于工票可质检数量", slice);
+            AppHost.Message("工票质检完成", slice);
             Assert.Equal("Inspected 48 1 1", Scalar("select ScatterOrderStatus || ' ' || cast(QualifiedQty as int) || ' ' || cast(IndustrialWasteQty as int) || ' ' || cast(WasteQty as int) from MES_ScatterOrder where Number = @n", "WO006-201"));
             Assert.Equal("Normal 48 IW01 E006-201 MW01 V006-201", Scalar("select qo.QualityOrderStatus || ' ' || cast(qo.QualifiedQty as int) || ' ' || i.IndustrialWasteReason || ' ' || i.OwnerCode"
                 + " || ' ' || w.WasteReason || ' ' || w.WasteSupplierCode from MES_QualityOrder qo join MES_ScatterOrder so on so.ID = qo.ScatterOrderID"
@@ -154,7 +154,7 @@ namespace JALRANO.Tests
         {
             var slice = Slice(0, "quality revoke");
             Assert.Contains("label \"质检单号：QO006-204\"", slice);
-            Assert.Contains("label lblContent \"质检单QO006-204已撤销\"", slice);
+            AppHost.Message("质检单QO006-204已撤销", slice);
             // The fresh list: WO006-204 waits for a quality order again.
             var fresh = AppHost.After(slice, "wait WO006-203");
             Assert.Matches("工序工票单号：WO006-204 \\| 工票状态：  完工 \\| 质检单号： [^\n]*\\| 新建", fresh);
@@ -168,7 +168,7 @@ namespace JALRANO.Tests
         {
             var slice = Slice(0, "quality rework");
             Assert.Contains("label \"质检不良数量：3\"", slice);
-            Assert.Contains("label lblContent \"返工数量不能大于之间不良数量\"", slice);
+            AppHost.Message("返工数量不能大于之间不良数量", slice);
             Assert.Matches("质检单号：QO006-203 \\| 质检状态：已返工", AppHost.After(slice, "wait 已返工"));
             Assert.Equal("2.0", Convert.ToString(Scalar("select group_concat(r.ReworkQty) from MES_QualityOrderRework r join MES_QualityOrder qo on qo.ID = r.MID where qo.Number = @n", "QO006-203"), CultureInfo.InvariantCulture));
         }
@@ -180,7 +180,7 @@ namespace JALRANO.Tests
             Assert.Contains("row 1: 不良报废单号：SC006-201 | 质检单号：QO006-205", slice);
             // The quality order picked fills the site, part, step and bad pieces.
             Assert.Matches("label \"组织编码：S01  一厂\"[\\s\\S]*label \"质检不良数量：3\"[\\s\\S]*entry = \"机加\"[\\s\\S]*entry = \"P006-01\"", AppHost.After(slice, "row listView QO006-203"));
-            Assert.Contains("label lblContent \"不良报废数量不能大于质检不良数量\"", slice);
+            AppHost.Message("不良报废数量不能大于质检不良数量", slice);
             Assert.Matches("不良报废单号：BF\\d{9} \\| 质检单号：QO006-203", AppHost.After(slice, "wait 不良报废单号：BF"));
             Assert.Equal("QO006-203 10 V006-201 2 L261214 NG02 SR01", Scalar("select QualityOrderNumber || ' ' || DutyProcessStep || ' ' || DutySupplierCode || ' ' || cast(d.ScarpQty as int)"
                 + " || ' ' || d.ScarpLot || ' ' || d.NGReason || ' ' || d.ScarpReason from VW_MES_ScatterOrderScrap s join MES_ScatterOrderScrapDetail d on d.MID = s.ID where s.Number like @n", "BF%"));
@@ -199,11 +199,11 @@ namespace JALRANO.Tests
             var slice = Slice(1, "shift");
             Assert.Contains("label \"工位编码：WS006-01\"", slice);
             Assert.Contains("label \"工作班次：D 白班\"", slice);
-            Assert.Contains("label lblContent \"E006-201 张三 上班\"", slice);
-            Assert.Contains("label lblContent \"E006-201 张三 下班\"", slice);
+            AppHost.Message("E006-201 张三 上班", slice);
+            AppHost.Message("E006-201 张三 下班", slice);
             Assert.Contains("label \"开班状态：未开班\"", AppHost.After(slice, "wait 李四 下班"));
-            Assert.Contains("label lblContent \"开班，E006-201 张三 上班\"", slice);
-            Assert.Contains("label lblContent \"员工卡号E006-999不存在\"", slice);
+            AppHost.Message("开班，E006-201 张三 上班", slice);
+            AppHost.Message("员工卡号E006-999不存在", slice);
             // The seeded shift closed with its last card off; the next one holds E006-201.
             Assert.Equal("Close E006-201:off E006-202:off; Open E006-201:on", Scalar("select group_concat(State, '; ') from (select po.ProcessOrderType || ' ' || group_concat(s.StaffCode"
                 + " || ':' || case when s.OffTime is null then 'on' else 'off' end, ' ') as State from MES_ProcessOrder po join (select * from MES_ProcessOrderStaff order by StaffCode) s"
@@ -214,9 +214,9 @@ namespace JALRANO.Tests
         public void A_staff_member_is_registered_on_a_ticket()
         {
             var slice = Slice(1, "register");
-            Assert.Contains("label lblContent \"张三（E006-201）登记成功\"", slice);
+            AppHost.Message("张三（E006-201）登记成功", slice);
             Assert.Contains("row 1: E006-201 | 张三 | 上岗日期：", slice);
-            Assert.Contains("label lblContent \"E006-999不存在\"", slice);
+            AppHost.Message("E006-999不存在", slice);
             Assert.Equal("WO006-002 Staff On", Scalar("select ScatterOrderNumber || ' ' || RegisterType || ' ' || RegisterStatus from VW_MES_RegisterOrder where RegisterCode = @n", "E006-201"));
         }
 
@@ -224,8 +224,8 @@ namespace JALRANO.Tests
         public void A_work_stations_started_ticket_is_suspended_by_a_staff_card()
         {
             var slice = Slice(1, "suspend");
-            Assert.Contains("label lblContent \"暂停原因不能为空。\"", slice);
-            Assert.Contains("label lblContent \"员工E006-999不存在\"", slice);
+            AppHost.Message("暂停原因不能为空。", slice);
+            AppHost.Message("员工E006-999不存在", slice);
             Assert.Equal("Pause", Scalar("select ScatterOrderStatus from MES_ScatterOrder where Number = @n", "WO006-001"));
             Assert.Equal("WS006-01 WO006-001 Suspend", Scalar("select s.WorkStationCode || ' ' || so.Number || ' ' || s.SuspendOrderStatus from MES_SuspendOrder s"
                 + " join MES_ScatterOrder so on so.ID = s.ScatterOrderID where s.StaffCode = @n and so.Number = 'WO006-001'", "E006-202"));
@@ -235,7 +235,7 @@ namespace JALRANO.Tests
         public void An_executive_orders_labels_are_made_and_printed_on_the_bluetooth_printer()
         {
             var slice = Slice(1, "labels");
-            Assert.Contains("label lblContent \"打印完成，已发送至打印机\"", slice);
+            AppHost.Message("打印完成，已发送至打印机", slice);
             Assert.Contains("row 4: 追溯ID：EO006-201-0004 | 重打印", slice);
             // Four labels, then the first again.
             var printed = File.ReadAllText(Path.Combine(fixture[1].data, "bluetooth", "BT006"));
@@ -281,14 +281,14 @@ namespace JALRANO.Tests
         [Fact]
         public void A_line_user_opens_the_lines_shift_and_starts_registers_the_lines_tickets()
         {
-            Assert.Contains("label lblContent \"未找到工位开班信息!\"", Slice(2, "line launch"));
+            AppHost.Message("未找到工位开班信息!", Slice(2, "line launch"));
             var shift = Slice(2, "line shift");
             Assert.Contains("label \"工组编码：PL006-01\"", shift);
-            Assert.Contains("label lblContent \"开班，E006-201 张三 上班\"", shift);
+            AppHost.Message("开班，E006-201 张三 上班", shift);
             var tickets = Slice(2, "line tickets");
             Assert.Contains("row 2: 工序工票单号：WO006-302 | 工票状态：  派工", tickets);
-            Assert.Contains("label lblContent \"工票WO006-301已暂停\"", tickets);
-            Assert.Contains("label lblContent \"李四（E006-202）登记成功\"", Slice(2, "line register"));
+            AppHost.Message("工票WO006-301已暂停", tickets);
+            AppHost.Message("李四（E006-202）登记成功", Slice(2, "line register"));
             Assert.Equal("Open E006-201", Scalar("select po.ProcessOrderType || ' ' || s.StaffCode from MES_ProcessOrder po join MES_ProcessOrderStaff s on s.MID = po.ID"
                 + " where po.WorkStationCode = @n", "PL006-01"));
             Assert.Equal("Pause WO006-301", Scalar("select so.ScatterOrderStatus || ' ' || r.ScatterOrderNumber from VW_MES_RegisterOrder r join MES_ScatterOrder so"

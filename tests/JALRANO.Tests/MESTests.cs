@@ -188,12 +188,12 @@ namespace JALRANO.Tests
         {
             var ops = Slice(0, f + " operations");
             Assert.Contains("alert: 系统提示 | 您确定重检吗？", ops);
-            Assert.Contains("label lblContent \"已重检，检验单重新待检\"", ops);
-            Assert.Contains("label lblContent \"已让步接收\"", ops);
+            AppHost.Message("已重检，检验单重新待检", ops);
+            AppHost.Message("已让步接收", ops);
             // Refreshed, the accepted order (row 1) offers no operation: 免检 is order 902's.
             var refreshed = Slice(0, f + " refreshed");
             Assert.Contains("row 1: 检验单号：" + f + "006-903 | 检验状态：  已检验   | 组织信息：S01  一厂\n", refreshed);
-            Assert.Contains("label lblContent \"已免检\"", refreshed);
+            AppHost.Message("已免检", refreshed);
             var closed = "select CheckStatus || ' ' || CheckMethod || ' ' || CheckResult || ' ' || CheckType from QCS_CheckOrder where Number = @n";
             Assert.Equal("Checked CompleteCheck 1 " + checkType, Scalar(closed, f + "006-903"));
             Assert.Equal("Checked ExemptCheck 1 " + checkType, Scalar(closed, f + "006-902"));
@@ -208,7 +208,7 @@ namespace JALRANO.Tests
             var check = Slice(RunOf(f), f + " check");
             Assert.Contains("label \"检验项目：", check);
             Assert.Contains("button \"下一项【1/2】\"", check);
-            Assert.Contains("label lblContent \"检验项目已全部完成\"", check);
+            AppHost.Message("检验项目已全部完成", check);
             Assert.Contains("检验数：2  合格：1  不合格：1", Slice(RunOf(f), f + " current"));
             // Each product's check, and the order once its two are done (failed: one product failed).
             var products = "select group_concat(c.PID || ':' || c.CheckStatus || c.CheckResult, ' ') from MES_PatrolOrderDetailPID c join QCS_CheckOrder o on o.ID = c.MID where o.Number = @n";
@@ -262,7 +262,7 @@ namespace JALRANO.Tests
         [MemberData(nameof(Samples))]
         public void A_product_is_not_checked_without_a_work_station(string f)
         {
-            Assert.Contains("label lblContent \"未设置工位，请先设置用户的工位\"", Slice(2, f + " noworkstation"));
+            AppHost.Message("未设置工位，请先设置用户的工位", Slice(2, f + " noworkstation"));
             Assert.Null(Scalar("select PID from MES_PatrolOrderDetailPID where PID = @n", f + "-U1"));
         }
 
@@ -275,7 +275,7 @@ namespace JALRANO.Tests
         {
             var noOrder = Slice(run, f + " noorder");
             Assert.Contains("placeholder \"工序工票单号\"", noOrder);
-            Assert.Contains("label lblContent \"工序工票单号未找到!\"", noOrder);
+            AppHost.Message("工序工票单号未找到!", noOrder);
         }
 
         [Theory]
@@ -311,9 +311,9 @@ namespace JALRANO.Tests
         [Fact]
         public void A_closed_order_and_a_product_checked_before_are_refused()
         {
-            Assert.Contains("label lblContent \"检验单已完成或已关闭\"", Slice(0, "PS closed"));
+            AppHost.Message("检验单已完成或已关闭", Slice(0, "PS closed"));
             Assert.Null(Scalar("select PID from MES_PatrolOrderDetailPID where PID = @n", "PS-A3"));
-            Assert.Contains("label lblContent \"PC-A1已检验\"", Slice(1, "PC again"));
+            AppHost.Message("PC-A1已检验", Slice(1, "PC again"));
             Assert.Equal(1L, Convert.ToInt64(Scalar("select count(*) from MES_CheckOrder where PID = @n", "PC-A1")));
         }
 
@@ -334,7 +334,7 @@ namespace JALRANO.Tests
             var checks = "select group_concat(Number || ' ' || PID || ' ' || CheckGroupType || ' ' || CheckStatus || ' ' || OKQty || '/' || NGQty, '; ') from MES_CheckOrder where Number like @n";
             Assert.Equal("WO006-001-1 PC-A1 Process Checked 2/0; WO006-001-2 PC-A2 Process Checked 0/2; WO006-001-3 SB006-01 Device Checked 2/0; WO006-001-4 SB006-02 Device Checked 0/2",
                 Scalar(checks, "WO006-001-%"));
-            Assert.Contains("label lblContent \"设备SB006-09不存在\"", Slice(1, "DV unknown"));
+            AppHost.Message("设备SB006-09不存在", Slice(1, "DV unknown"));
         }
     }
 }

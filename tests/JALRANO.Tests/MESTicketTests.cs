@@ -112,10 +112,10 @@ namespace JALRANO.Tests
             Assert.DoesNotContain("WO006-003", list);
             Assert.DoesNotContain("WO006-106", list);
             var start = Slice(0, "start");
-            Assert.Contains("label lblContent \"工票WO006-101已开工\"", start);
-            Assert.Contains("label lblContent \"工票WO006-101已暂停\"", start);
+            AppHost.Message("工票WO006-101已开工", start);
+            AppHost.Message("工票WO006-101已暂停", start);
             // A paused ticket is not paused again.
-            Assert.Contains("label lblContent \"工票WO006-101状态为暂停，不可暂停\"", start);
+            AppHost.Message("工票WO006-101状态为暂停，不可暂停", start);
             Assert.StartsWith("Pause 20.0 0.0/0.0 SB006-01", (string)Scalar(Ticket, "WO006-101"));
             Assert.NotNull(Scalar("select StartDate from MES_ScatterOrder where Number = @n", "WO006-101"));
         }
@@ -156,7 +156,7 @@ namespace JALRANO.Tests
         {
             var voided = Slice(0, "void");
             Assert.Contains("alert: 系统提示 | 确定作废当前工票吗？", voided);
-            Assert.Contains("label lblContent \"工票WO006-104已作废\"", voided);
+            AppHost.Message("工票WO006-104已作废", voided);
             Assert.DoesNotContain("WO006-104", Slice(0, "voided"));
             Assert.EndsWith(" 1", (string)Scalar(Ticket, "WO006-104"));
         }
@@ -175,7 +175,7 @@ namespace JALRANO.Tests
             var created = Slice(0, "new");
             // EO006-102 has 30 of its 80 in a ticket: 50 to make; a device is no tooling.
             Assert.Contains("label \"数量：50\"", created);
-            Assert.Contains("label lblContent \"工装SB006-01不可用于此工序\"", created);
+            AppHost.Message("工装SB006-01不可用于此工序", created);
             var number = "SO" + DateTime.Now.ToString("yyMMdd") + "001";
             Assert.Contains("label \"工序工票：" + number + "\"", Slice(0, "created"));
             Assert.Equal("Register 20.0 0.0/0.0  TL006-101 WS006-01 0", Scalar(Ticket, number));
