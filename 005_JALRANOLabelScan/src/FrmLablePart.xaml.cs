@@ -213,6 +213,10 @@ namespace JALRANO.LabelScan
                     await AppData.ShowMsg("ex", ex.Message, true);
                 }
             }
+            else if (isRefsh)
+            {
+                listViewMore.IsVisible = false;
+            }
             else
             {
                 ItemContent.S2 = "0";

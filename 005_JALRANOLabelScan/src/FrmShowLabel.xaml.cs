@@ -66,7 +66,8 @@ namespace JALRANO.LabelScan
             {
                 try
                 {
-                    drs.Clear();
+                    if (pageindex == 0)
+                        drs.Clear();
                     foreach (var token in objs)
                     {
                         var dr = LabelViewModel.BindRows(token);
@@ -84,6 +85,8 @@ namespace JALRANO.LabelScan
                     await AppData.ShowMsg("ex", ex.Message, true, 1500);
                 }
             }
+            else if (pageindex > 0)
+                listViewMore.IsVisible = false;
             else
             {
                 listViewMore.IsVisible = false;

@@ -54,7 +54,8 @@ namespace JALRANO.Tests
             "wait 仓库标签 (FrmLabelWarehouse)", "type 6 P005-99", "tap 点击查询", "wait 暂时没有数据", "wait 2000", "screen warehouse none",
             "type 3 W005-29", "type 6", "tap 点击查询", "wait (30 rows)", "tap 加载更多", "wait 2000", "screen warehouse full", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 物料标签", "wait txtCode", "enter txtCode L005-0017", "wait L005-0018", "screen part",
-            "enter txtCode XYZ", "wait 请输入/扫描标准标签/物料", "screen part refused", "wait 物料标签 (FrmLabelPart)", "back",
+            "enter txtCode XYZ", "wait 请输入/扫描标准标签/物料", "screen part refused", "wait 物料标签 (FrmLabelPart)", "enter txtCode L005-2901",
+            "wait (10 rows)", "tap 加载更多", "wait (20 rows)", "tap 加载更多", "wait (30 rows)", "tap 加载更多", "wait 2000", "screen part full", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 质检", "wait QC005-002", "screen inspections", "row listView QC005-002", "wait 质检单明细", "tap lock",
             "wait 锁定", "back", "wait 质检 (FrmInspectMaster)", "back", "wait 标签扫描 (FrmMainDetail)", "tap 质检", "wait QC005-001", "wait 1000", "screen locked",
             "row listView 1", "wait 质检单明细", "tap 2", "wait 合格",
@@ -83,7 +84,10 @@ namespace JALRANO.Tests
             "tap tbSubmit", "wait 请选择打印机", "answer 放弃打印", "wait 提交成功完成", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 标签合并", "wait txtLabel", "scan L005-0004", "wait 数量:5", "scan L005-0001", "wait 物料不同",
             "screen merge refused", "scan L005-0005", "wait label \"10\"", "screen merge scanned", "tap tbSubmit", "wait 确定要提交当前单据吗",
-            "answer 确定提交", "wait 请选择打印机", "answer 服务:Printer2", "wait 提交成功完成", "screen merge done",
+            "answer 确定提交", "wait 请选择打印机", "answer 服务:Printer2", "wait 提交成功完成", "screen merge done", "back",
+            "wait 标签扫描 (FrmMainDetail)", "tap 托盘绑定", "wait txtPallet", "tap 5", "wait L005-A1", "row listView L005-A1", "row listView L005-A1",
+            "wait 托盘绑定 (FrmInPallet)", "enter txtPallet P005-29", "wait 托盘已绑定过外箱", "answer 是", "wait txtLabel = \"\" [focused]", "tap 8",
+            "wait (10 rows)", "tap 加载更多", "wait (20 rows)", "tap 加载更多", "wait (30 rows)", "tap 加载更多", "wait 2000", "screen pallet full",
         };
 
         static readonly string[] Checks =
@@ -242,14 +246,17 @@ namespace JALRANO.Tests
         [Fact]
         public void More_after_a_full_last_page_keeps_the_rows_and_the_total()
         {
-            // P005-29, L005-29 and W005-29 hold exactly 30 labels: the page after the last is empty and only hides 加载更多.
-            foreach (var (marker, total) in new[] { ("pack full", "30  PCS"), ("location full", "30  PCS"), ("warehouse full", "30.00") })
+            // P005-29, L005-29, W005-29 and P005-05 hold exactly 30 labels: the page after the last is empty and only hides 加载更多
+            // (the pallet's label list, opened from 托盘绑定, has no total).
+            foreach (var (output, marker, total) in new[] { (runs.LabelsRun, "pack full", "30  PCS"), (runs.LabelsRun, "location full", "30  PCS"),
+                (runs.LabelsRun, "warehouse full", "30.00"), (runs.LabelsRun, "part full", "30  PCS"), (runs.TransfersRun, "pallet full", null) })
             {
-                var full = At(runs.LabelsRun, marker);
+                var full = At(output, marker);
                 Assert.Contains("list listView (30 rows)", full);
-                Assert.Contains("label \"" + total + "\"", full);
+                if (total != null)
+                    Assert.Contains("label \"" + total + "\"", full);
                 Assert.DoesNotContain("加载更多", full);
-                Assert.DoesNotContain("暂时没有数据", LabelScanRuns.Between(runs.LabelsRun, "tap 加载更多", marker));
+                Assert.DoesNotContain("暂时没有数据", LabelScanRuns.Between(output, "tap 加载更多", marker));
             }
         }
 

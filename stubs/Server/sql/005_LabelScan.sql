@@ -1,7 +1,7 @@
 -- 005 LabelScan: the menu screens and their settings, the messages its procedures answer, and seed data of site S01:
--- parts P005-01..04; locations L005-A1/A2 (warehouse W005-01) and L005-B1/B2 (W005-02); customer C005-01; pallets P005-01 (empty),
+-- parts P005-01..05; locations L005-A1/A2 (warehouse W005-01) and L005-B1/B2 (W005-02); customer C005-01; pallets P005-01 (empty),
 -- P005-02 (L005-0006/0007) and P005-03 (L005-0008); labels L005-0001..0019 (L005-0009 out of stock; L005-0015..0018 in L005-B1), L005-1001..1031 (L005-B2),
--- L005-2901..2930 (L005-29 of W005-29, on pallet P005-29);
+-- L005-2901..2930 (part P005-05, L005-29 of W005-29, on pallet P005-29);
 -- an old transfer of L005-0001; inspections QC005-001/002; customer labels CL005-001/002; source documents DN005-001/002;
 -- the pieces PID005-01..04 of work order WO005-001 to pack; WL005-001 for the availability.
 insert into SYS_Menu values ('e0000000-0000-0000-0001-000000000501', 'LabelScan_Label', '标签查询', 'LabelScan.Label', null, 'FrmLabel', 'e0000000-0000-0000-0000-000000000005', 'f0000000-0000-0000-0001-000000000501', null, null, 'labelscan', 0, 501, null, null, 'b0000000-0000-0000-0000-000000000005');
@@ -99,6 +99,7 @@ insert into Part (ID, Code, Name, Spec, UM, SNP) values ('00000000-0005-0003-000
 insert into Part (ID, Code, Name, Spec, UM, SNP) values ('00000000-0005-0003-0000-000000000002', 'P005-02', '端盖', 'DG-80', 'PCS', 5);
 insert into Part (ID, Code, Name, Spec, UM, SNP) values ('00000000-0005-0003-0000-000000000003', 'P005-03', '传感器', 'CG-1', 'PCS', 2);
 insert into Part (ID, Code, Name, Spec, UM, SNP) values ('00000000-0005-0003-0000-000000000004', 'P005-04', '垫片', 'DP-8', 'PCS', 50);
+insert into Part (ID, Code, Name, Spec, UM, SNP) values ('00000000-0005-0003-0000-000000000005', 'P005-05', '满页件', 'MY-1', 'PCS', 2);
 insert into PartSite (Part_ID, Site_ID, SNP) select ID, '50000000-0000-0000-0000-000000000001', SNP from Part where Code like 'P005-%';
 insert into WH values ('00000000-0005-0004-0000-000000000001', 'W005-01', '成品仓', '50000000-0000-0000-0000-000000000001');
 insert into WH values ('00000000-0005-0004-0000-000000000002', 'W005-02', '备件仓', '50000000-0000-0000-0000-000000000001');
@@ -134,14 +135,14 @@ insert into Label (ID, Code, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, EffDate, S
     select '00000000-0005-000a-0001-0000000010' || printf('%02d', i), 'L005-10' || printf('%02d', i), '50000000-0000-0000-0000-000000000001',
         '00000000-0005-0003-0000-000000000003', '00000000-0005-0005-0000-000000000005', 1, 2, 'LOT-E', '2026-12-01', 'V005', '00000000-0005-0002-0000-000000000001',
         '1', '生产入库', 'admin', '2026-12-01 08:00:00', 'admin', '2026-12-01 08:00:00' from n;
--- 加载更多 on a full last page: W005-29's location L005-29 and pallet P005-29 hold exactly 30 labels, L005-2901..2930 of P005-03.
+-- 加载更多 on a full last page: W005-29's location L005-29, pallet P005-29 and part P005-05 hold exactly 30 labels, L005-2901..2930.
 insert into WH values ('00000000-0005-0004-0000-000000000029', 'W005-29', '满页仓', '50000000-0000-0000-0000-000000000001');
 insert into Loc (ID, Code, Name, Site_ID, WH_ID) values ('00000000-0005-0005-0000-000000000029', 'L005-29', '满页区', '50000000-0000-0000-0000-000000000001', '00000000-0005-0004-0000-000000000029');
 insert into Packlabel values ('00000000-0005-0007-0001-000000000029', 'P005-29', '00000000-0005-0005-0000-000000000029', '00000000-0005-0007-0000-000000000001');
 with recursive n(i) as (select 1 union all select i + 1 from n where i < 30)
 insert into Label (ID, Code, Site_ID, Part_ID, Loc_ID, Qty, SNP, Lot, EffDate, Supplier_Code, LabelStatus_ID, Line, LabelSource, CreateUser, CreateDate, UpdateUser, UpdateTime, Packlabel_ID)
     select '00000000-0005-000a-0029-0000000029' || printf('%02d', i), 'L005-29' || printf('%02d', i), '50000000-0000-0000-0000-000000000001',
-        '00000000-0005-0003-0000-000000000003', '00000000-0005-0005-0000-000000000029', 1, 2, 'LOT-F', '2026-12-01', 'V005', '00000000-0005-0002-0000-000000000001',
+        '00000000-0005-0003-0000-000000000005', '00000000-0005-0005-0000-000000000029', 1, 2, 'LOT-F', '2026-12-01', 'V005', '00000000-0005-0002-0000-000000000001',
         '1', '生产入库', 'admin', '2026-12-01 08:00:00', 'admin', '2026-12-01 08:00:00', '00000000-0005-0007-0001-000000000029' from n;
 -- L005-0001 came to L005-A1 by a pallet transfer.
 insert into TransHeader values ('00000000-0005-000b-0000-000000000001', 'TR2612010001', '00000000-0005-0001-0000-000000000001', '50000000-0000-0000-0000-000000000001',
