@@ -230,14 +230,14 @@ namespace JALRANO.Tests
         }
 
         [Fact]
-        public void Piece_wages_are_the_good_pieces_of_the_staffs_reports_at_their_price()
+        public void Piece_work_lists_the_good_pieces_of_the_staffs_reports_and_their_piece_price()
         {
             var salary = AppHost.After(Slice(1, "salary"), "tap 3");
             Assert.Contains("label \"员工：E006-101 李师傅\"", salary);
             Assert.Contains("list scatterList (2 rows)", salary);
-            // The report made above (20 good pieces at 0.5) and the seeded ones of WO006-106 (48 at 0.5).
-            Assert.Contains("工序工票单号：WO006-103 | 工票状态：  开工   | 工位信息：WS006-01  装配一工位 | 加工类型：Assembly | 工序名称：压装 | 物料名称：齿轮箱体 | 工序单价：10 | 计件方式：计件 | 计件数量：20", salary);
-            Assert.Contains("工序单价：24 | 计件方式：计件 | 计件数量：48", salary);
+            // The report made above (20 good pieces) and the seeded ones of WO006-106 (48), both of a step priced 0.5 a piece.
+            Assert.Contains("工序工票单号：WO006-103 | 工票状态：  开工   | 工位信息：WS006-01  装配一工位 | 加工类型：Assembly | 工序名称：压装 | 物料名称：齿轮箱体 | 工序单价：0.5 | 计件方式：计件 | 计件数量：20", salary);
+            Assert.Contains("工序单价：0.5 | 计件方式：计件 | 计件数量：48", salary);
         }
 
         [Fact]
