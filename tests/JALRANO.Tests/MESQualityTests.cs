@@ -89,8 +89,9 @@ namespace JALRANO.Tests
                 "camera E006-201", "wait 张三 上班", "wait 上下班确认", "enter 10 E006-201", "wait 张三 下班", "wait 上下班确认", "enter 10 E006-202",
                 "wait 李四 下班", "wait 未开班", "enter 10 E006-201", "wait 开班，E006-201", "wait 已开班", "enter 10 E006-999",
                 "wait 不存在", "wait 上下班确认", "back", "wait FrmMainDetail")
-            // 工单登记: the ticket's camera cancelled, WO006-002 picked, E006-201 registered; an unknown card by the camera.
-            .Concat(Steps("screen register", "tap 工单登记", "wait 工单登记确认", "tap 10", "wait 请扫描条形码", "back", "wait 工单登记确认", "tap 》"))
+            // 工单登记: the ticket's camera cancelled, WO006-002 picked, E006-201 registered; an unknown card by the camera. The camera
+            // waits until the page has loaded its station (a tap while it loads is dropped).
+            .Concat(Steps("screen register", "tap 工单登记", "wait 工位名称：装配一工位", "wait 500", "tap 10", "wait 请扫描条形码", "back", "wait 工单登记确认", "tap 》"))
             .Concat(Pick("WO006-002", "工序步骤：20")).Concat(Steps("type 13 E006-201", "tap 工单登记确认", "wait 登记成功", "wait 登记结果：On",
                 "tap 1", "wait 请扫描条形码", "camera E006-999", "wait E006-999不存在", "wait 工单登记确认", "back", "wait FrmMainDetail"))
             // 生产暂停: no reason; the camera cancelled, then E006-202's card by the camera and a reason: WS006-01's ticket pauses; an unknown card.
