@@ -94,7 +94,7 @@ namespace JALRANO.Tests
         {
             "tap 标签有效期", "wait 修改", "enter 5 3", "tap 9", "enter 8 备用", "enter 11 WL005-001", "wait 提交", "tap 提交", "wait 提交成功完成",
             "screen availability", "enter 11 WL005-999", "wait 不存在", "screen availability unknown", "back",
-            "wait 标签扫描 (FrmMainDetail)", "tap 来源单据扫描", "wait txtReqNumber", "enter txtReqNumber DN005-001", "wait 扫描完成", "screen order",
+            "wait 标签扫描 (FrmMainDetail)", "tap 来源单据扫描", "wait txtReqNumber = \"\" [focused]", "enter txtReqNumber DN005-001", "wait 扫描完成", "screen order",
             "tap 1", "wait FrmScan", "camera DN005-001", "wait 选择拒收原因", "screen order refused", "answer 数量不符", "wait 数量不符", "tap 确认",
             "wait 操作完成", "screen order reason", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 客户标签验证", "wait 今天登记", "enter 8 C005-01", "wait txtLabel = \"\" [focused]",
