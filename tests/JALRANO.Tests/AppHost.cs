@@ -30,7 +30,7 @@ namespace JALRANO.Tests
         public static string[] Login(string user, string password)
         {
             return new[] { "wait 变更", "answer 变更", "wait txtUserID", "enter txtUserID " + user, "enter txtPwd " + password, "wait JALRANO 集团",
-                "answer JALRANO 集团", "wait JALRANO 测试环境 (FrmMainDetail)", "wait 1000" };
+                "answer JALRANO 集团", "wait JALRANO 测试环境 (FrmMainDetail)", "wait !hud:", "wait 1000" };
         }
 
         /// <summary>Runs the host with the launch query and the commands (and "watch &lt;ms&gt;"), then quit; answers what it printed and its exit code.</summary>

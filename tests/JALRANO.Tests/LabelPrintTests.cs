@@ -50,7 +50,7 @@ namespace JALRANO.Tests
                 "wait (FrmCustomLabelPrint_PD)", "enter 9 P004-02", "screen #pd-vmi", "tap 打印", "wait 寄售储位必须选择供应商", "screen #pd-supplier",
                 "enter 22 V004-99" }, Shown("FrmCustomLabelPrint_PD"), new[] { "tap 23", "wait 华东寄售供应商", "row listView V004-01",
                 "row listView V004-01", "wait (FrmCustomLabelPrint_PD)", "screen #pd-print", "tap 打印" }, Print("服务:Printer2", "FrmCustomLabelPrint_PD"),
-                Open("自定义标签打印", Today), new[] { "enter 9 P004-02", "enter 14 45", "screen #custom-bt", "tap 打印" },
+                Open("自定义标签打印", Today), new[] { "enter 9 P004-02", "wait 12. entry = \"20\"", "enter 14 45", "screen #custom-bt", "tap 打印" },
                 Print("蓝牙:BT004", "FrmCustomLabelPrint"), new[] { "wait 1000", "screen #end" } }.SelectMany(s => s).ToArray(),
 
             new[] { Menu, new[] { "tap 到货标签打印", "wait (3 rows)", "screen #master-list", "type 2 ASN004-002", "tap 3", "wait (1 rows)", "screen #master-scan",
@@ -89,7 +89,7 @@ namespace JALRANO.Tests
                 Shown("FrmPackPrintIn"), new[] { "screen #in-print", "enter 8 2", "tap 打印" },
                 Shown("FrmPackPrintIn"), new[] { "wait 已包装数量：3", "screen #in-delete", "tap ✎", "enter txtPID PID004-0203",
                 "wait 已扫描数量：1", "tap 全部删除", "wait 工单数量：0", "screen #off" },
-                Open("离线包装", "外箱标签"), new[] { "scan B004-0001", "wait 请选择生产工单", "screen #off-order", "scan WO004-002", "wait 订单数量：6",
+                Open("离线包装", "外箱标签"), new[] { "wait !hud:", "scan B004-0001", "wait 请选择生产工单", "screen #off-order", "scan WO004-002", "wait 订单数量：6",
                 "screen #off-scan", "scan PID004-0301", "wait 已扫描数：1", "enter txtPID PID004-0302", "wait 已扫描数：2", "scan PID004-0303", "wait 已扫描数：3",
                 "screen #off-bind", "tap 绑定" }, Shown("FrmPackPrintOff"), new[] { "screen #off-refused", "scan B004-0003",
                 "wait 请选择生产工单", "scan WO004-002", "wait 订单数量：6", "scan PID004-0401", "wait 已扫描数：1", "tap 绑定" },

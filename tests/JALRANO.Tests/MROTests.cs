@@ -71,7 +71,7 @@ namespace JALRANO.Tests
             "type 3 M007-02", "tap 4", "wait 暂时没有数据", "screen repair searched", "back",
             // user reports a fault under its own site and department.
             "wait 更多", "tap 更多", "wait 注销", "tap 注销", "wait txtPwd", "enter txtUserID user", "enter txtPwd user123", "wait JALRANO 集团",
-            "answer JALRANO 集团", "wait JALRANO 测试环境 (FrmMainDetail)", "wait 1000", "tap 设备维修", "wait 设备报修", "tap 设备报修", "wait RO007-004",
+            "answer JALRANO 集团", "wait JALRANO 测试环境 (FrmMainDetail)", "wait !hud:", "wait 1000", "tap 设备维修", "wait 设备报修", "tap 设备报修", "wait RO007-004",
             "tap new", "wait 报修人员：E007", "screen user new", "back", "wait 设备报修 (FrmRepairOrderList)", "screen done",
         };
 

@@ -51,7 +51,7 @@ namespace JALRANO.Tests
         [Fact]
         public void The_dashboard_opens_at_the_address_of_the_menus_function()
         {
-            var (output, _) = Run("admin", "admin123", "tap 公共", "wait 500", "tap 看板", "wait 1000");
+            var (output, _) = Run("admin", "admin123", "tap 公共", "wait 看板", "tap 看板", "wait 1000");
             Assert.Matches(@"web JalranoBrowser ""http://127\.0\.0\.1:8808/Home/Phone\?mode=viewer&dashboardId=Utility_Dashboard&SessionID=\d+""",
                 AppHost.After(output, "tap 看板"));
         }

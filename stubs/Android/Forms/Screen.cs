@@ -92,13 +92,16 @@ namespace Xamarin.Forms.Platform.Android.Headless
 
         // ---------------------------------------------------------------- commands
 
-        /// <summary>`wait &lt;text&gt;`: waits until the screen (with the messages since the last print) shows the text, at most 30 s.</summary>
+        /// <summary>`wait &lt;text&gt;`: waits until the screen (with the messages since the last print) shows the text, at most 30 s;
+        /// `wait !&lt;text&gt;`: until it no longer shows it (`wait !hud:`: until the busy indicator is gone).</summary>
         void WaitFor(string text)
         {
             var until = DateTime.UtcNow.AddSeconds(30);
-            while (!Print(true).Contains(text))
+            bool gone = text.Length > 1 && text[0] == '!';
+            if (gone) text = text.Substring(1);
+            while (Print(true).Contains(text) == gone)
             {
-                if (DateTime.UtcNow > until) throw new TimeoutException("the screen did not show " + text);
+                if (DateTime.UtcNow > until) throw new TimeoutException("the screen did not " + (gone ? "stop showing " : "show ") + text);
                 Thread.Sleep(100);
                 MainLoop.WaitIdle();
             }
