@@ -89,7 +89,7 @@ namespace JALRANO.Tests
                 Shown("FrmPackPrintIn"), new[] { "screen #in-print", "enter 8 2", "tap 打印" },
                 Shown("FrmPackPrintIn"), new[] { "wait 已包装数量：3", "screen #in-delete", "tap ✎", "enter txtPID PID004-0203",
                 "wait 已扫描数量：1", "tap 全部删除", "wait 工单数量：0", "screen #off" },
-                Open("离线包装", "外箱标签"), new[] { "wait !hud:", "scan B004-0001", "wait 请选择生产工单", "screen #off-order", "scan WO004-002", "wait 订单数量：6",
+                Open("离线包装", "外箱标签"), new[] { "wait 2000", "scan B004-0001", "wait 请选择生产工单", "screen #off-order", "scan WO004-002", "wait 订单数量：6",
                 "screen #off-scan", "scan PID004-0301", "wait 已扫描数：1", "enter txtPID PID004-0302", "wait 已扫描数：2", "scan PID004-0303", "wait 已扫描数：3",
                 "screen #off-bind", "tap 绑定" }, Shown("FrmPackPrintOff"), new[] { "screen #off-refused", "scan B004-0003",
                 "wait 请选择生产工单", "scan WO004-002", "wait 订单数量：6", "scan PID004-0401", "wait 已扫描数：1", "tap 绑定" },
