@@ -51,7 +51,7 @@ namespace JALRANO.Tests
                 "wait FrmOrderHeaderBLTZEdit", "tap 3", "wait 选择状态", "answer 已发布", "tap 保存", "wait 保存成功", "screen report saved again",
                 "wait FrmOrderHeaderBLTZEdit", "back", "wait FrmOrderHeaderBSSQList", "back",
                 // 单据储位绑定: orders scanned, locations bound and removed.
-                "wait 单据储位绑定", "tap 单据储位绑定", "wait FrmOrderLoc", "enter 3 BSSQ008-404", "wait 不存在", "screen unknown order",
+                "wait 单据储位绑定", "tap 单据储位绑定", "wait FrmOrderLoc", "wait toolbar \"scanlable\"", "wait !hud:", "enter 3 BSSQ008-404", "wait 不存在", "screen unknown order",
                 "enter 3 BSSQ008-001", "wait 请扫描库位", "screen order", "enter 7 L008-Z9", "wait 库位L008-Z9不存在", "screen unknown location",
                 "enter 7 L008-A1", "wait 已绑定单据", "screen bound already", "enter 7 L008-A2", "wait 已绑定库位", "screen bound",
                 "tap 10", "wait (1 rows)", "screen removed", "tap 4", "wait BSSQ008-001", "screen orders", "row listView BSSQ008-001", "row listView BSSQ008-001",
