@@ -53,7 +53,7 @@ namespace JALRANO.Tests
             "screen launch", "tap 工单开工", "wait WO006-108",
             "screen start", "row scatterList WO006-101", "wait 工序工票：WO006-101", "tap 开工", "wait 已开工", "wait 状态：开工",
             "tap 暂停", "wait 已暂停", "wait 状态：暂停", "tap 暂停", "wait 不可暂停", "wait 状态：暂停",
-            "screen repair", "tap 报修", "wait 提交", "tap 11", "wait listView", "row listView 1", "row listView 1", "tap 13", "wait listView",
+            "screen repair", "tap 报修", "wait 提交", "wait 报修人员：E007-01", "wait 设备名称：压装机", "tap 11", "wait listView", "row listView 1", "row listView 1", "tap 13", "wait listView",
             "row listView 1", "row listView 1", "tap 提交", "wait 操作成功", "wait 工序工票：WO006-101",
             "screen drawings", "tap 图纸", "wait EO006-101-OP110.png", "back", "wait 工序工票：WO006-101", "back", "wait WO006-104",
             "screen void", "row scatterList WO006-104", "wait 工序工票：WO006-104", "tap 作废", "wait 确定作废", "answer 确定作废", "wait 已作废",
