@@ -41,7 +41,7 @@ namespace JALRANO.Client.Droid
                             // Fields by index: 0 x position, 1 second BITMAP argument, 2 font size
                             // (default 30), 3 last BITMAP argument, 4 quoted text, 5 optional
                             // layout width (default 500).
-                            var bit = tbit[1].Split(',');
+                            var bit = SplitFields(tbit[1]);
                             if (bit.Length >= 5)
                             {
                                 //fonttype,fontsize,xpos,font,bold
@@ -315,6 +315,31 @@ namespace JALRANO.Client.Droid
             }
 
             return binarymap;
+        }
+
+        private static string[] SplitFields(string s)
+        {
+            var parts = new System.Collections.Generic.List<string>();
+            var sb = new System.Text.StringBuilder();
+            bool inQuote = false;
+            foreach (var ch in s)
+            {
+                if (ch == '"')
+                {
+                    inQuote = !inQuote;
+                }
+                if (ch == ',' && !inQuote)
+                {
+                    parts.Add(sb.ToString());
+                    sb.Clear();
+                }
+                else
+                {
+                    sb.Append(ch);
+                }
+            }
+            parts.Add(sb.ToString());
+            return parts.ToArray();
         }
 
         private static void SaveImage(Bitmap bitmap)
