@@ -43,14 +43,18 @@ namespace JALRANO.Client.Droid
                     if (c.MoveToFirst())
                     {
                         int status = c.GetInt(c.GetColumnIndex(DownloadManager.ColumnStatus));
-                        int sofar = c.GetInt(c.GetColumnIndex(DownloadManager.ColumnBytesDownloadedSoFar));
-                        int totalsize = c.GetInt(c.GetColumnIndex(DownloadManager.ColumnTotalSizeBytes));
-                        int progress = (sofar * 100) / totalsize;
+                        long sofar = c.GetLong(c.GetColumnIndex(DownloadManager.ColumnBytesDownloadedSoFar));
+                        long totalsize = c.GetLong(c.GetColumnIndex(DownloadManager.ColumnTotalSizeBytes));
+                        int progress = (int)((sofar * 100) / totalsize);
                         stateChange(progress);
-                        if (c.GetInt(c.GetColumnIndex(DownloadManager.ColumnStatus)) == (int)DownloadStatus.Successful)
+                        if (c.GetInt(c.GetColumnIndex(DownloadManager.ColumnStatus)) == (int)DownloadStatus.Successful || status == (int)DownloadStatus.Failed)
                         {
                             downloading = false;
                         }
+                    }
+                    else
+                    {
+                        downloading = false;
                     }
                     c?.Close();
                 }

@@ -323,6 +323,7 @@ namespace Android.Database
         bool MoveToFirst();
         int GetColumnIndex(string columnName);
         int GetInt(int columnIndex);
+        long GetLong(int columnIndex);
         void Close();
     }
 
@@ -334,6 +335,7 @@ namespace Android.Database
         public bool MoveToFirst() => row != null;
         public int GetColumnIndex(string columnName) => row?.FindIndex(kv => kv.Key == columnName) ?? -1;
         public int GetInt(int columnIndex) => (int)row[columnIndex].Value;
+        public long GetLong(int columnIndex) => row[columnIndex].Value;
         public void Close() { }
     }
 }
