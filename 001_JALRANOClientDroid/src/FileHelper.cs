@@ -316,13 +316,20 @@ namespace JALRANO.Client.Droid
                 var sock = await BleOpenSock(bleName);
                 if (sock != null)
                 {
-                    byte[] mBuffer = new byte[1024];
-                    var readNum = sock.InputStream.Read(mBuffer, 0, mBuffer.Length);
-                    if (readNum > 0)
+                    try
                     {
-                        var jsonBytes = new byte[readNum];
-                        Array.Copy(mBuffer, 0, jsonBytes, 0, readNum);
-                        return System.Text.Encoding.ASCII.GetString(jsonBytes);
+                        byte[] mBuffer = new byte[1024];
+                        var readNum = sock.InputStream.Read(mBuffer, 0, mBuffer.Length);
+                        if (readNum > 0)
+                        {
+                            var jsonBytes = new byte[readNum];
+                            Array.Copy(mBuffer, 0, jsonBytes, 0, readNum);
+                            return System.Text.Encoding.ASCII.GetString(jsonBytes);
+                        }
+                    }
+                    finally
+                    {
+                        try { sock.Close(); } catch { }
                     }
                 }
             }
@@ -359,13 +366,20 @@ namespace JALRANO.Client.Droid
                 var sock = await BleOpenSock(bleName);
                 if (sock != null)
                 {
-                    byte[] mBuffer = new byte[1024];
-                    Int32 readNum = (Int32)sock.InputStream.Read(mBuffer, 0, mBuffer.Length);
-                    if (readNum > 0)
+                    try
                     {
-                        var jsonBytes = new byte[readNum];
-                        Array.Copy(mBuffer, 0, jsonBytes, 0, readNum);
-                        return jsonBytes;
+                        byte[] mBuffer = new byte[1024];
+                        Int32 readNum = (Int32)sock.InputStream.Read(mBuffer, 0, mBuffer.Length);
+                        if (readNum > 0)
+                        {
+                            var jsonBytes = new byte[readNum];
+                            Array.Copy(mBuffer, 0, jsonBytes, 0, readNum);
+                            return jsonBytes;
+                        }
+                    }
+                    finally
+                    {
+                        try { sock.Close(); } catch { }
                     }
                 }
             }
@@ -539,7 +553,8 @@ namespace JALRANO.Client.Droid
                 {
                     return false;
                 }
-                return printManager.Print(jobName, new FilePrintDocumentAdapter(jobName, content), null).IsCompleted;
+                var job = printManager.Print(jobName, new FilePrintDocumentAdapter(jobName, content), null);
+                return job != null && !job.IsFailed && !job.IsCancelled;
             }
             else
             {

@@ -93,6 +93,8 @@ namespace Android.Print
     public sealed class PrintJob : Java.Lang.Object
     {
         public bool IsCompleted { get; internal set; }
+        public bool IsFailed => !IsCompleted;
+        public bool IsCancelled => false;
     }
 
     public abstract class PrintDocumentAdapter : Java.Lang.Object
