@@ -67,6 +67,7 @@ namespace JALRANO.Client.Droid
                 var blobs = await AppData.session.GetFileByReport(report, sql, null, type, dpi, coding);
                 var blobIndex = 0;
                 var blobCount = blobs?.Count ?? 0;
+                if (blobs != null)
                 foreach (var blob in blobs)
                 {
                     blobIndex++;
