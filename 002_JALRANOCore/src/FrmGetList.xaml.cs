@@ -189,6 +189,10 @@ namespace JALRANO.Core
         return;
 
       IsBusy = true;
+      if (isRefsh)
+        pageIdx = 0;
+      try
+      {
 
       // 如果请求倉庫參數且倉庫已選擇，則添加Filter條件
       if (ShowWH && currentWHCode != "")
@@ -265,10 +269,13 @@ namespace JALRANO.Core
       }
 
       listView.ItemsSource = drs;
-
+      }
+      finally
+      {
       await AppData.CloseWaitForm();
 
       IsBusy = false;
+      }
     }
 
     protected override bool OnBackButtonPressed()
