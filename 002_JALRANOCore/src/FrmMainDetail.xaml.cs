@@ -121,7 +121,7 @@ namespace JALRANO.Core
                     {
                         this.AddSLQStartView();
                     }
-                });
+                }).Unwrap();
             }
             catch (Exception ex)
             {
