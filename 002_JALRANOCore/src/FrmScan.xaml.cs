@@ -68,6 +68,7 @@ namespace JALRANO.Core
             if (grid != null && grid.Children.Count > 0)
             {
                 grid.Children.Remove(overlay);
+                grid.Children.Remove(zxing);
             }
             await ChangeOverlay();
             // The scanner view goes in before the overlay because later Grid children draw on top,
@@ -184,6 +185,10 @@ namespace JALRANO.Core
         /// <param name="e"></param>
         private async void BtnChange_Clicked(object sender, EventArgs e)
         {
+            if (zxing == null)
+            {
+                return;
+            }
             await ChangeScanBar();
         }
 
@@ -195,6 +200,11 @@ namespace JALRANO.Core
             {
                 isFirstLoad = false;
                 await InitDate();
+            }
+            else if (zxing != null)
+            {
+                zxing.IsScanning = true;
+                zxing.IsAnalyzing = true;
             }
             // This is set on every appearance and cleared in OnDisappearing, so the screen is kept
             // on only while this page is shown.
