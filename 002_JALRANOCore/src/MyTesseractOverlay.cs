@@ -89,8 +89,8 @@ namespace JALRANO.Core
             var redline = new Image() { Source = "saomiao.png" };
             // This width is only the starting value. The first tick sets the proportional width to
             // 1, which stretches the line across the whole sweep area.
-            AbsoluteLayout.SetLayoutBounds(redline, new Rectangle(1, weizhi, sizeRect * 2.1, 1));
-            AbsoluteLayout.SetLayoutFlags(redline, AbsoluteLayoutFlags.PositionProportional | AbsoluteLayoutFlags.WidthProportional);
+            AbsoluteLayout.SetLayoutBounds(redline, new Rectangle(1, weizhi + sizeRect / 2 + 10, sizeRect * 2.1, 1));
+            AbsoluteLayout.SetLayoutFlags(redline, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.WidthProportional);
             absolutelayout1.Children.Add(redline);
             this.Children.Add(absolutelayout1, 2, 3);
             Grid.SetColumnSpan(absolutelayout1, 3);
@@ -117,13 +117,15 @@ namespace JALRANO.Core
             this.Children.Add(CreateBoxS(), 4, 6);
             this.Children.Add(CreateBoxS(), 5, 6);
 
-            // This timer returns true on every tick and has no stop condition.
+            // This timer repeats until the owner sets isClose, as with MyZXingOverlay.
             Device.StartTimer(TimeSpan.FromSeconds(0.02), () =>
             {
+                if (isClose)
+                    return false;
                 // The offset goes up by 1 every 20 ms from -60. Past 60 it resets to -70, so after
                 // the first pass one cycle runs from -70 to 61, which is 132 ticks, about 2.6 s.
                 ++weizhi;
-                AbsoluteLayout.SetLayoutBounds(redline, new Rectangle(1, weizhi, 1, 1));
+                AbsoluteLayout.SetLayoutBounds(redline, new Rectangle(1, weizhi + sizeRect / 2 + 10, 1, 1));
                 if (weizhi > 60)
                 {
                     weizhi = -70;
