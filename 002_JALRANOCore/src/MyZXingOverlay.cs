@@ -79,7 +79,7 @@ namespace JALRANO.Core
             var redline = new Image() { Source = "saomiao.png" };
             // This width is replaced on the first tick by a proportional width of 1, which spans
             // the full 260 px sweep area.
-            AbsoluteLayout.SetLayoutBounds(redline, new Rectangle(1, weizhi, sizeRect, 1));
+            AbsoluteLayout.SetLayoutBounds(redline, new Rectangle(1, (weizhi + sizeRect / 2) / (double)sizeRect, sizeRect, 1));
             AbsoluteLayout.SetLayoutFlags(redline, AbsoluteLayoutFlags.PositionProportional | AbsoluteLayoutFlags.WidthProportional);
             absolutelayout1.Children.Add(redline);
             this.Children.Add(absolutelayout1, 2, 3);
@@ -140,7 +140,7 @@ namespace JALRANO.Core
                 // The offset moves 2 per 10 ms tick, twice the step of the text overlay. It
                 // reaches 122, then resets to -120, so one cycle is 121 ticks, about 1.2 s.
                 weizhi+=2;
-                AbsoluteLayout.SetLayoutBounds(redline, new Rectangle(1, weizhi, 1, 1));
+                AbsoluteLayout.SetLayoutBounds(redline, new Rectangle(1, (weizhi + sizeRect / 2) / (double)sizeRect, 1, 1));
                 if (weizhi > 120)
                 {
                     weizhi = -120;
