@@ -236,7 +236,7 @@ namespace JALRANO.Core
         {
             try
             {
-                UserMenu mn = AppData.session.CurrentUser.ListRole.Find(a => a.Object_Item.IndexOf(frmName) > 0);
+                UserMenu mn = AppData.session.CurrentUser.ListRole.Find(a => a.Object_Item.IndexOf(frmName) >= 0);
                 if (mn != null && mn.ID.Length > 0)
                 {
                     return await OpenForm(mn);
