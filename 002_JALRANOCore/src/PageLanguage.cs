@@ -225,9 +225,9 @@ namespace JALRANO.Core
             if (dtLanguage != null && dtLanguage.Length != 0)
             {
 
-                // The Field_Code filter is case-sensitive against the lowered name, so a
-                // Field_Code with capitals never matches.
-                var resultpartcode = dtLanguage.Where(a => !string.IsNullOrEmpty(a.Value<string>("Field_Code")) && a.Value<string>("Field_Code").EndsWith(langMsg));
+                // The filter keeps entries whose lowered "Table.Field" or "Table_Field" code ends
+                // with the lowered name.
+                var resultpartcode = dtLanguage.Where(a => !string.IsNullOrEmpty(a.Value<string>("Field_Code")) && ($"{a["Table_Code"]}.{a["Field_Code"]}".ToLower().EndsWith(langMsg) || $"{a["Table_Code"]}_{a["Field_Code"]}".ToLower().EndsWith(langMsg)));
                 if (resultpartcode.Count() > 0)
                 {
                     // Example: name "Item.Qty" is lowered to "item.qty" and matches Table_Code
