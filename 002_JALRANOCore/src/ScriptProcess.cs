@@ -48,7 +48,7 @@ namespace JALRANO.Core
                         break;
                     case "@S":
                     case "@Setting":
-                        res = session.GetSetting(parts[1] + "." + parts[2]);
+                        res = await session.GetSetting(parts.Length > 2 ? parts[1] + "." + parts[2] : parts[1]);
                         break;
                     case "@TempObject":
                         res = TempObject[parts[1]].ToString();
