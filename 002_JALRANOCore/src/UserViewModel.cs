@@ -27,8 +27,8 @@ namespace JALRANO.Core
         /// </summary>
         private async void LoadData()
         {
-            // With ConfigureAwait(false), Title may be set off the UI thread.
-            string title=await AppData.GetProfileDesc().ConfigureAwait(false);
+            // Resumes on the captured context, so Title is set on the UI thread.
+            string title=await AppData.GetProfileDesc();
             this.Title = title;
         }
     }
