@@ -51,11 +51,16 @@ namespace JALRANO.LabelCnt
                     IsBusy = true;
                     // Settings must be loaded before the first data load. IsBusy is cleared before
                     // loadData runs, because loadData returns at once while IsBusy is true.
-                    await LoadSetting().ContinueWith(async a =>
+                    try
                     {
-                        IsBusy = false;
-                        await loadData();
-                    });
+                        await LoadSetting();
+                    }
+                    catch (Exception ex)
+                    {
+                        await AppData.ShowMsg("异常提示", ex.Message);
+                    }
+                    IsBusy = false;
+                    await loadData();
                 }
             }
         }
@@ -117,16 +122,26 @@ namespace JALRANO.LabelCnt
                 return;
             IsBusy = true;
             await AppData.ShowWaitForm();
-            await viewModel.GetCntLocList().ContinueWith(async a =>
+            Exception err = null;
+            try
             {
-                await AppData.CloseWaitForm();
-                IsBusy = false;
-            });
+                await viewModel.GetCntLocList();
+            }
+            catch (Exception ex)
+            {
+                err = ex;
+            }
+            await AppData.CloseWaitForm();
+            IsBusy = false;
+            if (err != null)
+                await AppData.ShowMsg("异常提示", err.Message);
         }
 
         async void BtnMore(object sender, EventArgs e)
         {
             // The page index is raised before the load, so "load more" asks for the next page.
+            if (IsBusy)
+                return;
             viewModel.Pageidx++;
             await loadData();
         }
@@ -146,13 +161,18 @@ namespace JALRANO.LabelCnt
                     viewModel.Model = cl;
                     // A false argument moves the sheet one step forward. OperationBack_Clicked
                     // passes true to move it back.
-                    await viewModel.CntOperation(false).ContinueWith(async a =>
+                    try
                     {
-                        // IsBusy is cleared before reloading, because loadData skips its work
-                        // while the page is busy.
-                        IsBusy = false;
-                        await loadData();
-                    });
+                        await viewModel.CntOperation(false);
+                    }
+                    catch (Exception ex)
+                    {
+                        await AppData.ShowMsg("异常提示", ex.Message);
+                    }
+                    // IsBusy is cleared before reloading, because loadData skips its work
+                    // while the page is busy.
+                    IsBusy = false;
+                    await loadData();
                     return;
                 }
             }
@@ -163,9 +183,9 @@ namespace JALRANO.LabelCnt
 
         private void D_Disappearing(object sender, EventArgs e)
         {
-            // This reloads off the UI thread when the watched page closes, so the list shows
+            // This reloads on the UI thread when the watched page closes, so the list shows
             // changes made there.
-            Task.Run(async () =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await loadData();
             });
@@ -223,11 +243,19 @@ namespace JALRANO.LabelCnt
                 return;
             IsBusy = true;
             await AppData.ShowWaitForm();
-            await viewModel.CreateCntLoc().ContinueWith(async a =>
+            Exception err = null;
+            try
             {
-                await AppData.CloseWaitForm();
-                IsBusy = false;
-            });
+                await viewModel.CreateCntLoc();
+            }
+            catch (Exception ex)
+            {
+                err = ex;
+            }
+            await AppData.CloseWaitForm();
+            IsBusy = false;
+            if (err != null)
+                await AppData.ShowMsg("异常提示", err.Message);
 
         }
 
@@ -243,13 +271,18 @@ namespace JALRANO.LabelCnt
                 if (cl != null)
                 {
                     viewModel.Model = cl;
-                    await viewModel.CntOperation(true).ContinueWith(async a =>
+                    try
                     {
-                        // IsBusy is cleared before reloading, because loadData skips its work
-                        // while the page is busy.
-                        IsBusy = false;
-                        await loadData();
-                    });
+                        await viewModel.CntOperation(true);
+                    }
+                    catch (Exception ex)
+                    {
+                        await AppData.ShowMsg("异常提示", ex.Message);
+                    }
+                    // IsBusy is cleared before reloading, because loadData skips its work
+                    // while the page is busy.
+                    IsBusy = false;
+                    await loadData();
                     return;
                 }
             }
