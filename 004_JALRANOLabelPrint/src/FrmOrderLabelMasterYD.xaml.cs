@@ -47,12 +47,11 @@ namespace JALRANO.LabelPrint {
                     IsBusy = true;
 
                     //获取页面设置
-                    await LoadSetting().ContinueWith(async a => {
-                        // IsBusy must be cleared before loadData, which returns at once while
-                        // IsBusy is set.
-                        IsBusy = false;
-                        await loadData();
-                    });
+                    await LoadSetting();
+                    // IsBusy must be cleared before loadData, which returns at once while
+                    // IsBusy is set.
+                    IsBusy = false;
+                    await loadData();
                  }
             }
         }
@@ -116,6 +115,7 @@ namespace JALRANO.LabelPrint {
 
         public async void BtnMore(object sender, EventArgs e) {
             // Pageidx counts from 0, and each tap asks for the next page.
+            if (IsBusy) return;
             viewModel.Pageidx++;
             await loadData();
         }
