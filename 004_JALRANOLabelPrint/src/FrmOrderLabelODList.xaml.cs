@@ -42,14 +42,17 @@ namespace JALRANO.LabelPrint
                     isFirstLoad = false;
                     if (this.IsBusy == true) return;
                     this.IsBusy = true;
-                    await LoadSetting().ContinueWith(async (a) =>
+                    try
                     {
-
+                        await LoadSetting();
+                    }
+                    finally
+                    {
                         // IsBusy must be cleared before loadData, which returns without loading
                         // while IsBusy is true.
                         this.IsBusy = false;
-                        await loadData();
-                    });
+                    }
+                    await loadData();
                 }
 
             }
@@ -129,6 +132,7 @@ namespace JALRANO.LabelPrint
         }
         async void BtnMore(object sender, EventArgs e)
         {
+            if (this.IsBusy == true) return;
             viewModel.Pageidx += 1;
             await loadData();
         }
