@@ -187,13 +187,19 @@ namespace JALRANO.LabelPrint
         {
             if (list != null && list.Count > 0)
             {
-                // The message and reload run after SendOrder finishes, and they run whether or not
-                // it succeeded.
-                await viewModel.SendOrder().ContinueWith(async (a) =>
+                // The message and reload run after SendOrder finishes; a failed send shows an error
+                // message instead.
+                try
                 {
-                    await AppData.ShowMsg("系统提示", "发送完成！", false);
-                    await loadData();
-                });
+                    await viewModel.SendOrder();
+                }
+                catch (Exception)
+                {
+                    await AppData.ShowMsg("异常提示", "发送失败！", true);
+                    return;
+                }
+                await AppData.ShowMsg("系统提示", "发送完成！", false);
+                await loadData();
             }
             else
             {
