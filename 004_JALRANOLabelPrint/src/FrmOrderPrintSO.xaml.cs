@@ -62,7 +62,7 @@ namespace JALRANO.LabelPrint
                     {
                         this.IsBusy = false;
                         await loadData();
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
                 }
             }
         }
@@ -159,16 +159,28 @@ namespace JALRANO.LabelPrint
 
             await AppData.ShowWaitForm(null);
 
-            await viewModel.GetOrderList().ContinueWith(async task =>
+            Exception error = null;
+            try
             {
-                // Every load, including the next page from "load more", clears the ticked codes,
-                // so nothing stays selected across a reload.
-                list = new List<string>();
+                await viewModel.GetOrderList();
+            }
+            catch (Exception ex)
+            {
+                error = ex;
+            }
 
-                await AppData.CloseWaitForm();
+            // Every load, including the next page from "load more", clears the ticked codes,
+            // so nothing stays selected across a reload.
+            list = new List<string>();
 
-                this.IsBusy = false;
-            });
+            await AppData.CloseWaitForm();
+
+            this.IsBusy = false;
+
+            if (error != null)
+            {
+                await AppData.ShowMsg("异常提示", error.Message, true, 1500);
+            }
         }
         #endregion
 
@@ -186,7 +198,7 @@ namespace JALRANO.LabelPrint
         {
             viewModel.Pageidx = 0;
             // A new search always starts from the first page.
-            viewModel.Code = txtSearch.Text.Trim();
+            viewModel.Code = (txtSearch.Text ?? string.Empty).Trim();
             await loadData();
         }
 
@@ -196,11 +208,17 @@ namespace JALRANO.LabelPrint
             // instead.
             if (list != null && list.Count > 0)
             {
-                await viewModel.SendOrder().ContinueWith(async _ =>
+                try
                 {
-                    await AppData.ShowMsg("系统提示", "发送完成！", false, 1500);
-                    await loadData();
-                });
+                    await viewModel.SendOrder();
+                }
+                catch (Exception ex)
+                {
+                    await AppData.ShowMsg("异常提示", ex.Message, true, 1500);
+                    return;
+                }
+                await AppData.ShowMsg("系统提示", "发送完成！", false, 1500);
+                await loadData();
             }
             else
             {
