@@ -159,13 +159,21 @@ namespace JALRANO.LabelPrint
             // scan or refresh, so the codes in list always refer to rows that have been reloaded.
             // IsBusy is cleared only inside this continuation, so a second load started before
             // then is dropped.
-            await viewModel.GetOrderList().ContinueWith(async a =>
+            try
+            {
+                await viewModel.GetOrderList();
+            }
+            catch (Exception ex)
+            {
+                await AppData.ShowMsg("异常提示", ex.Message, true);
+            }
+            finally
             {
                 // 清空选择明细
                 this.list = new List<string>();
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }
         }
         #endregion
 
@@ -183,7 +191,7 @@ namespace JALRANO.LabelPrint
         private async void OkConfirm_Clicked(object sender, EventArgs e)
         {
             viewModel.Pageidx = 0;
-            viewModel.Code = this.txtSearch.Text.Trim();
+            viewModel.Code = (this.txtSearch.Text ?? string.Empty).Trim();
             await this.loadData();
         }
         // 发送数据
@@ -193,11 +201,17 @@ namespace JALRANO.LabelPrint
             // shows a prompt.
             if (this.list != null && this.list.Count > 0)
             {
-                await viewModel.SendOrder().ContinueWith(async a =>
+                try
                 {
-                    await AppData.ShowMsg("系统提示", "发送完成！", false, 1500);
-                    await this.loadData();
-                });
+                    await viewModel.SendOrder();
+                }
+                catch (Exception ex)
+                {
+                    await AppData.ShowMsg("异常提示", ex.Message, true);
+                    return;
+                }
+                await AppData.ShowMsg("系统提示", "发送完成！", false, 1500);
+                await this.loadData();
             }
             else
             {
