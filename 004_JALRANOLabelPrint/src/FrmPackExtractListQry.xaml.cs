@@ -65,7 +65,7 @@ namespace JALRANO.LabelPrint
                     {
                         IsBusy = false;
                         await loadData();
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
         }
@@ -148,7 +148,7 @@ namespace JALRANO.LabelPrint
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
