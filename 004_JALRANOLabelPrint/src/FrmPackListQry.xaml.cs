@@ -50,14 +50,11 @@ namespace JALRANO.LabelPrint
                         return;
                     await AppData.session.GetListBox("WMS_LineStatus", null);
                     IsBusy = true;
-                    // ContinueWith does not marshal back to the UI thread, so IsBusy and loadData
-                    // run on a pool thread; IsBusy must be cleared first or loadData returns
-                    // immediately.
-                    await LoadSetting().ContinueWith(async a =>
-                    {
-                        IsBusy = false;
-                        await loadData();
-                    });
+                    // Awaiting in sequence keeps IsBusy and loadData on the UI thread; IsBusy must
+                    // be cleared first or loadData returns immediately.
+                    await LoadSetting();
+                    IsBusy = false;
+                    await loadData();
                 }
 
 
