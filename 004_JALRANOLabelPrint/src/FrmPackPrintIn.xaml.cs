@@ -300,12 +300,15 @@ namespace JALRANO.LabelPrint
             IsBusy = true;
             await AppData.ShowWaitForm();
             await PrintCommon.GetFrmPrintType(CurrSetting.CurrUserMenu.Func_ID, Model.Site_Code, Model.Part_Code, PrintType.LP);
-            await PrintData(this, Model.Site_Code, Model.Part_Code, Model.CurrQty, Model.CurrQty, DateTime.Now.ToString("yyyyMMdd"), "")
-                .ContinueWith(async (a) =>
-                {
-                    await AppData.CloseWaitForm();
-                    IsBusy = false;
-                });
+            try
+            {
+                await PrintData(this, Model.Site_Code, Model.Part_Code, Model.CurrQty, Model.CurrQty, DateTime.Now.ToString("yyyyMMdd"), "");
+            }
+            finally
+            {
+                await AppData.CloseWaitForm();
+                IsBusy = false;
+            }
         }
         public async Task<bool> PrintData(ContentPage page, string SiteCode, string PartCode, decimal PrintQty, decimal SNP, string Lot, string Ref)
         {
@@ -370,6 +373,7 @@ namespace JALRANO.LabelPrint
                     catch
                     {
                         msg = "数据异常";
+                        await AppData.ShowMsg("系统提醒", msg);
                         return false;
                     }
                 }
