@@ -125,13 +125,21 @@ namespace JALRANO.LabelPrint
                 return;
             this.IsBusy = true;
             await JALRANO.Core.AppData.ShowWaitForm();
-            await this.viewModel.GetOrderList().ContinueWith(async (a) =>
+            try
             {
+                await this.viewModel.GetOrderList();
                 // Every completed load starts with an empty selection.
                 this.list = new List<string>();
+            }
+            catch (Exception ex)
+            {
+                await JALRANO.Core.AppData.ShowMsg("异常提示", ex.Message, true);
+            }
+            finally
+            {
                 await JALRANO.Core.AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }
         }
 
         async void BtnMore(object sender, System.EventArgs e)
@@ -152,11 +160,17 @@ namespace JALRANO.LabelPrint
             if (list != null && list.Count > 0)
             {
                 // The reload after sending also clears the selection.
-                await this.viewModel.SendOrder().ContinueWith(async (a) =>
+                try
                 {
-                    await JALRANO.Core.AppData.ShowMsg("系统提示", "发送完成！", false);
-                    await this.loadData();
-                });
+                    await this.viewModel.SendOrder();
+                }
+                catch (Exception ex)
+                {
+                    await JALRANO.Core.AppData.ShowMsg("异常提示", ex.Message, true);
+                    return;
+                }
+                await JALRANO.Core.AppData.ShowMsg("系统提示", "发送完成！", false);
+                await this.loadData();
             }
             else
             {
