@@ -138,12 +138,20 @@ namespace JALRANO.LabelPrint
                 return;
             IsBusy = true;
             await AppData.ShowWaitForm();
-            await viewModel.GetOrderList().ContinueWith(async a =>
+            try
+            {
+                await viewModel.GetOrderList();
+            }
+            catch (Exception ex)
+            {
+                await AppData.ShowMsg("异常提示", ex.Message, true);
+            }
+            finally
             {
                 list = new List<string>();
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }
         }
         /// <summary>
         /// 加载更多
@@ -179,11 +187,17 @@ namespace JALRANO.LabelPrint
             // clears the selection.
             if (list != null && list.Count > 0)
             {
-                await viewModel.SendOrder().ContinueWith(async a =>
+                try
                 {
-                    await AppData.ShowMsg("系统提示", "发送完成！");
-                    await loadData();
-                });
+                    await viewModel.SendOrder();
+                }
+                catch (Exception ex)
+                {
+                    await AppData.ShowMsg("异常提示", ex.Message, true);
+                    return;
+                }
+                await AppData.ShowMsg("系统提示", "发送完成！");
+                await loadData();
             }
             else
             {
