@@ -557,12 +557,16 @@ namespace JALRANO.LabelPrint
                 {
                     if (tw.IsCompleted)
                     {
-                        // Any page after the first is appended. Page 0 clears the list, as on a
-                        // fresh search or a refresh.
-                        if (Pageidx > 0)
-                            BindRows(tw.Result, false, PageSize);
-                        else
-                            BindRows(tw.Result, true, PageSize);
+                        var result = tw.Result;
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            // Any page after the first is appended. Page 0 clears the list, as on a
+                            // fresh search or a refresh.
+                            if (Pageidx > 0)
+                                BindRows(result, false, PageSize);
+                            else
+                                BindRows(result, true, PageSize);
+                        });
                     }
                 });
             }
