@@ -53,14 +53,18 @@ namespace JALRANO.LabelPrint
                 {
                     if (a.IsCompleted)
                     {
-                        if (Pageidx > 0)
+                        var rows = a.Result;
+                        Device.BeginInvokeOnMainThread(() =>
                         {
-                            BindRows(a.Result, false, PageSize);
-                        }
-                        else
-                        {
-                            BindRows(a.Result, true, PageSize);
-                        }
+                            if (Pageidx > 0)
+                            {
+                                BindRows(rows, false, PageSize);
+                            }
+                            else
+                            {
+                                BindRows(rows, true, PageSize);
+                            }
+                        });
                     }
 
                 });
