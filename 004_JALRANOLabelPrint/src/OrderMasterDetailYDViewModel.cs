@@ -106,7 +106,7 @@ namespace JALRANO.LabelPrint
                         else
                             this.BindRows(a.Result, true, PageSize);
                     }
-                });
+                }, System.Threading.SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Current);
 
             }
             catch (Exception err) { this.IsShowEmptyListItems = true; this.ShowListItemsMsg = err.Message; }
