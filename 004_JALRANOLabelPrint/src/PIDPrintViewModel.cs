@@ -267,7 +267,8 @@ namespace JALRANO.LabelPrint
                 {
                     try
                     {
-                        string printsql = string.Format("select * from VW_WMS_Label where LabelID in (select LabelID from VW_WMS_PID_Label where PID='{0}')", SqlText(CurrBoxLabel.PID));
+                        string labelids = string.Join(",", arraypid.Select(r => "'" + SqlText(ConvertHelper.ConvertTo<string>(r["LabelID"], "")) + "'"));
+                        string printsql = string.Format("select * from VW_WMS_Label where LabelID in ({0})", labelids);
                         bool ret = await PrintCommon.StartPrintLabel(page, printerName, printsql, dtFromat, printQty, reportid);
                         return ret;
                     }
