@@ -110,7 +110,8 @@ namespace JALRANO.LabelPrint
                     {
                         // A page size of 0 means IsShowMore always ends up false here, and true
                         // means each query replaces the list instead of adding to it.
-                        BindRows(a.Result, true, 0);
+                        var result = a.Result;
+                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, 0));
                     }
                 });
 
