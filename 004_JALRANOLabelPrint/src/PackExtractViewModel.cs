@@ -78,6 +78,7 @@ namespace JALRANO.LabelPrint
                         isError = false;
                         var jobj = jarrdata.FirstOrDefault();
                         int states = ConvertHelper.ConvertTo<int>(jobj["States"], 1);
+                        isError = states != 1;
                         string val = ConvertHelper.ConvertTo<string>(jobj["Value"], "");
                         string msgCode = ConvertHelper.ConvertTo<string>(jobj["Msg"], "");
                         msg = await AppData.session.GetMsg(msgCode);
