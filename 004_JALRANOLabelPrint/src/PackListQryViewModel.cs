@@ -106,7 +106,8 @@ namespace JALRANO.LabelPrint
                     {
                         // Passing psize 0 keeps IsShowMore false, and a refresh clears any
                         // existing items first.
-                        BindRows(a.Result, true, 0);
+                        var result = a.Result;
+                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, 0));
                     }
                 });
 
