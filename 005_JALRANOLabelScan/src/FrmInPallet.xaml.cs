@@ -156,15 +156,18 @@ namespace JALRANO.LabelScan
 			tranModel.TLabelIsEnabled = false;
 			if (string.IsNullOrWhiteSpace(tranModel.Number) || tranModel.Number.Trim().Length == 0)
 			{
-				await CreateTRM().ContinueWith((create) =>
+				if (!await CreateTRM())
 				{
-					if (tranModel.LabelIDIsEnabled)
-					{
-						tranModel.ReqIsEnabled = false;
-						tranModel.TLabelIsEnabled = false;
-						tranModel.SubmitIsVisiabled = true;
-					}
-				});
+					tranModel.LabelIDIsEnabled = false;
+					tranModel.TLabelIsEnabled = true;
+					return false;
+				}
+				if (tranModel.LabelIDIsEnabled)
+				{
+					tranModel.ReqIsEnabled = false;
+					tranModel.TLabelIsEnabled = false;
+					tranModel.SubmitIsVisiabled = true;
+				}
 			}
 
 			tranModel.TLabelDetailIsVisiabled = true;
