@@ -144,10 +144,12 @@ namespace JALRANO.LabelScan
 		
 		public async Task Validlable(string sql, string labelid, bool isdel, string strreq, decimal qty, bool isfifo)
 		{
+			orderLabelModel.IsCheck = false;
 			if (labelid.Length == 0) return;
 			labelid = TkBar.GetLabel(labelid);
 			if(labelid.Length>0)
 			{
+				orderLabelModel.LabelID = labelid;
 				orderLabelModel.ScanMsg = labelid;
 				sql = string.Format("select * from WMS_Label with(nolock) where LabelID = '{0}'", SqlText(labelid));
 				await Validlable_Old(sql,labelid,isdel,strreq,qty,isfifo);
@@ -220,8 +222,9 @@ namespace JALRANO.LabelScan
 				}
 				await AppData.CloseWaitForm();
 			}
-			catch
+			catch(Exception ex)
 			{
+				SetMsg(ex.Message,true);
 				await AppData.CloseWaitForm();
 			}
 		}
