@@ -78,8 +78,8 @@ namespace JALRANO.LabelScan
             {
                 labelid = TkBar.GetLabel(labelid);
                 await AppData.ShowWaitForm();
-                // The continuation's own task is not awaited, so IsBusy is cleared and the method
-                // returns before the image loads and the wait form closes.
+                // The continuation's own task is unwrapped and awaited, so IsBusy stays set until the
+                // image loads and the wait form closes.
                 await _viewModel.GetLabels(labelid).ContinueWith(async a =>
                 {
                     var page = Parent;
@@ -88,7 +88,7 @@ namespace JALRANO.LabelScan
                         await Utility.LoadPartImage(slImg, _viewModel.LabelBase.Part_Code);
                     }
                     await AppData.CloseWaitForm();
-                });
+                }).Unwrap();
             }
             IsBusy = false;
         }
@@ -188,8 +188,9 @@ namespace JALRANO.LabelScan
                         }
                     }))
                         break;
-                    else if (await DisplayAlert("打印出错", "打印可能出错了，是否重新打印？", "不了", "重打印"))
-                        break;
+                    await AppData.CloseWaitForm();
+                    if (await DisplayAlert("打印出错", "打印可能出错了，是否重新打印？", "不了", "重打印"))
+                        return true;
                 }
             }
             await AppData.CloseWaitForm();
