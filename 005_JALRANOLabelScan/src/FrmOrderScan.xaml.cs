@@ -220,10 +220,22 @@ namespace JALRANO.LabelScan
             }
             IsBusy = true;
 
-            await viewModel.OrderNumber_Scan().ContinueWith((a) =>
+            bool result;
+            try
+            {
+                result = await viewModel.OrderNumber_Scan();
+            }
+            catch (System.Exception ex)
+            {
+                viewModel.SetMsg(ex.Message, true);
+                return;
+            }
+            finally
             {
                 IsBusy = false;
-                if (a.Result || !viewModel.ReasonIsEnable)
+            }
+            {
+                if (result || !viewModel.ReasonIsEnable)
                 {
                     Model.ReqNumber = "";
                     Model.TotalCount++;
@@ -238,7 +250,7 @@ namespace JALRANO.LabelScan
                         SelReason();
                     });
                 }
-            });
+            }
         }
 
         private async void SelReason()
