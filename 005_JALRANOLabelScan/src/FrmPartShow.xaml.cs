@@ -91,8 +91,11 @@ namespace JALRANO.LabelScan
             else
             {
                 this.listViewMore.IsVisible = false;
-                this.drs.Clear();
-                await AppData.ShowMsg("NotContent", "暂时没有数据", false);
+                if (!isRefsh)
+                {
+                    this.drs.Clear();
+                    await AppData.ShowMsg("NotContent", "暂时没有数据", false);
+                }
             }
             await AppData.CloseWaitForm();
         }
