@@ -598,9 +598,9 @@ namespace JALRANO.LabelScan
                     // Only rows whose scanned label is also the printed label count toward the
                     // total being split.
                     allQty = rtallQty.Where(a => a.Value<string>("Label_ID") == a.Value<string>("TLabelID")).Sum(a => a.Value<decimal>("Qty"));
-                    // In this branch a rebuild needs both an empty list and a changed input,
-                    // whereas the branch below rebuilds when either one is true.
-                    if (qtydrs.Count == 0 && isChange)
+                    // In this branch, as in the one below, a rebuild happens when the list is
+                    // empty or when an input has changed.
+                    if (qtydrs.Count == 0 || isChange)
                     {
                         isChange = false;
                         if (txtSplitModeName.Text == "Mode1")
@@ -1066,8 +1066,8 @@ namespace JALRANO.LabelScan
             {
                 if (!await GetTranLabel((rtallQty) =>
                 {
-                    var sumqty = qtydrs.Sum(a => a.Qty);
-                    float qty = 0;
+                    var sumqty = qtydrs.Sum(a => (decimal)a.Qty);
+                    decimal qty = 0;
                     if (isCSUpdLabel)
                     {
                         var query = rtallQty.Where(a => a.Value<string>("Label_ID") == a.Value<string>("TLabelID"));
@@ -1078,14 +1078,14 @@ namespace JALRANO.LabelScan
                             return false;
                         }
 
-                        qty = query.Sum(a => a.Value<float>("Qty"));
+                        qty = query.Sum(a => a.Value<decimal>("Qty"));
                     }
                     else
                     {
-                        qty = rtallQty.Sum(a => a.Value<float>("Qty"));
+                        qty = rtallQty.Sum(a => a.Value<decimal>("Qty"));
                     }
-                    // The split parts must add up to the quantity on the transfer. The parts are
-                    // floats, so the comparison is exact in float terms.
+                    // The split parts must add up to the quantity on the transfer. Both sums are
+                    // taken in decimal, so the comparison is exact in decimal terms.
                     if (sumqty != qty)
                     {
                         SetMsg($"数量不匹配{qty}", true);
@@ -1323,6 +1323,7 @@ namespace JALRANO.LabelScan
                     await AppData.CloseWaitForm();
                     return;
                 }
+                await AppData.CloseWaitForm();
             }
         }
 
