@@ -52,6 +52,7 @@ namespace JALRANO.LabelScan
         private bool _reqisvisiable;
         private string _scanmsg;
         private string _msg;
+        private Color _msgcolor;
 
         private string _submittitle;
         private string _canceltitle;
@@ -276,8 +277,8 @@ namespace JALRANO.LabelScan
         /// </summary>
         public Xamarin.Forms.Color MsgColor
         {
-            get { return _labelidcolor; }
-            set { SetProperty(ref _labelidcolor, value); }
+            get { return _msgcolor; }
+            set { SetProperty(ref _msgcolor, value); }
         }
 
         /// <summary>
