@@ -48,6 +48,11 @@ namespace JALRANO.LabelScan
              
                 //获取目录信息
                 var lists = await AppData.session.GetData1(sql, "", orderby, page, pagesize, null);
+                if (isRefsh && page == 0)
+                {
+                    OrderLabelListItems.Clear();
+                    IsShowEmptyOrderLabelListItems = false;
+                }
                 if (lists != null && lists.Length > 0)
                 {
                     try
@@ -77,7 +82,14 @@ namespace JALRANO.LabelScan
                     }
                 }
                 else
+                {
                     IsMore = false;
+                    if (OrderLabelListItems.Count <= 0)
+                    {
+                        IsShowEmptyOrderLabelListItems = true;
+                        ShowOrderLabelListItemsMsg = "什么数据都没有找到！";
+                    }
+                }
             }
             catch (Exception e)
             {
