@@ -102,7 +102,15 @@ namespace JALRANO.LabelScan
                     }
                 }
                 else
-                { IsMore = false; }
+                {
+                    IsMore = false;
+                    if (isRefsh)
+                    {
+                        TrlListItems.Clear();
+                        IsShowEmptyTrlListItems = true;
+                        ShowTrlListItemsMsg = "什么数据都没有找到！";
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -188,18 +196,27 @@ namespace JALRANO.LabelScan
                     listPrint.Add(c);
                 }
             }
+            bool waitShown = false;
             while (true)
             {
                 string selPrint = await page.DisplayActionSheet("请选择打印机", "放弃打印", null, listPrint.ToArray());
                 if (selPrint == "放弃打印")
                 {
+                    if (waitShown)
+                    {
+                        await AppData.CloseWaitForm();
+                    }
                     return;
                 }
                 else
                 {
                     if (!string.IsNullOrWhiteSpace(selPrint))
                     {
-                        await AppData.ShowWaitForm();
+                        if (!waitShown)
+                        {
+                            await AppData.ShowWaitForm();
+                            waitShown = true;
+                        }
                         var ok = await Task.Run(async () =>
                         {
                             try
