@@ -191,10 +191,10 @@ namespace JALRANO.MES
                     int num = temparr.ToList().IndexOf(strAccordingPID);
                     int num2 = 0;
                     var sb = new System.Text.StringBuilder();
-                    // A record is taken as the 24 lines before the barcode line. The copy starts
-                    // at num-24 only when that line contains "开始检测"; otherwise num2 stays 0 and
-                    // the file's first 24 lines are copied.
-                    if (num >= 24)
+                    // A record is taken as the 24 lines before the barcode line. It is used only
+                    // when the line at num-24 contains "开始检测"; otherwise the not-found branch
+                    // below applies.
+                    if (num >= 24 && temparr[num - 24].IndexOf("开始检测") >= 0)
                     {
                         retuslt1 = "1";// 0:不合格 1:合格 因为文件中的值是直接取的文件中的值，所以直接赋值合格
                         if (temparr[num - 24].IndexOf("开始检测") >= 0)
@@ -331,7 +331,7 @@ namespace JALRANO.MES
             string strSQL = @"declare @NewID [uniqueidentifier]=newid()
                                     if exists(select 1 from [MES_PID_OtherPID] with(nolock) where PID=@PID and OtherPID=@OtherPID)
                                     begin
-                                          update MES_PID_OtherPID set OtherPID=@OtherPID,UpdateUser=@UserID,UpdateDate=getdate() where PID=@PID
+                                          update MES_PID_OtherPID set OtherPID=@OtherPID,UpdateUser=@UserID,UpdateDate=getdate() where PID=@PID and OtherPID=@OtherPID
                                           select 1 RESULT
                                     end
                                     else
