@@ -342,9 +342,9 @@ namespace JALRANO.MES
             JToken[] dr = dsresult["Table" + (tab == 0 ? "" : tab.ToString())].ToArray();
             if (dr != null && dr.Length > 0)
             {
-                int stat = dr[tab].Value<int>("States");
-                string val = Common.ConvertTo<string>(dr[tab]["Value"]);
-                string strmsg = Common.ConvertTo<string>(dr[tab]["Msg"]);
+                int stat = dr[0].Value<int>("States");
+                string val = Common.ConvertTo<string>(dr[0]["Value"]);
+                string strmsg = Common.ConvertTo<string>(dr[0]["Msg"]);
                 msg = string.Format(await AppData.session.GetMsg(strmsg), executiveOrder.Number, val, stat);
             }
             else
