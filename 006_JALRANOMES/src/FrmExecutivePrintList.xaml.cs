@@ -101,6 +101,10 @@ namespace JALRANO.MES
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
+                if (a.IsFaulted)
+                {
+                    Device.BeginInvokeOnMainThread(async () => await DisplayAlert("打印", a.Exception.GetBaseException().Message, "OK"));
+                }
             });
         }
 
