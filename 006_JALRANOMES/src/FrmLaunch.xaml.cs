@@ -78,11 +78,9 @@ namespace JALRANO.MES
                     if (IsBusy) return;
                     IsBusy = true;
                     //第一次载入时先加载加工设置，然后再启动顺序加载，不然会有冲突
-                    await this.LoadSetting().ContinueWith(async (a) =>
-                    {
-                        this.IsBusy = false;
-                        await this.loadData(true);
-                    });
+                    await this.LoadSetting();
+                    this.IsBusy = false;
+                    await this.loadData(true);
                 }
             }
         }
