@@ -271,6 +271,8 @@ namespace JALRANO.MES
                             {
                                 var dr_Statu = dt_Statu.FirstOrDefault();
                             }
+                            var ErrText = await AppData.session.GetMsg(Msg);
+                            await AppData.ShowMsg("系统提醒", ErrText);
                         }
                     }
                 }
@@ -279,9 +281,9 @@ namespace JALRANO.MES
                     await AppData.ShowMsg("系统提醒", "数据异常");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-              
+                await AppData.ShowMsg("异常提示", ex.Message);
             }
             finally
             {
