@@ -275,6 +275,7 @@ namespace JALRANO.MES
             // number.
             viewModel.scatterOrder.ID = "";
             await viewModel.GetScatter().ContinueWith(async a => {
+                // The continuation runs on the calling context and is awaited in full.
                 if (a.IsCompleted && !string.IsNullOrWhiteSpace(viewModel.scatterOrder.ID))
                 {
                     viewModel.IsShowRO = true;
@@ -286,7 +287,7 @@ namespace JALRANO.MES
 
                 viewModel.ScanText = "";
                 Device.BeginInvokeOnMainThread(() => { txtScanText.Focus(); });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
         /// <summary>
@@ -359,7 +360,7 @@ namespace JALRANO.MES
                             }
                             // A BOM quantity result of "0" is a failure. The note is shown as the
                             // message, and the value is cleared so the item stays open.
-                            if (InputMethod == "CheckBomQty" && CheckValue == "0")
+                            if (InputMethod == "CheckBomQty" && arrNewValue[0] == "0")
                             {
                                 //未通过
                                 await AppData.ShowMsg("系统提醒", viewModel.checkorderdetail.Note, true, 1500);
