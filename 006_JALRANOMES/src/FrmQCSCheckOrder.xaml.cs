@@ -127,6 +127,13 @@ namespace JALRANO.MES
 		{
 			// A refresh restarts at page 0, and "load more" asks for the next page of pageSize
 			// (20) rows.
+			// IsBusy is shared with navigation and the operation buttons, so only one of them runs
+			// at a time.
+			if (IsBusy)
+			{
+				return;
+			}
+			IsBusy = true;
 			if (isrefsh)
 			{
 				idx = 0;
@@ -135,13 +142,6 @@ namespace JALRANO.MES
 			{
 				idx++;
 			}
-			// IsBusy is shared with navigation and the operation buttons, so only one of them runs
-			// at a time.
-			if (IsBusy)
-			{
-				return;
-			}
-			IsBusy = true;
 
 			await AppData.ShowWaitForm();
 
@@ -317,8 +317,9 @@ namespace JALRANO.MES
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await AppData.ShowMsg("系统提醒", ex.Message, true, 1500);
                 return;
             }
             finally
