@@ -253,7 +253,7 @@ namespace JALRANO.MES
                     {
                         txtScanText.Focus();
                     });
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
         async void Ok_Clicked(object sender, EventArgs e)
