@@ -374,8 +374,9 @@ namespace JALRANO.MES
                 }
                 return;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await AppData.ShowMsg("异常提示", ex.Message, true, 1500);
             }
             finally
             {
