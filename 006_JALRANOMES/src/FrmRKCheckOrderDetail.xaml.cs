@@ -230,7 +230,7 @@ namespace JALRANO.MES
         {
             var InputType = Common.ConvertTo<string>(viewModel.checkorderdetail.InputType, "");
             var InputMethod = Common.ConvertTo<string>(viewModel.checkorderdetail.InputMethod, "");
-            var value = viewModel.checkorderdetail.CheckValue.ToString().Trim();
+            var value = viewModel.checkorderdetail.CheckValue?.ToString().Trim() ?? "";
 
             if (string.IsNullOrWhiteSpace(value))
             {
