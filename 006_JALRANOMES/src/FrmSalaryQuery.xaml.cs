@@ -81,13 +81,20 @@ namespace JALRANO.MES
             else
                 idx++;
             await AppData.ShowWaitForm();
-            // The continuation runs whether the query succeeds or faults, so the wait form always
+            // The finally block runs whether the query succeeds or faults, so the wait form always
             // closes and IsBusy is always cleared.
-            await _viewModel.GetSalaryList(isrefsh, _viewModel.staff.StaffCode).ContinueWith(async (a) =>
+            try
+            {
+                await _viewModel.GetSalaryList(isrefsh, _viewModel.staff.StaffCode);
+            }
+            catch (Exception)
+            {
+            }
+            finally
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }
         }
         private async void BtnMore(object sender, EventArgs e)
         {
