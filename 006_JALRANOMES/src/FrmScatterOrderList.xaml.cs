@@ -70,7 +70,7 @@ namespace JALRANO.MES
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
         private async void BtnMore(object sender, System.EventArgs e)
         {
