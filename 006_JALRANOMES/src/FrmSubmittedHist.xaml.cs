@@ -97,16 +97,24 @@ namespace JALRANO.MES
             // One day is added to make the end date inclusive: picking 2024-01-10 sends 2024-01-11
             // as the bound.
             enddate = this.EndDatePicker.Date.AddDays(1).ToShortDateString();
-            await this.viewModel.GetSubmitedList(this.pageindex, begindate, enddate).ContinueWith(async a =>
-             {
+            try
+            {
+                await this.viewModel.GetSubmitedList(this.pageindex, begindate, enddate);
+            }
+            finally
+            {
                 await AppData.CloseWaitForm();
-                 this.IsBusy = false;
-             });
+                this.IsBusy = false;
+            }
         }
 
         private async void BtnMore(object sender, EventArgs e)
         {
-            // The index is raised even when the load is skipped because IsBusy is set.
+            // The index is raised only when a load can start.
+            if (this.IsBusy)
+            {
+                return;
+            }
             this.pageindex++;
             await loadData();
         }
