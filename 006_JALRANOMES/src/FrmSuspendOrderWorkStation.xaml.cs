@@ -93,9 +93,8 @@ namespace JALRANO.MES
             }
             else
             {
-                // The prefix rule is checked against the reason text, while the request itself
-                // sends the card code.
-                if (!string.IsNullOrEmpty(suspendOrder.SuspendReason) && suspendOrder.SuspendReason.StartsWith(strRule))
+                // The prefix rule is checked against the card code, which the request sends.
+                if (!string.IsNullOrEmpty(suspendOrder.CardCode) && suspendOrder.CardCode.StartsWith(strRule))
                 {
                     await ScanValue("Suspend");
                 }
