@@ -285,7 +285,7 @@ namespace JALRANO.MES
                             qcsCheckOrder.NGQty = Common.ConvertTo<decimal>(row1["NGQty"]);
                             checkorderdetail.CheckOrderPID_ID = Common.ConvertTo(row1["ID"], "");
                             checkorderdetail.CheckStatus = Common.ConvertTo(row1["CheckStatus"], "");
-                            checkorderdetail.CheckResult = Common.ConvertTo(row["CheckResult"], false);
+                            checkorderdetail.CheckResult = Common.ConvertTo(row1["CheckResult"], false);
                             await BindDataDetailPIDCheck();//更新明细标记
                         }
                         else
