@@ -427,7 +427,8 @@ namespace JALRANO.MES
                 {
                     if (a.IsCompleted)
                     {
-                        this.BindRows(a.Result, true, 10);
+                        var rows = a.Result;
+                        Device.BeginInvokeOnMainThread(() => this.BindRows(rows, true, 10));
                     }
                 });
 
@@ -468,7 +469,8 @@ namespace JALRANO.MES
                 {
                     if (a.IsCompleted)
                     {
-                        this.BindRows(a.Result, true, 0);
+                        var rows = a.Result;
+                        Device.BeginInvokeOnMainThread(() => this.BindRows(rows, true, 0));
                     }
                 });
 
