@@ -275,7 +275,7 @@ namespace JALRANO.MES
                 // from the detail row with Line=1, so a record with several lots or reasons shows
                 // just the first. Records are limited to sites listed for the current user in
                 // VW_MDC_SiteValid.
-                string sql = @"select ID,Number,SiteCode,SiteName,SourceOrderID,QualityOrderNumber,DutyProcessStepID,NoQualifiedQty,
+                string sql = @"select ID,Number,CreateDate,SiteCode,SiteName,SourceOrderID,QualityOrderNumber,DutyProcessStepID,NoQualifiedQty,
 DutyProcessStep,DutyProcessStepName,DutySupplierCode,DutySupplierName,ScrapDate,PartCode,PartName 
 ,isnull((select SUM(ScarpQty) from MES_ScatterOrderScrapDetail where MID=ss.ID),0)ScarpQty
 ,(select ScarpLot from MES_ScatterOrderScrapDetail where MID=ss.ID and Line=1) ScarpLot
@@ -306,7 +306,7 @@ from  VW_MES_ScatterOrderScrap ss where ss.SiteCode in(select SiteCode from VW_M
                              // the "show more" flag ends up false.
                              BindRows(a.Result, true, 0);
                          }
-                     });
+                     }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch (Exception ex)
             {
