@@ -99,7 +99,8 @@ namespace JALRANO.MES
                         // This first query refreshes the list (isRefsh true), which clears the old
                         // rows. The new-order query below appends to it, so the order of the two
                         // queries matters.
-                        this.BindRows(a.Result, true, 0);
+                        var result = a.Result;
+                        Device.BeginInvokeOnMainThread(() => this.BindRows(result, true, 0));
                     }
                 });
 
@@ -122,7 +123,8 @@ namespace JALRANO.MES
                         {
                             // Appends without clearing, so new orders follow the existing ones in
                             // the list.
-                            this.BindRows(a.Result, false, 0);
+                            var result = a.Result;
+                            Device.BeginInvokeOnMainThread(() => this.BindRows(result, false, 0));
                         }
                     });
                 }
@@ -152,7 +154,8 @@ namespace JALRANO.MES
                 {
                     if (a.IsCompleted)
                     {
-                        this.BindRows(a.Result, true, 0);
+                        var result = a.Result;
+                        Device.BeginInvokeOnMainThread(() => this.BindRows(result, true, 0));
                     }
                 });
             }
@@ -200,7 +203,8 @@ namespace JALRANO.MES
                 {
                     if (a.IsCompleted)
                     {
-                        this.BindRows(a.Result, true, 0);
+                        var result = a.Result;
+                        Device.BeginInvokeOnMainThread(() => this.BindRows(result, true, 0));
                     }
                 });
             }
@@ -243,7 +247,8 @@ namespace JALRANO.MES
                 {
                     if (a.IsCompleted)
                     {
-                        this.BindRows(a.Result, isRefsh, 0);
+                        var result = a.Result;
+                        Device.BeginInvokeOnMainThread(() => this.BindRows(result, isRefsh, 0));
                     }
                 });
             }
@@ -286,10 +291,9 @@ namespace JALRANO.MES
 
                     foreach (var item in rows)
                     {
-                        // When Number is non-empty, only rows whose Number matches it exactly are
-                        // kept. A row found through ExecutiveOrderNumber alone is therefore
-                        // skipped.
-                        if (string.IsNullOrEmpty(this.Number) || Number == (Common.ConvertTo<string>(item["Number"], string.Empty)))
+                        // When Number is non-empty, only rows whose Number or ExecutiveOrderNumber
+                        // matches it exactly are kept.
+                        if (string.IsNullOrEmpty(this.Number) || Number == (Common.ConvertTo<string>(item["Number"], string.Empty)) || Number == (Common.ConvertTo<string>(item["ExecutiveOrderNumber"], string.Empty)))
                         {
                             var so = new ScatterOrder();
                             so.ID = Common.ConvertTo<String>(item["ID"], string.Empty);
