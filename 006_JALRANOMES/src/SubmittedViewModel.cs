@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using JALRANO.Core;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
@@ -118,7 +119,7 @@ namespace JALRANO.MES
                     {
                         BindRows(a.Result, true, 0);
                     }
-                });
+                }, SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Current);
             }
             catch (Exception ex)
             {
