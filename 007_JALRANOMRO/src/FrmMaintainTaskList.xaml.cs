@@ -114,6 +114,8 @@ namespace JALRANO.MRO
 
         private async void BtnMore(object sender, EventArgs e)
         {
+            if (IsBusy)
+                return;
             this.viewModel.page = this.viewModel.page + 1;
             await loadData();
         }
