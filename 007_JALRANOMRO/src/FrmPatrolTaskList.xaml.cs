@@ -116,6 +116,10 @@ namespace JALRANO.MRO
 
         private async void BtnMore(object sender, EventArgs e)
         {
+            if (this.IsBusy)
+            {
+                return;
+            }
             // The page index moves forward before the load that fetches it.
             viewModel.page = viewModel.page + 1;
             await this.loadData();
