@@ -148,6 +148,7 @@ namespace JALRANO.MRO
             try
             {
                 lstImgObjForTemp.Clear();
+                lstImgCodeForTemp.Clear();
                 if (curItemDTO != null && !string.IsNullOrEmpty(curItemDTO.FaultImgs))
                 {
                     if (curItemDTO.FaultImgs.Split(',').Length > 0)
@@ -157,8 +158,8 @@ namespace JALRANO.MRO
                         var imgidarray = curItemDTO.FaultImgs.Split(',');
                         for (int i = 0; i < imgidarray.Length; i++)
                         {
-                            // lstImgCodeForTemp is not cleared here, so an id recorded by any
-                            // earlier call is skipped. A repeated id inside one FaultImgs string
+                            // lstImgCodeForTemp is cleared at the start of each load, so only ids
+                            // seen in this call are skipped. A repeated id inside one FaultImgs string
                             // also yields only one image.
                             if (lstImgCodeForTemp.Contains(imgidarray[i]))//判断是否已经存在这个图片
                             {
@@ -493,17 +494,22 @@ namespace JALRANO.MRO
                     }
                     else
                     {
-                        // If creation fails, the bound item is replaced with an empty order and
-                        // the error message is shown.
-                        curItemDTO = new Phone_EQU_RepairOrderForNumberDTO();
+                        // If creation fails, the entered data is kept and the error message is
+                        // shown.
                         CommonFunction.ShowMessage("失败，请联系管理员");
+                        return;
                     }
                 }
                 else
                 {
-                    // An order that already exists is updated instead of created, and the list
-                    // page is told to reload.
-                    await service.UpdateAsync(curItemDTO, true);
+                    // An order that already exists is updated instead of created, and on success
+                    // the list page is told to reload.
+                    r = await service.UpdateAsync(curItemDTO, true);
+                    if (r != OperationResultType.Success)
+                    {
+                        CommonFunction.ShowMessage("失败，请联系管理员");
+                        return;
+                    }
                     CurrentGobal.SharedGobal().BackFrom = "OUTOK";
                 }
                 #endregion
@@ -515,8 +521,8 @@ namespace JALRANO.MRO
                 flexLayout.Children.Clear();
                 CurrentGobal.SharedGobal().SetMenuItemVisiableForButtonDiv(flexLayout, MenuList);
                 ShiwYS();
-                // The page always closes after this path completes, including after a failed
-                // create.
+                // The page closes after this path completes; a failed save returns before this
+                // point.
                 this.CloseForm_Clicked();
             }
             catch (Exception ex)
