@@ -927,7 +927,7 @@ namespace JALRANO.MRO
                 {
                     if (a.IsCompleted)
                     {
-                        BindRows(a.Result, true, 0);
+                        Xamarin.Forms.Device.BeginInvokeOnMainThread(() => BindRows(a.Result, true, 0));
                     }
                 });
  
@@ -988,8 +988,8 @@ namespace JALRANO.MRO
                         modelconfig.ArrivalTime = Common.ConvertTo<DateTime>(item["ArrivalTime"], DateTime.Now);
                         modelconfig.RepaireUser = Common.ConvertTo<string>(item["RepaireUser"], string.Empty);
                         modelconfig.RepaireTime = Common.ConvertTo<DateTime>(item["RepaireTime"], DateTime.Now);
-                        modelconfig.ConfirmUser = Common.ConvertTo<string>(item["RepaireUser"], string.Empty);
-                        modelconfig.ConfirmTime = Common.ConvertTo<DateTime>(item["RepaireTime"], DateTime.Now);
+                        modelconfig.ConfirmUser = Common.ConvertTo<string>(item["ConfirmUser"], string.Empty);
+                        modelconfig.ConfirmTime = Common.ConvertTo<DateTime>(item["ConfirmTime"], DateTime.Now);
                         modelconfig.SetSubmit(Setting);
                         modelconfig.ParentCollection = repairOrderList;
                         repairOrderList.Add(modelconfig);
