@@ -49,11 +49,19 @@ namespace JALRANO.Order
                     // Settings are read before the first load because they fill the order type and
                     // other filters the list query reads. IsBusy is cleared first, since loadData
                     // returns at once while it is set.
-                    await LoadSetting().ContinueWith(async a =>
+                    try
                     {
+                        await LoadSetting();
+                    }
+                    catch (Exception ex)
+                    {
+                        isFirstLoad = true;
                         IsBusy = false;
-                        await loadData();
-                    });
+                        await AppData.ShowMsg("异常提示", ex.Message, true, 1500);
+                        return;
+                    }
+                    IsBusy = false;
+                    await loadData();
                 }
                 else
                 {
@@ -148,6 +156,7 @@ namespace JALRANO.Order
         private async void BtnMore(object sender, EventArgs e)
         {
             // Load more asks for the next page with the same filters.
+            if (IsBusy) return;
             viewModel.Pageidx++;
             await loadData();
         }
