@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -85,7 +86,7 @@ namespace JALRANO.Order
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
         public async System.Threading.Tasks.Task SetDefaultSite()
         {
