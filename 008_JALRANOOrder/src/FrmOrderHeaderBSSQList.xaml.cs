@@ -54,13 +54,13 @@ namespace JALRANO.Order
                     // The first list load waits for the settings because GetOrderHeaderList reads
                     // OrderType_ID and ReqType from the view model. Loading earlier would query
                     // without them.
-                    await LoadSetting().ContinueWith(async (a) =>
+                    await LoadSetting();
                     {
                         // IsBusy must be cleared before loadData, otherwise its busy guard would
                         // return at once and nothing would load.
                         this.IsBusy = false;
                         await loadData();
-                    });
+                    }
 
                 }
                 else
