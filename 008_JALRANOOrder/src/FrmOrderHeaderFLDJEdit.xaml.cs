@@ -257,7 +257,7 @@ namespace JALRANO.Order
                 OrderDetail OD = new OrderDetail();
                 OD.IsNew = true;
                 FrmOrderHeaderBLTZDetailEdit f = new FrmOrderHeaderBLTZDetailEdit(this.CurrUserMenu, Model, OD,
-                    viewModel.OrderType_Code, viewModel.ValidREF, viewModel.OrderType_Code);
+                    viewModel.ReasonCode, viewModel.ValidREF, viewModel.OrderType_Code);
 
                 string Message = await AppData.session.GetMsg("Detail");
 
@@ -452,6 +452,9 @@ namespace JALRANO.Order
                 {
                     strSQL.AppendLine("update OrderDetail set Part_ID=@" + p + "Part_ID,UM=@" + p + "UM,Qty=@" + p + "Qty,[UpdateTime]=getdate(),[UpdateUser]=@UpdateUser,[Remark]=@" + p + "Remark,[Type]=@" + p + "Type" +
                                   " where ID=@" + p + "ID;");
+                    strSQL.AppendLine("if not exists (select 1 from OrderDetail where ID=@" + p + "ID) insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
+                     " values(@" + p + "ID,@ID,@" + p + "Line,@" + p + "Part_ID,@" + p + "UM,@" + p + "Qty,@" + p + "DueDate,@" + p + "ReqDate,@" + p + "Remark" +
+                     ",1,getdate(),@UpdateUser,@" + p + "Seq,@" + p + "Type);");
                 }
                 idx++;
             }
@@ -524,7 +527,7 @@ namespace JALRANO.Order
                                 }
                                 else
                                 {
-                                    Model.WOPart = dspaln[0].Value<string>("Part_Code");
+                                    Model.WOPart = "";
                                     //最后使用Header的库位
                                     Model.Loc_ID = dsOrder[0].Value<string>("Loc_ID");
                                     Model.Loc_Code = dsOrder[0].Value<string>("Loc_Code");
