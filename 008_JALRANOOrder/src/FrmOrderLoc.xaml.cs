@@ -211,7 +211,7 @@ namespace JALRANO.Order
                     if (Model.ReqNumberIsEnabled) { Model.ReqNumberIsEnabled = false; }
                     Model.ReqNumberIsEnabled = true;
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private async Task OrderLocCode_Scan()
@@ -242,7 +242,7 @@ namespace JALRANO.Order
                     if (Model.LocIsEnabled) { Model.LocIsEnabled = false; }
                     Model.LocIsEnabled = true;
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
