@@ -87,7 +87,8 @@ namespace JALRANO.Order
                         // The 10 is compared with the number of rows returned to decide
                         // IsShowMore, and true clears the list first, so this call always replaces
                         // the list rather than adding a page to it.
-                        this.BindRows(a.Result, true, 10);
+                        var result = a.Result;
+                        Device.BeginInvokeOnMainThread(() => this.BindRows(result, true, 10));
                     }
                 });
             }
