@@ -132,7 +132,7 @@ namespace JALRANO.PGM
                     if (jtMasters.Length > 0)
                     {
                         if (drs.Count > 0)
-                            drs.Clear();
+                            Device.BeginInvokeOnMainThread(() => drs.Clear());
                         foreach (JToken jt in jtMasters)
                         {
                             GridModel g = new GridModel();
@@ -152,11 +152,14 @@ namespace JALRANO.PGM
                             g.D1 = Common.ConvertTo<DateTime>(jt["CreateDate"]);
                             g.D2 = Common.ConvertTo<DateTime>(jt["UpdateDate"]);
                             g.I1 = Common.ConvertTo<float>(jt["PartQty"]);
-                            drs.Add(g);
+                            Device.BeginInvokeOnMainThread(() => drs.Add(g));
                         }
                     }
                     else
+                    {
+                        Device.BeginInvokeOnMainThread(() => drs.Clear());
                         await AppData.ShowMsg("NotContent", "暂时没有数据，你可以点击右上角按钮创建信息！", false, 1500);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -164,7 +167,10 @@ namespace JALRANO.PGM
                 }
             }
             else
+            {
+                Device.BeginInvokeOnMainThread(() => drs.Clear());
                 await AppData.ShowMsg("NotContent", "暂时没有数据，你可以点击右上角按钮创建信息！", false, 1500);
+            }
         }
 
         private async void ListView_RefreshingAsync(object sender, EventArgs e)
@@ -175,7 +181,7 @@ namespace JALRANO.PGM
             await Task.Run(async () => {
 
                 await ExecuteGetItemsCommand();
-                listView.EndRefresh();
+                Device.BeginInvokeOnMainThread(() => listView.EndRefresh());
 
             });
             IsBusy = false;
@@ -200,7 +206,7 @@ namespace JALRANO.PGM
             }
             await Task.Run(async () => {
                 await ExecuteGetItemsCommand();
-                listView.EndRefresh();
+                Device.BeginInvokeOnMainThread(() => listView.EndRefresh());
             });
             IsBusy = false;
         }
