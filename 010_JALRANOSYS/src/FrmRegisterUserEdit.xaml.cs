@@ -138,7 +138,7 @@ namespace JALRANO.SYS
             var validCode = (100000 + (int)(BitConverter.ToUInt32(randomBytes, 0) % 899999u)).ToString();
 
             // Only the encrypted value goes to the procedure as the password. The plain six-digit
-            // code is what the SMS and the log receive.
+            // code is what the SMS receives.
             var password = Cryptography.Encrypt(validCode.ToString(), AppData.session.serverPWD);
 
             Dictionary<string, object> sqlParameter = new Dictionary<string, object>();
@@ -204,6 +204,7 @@ namespace JALRANO.SYS
 
                     //记录短信发送记录
                     sqlParameter.Add("Remark", sendResult);
+                    sqlParameter["ValidCode"] = "";
                     // MID is always the empty Guid, and IsSendFlag is written as the literal 0 or
                     // 1. Remark keeps the raw send result whether or not the send succeeded.
                     s_SQLText = "insert into SYS_SMS_Log(ID,MID,MobilePhone,ValidCode,SendDate,IsSendFlag,Remark,CreateUser,CreateDate)" +
