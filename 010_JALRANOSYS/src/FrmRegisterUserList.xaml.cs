@@ -126,6 +126,8 @@ namespace JALRANO.SYS
                 return;
             }
             IsBusy = true;
+            try
+            {
             Button btn = sender as Button;
             if (btn != null)
             {
@@ -200,7 +202,11 @@ namespace JALRANO.SYS
                     }
                 }
             }
-            IsBusy = false;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
     }
 }
