@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace JALRANO.SYS
@@ -390,7 +391,7 @@ namespace JALRANO.SYS
                          // of 0 means no paging, so IsShowMore always ends up false.
                          BindRows(a.Result, true, 0);
                      }
-                 });
+                 }, SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Current);
 
             }
             catch (Exception e)
