@@ -33,15 +33,15 @@ namespace JALRANO.Utility
             byte[] ss = r.ReadBytes(i);
             // Any valid UTF-8 content, including pure ASCII and an empty file, is reported as UTF8
             // before the BOM bytes are looked at.
-            if (IsUTF8Bytes(ss) || (ss[0] == 0xEF && ss[1] == 0xBB && ss[2] == 0xBF))
+            if (IsUTF8Bytes(ss) || (ss.Length >= 3 && ss[0] == 0xEF && ss[1] == 0xBB && ss[2] == 0xBF))
             {
                 reVal = Encoding.UTF8;
             }
-            else if (ss[0] == 0xFE && ss[1] == 0xFF && ss[2] == 0x00)
+            else if (ss.Length >= 2 && ss[0] == 0xFE && ss[1] == 0xFF)
             {
                 reVal = Encoding.BigEndianUnicode;
             }
-            else if (ss[0] == 0xFF && ss[1] == 0xFE && ss[2] == 0x41)
+            else if (ss.Length >= 2 && ss[0] == 0xFF && ss[1] == 0xFE)
             {
                 reVal = Encoding.Unicode;
             }
@@ -86,10 +86,10 @@ namespace JALRANO.Utility
                     charByteCounter--;
                 }
             }
-            // Data ending in the middle of a sequence throws instead of returning false.
+            // Data ending in the middle of a sequence is not UTF-8.
             if (charByteCounter > 1)
             {
-                throw new Exception("非预期的byte格式");
+                return false;
             }
             return true;
         }
