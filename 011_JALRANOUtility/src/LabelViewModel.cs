@@ -322,6 +322,10 @@ namespace JALRANO.Utility
                             IsShowEmptyTrlListItems = true;
                             ShowTrlListItemsMsg = "什么数据都没有找到！";
                         }
+                        else
+                        {
+                            IsShowEmptyTrlListItems = false;
+                        }
                     }
                     catch (Exception ex)
                     {
