@@ -204,7 +204,7 @@ namespace JALRANO.Utility
                 return false;
             }
 
-            if (table.Where(a => string.IsNullOrWhiteSpace(a.Value<string>("PrintWay")) && "PrintDirectly".Equals(a.Value<string>("PrintWay"))).Count() > 0)
+            if (table.Where(a => string.IsNullOrWhiteSpace(a.Value<string>("PrinterName")) && "PrintDirectly".Equals(a.Value<string>("PrintWay"))).Count() > 0)
             {
                 Error = await AppData.session.GetMsg("NotDefaultPrint");
                 string title = await AppData.session.GetMsg("Warning");
