@@ -8,8 +8,8 @@ namespace JALRANO.Utility
     public static class TkBar
     {
         /// <summary>
-        /// Takes the text after str1 or before str2 from an upper-cased, trimmed copy. Both
-        /// searches run on the full barcode, so a found str2 replaces the str1 result. With no
+        /// Takes the text after str1 and/or before str2 from an upper-cased, trimmed copy. When
+        /// str1 is found, str2 is searched only in the text after it. With no
         /// match, the input is returned unchanged and is not upper-cased.
         /// </summary>
         private static string setval(string str2Bar2D, string str1, string str2)
@@ -23,7 +23,8 @@ namespace JALRANO.Utility
                     int index = str2BarUp.IndexOf(str1);
                     if (index > -1)
                     {
-                        str1Bar2D = str2BarUp.Substring(index + str1.Length);
+                        str2BarUp = str2BarUp.Substring(index + str1.Length);
+                        str1Bar2D = str2BarUp;
                     }
                 }
                 if (!string.IsNullOrWhiteSpace(str2))
