@@ -147,8 +147,9 @@ namespace JALRANO.WMS
                     // exception escapes the continuation.
                     if (r.IsCompleted)
                     {
-                        // A psize of 0 means IsShowMore always ends false.
-                        BindRows(r.Result, true, 0);
+                        // IsShowMore is set when a full page of PageSize rows is returned.
+                        var result = r.Result;
+                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, PageSize));
                     }
                 });
             }
@@ -161,7 +162,7 @@ namespace JALRANO.WMS
 
 
         /// <summary>
-        /// This method is async void and runs on the continuation's thread, so exceptions are not
+        /// This method is async void and runs on the main thread, so exceptions are not
         /// returned to GetOrderList.
         /// </summary>
         private async void BindRows(JObject sqlvalue, bool isRefsh, int psize)
