@@ -103,7 +103,7 @@ namespace JALRANO.WMS
                     }
 
                     await AppData.CloseWaitForm();
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
 
             IsBusy = false;
