@@ -143,6 +143,7 @@ namespace JALRANO.WMS
                     catch
                     {
                         err = "数据异常";
+                        await AppData.ShowMsg("系统提醒", err, true, 1500);
                         return false;
                     }
                 }
