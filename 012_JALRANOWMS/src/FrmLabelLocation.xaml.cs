@@ -147,7 +147,7 @@ namespace JALRANO.WMS
 
             frmSan.OnScaned += async (result) =>
             {
-                await Task.Run(async () =>
+                Device.BeginInvokeOnMainThread(async () =>
                 {
                     await Loaddata(result);
                 });
@@ -170,10 +170,7 @@ namespace JALRANO.WMS
         {
             if (ItemContent.S1 != "")
             {
-                await Task.Run(async () =>
-                {
-                    await Loaddata(ItemContent.S1);
-                });
+                await Loaddata(ItemContent.S1);
             }
         }
 
