@@ -115,7 +115,7 @@ namespace JALRANO.WMS
                             });
                         }
                     }
-                    else
+                    else if (pageindex < 1)
                     {
                         drs.Clear();
                         await AppData.ShowMsg("NotContent", "暂时没有数据");
@@ -185,10 +185,7 @@ namespace JALRANO.WMS
         private async void txtOK_Clicked(object sender, EventArgs e)
         {
             pageindex = 0;
-            await Task.Run(async () =>
-            {
-                await Loaddata(ItemContent.S2);
-            });
+            await Loaddata(ItemContent.S2);
         }
 
         private async void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
@@ -208,10 +205,7 @@ namespace JALRANO.WMS
         private async void BtnMore_Clicked(object sender, EventArgs e)
         {
             listViewMore.IsVisible = false;
-            await Task.Run(async () =>
-            {
-                await Loaddata(ItemContent.S2);
-            });
+            await Loaddata(ItemContent.S2);
         }
     }
 }
