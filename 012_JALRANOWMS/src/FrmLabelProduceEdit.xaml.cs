@@ -129,6 +129,7 @@ namespace JALRANO.WMS
                                 catch
                                 {
                                     msg = "数据异常";
+                                    await AppData.ShowMsg("系统提醒", msg, true, 1500);
                                     return false;
                                 }
                             }
