@@ -59,7 +59,7 @@ namespace JALRANO.WMS
                     {
                         this.IsBusy = false;
                         await loadData();
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
         }
@@ -122,7 +122,7 @@ namespace JALRANO.WMS
             {
                 await AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         private async void BtnMore(object sender, EventArgs e)
         {
