@@ -124,7 +124,7 @@ namespace JALRANO.WMS
 							});
 						}
 					}
-					else
+					else if (pageindex < 1)
 					{
 						drs.Clear();
 						await AppData.ShowMsg("NotContent", "暂时没有数据");
@@ -215,10 +215,7 @@ namespace JALRANO.WMS
 		async void txtOK_Clicked(object sender, EventArgs e)
 		{
 			pageindex = 0;
-			await Task.Run(async () =>
-			{
-				await Loaddata(ItemContent.S1, ItemContent.S2);
-			});
+			await Loaddata(ItemContent.S1, ItemContent.S2);
 		}
 		async void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
 		{
@@ -235,10 +232,7 @@ namespace JALRANO.WMS
 		async void BtnMore_Clicked(object sender, EventArgs e)
 		{
 			listViewMore.IsVisible = false;
-			await Task.Run(async () =>
-			{
-				await Loaddata(ItemContent.S1, ItemContent.S2);
-			});
+			await Loaddata(ItemContent.S1, ItemContent.S2);
 		}
 	}
 }
