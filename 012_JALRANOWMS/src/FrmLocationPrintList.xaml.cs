@@ -44,11 +44,15 @@ namespace JALRANO.WMS
                     await AppData.session.GetListBox("WMS_LineStatus");
 
                     IsBusy = true;
-                    await LoadSetting().ContinueWith(async (a)=> 
+                    try
+                    {
+                        await LoadSetting();
+                    }
+                    finally
                     {
                         IsBusy = false;
-                        await loadData();
-                    });
+                    }
+                    await loadData();
                 }
             }
         }
@@ -102,11 +106,15 @@ namespace JALRANO.WMS
                 return;
             IsBusy = true;
             await AppData.ShowWaitForm();
-            await viewModel.GetOrderList().ContinueWith(async (a) =>
+            try
+            {
+                await viewModel.GetOrderList();
+            }
+            finally
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }
         }
 
         async void BtnMore(object sender, EventArgs e)
@@ -147,7 +155,7 @@ namespace JALRANO.WMS
                     {
                         await AppData.CloseWaitForm();
                         IsBusy = false;
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
             IsBusy = false;
