@@ -59,7 +59,7 @@ namespace JALRANO.WMS
                     await LoadSetting().ContinueWith(async a =>
                     {
                         IsBusy = false; await loadData();
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
         }
@@ -128,13 +128,14 @@ namespace JALRANO.WMS
            {
                await AppData.CloseWaitForm();
                this.IsBusy = false;
-           });
+           }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
 
 
         private async void BtnMore(object sender, EventArgs e)
         {
+            if (IsBusy) return;
             this.viewModel.Pageidx++;
             await loadData();
         }
@@ -145,6 +146,7 @@ namespace JALRANO.WMS
             frmScan.OnScaned += async (result) =>
             {
                 this.viewModel.Code = result;
+                this.viewModel.Pageidx = 0;
                 await loadData();
             };
             await PopupNavigation.Instance.PushAsync(frmScan);
