@@ -49,16 +49,11 @@ namespace JALRANO.WMS
                     await AppData.session.GetListBox("WMS_LineStatus");//还是需要加载一次，但是加载逻辑修改为加载一次即可，不用每次都加载
 
                     IsBusy = true;
-                    // ContinueWith hands back the inner task without unwrapping it, so this await
-                    // ends once loadData has started, not when it finishes; errors from loadData
-                    // go unobserved.
-                    await LoadSetting().ContinueWith(async a =>
-                    {
-                        // Must be cleared before loadData, which returns at once while IsBusy is
-                        // set.
-                        IsBusy = false;
-                        await loadData();
-                    });
+                    await LoadSetting();
+                    // Must be cleared before loadData, which returns at once while IsBusy is
+                    // set.
+                    IsBusy = false;
+                    await loadData();
 
                 }
 
@@ -137,12 +132,12 @@ namespace JALRANO.WMS
             //显示等待对话框
             await AppData.ShowWaitForm();
             // The inner lambda is not awaited, so IsBusy clears and the wait form closes only
-            // after GetOrderList completes, on a pool thread rather than the UI thread.
+            // after GetOrderList completes, on the UI thread.
             await viewModel.GetOrderList().ContinueWith(async (a) =>
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
         }
@@ -173,9 +168,9 @@ namespace JALRANO.WMS
             FrmScan Frm = new FrmScan();
             Frm.OnScaned += async (result) =>
             {
-                // Scanning sets the code without resetting the page index, so the search keeps the
-                // current page.
+                // Scanning sets the code and starts the search again from the first page.
                 viewModel.Code = result;
+                viewModel.Pageidx = 0;
                 await loadData();
             };
             await JALRANO.Core.Popup.Services.PopupNavigation.Instance.PushAsync(Frm);
