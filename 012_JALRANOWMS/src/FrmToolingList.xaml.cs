@@ -62,11 +62,15 @@ namespace JALRANO.WMS
                     // The list loads only after the settings finish, so FormatCode and ReportID
                     // are set first. IsBusy is cleared before loadData because loadData returns at
                     // once while busy.
-                    await LoadSetting().ContinueWith(async (a) =>
-                      {
-                          IsBusy = false;
-                          await loadData();
-                      });
+                    try
+                    {
+                        await LoadSetting();
+                    }
+                    finally
+                    {
+                        IsBusy = false;
+                    }
+                    await loadData();
 
                 }
             }
