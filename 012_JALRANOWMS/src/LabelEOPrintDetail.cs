@@ -500,7 +500,8 @@ namespace JALRANO.WMS
                     {
                         // psize is 0, so IsShowMore is always set false and paging beyond the
                         // first page is never offered.
-                        BindRows(r.Result, true, 0);
+                        var result = r.Result;
+                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, 0));
                     }
                 });
             }
@@ -514,7 +515,7 @@ namespace JALRANO.WMS
 
         /// <summary>
         /// This method is async void, so the caller cannot await it and any exception escaping it
-        /// is not observed by the caller. It runs on the continuation's thread while updating an
+        /// is not observed by the caller. It is dispatched to the main thread because it updates an
         /// ObservableCollection that may be bound to the UI.
         /// </summary>
         private async void BindRows(JObject sqlvalue, bool isRefsh, int psize)
