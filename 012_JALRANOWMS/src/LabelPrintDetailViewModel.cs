@@ -84,9 +84,9 @@ namespace JALRANO.WMS
                         if (t.IsCompleted)
                         {
                             // Only a completed task reaches here, so t.Result rethrows any fault
-                            // from GetData, and BindRows runs on whatever thread the continuation
-                            // uses.
-                            BindRows(t.Result, true, 0);
+                            // from GetData, and BindRows runs on the main thread.
+                            JObject result = t.Result;
+                            Device.BeginInvokeOnMainThread(() => BindRows(result, true, PageSize));
                         }
                     });
             }
