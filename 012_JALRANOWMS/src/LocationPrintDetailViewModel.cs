@@ -87,7 +87,8 @@ namespace JALRANO.WMS
                     {
                         // The third argument is 0, so IsShowMore always ends false from this call,
                         // even when a page comes back full with PageSize rows.
-                        BindRows(task.Result, true, 0);
+                        var result = task.Result;
+                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, 0));
                     }
                     return;
                 });
