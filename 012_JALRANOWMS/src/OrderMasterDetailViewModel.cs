@@ -594,7 +594,8 @@ namespace JALRANO.WMS
                         // Passing a psize of 0 here means BindRows always sets IsShowMore to false
                         // on this path. Passing true for isRefsh replaces the list instead of
                         // appending to it.
-                        this.BindRows(a.Result, true, 0);
+                        var result = a.Result;
+                        Device.BeginInvokeOnMainThread(() => this.BindRows(result, true, 0));
                     }
                 });
             }
