@@ -58,6 +58,8 @@ namespace JALRANO.WMS
     {
         public PIDLabel CurrBoxLabel { get; set; }
 
+        private string currRowPID;
+
         public ObservableCollection<PIDLabel> boxPrintListItems { get; set; }
 
         private string scanmsg;
@@ -281,6 +283,7 @@ namespace JALRANO.WMS
 
         private void SetCurrRow(JToken row0)
         {
+            currRowPID = CurrBoxLabel.PID;
             CurrBoxLabel.Number = Common.ConvertTo(row0["Number"],"");
             CurrBoxLabel.ExecutiveOrderNumber = Common.ConvertTo(row0["ExecutiveOrderNumber"],"");
             CurrBoxLabel.PartCode = Common.ConvertTo(row0["PartCode"],"");
@@ -302,7 +305,7 @@ namespace JALRANO.WMS
                 {
                     try
                     {
-                        var strsql= "select * from VW_WMS_Label where LabelID in (select LabelID from VW_WMS_PID_Label where PID='" + SqlText(CurrBoxLabel.PID) + "')";
+                        var strsql= "select * from VW_WMS_Label where LabelID in (select LabelID from VW_WMS_PID_Label where PID='" + SqlText(currRowPID) + "')";
                         var text = PrintCommon.GetPrintLabel(ptType, arraypid, strsql, dt, printQty, reportid);
                         return await FileHelper.Instance.BLESendText(text, printerName);
                     }
