@@ -119,7 +119,8 @@ namespace JALRANO.WMS
                     {
                         // psize is 0, so IsShowMore always ends up false here and the list is
                         // replaced, not appended.
-                        BindRows(a.Result, true, 0);
+                        var rows = a.Result;
+                        Device.BeginInvokeOnMainThread(() => BindRows(rows, true, 0));
                     }
                 });
             }
