@@ -161,6 +161,7 @@ namespace JALRANO.WMS
                             isError = false;
                             var row0 = tables.FirstOrDefault();
                             var States = Common.ConvertTo<int>(row0["States"], 1);
+                            isError = States != 1;
                             var Value = Common.ConvertTo<string>(row0["Value"], "");
                             var MessageCode = Common.ConvertTo<string>(row0["Msg"], "");
                             // The procedure returns a message code, and GetMsg turns it into the
