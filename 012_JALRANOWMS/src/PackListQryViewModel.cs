@@ -115,9 +115,10 @@ namespace JALRANO.WMS
                     // inside the continuation, outside this catch.
                     if (a.IsCompleted)
                     {
-                        // With psize 0 the "more" flag always ends up false, and true for isRefsh
+                        // The page size decides the "more" flag, and true for isRefsh
                         // clears the old rows first.
-                        BindRows(a.Result, true,0);
+                        var rows = a.Result;
+                        Device.BeginInvokeOnMainThread(() => BindRows(rows, true, PageSize));
                     }
                 });
             }
