@@ -116,9 +116,9 @@ namespace JALRANO.WMS
                       {
                           // Passing true replaces the shown list with this page rather than
                           // appending to it.
-                          BindRows(a.Result, true, 0);
+                          BindRows(a.Result, true, PageSize);
                       }
-                  });
+                  }, TaskScheduler.FromCurrentSynchronizationContext());
 
             }
             catch (Exception ex)
@@ -156,8 +156,7 @@ namespace JALRANO.WMS
                     this.ToolingPrintDetailItems.Clear();
                 }
                 // More rows are offered only when a page comes back exactly full, for example 20
-                // rows with a page size of 20; with the 0 passed from GetOrderList, IsShowMore
-                // always ends false.
+                // rows with a page size of 20.
                 if (psize > 0 && jrows.Length == psize)
                 {
                     IsShowMore = true;
