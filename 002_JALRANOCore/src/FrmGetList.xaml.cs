@@ -165,6 +165,8 @@ namespace JALRANO.Core
 
     private async void BtnMore(object sender, EventArgs e)
     {
+      if (IsBusy)
+        return;
       pageIdx++;
       await loadData(false, filter);
     }
