@@ -110,7 +110,7 @@ namespace JALRANO.LabelPrint {
             await viewModel.GetOrderList().ContinueWith(async (a) => {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         public async void BtnMore(object sender, EventArgs e) {
