@@ -128,7 +128,7 @@ namespace JALRANO.LabelPrint
                     // and IsBusy cleared either way.
                     await AppData.CloseWaitForm();
                     this.IsBusy = false;
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         async void BtnMore(object sender, EventArgs e)
         {
