@@ -54,11 +54,9 @@ namespace JALRANO.LabelPrint
                 // IsBusy is true.
                 if (IsBusy) { return; }
                 IsBusy = true;
-                await LoadSetting().ContinueWith(async (a) =>
-                {
-                    IsBusy = false;
-                    await loadData();
-                });
+                await LoadSetting();
+                IsBusy = false;
+                await loadData();
             }
         }
 
@@ -160,12 +158,13 @@ namespace JALRANO.LabelPrint
                 list = new List<string>();
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private async void BtnMore(object sender, EventArgs e)
         {
             // Each tap of "load more" asks for the next page index with the current search code.
+            if (IsBusy) { return; }
             viewModel.Pageidx++;
             await loadData();
         }
