@@ -188,6 +188,7 @@ namespace JALRANO.LabelPrint
         async void BtnMore(object sender, EventArgs e)
         {
             // Advances to the next page and loads it.
+            if (IsBusy) return;
             viewModel.Pageidx++;
             await loadData();
         }
