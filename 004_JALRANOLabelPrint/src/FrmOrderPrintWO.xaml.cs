@@ -61,7 +61,7 @@ namespace JALRANO.LabelPrint
                 {
                     IsBusy = false;
                      await this.loadData();
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
@@ -182,8 +182,11 @@ namespace JALRANO.LabelPrint
         // 加载更多
         private async void BtnMore(object sender, EventArgs e)
         {
-            // Pageidx is advanced even when loadData returns early because a load is already
-            // running, so that page can be skipped.
+            // A tap while a load is running is dropped, so no page is skipped.
+            if (IsBusy == true)
+            {
+                return;
+            }
             viewModel.Pageidx++;
             await this.loadData();
         }
