@@ -48,7 +48,7 @@ namespace JALRANO.LabelPrint
                         // set.
                         this.IsBusy = false;
                         await this.loadData();
-                    });
+                    }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
         }
@@ -145,6 +145,8 @@ namespace JALRANO.LabelPrint
         async void BtnMore(object sender, System.EventArgs e)
         {
             // The page index moves on before the next page is requested.
+            if (this.IsBusy)
+                return;
             viewModel.Pageidx++;
             await this.loadData();
         }
