@@ -53,7 +53,7 @@ namespace JALRANO.LabelPrint
                 {
                     IsBusy = false;
                     await loadData();
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
         async Task LoadSetting()
@@ -161,6 +161,8 @@ namespace JALRANO.LabelPrint
         async void BtnMore(object sender, EventArgs e)
         {
             // Load-more moves to the next page. Search, scan and refresh all reset Pageidx to 0.
+            if (IsBusy)
+                return;
             viewModel.Pageidx = viewModel.Pageidx + 1;
             await loadData();
         }
