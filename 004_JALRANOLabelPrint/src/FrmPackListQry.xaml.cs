@@ -125,7 +125,7 @@ namespace JALRANO.LabelPrint
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
         }
         private async void BtnMore(object sender, EventArgs e)
