@@ -229,7 +229,7 @@ namespace JALRANO.LabelScan
 				}
 				tranModel.TLabel = "";
 				tranModel.TLabelDetailIsVisiabled = false;
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
 		public override async Task Submit(string sql)
@@ -247,7 +247,7 @@ namespace JALRANO.LabelScan
 					tranModel.ToLocationIsEnabled = true;
 				}
 				tranModel.TLabel = "";
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
 	}
