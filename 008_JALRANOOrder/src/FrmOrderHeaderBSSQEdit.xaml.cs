@@ -377,12 +377,12 @@ namespace JALRANO.Order
                 dicSave.Add(p + "Qty", det.Qty);
                 dicSave.Add(p + "Remark", det.Remark ?? "");
                 dicSave.Add(p + "Type", det.Type ?? "");
+                dicSave.Add(p + "Line", det.Line);
+                dicSave.Add(p + "DueDate", det.DueDate);
+                dicSave.Add(p + "ReqDate", det.ReqDate);
+                dicSave.Add(p + "Seq", det.Seq);
                 if (Model.IsNew)
                 {
-                    dicSave.Add(p + "Line", det.Line);
-                    dicSave.Add(p + "DueDate", det.DueDate);
-                    dicSave.Add(p + "ReqDate", det.ReqDate);
-                    dicSave.Add(p + "Seq", det.Seq);
                     sb.AppendLine("insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
                            string.Format(" values(@{0}ID,@ID,@{0}Line,@{0}Part_ID,@{0}UM,@{0}Qty,@{0}DueDate,@{0}ReqDate,@{0}Remark,1,getdate(),@UpdateUser,@{0}Seq,@{0}Type);", p));
                 }
@@ -390,6 +390,8 @@ namespace JALRANO.Order
                 {
                     sb.AppendLine(string.Format("update OrderDetail set Part_ID=@{0}Part_ID,UM=@{0}UM,Qty=@{0}Qty,[UpdateTime]=getdate(),[UpdateUser]=@UpdateUser,[Remark]=@{0}Remark,[Type]=@{0}Type", p)
                             + " where ID=@" + p + "ID;");
+                    sb.AppendLine(string.Format("if not exists (select 1 from OrderDetail where ID=@{0}ID) insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)", p) +
+                           string.Format(" values(@{0}ID,@ID,@{0}Line,@{0}Part_ID,@{0}UM,@{0}Qty,@{0}DueDate,@{0}ReqDate,@{0}Remark,1,getdate(),@UpdateUser,@{0}Seq,@{0}Type);", p));
                 }
             }
             string sSQL = sb.ToString();
@@ -414,6 +416,8 @@ namespace JALRANO.Order
         private async void BtnMore(object sender, EventArgs e)
         {
             //点击加载更多,加载下一页数据;
+            if (IsBusy)
+                return;
             Model.Pageidx++;
             await loadDataDetail();
         }
