@@ -150,7 +150,7 @@ namespace JALRANO.Order
             {
                 await AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
 
 
 
@@ -158,7 +158,8 @@ namespace JALRANO.Order
 
         private async void BtnMore(object sender, EventArgs e)
         {
-
+            if (this.IsBusy)
+                return;
             viewModel.Pageidx++;
             await loadData();
         }
