@@ -150,7 +150,7 @@ namespace JALRANO.Order
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
         
         private async void BtnMore(object sender, EventArgs e)
