@@ -88,7 +88,7 @@ namespace JALRANO.Order
             {
                 await AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
         public async Task SetDefaultSite()
@@ -480,6 +480,7 @@ namespace JALRANO.Order
 
         private async void BtnMore(object sender, EventArgs e)
         {
+            if (this.IsBusy) return;
             this.Model.Pageidx++;
             await loadDataDetail();
         }
