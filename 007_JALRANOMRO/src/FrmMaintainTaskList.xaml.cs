@@ -82,7 +82,7 @@ namespace JALRANO.MRO
              {
                  await AppData.CloseWaitForm();
                  IsBusy = false;
-             });
+             }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
         private async void patrolTaskList_ItemTapped(object sender, ItemTappedEventArgs e)
@@ -107,7 +107,7 @@ namespace JALRANO.MRO
                 await Navigation.PushAsync(frm).ContinueWith(a =>
                 {
                     IsBusy = false;
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
 
         }
