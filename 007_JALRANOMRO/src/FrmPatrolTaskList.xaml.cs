@@ -88,7 +88,7 @@ namespace JALRANO.MRO
             {
                 await AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
         async void patrolTaskList_ItemTapped(object sender, ItemTappedEventArgs e)
@@ -110,7 +110,7 @@ namespace JALRANO.MRO
                 frmPatrolTaskItems.Title = string.Format("{0}-{1}", this.Title, "检验项目历史");
                 await this.Navigation.PushAsync(frmPatrolTaskItems).ContinueWith(a=> {
                     this.IsBusy = false;
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
