@@ -64,7 +64,7 @@ namespace JALRANO.SYS
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
         async void BtnMore(object sender, EventArgs e)
         {
