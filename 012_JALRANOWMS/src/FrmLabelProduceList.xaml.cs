@@ -138,6 +138,7 @@ namespace JALRANO.WMS
             scan.OnScaned += new FrmScan.OnEventHandler(async result =>
             {
                 this.viewModel.Number = result;
+                this.viewModel.Pageidx = 0;
                 await this.loadData();
             });
             await PopupNavigation.Instance.PushAsync(scan, true);
