@@ -129,6 +129,7 @@ namespace JALRANO.WMS
             frm.OnScaned += async (string result) =>
             {
                 viewModel.LocationCode = result;
+                viewModel.Pageidx = 0;
                 await loadData();
             };
             await PopupNavigation.Instance.PushAsync(frm);
