@@ -69,7 +69,7 @@ namespace JALRANO.WMS
             await PrintData(order.SiteCode, order.PartCode, order.CurrPrintQty,order.SNP,order.Lot, order.Weight).ContinueWith(async (a) => {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
@@ -110,6 +110,7 @@ namespace JALRANO.WMS
                     catch
                     {
                         err = "数据异常";
+                        await AppData.ShowMsg("系统提醒", err, true, 1500);
                         return false;
                     }
                 }
