@@ -66,7 +66,7 @@ namespace JALRANO.WMS
                 {
                     await AppData.CloseWaitForm();
                     IsBusy = false;
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
@@ -102,6 +102,7 @@ namespace JALRANO.WMS
                             catch
                             {
                                 msg = "数据异常";
+                                await AppData.ShowMsg("系统提醒", msg, true, 1500);
                                 return false;
                             }
                         }
