@@ -57,7 +57,7 @@ namespace JALRANO.WMS
                     {
                         IsBusy = false;
                         await loadData();
-                    });
+                    }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
 
                 }
             }
@@ -127,7 +127,7 @@ namespace JALRANO.WMS
             {
                 await AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
         /// <summary>
         /// 加载更多
@@ -145,6 +145,7 @@ namespace JALRANO.WMS
             page.OnScaned += async (result) =>
             {
                 viewModel.Number = result;
+                viewModel.Pageidx = 0;
                 //输入框始结果
                 await loadData();
             };
