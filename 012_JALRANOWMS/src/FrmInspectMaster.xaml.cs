@@ -194,12 +194,7 @@ namespace JALRANO.WMS
         {
             if (IsBusy) return;
             IsBusy = true;
-            // The query runs on a worker task, and its changes to drs are then raised off the UI
-            // thread.
-            await Task.Run(async () =>
-            {
-                await this.ExecuteGetItemsCommand();
-            });
+            await this.ExecuteGetItemsCommand();
             //刷新
             this.listView.EndRefresh();
             IsBusy = false;
