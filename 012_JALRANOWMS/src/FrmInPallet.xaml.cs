@@ -103,7 +103,7 @@ namespace JALRANO.WMS
                             tranModel.TLabelIsEnabled = false;
                             tranModel.SubmitIsVisiabled = true;
                         }
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }
             return true;
@@ -189,7 +189,7 @@ namespace JALRANO.WMS
                 {
                     tranModel.TLabelIsEnabled = true;
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace JALRANO.WMS
                 {
                     tranModel.TLabelIsEnabled = true;
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
     }
