@@ -88,7 +88,7 @@ namespace JALRANO.WMS
                 {
                     tranModel.LabelIDIsEnabled = true;
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         /// <summary>
         /// 提交
@@ -104,7 +104,7 @@ namespace JALRANO.WMS
                 {
                     tranModel.LabelIDIsEnabled = true;
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
     }
