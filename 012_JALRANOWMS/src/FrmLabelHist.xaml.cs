@@ -72,7 +72,7 @@ namespace JALRANO.WMS
             await _viewModel.ExecuteGetHistCommand(true, $"FuncType in (select top 1 Value from SYS_FuncD with(nolock) where FuncID = '{SqlEscape(CurrUserMenu.FuncID)}' and FuncType = 'MoveCode') {Filters}", "Number Desc", idx, pageSize).ContinueWith(async (a) =>
             {
                 await AppData.CloseWaitForm();
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private static string SqlEscape(object value)
