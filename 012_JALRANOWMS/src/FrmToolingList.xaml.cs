@@ -146,12 +146,15 @@ namespace JALRANO.WMS
             await AppData.ShowWaitForm();
 
 
-            await viewModel.GetOrderList().ContinueWith(async (a) =>
+            try
             {
-
+                await viewModel.GetOrderList();
+            }
+            finally
+            {
                 await AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }
 
         }
 
