@@ -498,10 +498,9 @@ namespace JALRANO.WMS
                     // query throws inside the continuation.
                     if (r.IsCompleted)
                     {
-                        // psize is 0, so IsShowMore is always set false and paging beyond the
-                        // first page is never offered.
+                        // A full page of PageSize rows offers paging beyond it.
                         var result = r.Result;
-                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, 0));
+                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, PageSize));
                     }
                 });
             }
