@@ -85,10 +85,9 @@ namespace JALRANO.WMS
                 {
                     if (task.IsCompleted)
                     {
-                        // The third argument is 0, so IsShowMore always ends false from this call,
-                        // even when a page comes back full with PageSize rows.
+                        // A page that comes back full with PageSize rows turns IsShowMore on.
                         var result = task.Result;
-                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, 0));
+                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, PageSize));
                     }
                     return;
                 });
