@@ -591,11 +591,10 @@ namespace JALRANO.WMS
                 {
                     if (a.IsCompleted)
                     {
-                        // Passing a psize of 0 here means BindRows always sets IsShowMore to false
-                        // on this path. Passing true for isRefsh replaces the list instead of
-                        // appending to it.
+                        // Passing PageSize lets a full page turn IsShowMore on. Passing true for
+                        // isRefsh replaces the list instead of appending to it.
                         var result = a.Result;
-                        Device.BeginInvokeOnMainThread(() => this.BindRows(result, true, 0));
+                        Device.BeginInvokeOnMainThread(() => this.BindRows(result, true, PageSize));
                     }
                 });
             }
