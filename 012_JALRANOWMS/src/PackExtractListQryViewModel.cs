@@ -117,10 +117,10 @@ namespace JALRANO.WMS
                     // inside the continuation, not in this try block.
                     if (a.IsCompleted)
                     {
-                        // psize is 0, so IsShowMore always ends up false here and the list is
+                        // A full page of PageSize rows turns IsShowMore on, and the list is
                         // replaced, not appended.
                         var rows = a.Result;
-                        Device.BeginInvokeOnMainThread(() => BindRows(rows, true, 0));
+                        Device.BeginInvokeOnMainThread(() => BindRows(rows, true, PageSize));
                     }
                 });
             }
