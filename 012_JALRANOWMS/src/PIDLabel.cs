@@ -156,7 +156,7 @@ namespace JALRANO.WMS
                         var value = Common.ConvertTo<string>(row0["Value"], "");
                         var errmsg = Common.ConvertTo<string>(row0["Msg"], "");
                         msg = await AppData.session.GetMsg(errmsg);
-                        isError = false;
+                        isError = states != 1;
                     }
                     else
                     {
@@ -239,6 +239,7 @@ namespace JALRANO.WMS
                         var value = Common.ConvertTo<string>(row0["Value"], "");
                         var errmsg = Common.ConvertTo<string>(row0["Msg"], "");
                         msg = await AppData.session.GetMsg(errmsg);
+                        isError = states == 0;
 
                         if (states == 2)
                         {
@@ -259,6 +260,7 @@ namespace JALRANO.WMS
                     {
                         isError = false;
                         var row0 = arraypid.FirstOrDefault();
+                        isError = Common.ConvertTo<int>(row0["States"], 1) == 0;
                         SetCurrRow(row0);
                         var errmsg = Common.ConvertTo<string>(row0["Msg"]);
                         msg = await AppData.session.GetMsg(errmsg);
