@@ -148,6 +148,7 @@ namespace JALRANO.WMS
                             isError = false;
                             var row0 = tables.FirstOrDefault();
                             var States = Common.ConvertTo<int>(row0["States"], 1);
+                            isError = States == 0;
                             var Value = Common.ConvertTo<string>(row0["Value"], "");
                             var MessageCode = Common.ConvertTo<string>(row0["Msg"], "");
                             msg = await AppData.session.GetMsg(MessageCode);
@@ -276,6 +277,7 @@ namespace JALRANO.WMS
                             var row0 = tables.FirstOrDefault();
 
                             var States = Common.ConvertTo<int>(row0["States"], 1);
+                            isError = States == 0;
                             var Value = Common.ConvertTo<string>(row0["Value"], "");
                             var MessageCode = Common.ConvertTo<string>(row0["Msg"], "");
                             msg = await AppData.session.GetMsg(MessageCode);
