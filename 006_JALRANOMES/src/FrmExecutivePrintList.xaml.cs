@@ -58,7 +58,7 @@ namespace JALRANO.MES
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace JALRANO.MES
                 {
                     Device.BeginInvokeOnMainThread(async () => await DisplayAlert("打印", a.Exception.GetBaseException().Message, "OK"));
                 }
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         //补打
@@ -126,7 +126,11 @@ namespace JALRANO.MES
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+                if (a.IsFaulted)
+                {
+                    Device.BeginInvokeOnMainThread(async () => await DisplayAlert("打印", a.Exception.GetBaseException().Message, "OK"));
+                }
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         //单条打印PID标签
