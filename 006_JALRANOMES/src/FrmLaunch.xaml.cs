@@ -175,7 +175,7 @@ namespace JALRANO.MES
               {
                   await AppData.CloseWaitForm();
                   IsBusy = false;
-              });
+              }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
