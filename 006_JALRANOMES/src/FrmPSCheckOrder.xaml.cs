@@ -108,6 +108,8 @@ namespace JALRANO.MES
         async Task loadData(bool isrefsh)
         {            
             #region 处理ListView加载事件
+            if (IsBusy) return;
+            IsBusy = true;
             if (isrefsh)
             {
                 idx = 0;
@@ -116,10 +118,6 @@ namespace JALRANO.MES
             {
                 idx++;
             }
-            // The page index moves before the busy check, so a "load more" tap ignored while busy
-            // still advances idx and the next page request skips a page.
-            if (IsBusy) return;
-            IsBusy = true;
             await AppData.ShowWaitForm();
             // CheckType is spliced into the filter text, so any single quote is doubled to keep it
             // a string literal; a null CheckType gives CheckType=''.
@@ -130,7 +128,7 @@ namespace JALRANO.MES
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;                
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
             #endregion
         }
         private async void BtnMore(object sender, EventArgs e)
