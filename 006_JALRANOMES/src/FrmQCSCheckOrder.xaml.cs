@@ -156,7 +156,7 @@ namespace JALRANO.MES
 			 .ContinueWith((async a => {
                  await AppData.CloseWaitForm();
                  IsBusy = false;
-             }));
+             }), System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
 		private async void BtnMore(object sender, EventArgs e)
@@ -308,6 +308,7 @@ namespace JALRANO.MES
                             {
                                 var dataMain = result1.FirstOrDefault();
                             }
+                            await AppData.ShowMsg("系统提醒", await AppData.session.GetMsg(SP_Name), true, 1500);
                         }
                     }
                 }
