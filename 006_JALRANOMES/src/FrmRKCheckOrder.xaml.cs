@@ -165,6 +165,8 @@ namespace JALRANO.MES
         /// <returns></returns>
         private async Task loadData(bool isrefsh)
         {
+            if (IsBusy) { return; }
+            IsBusy = true;
             if (isrefsh)
             {
                 idx = 0;
@@ -173,10 +175,6 @@ namespace JALRANO.MES
             {
                 idx += 1;
             }
-            // The page index moves before the busy check, so a refresh or "load more" that is
-            // rejected here still leaves idx changed.
-            if (IsBusy) { return; }
-            IsBusy = true;
             await AppData.ShowWaitForm(null);
             // Single quotes in CheckType are doubled because the value is spliced into the filter
             // text that goes to the server.
@@ -187,7 +185,7 @@ namespace JALRANO.MES
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         /// <summary>
         /// 加载更多
@@ -365,6 +363,7 @@ namespace JALRANO.MES
                             {
                                 JToken jToken = jt.FirstOrDefault();                                
                             }
+                            await AppData.ShowMsg("系统提醒", await AppData.session.GetMsg(msg), true, 1500);
                         }
                     }
                 }
