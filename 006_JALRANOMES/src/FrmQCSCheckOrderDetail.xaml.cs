@@ -93,7 +93,7 @@ namespace JALRANO.MES
                     {
                         txtScanText.Focus();
                     });
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
         async void Scan_Clicked(object sender, EventArgs e)
@@ -274,7 +274,7 @@ namespace JALRANO.MES
         {
             var InputType = Common.ConvertTo(viewModel.checkorderdetail.InputType, "");
             var InputMethod = Common.ConvertTo(viewModel.checkorderdetail.InputMethod, "");
-            var value = viewModel.checkorderdetail.CheckValue.ToString().Trim();
+            var value = viewModel.checkorderdetail.CheckValue?.ToString().Trim() ?? "";
 
             if(string.IsNullOrWhiteSpace(value))
             {
