@@ -108,7 +108,7 @@ namespace JALRANO.MES
                     // The continuation can run off the UI thread, so focusing the control is
                     // posted back to the main thread.
                     Device.BeginInvokeOnMainThread(() => { txtScanText.Focus(); });
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
 
             }
             else
@@ -324,7 +324,7 @@ namespace JALRANO.MES
 
             string InputType = viewModel.checkorderdetail.InputType.ConvertTo<string>("");//获取方式接口\Boolean
             string InputMethod = viewModel.checkorderdetail.InputMethod.ConvertTo<string>("");//是集方法
-            string CheckValue = viewModel.checkorderdetail.CheckValue.ToString().Trim();
+            string CheckValue = viewModel.checkorderdetail.CheckValue?.ToString().Trim() ?? "";
             //接口获取需重新赋值
             if (InputType == "Interface")
             {
