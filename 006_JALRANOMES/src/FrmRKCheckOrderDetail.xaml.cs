@@ -77,7 +77,7 @@ namespace JALRANO.MES
                 }
                 viewModel.ScanText = "";
                 Device.BeginInvokeOnMainThread(() => txtScanText.Focus());
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
 
@@ -209,7 +209,7 @@ namespace JALRANO.MES
                 }
                 viewModel.ScanText = "";
                 Device.BeginInvokeOnMainThread(() => txtScanText.Focus());
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         } 
 
         private async void Ok_Clicked(object sender, EventArgs e)
