@@ -79,7 +79,7 @@ namespace JALRANO.MES
                 {
                     txtScanText.Focus();
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
         private async void Scan_Clicked(object sender, EventArgs e)
         {
@@ -235,7 +235,7 @@ namespace JALRANO.MES
                 {
                     txtScanText.Focus();
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
         private async void Ok_Clicked(object sender, EventArgs e)
         {
@@ -253,7 +253,7 @@ namespace JALRANO.MES
         {
             string InputType = Common.ConvertTo<string>(viewModel.checkorderdetail.InputType, "");
             string InputMethod = Common.ConvertTo<string>(viewModel.checkorderdetail.InputMethod, "");
-            string checkValue = viewModel.checkorderdetail.CheckValue.ToString().Trim();
+            string checkValue = viewModel.checkorderdetail.CheckValue?.ToString().Trim() ?? "";
             if (string.IsNullOrWhiteSpace(checkValue))
             {
                 // An empty value blocks Next. The checks below may set it back to true once a
