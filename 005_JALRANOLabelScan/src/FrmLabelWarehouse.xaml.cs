@@ -186,10 +186,7 @@ namespace JALRANO.LabelScan
         private async void txtOK_Clicked(object sender, EventArgs e)
         {
             pageindex = 0;
-            await Task.Run(async delegate
-            {
-                await Loaddata(ItemContent.S1, ItemContent.S2);
-            });
+            await Loaddata(ItemContent.S1, ItemContent.S2);
         }
 
         private async void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
