@@ -68,7 +68,7 @@ namespace JALRANO.LabelScan
             await _viewModel.GetOrderLabel(true, " od.Site_ID = '" + AppData.session.CurrentUser.Site_ID + "' and od.Number='" + SqlText(OrderHeader_Number) + "' and od.Part_Code='" + SqlText(Part_Code) + "' and od.OrderType_Code = 'ASNR+' " + Filters, "Label_Code Desc", idx, pageSize).ContinueWith(async  a =>
               {
                   await AppData.CloseWaitForm();
-              });
+              }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private async void Clicked_BtnMore(object sender, EventArgs e)
@@ -79,7 +79,7 @@ namespace JALRANO.LabelScan
             await _viewModel.GetOrderLabel(true, " od.Site_ID = '" + AppData.session.CurrentUser.Site_ID + "' and od.Number='" + SqlText(OrderHeader_Number) + "' and od.Part_Code='" + SqlText(Part_Code) + "' and od.OrderType_Code = 'ASNR+' " + Filters, "Label_Code Desc", idx, pageSize).ContinueWith(async a =>
               {
                   await AppData.CloseWaitForm();
-              });
+              }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private async void Clicked_BtnSearch(object sender, EventArgs e)
