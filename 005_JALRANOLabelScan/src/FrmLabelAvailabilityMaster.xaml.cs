@@ -182,7 +182,7 @@ namespace JALRANO.LabelScan
 			sql+=string.Format("if not exists (select 1 from WMS_LabelAvailabilityDetail where MID='{0}' and LabelID='{1}') INSERT INTO [dbo].[WMS_LabelAvailabilityDetail] ([ID],[MID],[LabelID],[Day],[Remark],[CreateUser],[CreateDate]) VALUES (NEWID(),'{0}','{1}','{2}','{3}','{4}',GETDATE());",SqlText(orderLabelModel.MID),SqlText(orderLabelModel.LabelID),SqlText(orderLabelModel.Day),SqlText(orderLabelModel.Remark),SqlText(AppData.session.CurrentUser.Code));
 			sql+=string.Format(" insert into WMS_LabelAvailabilityDetailHistory (ID,LabelID,[PartCode],[PartName],[Lot],[Day],UpdateUser,UpdateDate) select newid(),LabelID,PartCode,PartName,Lot,0,CreateUser,CreateDate from VW_WMS_LabelAvailability_Warning;");
 			sql+=string.Format(" insert into WMS_LabelAvailabilityDetailHistory (ID,Number,LabelID,[PartCode],[PartName],[Lot],[Day],Remark,UpdateUser,UpdateDate) select newid(),Number,LabelID,PartCode,PartName,Lot,Day,Remark,UpdateUser,UpdateDate from VW_WMS_LabelAvailability_Warning;");
-			await Submit_Old(sql).ContinueWith(a =>{orderLabelModel.DayIsEnabled=false;orderLabelModel.RemarkIsEnabled=false;orderLabelModel.LabelIDIsEnabled=true;});
+			await Submit_Old(sql).ContinueWith(a =>{orderLabelModel.DayIsEnabled=false;orderLabelModel.RemarkIsEnabled=false;orderLabelModel.LabelIDIsEnabled=true;}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 		
 		public async void CancelItem_Clicked(object sender, EventArgs e)
@@ -196,7 +196,7 @@ namespace JALRANO.LabelScan
 		public async Task Cancel(string sql)
 		{
 			sql=string.Format("exec [dbo].[SP_WMS_LabelCancel] '{0}','{1}'",SqlText(this.orderLabelModel.Number),SqlText(AppData.session.CurrentUser.Code));
-			await Cancel_Old(sql).ContinueWith(a =>{orderLabelModel.DayIsEnabled=false;orderLabelModel.RemarkIsEnabled=false;orderLabelModel.LabelIDIsEnabled=true;});
+			await Cancel_Old(sql).ContinueWith(a =>{orderLabelModel.DayIsEnabled=false;orderLabelModel.RemarkIsEnabled=false;orderLabelModel.LabelIDIsEnabled=true;}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
 		public async Task Submit_Old(string sql)
