@@ -154,7 +154,7 @@ namespace JALRANO.LabelScan
                         var msg2 = r["Msg"].ConvertTo<string>("");
                         msg = await AppData.session.GetMsg(msg2);
                         msg1 = msg;
-                        isError = false;
+                        isError = States1 != 1;
                     }
                 }
                 else if (dt1.Count >= 2)
@@ -178,8 +178,8 @@ namespace JALRANO.LabelScan
                         await this.GetPIDDetailList();
                     }
                 }
-                // The message from a table branch is shown as normal text, not in the error
-                // colour, whatever the States value.
+                // The message from a table branch is shown in the error colour when States is
+                // not 1.
                 SetMsg(msg1, isError);
             }
             else
@@ -259,6 +259,7 @@ namespace JALRANO.LabelScan
                         var value = r["Value"].ConvertTo<string>("");
                         var msg2 = r["Msg"].ConvertTo<string>("");
                         msg1 = await AppData.session.GetMsg(msg2);
+                        isError = States1 == 0;
 
                         // Only States 2 counts as a successful scan and loads the row and its
                         // work-order list; other states show just the message.
@@ -284,6 +285,7 @@ namespace JALRANO.LabelScan
                     {
                         isError = false;
                         var row0 = arraypid1.FirstOrDefault();
+                        isError = row0["States"].ConvertTo<int>(1) == 0;
                         SetCurrRow(row0);
 
                         var msg0 = row0["Msg"].ConvertTo<string>();
