@@ -103,7 +103,7 @@ namespace JALRANO.WMS
                     }
 
                     await AppData.CloseWaitForm();
-                }, TaskScheduler.FromCurrentSynchronizationContext());
+                }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
             }
 
             IsBusy = false;
