@@ -61,7 +61,7 @@ namespace JALRANO.WMS
             if (isFirstLoad)
             {
                 isFirstLoad = false;
-                Task.Run(async () => await Loaddata()).ContinueWith(a => Device.BeginInvokeOnMainThread(() => OnLoaded?.Invoke(true)));
+                Loaddata().ContinueWith(a => Device.BeginInvokeOnMainThread(() => OnLoaded?.Invoke(true)));
             }
         }
 
