@@ -62,10 +62,10 @@ namespace JALRANO.WMS
         public bool qtyValidat(Newtonsoft.Json.Linq.JToken[] rtallQty)
         {
             //得到组后总数
-            var qtyT = qtydrs.Sum(a => a.I1);
+            var qtyT = qtydrs.Sum(a => (decimal)a.I1);
 
             //实际检查
-            float qtyC = 0;
+            decimal qtyC = 0;
             if (isCSUpdLabel)
             {
                 var q2 = rtallQty.Where(a => a.Value<string>("LabelID") == (a.Value<string>("TLabelID")));
@@ -73,10 +73,10 @@ namespace JALRANO.WMS
                     SetMsg("未找到需要更改的标签", true);
                     return false;
                 }
-                qtyC = q2.Sum(a => a.Value<float>("Qty"));
+                qtyC = q2.Sum(a => a.Value<decimal>("Qty"));
             }
             else
-                qtyC = rtallQty.Sum(a => a.Value<float>("Qty"));
+                qtyC = rtallQty.Sum(a => a.Value<decimal>("Qty"));
 
             if (qtyT != qtyC)
             {
