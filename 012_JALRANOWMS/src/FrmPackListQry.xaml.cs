@@ -153,8 +153,10 @@ namespace JALRANO.WMS
         /// <param name="e"></param>
         private async void BtnMore(object sender, EventArgs e)
         {
-            // The index advances even if loadData returns early because a load is still running,
-            // so a page can be skipped.
+            // A click while a load is still running is ignored, so the index cannot skip a
+            // page.
+            if (IsBusy)
+                return;
             viewModel.Pageidx += 1;
             await loadData();
         }
