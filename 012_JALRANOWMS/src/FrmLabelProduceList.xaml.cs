@@ -126,8 +126,9 @@ namespace JALRANO.WMS
         }
         private async void BtnMore(object sender, EventArgs e)
         {
-            // The index is raised before the busy check in loadData, so a tap ignored while busy
-            // still moves the index on.
+            // A tap while a load is running is ignored before the index is raised, so the index
+            // does not move on.
+            if (this.IsBusy) return;
             viewModel.Pageidx++;
             await loadData();
         }
