@@ -161,6 +161,7 @@ namespace JALRANO.WMS
         private async void BtnMore(object sender, EventArgs e)
         {
             // Moves to the next page before loading it.
+            if (this.IsBusy) return;
             viewModel.Pageidx++;
             await loadData();
         }
@@ -200,11 +201,15 @@ namespace JALRANO.WMS
                 {
                     await AppData.ShowWaitForm();
 
-                    await PrintData(this, order, PrintType.Three, "", null, 1, viewModel.ReportID).ContinueWith(async (a) =>
+                    try
+                    {
+                        await PrintData(this, order, PrintType.Three, "", null, 1, viewModel.ReportID);
+                    }
+                    finally
                     {
                         await AppData.CloseWaitForm();
                         this.IsBusy = false;
-                    });
+                    }
                 }
 
             }
