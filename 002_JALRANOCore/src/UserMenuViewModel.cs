@@ -181,7 +181,7 @@ namespace JALRANO.Core
                     {
                         try
                         {
-                            bannerItems.Clear();
+                            Device.BeginInvokeOnMainThread(() => bannerItems.Clear());
 
                             foreach (var item in a.Result)
                             {
