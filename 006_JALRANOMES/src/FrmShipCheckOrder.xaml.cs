@@ -116,8 +116,9 @@ namespace JALRANO.MES
 
         private async System.Threading.Tasks.Task loadData(bool isrefsh)
         {
-            // The page index is advanced before the IsBusy check, so a "load more" tap rejected
-            // while busy still moves idx forward and the next successful load skips a page.
+            if (this.IsBusy)
+                return;
+            this.IsBusy = true;
             if (isrefsh)
             {
                 idx = 0;
@@ -126,9 +127,6 @@ namespace JALRANO.MES
             {
                 idx = idx + 1;
             }
-            if (this.IsBusy)
-                return;
-            this.IsBusy = true;
             //显示等待界面
             await AppData.ShowWaitForm();
 
@@ -142,7 +140,7 @@ namespace JALRANO.MES
             {
                 await AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
 
 
@@ -337,6 +335,7 @@ namespace JALRANO.MES
                             {
                                 JToken firstToken = lstTable.FirstOrDefault();
                             }
+                            await AppData.ShowMsg("系统提醒", await AppData.session.GetMsg(msg));
                         }
                     }
                     #endregion
