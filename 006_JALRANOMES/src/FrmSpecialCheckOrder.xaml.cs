@@ -129,17 +129,15 @@ namespace JALRANO.MES
 
 		async Task loadData(bool isrefsh)
 		{
-			// The page index moves before the busy check, so a "load more" tap during a load still
-			// advances idx even though no page is fetched.
-			if (isrefsh)
-				idx = 0;
-			else
-				idx += 1;
-
 			if (IsBusy)
 				return;
 
 			IsBusy = true;
+
+			if (isrefsh)
+				idx = 0;
+			else
+				idx += 1;
 
 			await AppData.ShowWaitForm();
 			// Quotes are doubled so the value stays a single SQL string literal, e.g. O'Neil
@@ -152,7 +150,7 @@ namespace JALRANO.MES
 			{
 				await AppData.CloseWaitForm();
 				IsBusy = false;
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 		async void BtnMore(object sender, System.EventArgs e)
 		{
