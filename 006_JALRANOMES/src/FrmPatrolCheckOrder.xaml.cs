@@ -101,12 +101,15 @@ namespace JALRANO.MES
             }
         }
 
-        /// <summary>
-        /// Page index is changed before the busy check, so a "load more" tap ignored while busy
-        /// still advances idx and the next call requests the page after the skipped one.
-        /// </summary>
         private async System.Threading.Tasks.Task loadData(bool isrefsh)
         {
+            // IsBusy is the page's own flag, shared with ShowDetail and ShowEdit, so a load and a
+            // navigation never overlap.
+            if (IsBusy)
+                return;
+
+            IsBusy = true;
+
             if (isrefsh)
             {
                 idx = 0;
@@ -116,13 +119,6 @@ namespace JALRANO.MES
                 idx++;
             }
 
-            // IsBusy is the page's own flag, shared with ShowDetail and ShowEdit, so a load and a
-            // navigation never overlap.
-            if (IsBusy)
-                return;
-
-            IsBusy = true;
-
             await AppData.ShowWaitForm();
             // The flag is cleared and the wait form closed in a continuation, which runs whether
             // the fetch succeeds or fails; the outer await only waits for that continuation to
@@ -131,7 +127,7 @@ namespace JALRANO.MES
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private async void BtnMore(object sender, EventArgs e)
