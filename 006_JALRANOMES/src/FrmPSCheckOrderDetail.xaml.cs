@@ -73,7 +73,7 @@ namespace JALRANO.MES
                 {
                     this.txtScanText.Focus();//部件扫码 
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
         /// <summary>
         /// 扫码按钮
@@ -232,7 +232,7 @@ namespace JALRANO.MES
                 {
                     this.txtScanText.Focus();//部件扫码 
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
         private async void Ok_Clicked(object sender, EventArgs e)
         {
@@ -255,7 +255,7 @@ namespace JALRANO.MES
 
             // A blank value blocks Next here, but the interface path below may still fill it in
             // and re-enable it.
-            string ckval = viewModel.checkorderdetail.CheckValue.ToString().Trim();
+            string ckval = viewModel.checkorderdetail.CheckValue?.ToString().Trim() ?? "";
             if (string.IsNullOrWhiteSpace(ckval))
             {
                 viewModel.checkorderdetail.IsNext = false;
