@@ -71,7 +71,7 @@ namespace JALRANO.MES
                 {
                     txtScanText.Focus();
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
           
         }
         async void Scan_Clicked(object sender, EventArgs e)
@@ -208,7 +208,7 @@ namespace JALRANO.MES
                 {
                     txtScanText.Focus();
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
         async void Ok_Clicked(object sender, EventArgs e)
         {
@@ -225,7 +225,7 @@ namespace JALRANO.MES
         {
             string InputType = Core.Common.ConvertTo<string>(viewModel.checkorderdetail.InputType, "");
             string InputMethod = Core.Common.ConvertTo<string>(viewModel.checkorderdetail.InputMethod, "");
-            string checkvalue = viewModel.checkorderdetail.CheckValue.ToString().Trim();
+            string checkvalue = viewModel.checkorderdetail.CheckValue?.ToString().Trim() ?? "";
             if (string.IsNullOrWhiteSpace(checkvalue))
             {
                 viewModel.checkorderdetail.IsNext = false;
