@@ -100,7 +100,7 @@ namespace JALRANO.MES
                     viewModel.ScanText = "";
 
                     Device.BeginInvokeOnMainThread(() => { txtScanText.Focus(); });
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
             }
             else { await AppData.ShowMsg("异常提示", "参数加载失败了，请退出重进！"); }
         }
@@ -242,7 +242,7 @@ namespace JALRANO.MES
                 }
                 viewModel.ScanText = "";
                 Device.BeginInvokeOnMainThread(() => { txtScanText.Focus(); });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
 
 
         }
@@ -263,7 +263,7 @@ namespace JALRANO.MES
         {
             var InputType = JALRANO.Core.Common.ConvertTo(viewModel.currPatrolCheckOrderDetail.InputType, "");
             var InputMethod = JALRANO.Core.Common.ConvertTo(viewModel.currPatrolCheckOrderDetail.InputMethod, "");
-            var ruleVaule = viewModel.currPatrolCheckOrderDetail.CheckValue.ToString().Trim();
+            var ruleVaule = viewModel.currPatrolCheckOrderDetail.CheckValue?.ToString().Trim() ?? "";
             // A blank value never allows Next. The later steps only set IsNext to true when there
             // is a non-blank value.
             if (String.IsNullOrWhiteSpace(ruleVaule)) viewModel.currPatrolCheckOrderDetail.IsNext = false;
