@@ -94,7 +94,7 @@ namespace JALRANO.MES
                     {
                         txtScanText.Focus();
                     });
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
             }
             else {
                 // Without the function table no rule or check type is known, so the operator is
@@ -266,7 +266,7 @@ namespace JALRANO.MES
                 {
                     txtScanText.Focus();
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
         async void Ok_Clicked(object sender, EventArgs e)
@@ -288,7 +288,7 @@ namespace JALRANO.MES
             var InputType = Common.ConvertTo<string>(viewModel.checkorderdetail.InputType, "");
             var InputMethod = Common.ConvertTo<string>(viewModel.checkorderdetail.InputMethod, "");
             // An empty value turns Next off until a new value is judged.
-            var _checkvalue = viewModel.checkorderdetail.CheckValue.ToString().Trim();
+            var _checkvalue = viewModel.checkorderdetail.CheckValue?.ToString().Trim() ?? "";
             if (string.IsNullOrWhiteSpace(_checkvalue))
             {
                 viewModel.checkorderdetail.IsNext = false;
