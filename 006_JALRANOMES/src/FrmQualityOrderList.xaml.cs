@@ -75,8 +75,8 @@ namespace JALRANO.MES
 
         private async Task loadData()
         {
-            // IsBusy is the page's one re-entry guard, shared with the row buttons. A refresh,
-            // scan or "more" tap that arrives mid-load is dropped, and its pageindex change stays
+            // IsBusy is the page's one re-entry guard, shared with the row buttons. A refresh or
+            // scan that arrives mid-load is dropped, and its pageindex change stays
             // as set.
             if (this.IsBusy == true)
             {
@@ -92,13 +92,12 @@ namespace JALRANO.MES
             {
                 await AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         async void BtnMore(object sender, EventArgs e)
         {
-            // pageindex is advanced before loading. If that load is skipped because the page is
-            // busy, the next tap fetches the page after it.
+            if (IsBusy) return;
             pageindex++;
             await loadData();
         }
