@@ -98,7 +98,7 @@ namespace JALRANO.MRO
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
         async void BtnMore(object sender, EventArgs e)
