@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JALRANO.Core;
@@ -63,7 +64,7 @@ namespace JALRANO.MRO
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
     }
 }
