@@ -145,7 +145,7 @@ namespace JALRANO.MRO
             await Navigation.PushAsync(frmPatrol).ContinueWith((a) =>
             {
                 this.IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private async void btnHist_Clicked(object sender, EventArgs e)
@@ -169,7 +169,7 @@ namespace JALRANO.MRO
             await Navigation.PushAsync(frmPatrol).ContinueWith((a) =>
             {
                 this.IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
 }
