@@ -173,7 +173,7 @@ namespace JALRANO.MRO
             await Navigation.PushAsync(frm).ContinueWith(a =>
             {
                 IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
 
         }
 
@@ -196,7 +196,7 @@ namespace JALRANO.MRO
             await Navigation.PushAsync(frm).ContinueWith(a =>
             {
                 IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
 
