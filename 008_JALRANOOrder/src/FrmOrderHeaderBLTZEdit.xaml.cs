@@ -83,7 +83,7 @@ namespace JALRANO.Order
                 Device.BeginInvokeOnMainThread(() => { DetailList.ItemsSource = Model.OrderDetailListItems; });
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
         public async Task SetDefaultSite()
         {
@@ -423,18 +423,20 @@ namespace JALRANO.Order
                 sqlParams.Add(p + "Qty", Convert.ToString(od.Qty));
                 sqlParams.Add(p + "Remark", Convert.ToString(od.Remark));
                 sqlParams.Add(p + "Type", Convert.ToString(od.Type));
+                sqlParams.Add(p + "Line", Convert.ToString(od.Line));
+                sqlParams.Add(p + "DueDate", Convert.ToString(od.DueDate));
+                sqlParams.Add(p + "ReqDate", Convert.ToString(od.ReqDate));
+                sqlParams.Add(p + "Seq", Convert.ToString(od.Seq));
                 if (Model.IsNew || od.IsNew)
                 {
-                    sqlParams.Add(p + "Line", Convert.ToString(od.Line));
-                    sqlParams.Add(p + "DueDate", Convert.ToString(od.DueDate));
-                    sqlParams.Add(p + "ReqDate", Convert.ToString(od.ReqDate));
-                    sqlParams.Add(p + "Seq", Convert.ToString(od.Seq));
                     strb.AppendLine($"insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
                                 $" values(@{p}ID,@ID,@{p}Line,@{p}Part_ID,@{p}UM,@{p}Qty,@{p}DueDate,@{p}ReqDate,@{p}Remark,1,getdate(),@UpdateUser,@{p}Seq,@{p}Type);");
                 }
                 else {
                     strb.AppendLine($"update OrderDetail set Part_ID=@{p}Part_ID,UM=@{p}UM,Qty=@{p}Qty,[UpdateTime]=getdate(),[UpdateUser]=@UpdateUser,[Remark]=@{p}Remark,[Type]=@{p}Type" +
                                 $" where ID=@{p}ID;");
+                    strb.AppendLine($"if not exists (select 1 from OrderDetail where ID=@{p}ID) insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
+                                $" values(@{p}ID,@ID,@{p}Line,@{p}Part_ID,@{p}UM,@{p}Qty,@{p}DueDate,@{p}ReqDate,@{p}Remark,1,getdate(),@UpdateUser,@{p}Seq,@{p}Type);");
                 };
             }
             string strsql = strb.ToString();
@@ -456,6 +458,10 @@ namespace JALRANO.Order
         }
         private async void BtnMore(object sender, EventArgs e)
         {
+            if (IsBusy)
+            {
+                return;
+            }
             Model.Pageidx++;
             await loadDataDetail();
         }
