@@ -46,11 +46,9 @@ namespace JALRANO.LabelPrint
                     // IsBusy is cleared before loadData runs because loadData returns at once
                     // while IsBusy is true, so reversing these two steps would leave the first
                     // list unloaded.
-                    await LoadSetting().ContinueWith(async a =>
-                    {
-                        IsBusy = false;
-                        await loadData();
-                    });
+                    await LoadSetting();
+                    IsBusy = false;
+                    await loadData();
                 }
             }
         }
@@ -122,10 +120,11 @@ namespace JALRANO.LabelPrint
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         public async void BtnMore(object sender, EventArgs e)
         {
+            if (IsBusy) return;
             viewModel.Pageidx++;
             await loadData();
         }
