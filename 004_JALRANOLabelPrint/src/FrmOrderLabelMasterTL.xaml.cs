@@ -45,13 +45,11 @@ namespace JALRANO.LabelPrint
                     isFirstLoad = false;
                     if (IsBusy) return;
                     IsBusy = true;
-                    // The continuation clears IsBusy before loadData, because loadData returns at
+                    // IsBusy is cleared before loadData, because loadData returns at
                     // once while IsBusy is set and the first page would never load.
-                    await LoadSetting().ContinueWith(async a =>
-                    {
-                        IsBusy = false;
-                        await loadData();
-                    });
+                    await LoadSetting();
+                    IsBusy = false;
+                    await loadData();
                 }
             }
         }
@@ -127,13 +125,13 @@ namespace JALRANO.LabelPrint
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         async void BtnMore(object sender, EventArgs e)
         {
-            // The page index grows before the load; a skipped load (busy) still leaves it
-            // advanced.
+            // A tap while a load is running is dropped, so no page is skipped.
+            if (IsBusy) return;
             viewModel.Pageidx++;
             await loadData();
         }
