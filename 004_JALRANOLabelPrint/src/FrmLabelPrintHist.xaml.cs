@@ -58,7 +58,7 @@ namespace JALRANO.LabelPrint
               {
                   await AppData.CloseWaitForm();
                   IsBusy = false;
-              }
+              }, TaskScheduler.FromCurrentSynchronizationContext()
             );
         }
         /// <summary>
