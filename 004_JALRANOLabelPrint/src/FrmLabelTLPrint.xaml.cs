@@ -68,7 +68,7 @@ namespace JALRANO.LabelPrint
 			{
 				await AppData.CloseWaitForm();
 				this.IsBusy = false;
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
 		private void EndRefresh(object sender, EventArgs e)
