@@ -71,7 +71,7 @@ namespace JALRANO.LabelPrint
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private void TextSNP_Completed(object sender, EventArgs e)
@@ -153,10 +153,8 @@ namespace JALRANO.LabelPrint
                          }
                          catch
                          {
-                             // Any failure reading Table2 or printing returns false without
-                             // showing msg, because this path returns before the message display
-                             // at the end.
                              msg = "数据异常";
+                             await AppData.ShowMsg("系统提醒", msg);
                              return false;
                          }
                      }
