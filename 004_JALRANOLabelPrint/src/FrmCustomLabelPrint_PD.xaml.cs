@@ -428,7 +428,7 @@ namespace JALRANO.LabelPrint
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
         }
 
