@@ -75,7 +75,7 @@ namespace JALRANO.LabelPrint
             {
                 await AppData.CloseWaitForm();
                 IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
         }
@@ -192,6 +192,7 @@ namespace JALRANO.LabelPrint
                          catch
                          {
                              msg = "数据异常";
+                             await AppData.ShowMsg("系统提醒", msg);
                              return false;
                          }
                      }
