@@ -314,7 +314,7 @@ namespace JALRANO.LabelPrint
             {
                 await AppData.CloseWaitForm();
                 this.IsBusy = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         public async Task SetDefaultSite()
@@ -393,6 +393,7 @@ namespace JALRANO.LabelPrint
                         catch
                         {
                             error = "数据异常";
+                            await AppData.ShowMsg("系统提醒", error);
                             return false;
                         }
                     }
