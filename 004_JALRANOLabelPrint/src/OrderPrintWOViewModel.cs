@@ -64,7 +64,8 @@ namespace JALRANO.LabelPrint
                     {
                         if (a.IsCompleted)
                         {
-                            BindRows(a.Result, true, PageSize);
+                            var result = a.Result;
+                            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => BindRows(result, true, PageSize));
                         }
                     });
             }
