@@ -43,7 +43,7 @@ namespace JALRANO.LabelPrint
                             if (Pageidx > 0) BindRows(a.Result, false,PageSize);
                             else BindRows(a.Result, true,PageSize);
                         }
-                    });
+                    }, System.Threading.SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Current);
             }
             catch (Exception ex)
             {
