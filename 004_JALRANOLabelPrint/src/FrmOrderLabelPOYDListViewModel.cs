@@ -65,7 +65,7 @@ WHERE OH.OrderType_Code=@Setting AND oh.ID NOT IN (SELECT OrderHeader_ID FROM Or
                             BindRows(a.Result, true, PageSize);
                         }
                     }
-                });
+                }, System.Threading.SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Current);
             }
             catch (Exception ex)
             {
