@@ -58,7 +58,7 @@ namespace JALRANO.LabelPrint
                         }
                     }
 
-                });
+                }, System.Threading.SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Current);
             }
             catch (Exception ex)
             {
