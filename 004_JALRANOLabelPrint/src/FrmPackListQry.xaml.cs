@@ -132,8 +132,7 @@ namespace JALRANO.LabelPrint
         {
 
 
-            // Pageidx is incremented even if loadData is skipped as busy, so a rapid second tap
-            // can skip a page.
+            if (IsBusy) return;
             viewModel.Pageidx++;
             await loadData();
 
@@ -144,6 +143,7 @@ namespace JALRANO.LabelPrint
             frmScan.OnScaned += async (string result) =>
             {
                 viewModel.Code = result;
+                viewModel.Pageidx = 0;
                 await loadData();
                
             };
