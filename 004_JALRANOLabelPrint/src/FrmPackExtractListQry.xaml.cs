@@ -158,8 +158,7 @@ namespace JALRANO.LabelPrint
         /// <param name="e"></param>
         private async void BtnMore(object sender, EventArgs e)
         {
-            // Pageidx advances before the guard in loadData, so a tap while busy still moves the
-            // index although that page is not fetched.
+            if (IsBusy) return;
             viewModel.Pageidx++;
             await loadData();
         }
@@ -176,6 +175,7 @@ namespace JALRANO.LabelPrint
             {
             // The scanned code replaces the filter text, and the bound SearchBar shows it.
             viewModel.Code = result;
+            viewModel.Pageidx = 0;
             await loadData();
         };
             await PopupNavigation.Instance.PushAsync(frmScan);
