@@ -104,10 +104,10 @@ namespace JALRANO.LabelPrint
                     // continuation, outside the catch below.
                     if (a.IsCompleted)
                     {
-                        // Passing psize 0 keeps IsShowMore false, and a refresh clears any
-                        // existing items first.
+                        // Passing PageSize lets a full page turn IsShowMore on, and a refresh
+                        // clears any existing items first.
                         var result = a.Result;
-                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, 0));
+                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, PageSize));
                     }
                 });
 
