@@ -108,10 +108,10 @@ namespace JALRANO.LabelPrint
                     // it.
                     if (a.IsCompleted)
                     {
-                        // A page size of 0 means IsShowMore always ends up false here, and true
+                        // A full page of PageSize rows turns IsShowMore on, and true
                         // means each query replaces the list instead of adding to it.
                         var result = a.Result;
-                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, 0));
+                        Device.BeginInvokeOnMainThread(() => BindRows(result, true, PageSize));
                     }
                 });
 
