@@ -144,7 +144,7 @@ namespace JALRANO.LabelPrint
                         string Value = ConvertHelper.ConvertTo<string>(row0["Value"], "");
                         string msid = ConvertHelper.ConvertTo<string>(row0["Msg"], "");
                         msg = await AppData.session.GetMsg(msid);
-                        isError = false;
+                        isError = States != 1;
                     }
                 }
                 else if (jResopnse.Count >= 2)
@@ -228,6 +228,7 @@ namespace JALRANO.LabelPrint
                         isError = false;
                         JToken row0 = dt.FirstOrDefault();
                         int States = ConvertHelper.ConvertTo<int>(row0["States"], 1);
+                        isError = States != 1;
                         string Value = ConvertHelper.ConvertTo<string>(row0["Value"], "");
                         string msid = ConvertHelper.ConvertTo<string>(row0["Msg"],"");
                         msg = await AppData.session.GetMsg(msid);
