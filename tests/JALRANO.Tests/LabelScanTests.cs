@@ -92,8 +92,9 @@ namespace JALRANO.Tests
 
         static readonly string[] Checks =
         {
-            "tap 标签有效期", "wait 修改", "enter 5 3", "tap 9", "enter 8 备用", "enter 11 WL005-001", "wait 提交", "tap 提交", "wait 提交成功完成",
-            "screen availability", "enter 11 WL005-999", "wait 不存在", "screen availability unknown", "back",
+            "tap 标签有效期", "wait entry = \"1\"", "enter 5 3", "tap 9", "enter 8 备用", "enter 11 WL005-001", "wait 提交", "tap 提交", "wait 提交成功完成",
+            "screen availability", "tap ×", "tap 提交", "wait !hud:", "screen availability cleared",
+            "enter 11 WL005-999", "wait 不存在", "screen availability unknown", "back",
             "wait 标签扫描 (FrmMainDetail)", "tap 来源单据扫描", "wait txtReqNumber = \"\" [focused]", "enter txtReqNumber DN005-001", "wait 扫描完成", "screen order",
             "tap 1", "wait FrmScan", "camera DN005-001", "wait 选择拒收原因", "screen order refused", "answer 数量不符", "wait 数量不符", "tap 确认",
             "wait 操作完成", "screen order reason", "back",
@@ -384,6 +385,13 @@ namespace JALRANO.Tests
             Assert.Equal(3L, Convert.ToInt64(runs.Scalar("select d.Day from WMS_LabelAvailabilityDetail d join WMS_LabelAvailabilityMaster m on m.ID = d.MID "
                 + "where d.LabelID = 'WL005-001' and d.Remark = '备用' and m.Number like 'LA%'")));
             Assert.Contains("标签[WL005-999]不存在", At(runs.ChecksRun, "availability unknown"));
+        }
+
+        [Fact]
+        public void A_cleared_label_is_not_submitted_again()
+        {
+            Assert.DoesNotContain("标签[]提交成功", LabelScanRuns.Between(runs.ChecksRun, "tap ×", "availability cleared"));
+            Assert.Equal(0L, Convert.ToInt64(runs.Scalar("select count(1) from WMS_LabelAvailabilityDetail where LabelID = ''")));
         }
 
         [Fact]
