@@ -109,9 +109,11 @@ namespace JALRANO.Tests
             Assert.Contains("用户编码已存在！", AppHost.After(output, "tap 创建账号"));
             Assert.Single(server.Database.Rows("select 1 from SYS_Users where Code = '13800000001'"));
             var sms = Assert.Single(Directory.GetFiles(Path.Combine(server.DataFolder, "sms"), "*_13800000001.txt"));
+            var password = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(sms), "\"pwd\":\"(\\d+)\"").Groups[1].Value;
+            var logged = Assert.Single(server.Database.Rows("select ValidCode from SYS_SMS_Log where MobilePhone = '13800000001'"));
+            Assert.NotEqual(password, Convert.ToString(logged["ValidCode"]));
 
             // The new account logs in, from the start, with the password of its SMS.
-            var password = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(sms), "\"pwd\":\"(\\d+)\"").Groups[1].Value;
             var (login, data) = Run("13800000001", password, "screen");
             Assert.Contains("== JALRANO 测试环境 (FrmMainDetail) ==", AppHost.After(login, "screen"));
             Assert.Equal("13800000001", server.Database.Scalar("select u.Code from SYS_Session s join SYS_Users u on u.ID = s.User_ID where s.SessionID = @sid",
