@@ -217,6 +217,32 @@ namespace JALRANO.Tests
         }
 
         [Fact]
+        public void E_Update_AFailedDownloadEnds_AndTheAppAnswersAtOnce()
+        {
+            var apk = Path.Combine(server.DataFolder, "apk");
+            Directory.CreateDirectory(apk);
+            File.Delete(Path.Combine(apk, "com.jalrano.client.apk"));
+            var data = AppHost.NewFolder();
+            AppHost.Run(data, AppHost.LaunchQuery(server.Port), AppHost.Login("admin", "admin123"));
+            File.WriteAllText(Path.Combine(apk, "version.txt"), "com.jalrano.client.apk=5\n");
+            try
+            {
+                // Each command waits up to 4 s for the main thread to be idle: 15 screens take over a minute when it never is.
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port),
+                    Then(new[] { "wait FrmUpdate", "tap LoginButton" }, Enumerable.Repeat("screen", 15).ToArray()));
+                clock.Stop();
+                Assert.Contains("download failed:", At(output, "tap LoginButton"));
+                Assert.Contains("== FrmUpdate [popup] ==\n  1. button LoginButton \"0/100\" [disabled]", AppHost.After(output, "screen"));
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(45), "the run took " + clock.Elapsed);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(apk, "version.txt"));
+            }
+        }
+
+        [Fact]
         public void F_Scanning_CameraScanConfiguresTheLogin_TheScannerSettingRegistersTheReceiver()
         {
             var (output, _) = AppHost.Run(AppHost.NewFolder(), null, "scan LBL0001", "tap image scanlable.png",
