@@ -1,8 +1,0 @@
-using Xamarin.Forms.Xaml;
-
-namespace JALRANO.WMS
-{
-    public partial class FrmSplitMerge : FrmTrBase
-    {
-    }
-}
