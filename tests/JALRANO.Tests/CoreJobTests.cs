@@ -1,4 +1,4 @@
-// Issue 4: the Core's jobs a..h, each from the program's start: the host process (AppHost) against the server
+// The Core's jobs a..h, each from the program's start: the host process (AppHost) against the server
 // stand-in in this process, on input the test makes; the result is read off the text screen and the database.
 extern alias server;
 using System;

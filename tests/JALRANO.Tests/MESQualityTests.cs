@@ -1,4 +1,4 @@
-// 006 MES, quality, scrap, shop floor and labels (issue 13): each job from the program's start (生产执行 → a screen) on the seed of
+// 006 MES, quality, scrap, shop floor and labels: each job from the program's start (生产执行 → a screen) on the seed of
 // stubs/Server/sql/006_MES_Quality.sql. One server stand-in; three app runs side by side, whose steps touch different rows: the quality
 // and scrap orders; the work station (shift, registration, suspension), the work order's labels and the PID registrations; the production
 // line PL006-01 of the account line006 (stubs/Server/sql/006_MES_Line.sql). Each fact

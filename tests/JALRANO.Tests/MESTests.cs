@@ -1,4 +1,4 @@
-// 006 MES, the check-order family (issue 11): each job from the program's start (生产执行 → a check screen → an order → its items) on
+// 006 MES, the check-order family: each job from the program's start (生产执行 → a check screen → an order → its items) on
 // the seed of stubs/Server/sql/006_MES.sql. One server stand-in; three app runs side by side, whose steps touch different orders:
 // admin on the order families (PS, QCS, RK, Ship), admin on the ticket families (Special, Patrol, Process, Device), user (no work
 // station). Each fact reads its slice of a run (from "screen <family> <step>" to the next such marker) and the database.

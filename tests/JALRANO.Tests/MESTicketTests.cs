@@ -1,4 +1,4 @@
-// 006 MES, work tickets and reporting (issue 13): each job from the program's start (生产执行 → a ticket screen) on the seed of
+// 006 MES, work tickets and reporting: each job from the program's start (生产执行 → a ticket screen) on the seed of
 // stubs/Server/sql/006_MES_Tickets.sql. One server stand-in; two app runs side by side, whose steps touch different tickets: the
 // launch and dispatch screens (WO006-101, 104, 105, EO006-102), and reporting with its history, the trace and the wages (WO006-102,
 // 103, PID006-101, E006-101). Each fact reads its slice of a run (from "screen <marker>" to the next marker) and the database.

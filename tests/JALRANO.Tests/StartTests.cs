@@ -1,4 +1,4 @@
-// Issue 3: the Android head starts through SplashActivity and MainActivity to the login screen.
+// The Android head starts through SplashActivity and MainActivity to the login screen.
 // Each test runs the host program (stubs/AndroidHost) in its own process with its own data folder,
 // so that a start is a real start (the app's statics are per process) and FrmLogin's close button
 // (Environment.Exit) ends that process, not the test run.

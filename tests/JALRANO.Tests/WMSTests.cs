@@ -1,4 +1,4 @@
-// The 012 WMS part's jobs (issue 15), each from the program's start: log in, open the screen from the 仓库管理 tile (the
+// The 012 WMS part's jobs, each from the program's start: log in, open the screen from the 仓库管理 tile (the
 // plug-in is downloaded from the server stand-in and loaded), work it with the screen's commands and the scanner, then read
 // the screen, the database and the Bluetooth printer's file. One server for the part; three app runs side by side (the
 // scanning documents, the queries and inspections (as the inspector wms012), the printing and packing), each on data of its own.

@@ -1,4 +1,4 @@
--- 006 MES, the production-line mode (issue 24): line PL006-01 at S01, the account line006 (password user123, as user's; the 生产执行
+-- 006 MES, the production-line mode: line PL006-01 at S01, the account line006 (password user123, as user's; the 生产执行
 -- screens) on that line with no work station, and executive order EO006-301 planned on the line with its tickets WO006-301, WO006-302
 -- (registered, no station; process type Packing, no station's). (The account's ID sorts before the other accounts'.)
 insert into MDC_ProduceLine values ('00000000-0000-0000-0006-000000003001', 'PL006-01', '总装一线', 'S01', 0);

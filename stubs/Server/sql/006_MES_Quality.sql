@@ -1,4 +1,4 @@
--- 006 MES, quality, scrap, shop floor and labels (issue 13): the screens' settings and code rules, list boxes, messages, and seed:
+-- 006 MES, quality, scrap, shop floor and labels: the screens' settings and code rules, list boxes, messages, and seed:
 -- executive order EO006-201 (two steps, four pieces to label), its tickets WO006-201 .. 205 (201 and 202 complete, not inspected;
 -- 203 .. 205 inspected by QO006-203 .. 205), scrap order SC006-201, staff E006-201 and E006-202 (on WS006-01's open day shift),
 -- supplier V006-201, PID registrations PR006-201 and PR006-202.
@@ -90,7 +90,7 @@ insert into MES_PIDRegisterDetail values ('00000000-0000-0000-0006-000000002085'
 -- Their PIDs, pieces of EO006-201 and EO006-002 (not packed).
 insert into WMS_PID (PID, ExecutiveOrderNumber, SiteCode, PartCode) values ('PID006-201', 'EO006-201', 'S01', 'P006-01'), ('PID006-202', 'EO006-002', 'S01', 'P006-02');
 
--- PID登记 (issue 24): the menu's code rule numbers a new registration; PID006-301, a piece of EO006-201, to register.
+-- PID登记: the menu's code rule numbers a new registration; PID006-301, a piece of EO006-201, to register.
 insert into SYS_CodeRules (ID, Code, Name, Prefix, DateFormat, SerialLength) values ('90000000-0000-0000-0006-000000000203', 'MES_PIDRegister', 'PID登记单', 'PR', 'yyMMdd', 3);
 update SYS_Menu set CodeRules_ID = '90000000-0000-0000-0006-000000000203' where Func_ID = 'MES_PIDRegister';
 insert into WMS_PID (PID, ExecutiveOrderNumber, SiteCode, PartCode) values ('PID006-301', 'EO006-201', 'S01', 'P006-01');

@@ -1,4 +1,4 @@
--- 006 MES, work tickets and reporting (issue 13): the screens' settings and code rules, the repair screen as 006 finds it, list boxes,
+-- 006 MES, work tickets and reporting: the screens' settings and code rules, the repair screen as 006 finds it, list boxes,
 -- and seed: executive orders EO006-101 (two steps) and EO006-102, tickets WO006-101 .. 107 at admin's station WS006-01 (WO006-105
 -- released to no station), reports of WO006-106, staff E006-101, a tooling, piece prices, the product PID006-101's way.
 insert into SYS_FuncD values ('MES_Launch', 'Setting', 'Release,Register,Start,Pause,Stop', '开工列出的工票状态');
@@ -64,7 +64,7 @@ insert into MES_PIDProcess values ('00000000-0000-0000-0006-000000001062', 'PID0
 insert into MDC_FileLists values ('00000000-0000-0000-0006-000000001071', 'EO006-101-OP110.png', 0, 'Drawing');
 insert into MDC_Record_File values ('00000000-0000-0000-0006-000000001072', '00000000-0000-0000-0006-000000001021', '00000000-0000-0000-0006-000000001071');
 
--- The pickers of FrmLaunchEdit (工作中心) and FrmScatterOrderEdit (班组): S01's work centres and shift groups (issue 23).
+-- The pickers of FrmLaunchEdit (工作中心) and FrmScatterOrderEdit (班组): S01's work centres and shift groups.
 insert into MDC_WorkCenter (ID, WorkCenterCode, WorkCenterName, SiteCode) values ('00000000-0000-0000-0006-000000002301', 'WC006-01', '装配中心', 'S01'),
     ('00000000-0000-0000-0006-000000002302', 'WC006-02', '包装中心', 'S01');
 insert into MDC_ShiftGroup (ID, ShiftGroupCode, ShiftGroupName, SiteCode) values ('00000000-0000-0000-0006-000000002311', 'G006-01', '甲班', 'S01'),
