@@ -23,8 +23,8 @@ namespace JALRANO.Core {
                 CloseImage.Scale = 1;
                 CloseImage.Opacity = 1;
 
-                LoginButton.Scale = 1;
-                LoginButton.Opacity = 1;
+                DownloadButton.Scale = 1;
+                DownloadButton.Opacity = 1;
 
                 LoadingProgress.TranslationX = 0;
                 LoadingProgress.Opacity = 1;
@@ -35,8 +35,8 @@ namespace JALRANO.Core {
                 CloseImage.Scale = 0.3;
                 CloseImage.Opacity = 0;
 
-                LoginButton.Scale = 0.3;
-                LoginButton.Opacity = 0;
+                DownloadButton.Scale = 0.3;
+                DownloadButton.Opacity = 0;
 
                 LoadingProgress.TranslationX = -10;
                 LoadingProgress.Opacity = 0;
@@ -51,8 +51,8 @@ namespace JALRANO.Core {
             await Task.WhenAll(CloseImage.FadeTo(1),
 							   CloseImage.ScaleTo(1,250,Easing.SpringOut),
                                CloseImage.RotateTo(0),
-                               LoginButton.ScaleTo(1),
-                               LoginButton.FadeTo(1));
+                               DownloadButton.ScaleTo(1),
+                               DownloadButton.FadeTo(1));
         }
 
         protected override async Task OnDisappearingAnimationBeginAsync(){
@@ -63,11 +63,11 @@ namespace JALRANO.Core {
             TaskCompletionSource<bool> taskSource = new TaskCompletionSource<bool>();
             var currentHeight = FrameContainer.Height;
             // Frame 300, image 200, bar 2, button 48 gives an end height of 50.
-            var endHeight = currentHeight - OctocatImage.Height - LoadingProgress.Height - LoginButton.Height;
+            var endHeight = currentHeight - UpdateImage.Height - LoadingProgress.Height - DownloadButton.Height;
 
             await Task.WhenAll(LoadingProgress.FadeTo(0),
-                               LoginButton.FadeTo(0),
-                               OctocatImage.FadeTo(0));
+                               DownloadButton.FadeTo(0),
+                               UpdateImage.FadeTo(0));
 
             FrameContainer.Animate("HideAnimation", d => {
                 FrameContainer.HeightRequest = d;
@@ -116,9 +116,9 @@ namespace JALRANO.Core {
         async private void CloseAllPopup() {
             var currentHeight = FrameContainer.Height;
             // The image height is not subtracted, so the image stays in the shrunken frame.
-            var endHeight = currentHeight - LoadingProgress.Height - LoginButton.Height;
+            var endHeight = currentHeight - LoadingProgress.Height - DownloadButton.Height;
 
-            await Task.WhenAll(LoginButton.FadeTo(0), CloseImage.FadeTo(0));
+            await Task.WhenAll(DownloadButton.FadeTo(0), CloseImage.FadeTo(0));
 
             FrameContainer.Animate("HideAnimation", d => {
                 FrameContainer.HeightRequest = d;

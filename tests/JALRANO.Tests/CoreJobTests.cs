@@ -203,8 +203,8 @@ namespace JALRANO.Tests
                 Assert.DoesNotContain("FrmUpdate", first);
 
                 File.WriteAllText(Path.Combine(apk, "version.txt"), "com.jalrano.client.apk=5\n");
-                var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), "wait 3000", "screen", "tap LoginButton", "wait 2000", "screen");
-                Assert.Contains("== FrmUpdate [popup] ==\n  1. button LoginButton \"立即下载更新\"", At(output, "screen"));
+                var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port), "wait 3000", "screen", "tap DownloadButton", "wait 2000", "screen");
+                Assert.Contains("== FrmUpdate [popup] ==\n  1. button DownloadButton \"立即下载更新\"", At(output, "screen"));
                 var download = Path.Combine(data, "Download", "com.jalrano.client.apk");
                 Assert.Contains("intent: android.intent.action.VIEW file://" + download + " application/vnd.android.package-archive", output);
                 Assert.Equal(bytes, File.ReadAllBytes(download));
@@ -230,10 +230,10 @@ namespace JALRANO.Tests
                 // Each command waits up to 4 s for the main thread to be idle: 15 screens take over a minute when it never is.
                 var clock = System.Diagnostics.Stopwatch.StartNew();
                 var (output, _) = AppHost.Run(data, AppHost.LaunchQuery(server.Port),
-                    Then(new[] { "wait FrmUpdate", "tap LoginButton" }, Enumerable.Repeat("screen", 15).ToArray()));
+                    Then(new[] { "wait FrmUpdate", "tap DownloadButton" }, Enumerable.Repeat("screen", 15).ToArray()));
                 clock.Stop();
-                Assert.Contains("download failed:", At(output, "tap LoginButton"));
-                Assert.Contains("== FrmUpdate [popup] ==\n  1. button LoginButton \"0/100\" [disabled]", AppHost.After(output, "screen"));
+                Assert.Contains("download failed:", At(output, "tap DownloadButton"));
+                Assert.Contains("== FrmUpdate [popup] ==\n  1. button DownloadButton \"0/100\" [disabled]", AppHost.After(output, "screen"));
                 Assert.True(clock.Elapsed < TimeSpan.FromSeconds(45), "the run took " + clock.Elapsed);
             }
             finally
