@@ -35,7 +35,7 @@ namespace JALRANO.Client.Droid
             Xamarin.Forms.Internals.Registrar.Registered.Register(typeof(PopupPage), typeof(Renderers.PopupPageRenderer));
 
             // ShowLinkFrom parses it without a null check, so "no parameters" is the empty text.
-            AppData.LunchParameters = LaunchQuery(Intent);
+            AppData.LaunchParameters = LaunchQuery(Intent);
 
             LoadApplication(Platform.formsApp ??= new App());
         }

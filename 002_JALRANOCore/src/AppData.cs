@@ -61,7 +61,7 @@ namespace JALRANO.Core
             return OnPageScaned?.Invoke(val);
         }
 
-        public static string LunchParameters { get; set; }
+        public static string LaunchParameters { get; set; }
 
 
         //------------------------ 用户信息 -----------------------------------
@@ -319,7 +319,7 @@ namespace JALRANO.Core
 
         public static async void ShowLinkFrom()
         {
-            string code = HttpUtility.ParseQueryString(AppData.LunchParameters).Get("cpara");
+            string code = HttpUtility.ParseQueryString(AppData.LaunchParameters).Get("cpara");
             if (string.IsNullOrWhiteSpace(code))
             {
                 return ;
@@ -335,9 +335,9 @@ namespace JALRANO.Core
 
         public static async Task<bool> ChangeAppConfig()
         {
-            if (string.IsNullOrWhiteSpace(AppData.LunchParameters) == false)
+            if (string.IsNullOrWhiteSpace(AppData.LaunchParameters) == false)
             {
-                var nvc = HttpUtility.ParseQueryString(AppData.LunchParameters);
+                var nvc = HttpUtility.ParseQueryString(AppData.LaunchParameters);
                 var Cmp = nvc.Get("cmp");
                 var Port = nvc.Get("port");
                 var Url = nvc.Get("url");

@@ -171,7 +171,7 @@ namespace JALRANO.MES
             await AppData.ShowWaitForm(null);
 
             // BtnMore passes false here; search, scan, refresh and first load all pass true.
-            await this._viewModel.GetLunchList(isrefsh, this.setting, this.workstation, this.produceline).ContinueWith(async (a) =>
+            await this._viewModel.GetLaunchList(isrefsh, this.setting, this.workstation, this.produceline).ContinueWith(async (a) =>
               {
                   await AppData.CloseWaitForm();
                   IsBusy = false;

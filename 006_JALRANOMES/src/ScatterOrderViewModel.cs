@@ -220,7 +220,7 @@ namespace JALRANO.MES
         /// With no workstation this runs the executive-order procedure by production line, and a
         /// null line is passed as "". Otherwise it runs the scatter-order procedure by workstation.
         /// </summary>
-        public async Task GetLunchList(bool isRefsh, string launch, string workstation, string produceline)
+        public async Task GetLaunchList(bool isRefsh, string launch, string workstation, string produceline)
         {
             try
             {

@@ -17,7 +17,7 @@ namespace JALRANO.Client.Droid.Impl
     /// </summary>
     public class PopupPlatformDroid : IPopupPlatform
     {
-        private static ViewGroup DecoreView => (Popup.Context as Activity)?.Window?.DecorView as ViewGroup;
+        private static ViewGroup DecorView => (Popup.Context as Activity)?.Window?.DecorView as ViewGroup;
 
         public event EventHandler OnInitialized
         {
@@ -33,7 +33,7 @@ namespace JALRANO.Client.Droid.Impl
         {
             page.Parent = XApplication.Current;
             var renderer = page.GetOrCreateRenderer();
-            DecoreView?.AddView(renderer.View);
+            DecorView?.AddView(renderer.View);
             return Task.CompletedTask;
         }
 
@@ -42,7 +42,7 @@ namespace JALRANO.Client.Droid.Impl
             var renderer = XFPlatform.GetRenderer(page);
             if (renderer != null)
             {
-                DecoreView?.RemoveView(renderer.View);
+                DecorView?.RemoveView(renderer.View);
                 renderer.Dispose();
                 page.Parent = null;
             }
