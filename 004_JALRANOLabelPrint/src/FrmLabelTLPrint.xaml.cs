@@ -115,8 +115,7 @@ namespace JALRANO.LabelPrint
 				// of the order. Doubling single quotes keeps the ID inside the literal, so O'1
 				// becomes 'O''1'.
 				var sql = "Select l.*,ol.UpdateTime PrintDate from OrderLabel ol inner join VB_Label l on ol.Label_ID = l.ID where ol.OrderDetail_ID='" + ID?.Replace("'", "''") + "'";
-				var PrintResult = await this.PrintData(page, sql, this.order.Site_Code, this.order.Part_Code);
-				return PrintResult;
+				return await this.PrintData(page, sql, this.order.Site_Code, this.order.Part_Code);
 			}
 			catch (Exception ex)
 			{
@@ -131,8 +130,7 @@ namespace JALRANO.LabelPrint
 			{
 				// Matches a single label by its own ID, quoted the same way as in RePrintNumber.
 				var sql = "Select l.*,ol.UpdateTime PrintDate from OrderLabel ol inner join VB_Label l on ol.Label_ID = l.ID where l.ID='" + ID?.Replace("'", "''") + "'";
-				var PrintResult = await this.PrintData(page, sql, this.order.Site_Code, this.order.Part_Code);
-				return PrintResult;
+				return await this.PrintData(page, sql, this.order.Site_Code, this.order.Part_Code);
 			}
 			catch (Exception ex)
 			{

@@ -270,8 +270,7 @@ namespace JALRANO.LabelPrint
                     {
                         string labelids = string.Join(",", arraypid.Select(r => "'" + SqlText(ConvertHelper.ConvertTo<string>(r["LabelID"], "")) + "'"));
                         string printsql = string.Format("select * from VW_WMS_Label where LabelID in ({0})", labelids);
-                        bool ret = await PrintCommon.StartPrintLabel(page, printerName, printsql, dtFromat, printQty, reportid);
-                        return ret;
+                        return await PrintCommon.StartPrintLabel(page, printerName, printsql, dtFromat, printQty, reportid);
                     }
                     catch
                     {

@@ -156,8 +156,7 @@ namespace JALRANO.Utility
             // The procedure is expected to return exactly two result sets, Table and Table1, which
             // PrintLabel checks.
             string sql = string.Format("exec [SP_MDC_GetPrintOption] @LabelSpec,@SiteCode,@PartCode,@FuncID,@EOID");
-            var data = await AppData.session.GetData(sql, dict);
-            return data;
+            return await AppData.session.GetData(sql, dict);
         }
         /// <summary>
         /// 打印标签并执行Sucess委托方法  返回*条码、(Detail)*打印方式、*打印份数、*打印类型、ReportID*

@@ -134,8 +134,7 @@ namespace JALRANO.WMS
                                       {
                                           SetMsg(labelStr, false);
                                       }
-                                      var istrue = await FileHelper.Instance.BLESendText(labelStr, printerName);
-                                      return istrue;
+                                      return await FileHelper.Instance.BLESendText(labelStr, printerName);
                                   }
                                   catch (Exception)
                                   {

@@ -129,13 +129,13 @@ namespace JALRANO.WMS
                         // see null.
                         var item = new LocationPrintDetail
                         {
-                            ID = (string)JALRANO.Core.Common.ConvertTo(jt["ID"],string.Empty),
-                            SiteCode = (string)JALRANO.Core.Common.ConvertTo(jt["SiteCode"], string.Empty),
-                            SiteName = (string)JALRANO.Core.Common.ConvertTo(jt["SiteName"], string.Empty),
-                            LocationCode = (string)JALRANO.Core.Common.ConvertTo(jt["LocationCode"], string.Empty),
-                            LocationName = (string)JALRANO.Core.Common.ConvertTo(jt["LocationName"], string.Empty),
-                            WarehouseCode = (string)JALRANO.Core.Common.ConvertTo(jt["WarehouseCode"], string.Empty),
-                            WarehouseName = (string)JALRANO.Core.Common.ConvertTo(jt["WarehouseName"], string.Empty),
+                            ID = JALRANO.Core.Common.ConvertTo(jt["ID"],string.Empty),
+                            SiteCode = JALRANO.Core.Common.ConvertTo(jt["SiteCode"], string.Empty),
+                            SiteName = JALRANO.Core.Common.ConvertTo(jt["SiteName"], string.Empty),
+                            LocationCode = JALRANO.Core.Common.ConvertTo(jt["LocationCode"], string.Empty),
+                            LocationName = JALRANO.Core.Common.ConvertTo(jt["LocationName"], string.Empty),
+                            WarehouseCode = JALRANO.Core.Common.ConvertTo(jt["WarehouseCode"], string.Empty),
+                            WarehouseName = JALRANO.Core.Common.ConvertTo(jt["WarehouseName"], string.Empty),
                             ParentCollection=LocationPrintDetailItems
                         };
                         LocationPrintDetailItems.Add(item);
