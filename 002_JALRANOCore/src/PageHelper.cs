@@ -98,16 +98,16 @@ namespace JALRANO.Core
                 {
                     await AppData.ShowWaitForm();
 
-                    Plugin plUgin = AppData.session.GetPlugin(pluginID);
-                    if (plUgin == null)
+                    Plugin plugin = AppData.session.GetPlugin(pluginID);
+                    if (plugin == null)
                     {
                         await AppData.session.AppendLog("OpenFormError", LogOPTTypeEnum.Error, itemname, "NotPlugIn", "");
                         result = "NotPlugIn";
                     }
                     else
                     {
-                        var assembly = plUgin.DLL;
-                        string typeName = plUgin.Namespace + "." + itemname;
+                        var assembly = plugin.DLL;
+                        string typeName = plugin.Namespace + "." + itemname;
                         Type type = await FileHelper.Instance.GetAssemblyType(assembly, typeName);
                         result=await sucessAction(type);
                     }

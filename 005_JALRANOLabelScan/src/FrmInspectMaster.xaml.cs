@@ -110,18 +110,18 @@ namespace JALRANO.LabelScan
                 strValue += string.Format(" and IsPass = 0");
             }
 
-            JObject Jb = await AppData.session.GetData(strValue, null);
+            JObject data = await AppData.session.GetData(strValue, null);
 
             // A null or empty response is treated the same as an empty table: the list is cleared
             // and the no-data message shown.
-            if (Jb != null && Jb.Count > 0)
+            if (data != null && data.Count > 0)
             {
                 //把记录绑定到控件上进行呈现
                 try
                 {
                     // Throws if the response has no "Table" key; the catch below turns that into a
                     // message instead of crashing the page.
-                    JToken[] rs = Jb["Table"].ToArray();
+                    JToken[] rs = data["Table"].ToArray();
                     if (rs.Length > 0)
                     {
                         // The list is cleared only once rows have arrived, so a failed load keeps

@@ -87,8 +87,8 @@ namespace JALRANO.LabelScan
                         }
                         foreach (JToken row in rows)
                         {
-                            var toker = BindRows(row);
-                            TrlListItems.Add(toker);
+                            var label = BindRows(row);
+                            TrlListItems.Add(label);
                         }
                         if (TrlListItems.Count <= 0)
                         {
@@ -177,10 +177,10 @@ namespace JALRANO.LabelScan
         {
 
             var ServiceSource = printlist.Select(a => a.Value<string>("Source")).ToList();
-            string[] BBlueNames = FileHelper.Instance.BleBondedDevices();
+            string[] bondedDevices = FileHelper.Instance.BleBondedDevices();
 
             var listPrint = new List<string>();
-            foreach (string bb in BBlueNames)
+            foreach (string bb in bondedDevices)
             {
                 var c = "蓝牙:" + bb;
                 if (!listPrint.Contains(c))

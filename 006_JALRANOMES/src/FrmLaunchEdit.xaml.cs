@@ -138,10 +138,10 @@ namespace JALRANO.MES
                     var result = await AppData.session.GetData(sql, null);
                     if (result != null && result.Count > 0 && result.ContainsKey("Table"))
                     {
-                        var carr = result["Table"].ToArray();
-                        if (carr.Length > 0)
+                        var rows = result["Table"].ToArray();
+                        if (rows.Length > 0)
                         {
-                            scatterOrder.Number = Common.ConvertTo(carr.FirstOrDefault()["Value"], "");
+                            scatterOrder.Number = Common.ConvertTo(rows.FirstOrDefault()["Value"], "");
                             scatterOrder.IsReadQty = true;
                             scatterOrder.IsEditQty = false;
                             if (Common.ConvertTo<int>(await AppData.session.GetValue("if exists(select * from VW_MES_ScatterOrder where Number = '" + SqlText(scatterOrder.Number) + "' and ScatterOrderStatus = 'Complete') begin select 1 end else begin select 0 end", null), 0) > 0)
@@ -212,18 +212,18 @@ namespace JALRANO.MES
             var o = await AppData.session.GetData(p, null);
             if (o != null && o.Count > 0 && o.ContainsKey("Table"))
             {
-                var carr = o["Table"].ToArray();
-                if (carr.Length > 0)
+                var rows = o["Table"].ToArray();
+                if (rows.Length > 0)
                 {
-                    var r = Common.ConvertTo(carr.FirstOrDefault()["RESULT"], "");
+                    var r = Common.ConvertTo(rows.FirstOrDefault()["RESULT"], "");
                     if ("0".Equals(r))
                     {
-                        await AppData.ShowMsg("操作成功", Common.ConvertTo(carr[0]["MSG"], ""), false, 2000);
+                        await AppData.ShowMsg("操作成功", Common.ConvertTo(rows[0]["MSG"], ""), false, 2000);
                         sucess();
                     }
                     else
                     {
-                        await AppData.ShowMsg("系统提示", Common.ConvertTo(carr[0]["MSG"], ""));
+                        await AppData.ShowMsg("系统提示", Common.ConvertTo(rows[0]["MSG"], ""));
                     }
                 }
             }
@@ -235,19 +235,19 @@ namespace JALRANO.MES
             var o = await AppData.session.GetData(p, null);
             if (o != null && o.Count > 0 && o.ContainsKey("Table"))
             {
-                var carr = o["Table"].ToArray();
-                if (carr.Length > 0)
+                var rows = o["Table"].ToArray();
+                if (rows.Length > 0)
                 {
-                    var r = Common.ConvertTo(carr.FirstOrDefault()["RESULT"], "");
+                    var r = Common.ConvertTo(rows.FirstOrDefault()["RESULT"], "");
                     if ("0".Equals(r))
                     {
-                        await AppData.ShowMsg("操作成功", Common.ConvertTo(carr[0]["MSG"], ""), false, 2000);
-                        scatterOrder.StartDate = Common.ConvertTo(carr.FirstOrDefault()["StartDate"], (DateTime?)null);
+                        await AppData.ShowMsg("操作成功", Common.ConvertTo(rows[0]["MSG"], ""), false, 2000);
+                        scatterOrder.StartDate = Common.ConvertTo(rows.FirstOrDefault()["StartDate"], (DateTime?)null);
                         sucess();
                     }
                     else
                     {
-                        await AppData.ShowMsg("系统提示", Common.ConvertTo(carr[0]["MSG"], ""));
+                        await AppData.ShowMsg("系统提示", Common.ConvertTo(rows[0]["MSG"], ""));
                     }
                 }
             }

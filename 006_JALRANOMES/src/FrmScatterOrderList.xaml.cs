@@ -50,14 +50,14 @@ namespace JALRANO.MES
                 // EndRefresh is posted to the main thread because the continuation may run on a
                 // pool thread. It also runs when the load was skipped as busy, so the pull spinner
                 // always stops.
-                await metodoLenteAsync().ContinueWith((a) =>
+                await ReloadListAsync().ContinueWith((a) =>
                 {
                     // back on original thread
                     Device.BeginInvokeOnMainThread(() => listView.EndRefresh());
                 });
             }
         }
-        async System.Threading.Tasks.Task metodoLenteAsync()
+        async System.Threading.Tasks.Task ReloadListAsync()
         {
             if (this.IsBusy)
                 return;
@@ -74,7 +74,7 @@ namespace JALRANO.MES
         }
         private async void BtnMore(object sender, System.EventArgs e)
         {
-            await metodoLenteAsync();
+            await ReloadListAsync();
         }
         private async void Button_Clicked(object sender, System.EventArgs e)
         {
@@ -106,14 +106,14 @@ namespace JALRANO.MES
                 // The scanned value goes into the Number bound to the search bar before reloading,
                 // so the query uses it.
                 _viewModel.Number = result;
-                await metodoLenteAsync();
+                await ReloadListAsync();
             };
             await JALRANO.Core.Popup.Services.PopupNavigation.Instance.PushAsync(frm);
         }
 
         private async void OkConfirm_Clicked(object sender, EventArgs e)
         {
-            await metodoLenteAsync();
+            await ReloadListAsync();
         }
 
         private async void ButtonDetail_Clicked(object sender, EventArgs e)

@@ -85,17 +85,17 @@ namespace JALRANO.MES
                             }
                             foreach (var data in dataList)
                             {
-                                var antlOperateSteps = new PatrolCheckOrder();
-                                antlOperateSteps.ID = Core.Common.ConvertTo<string>(data["ID"], string.Empty);
-                                antlOperateSteps.Number = Core.Common.ConvertTo<string>(data["Number"], string.Empty);
-                                antlOperateSteps.PatrolOrderStatus = Core.Common.ConvertTo<string>(data["CheckStatus"], string.Empty);
-                                antlOperateSteps.SiteCode = Core.Common.ConvertTo<string>(data["SiteCode"], string.Empty);
-                                antlOperateSteps.SiteName = Core.Common.ConvertTo<string>(data["SiteName"], string.Empty);
+                                var checkOrder = new PatrolCheckOrder();
+                                checkOrder.ID = Core.Common.ConvertTo<string>(data["ID"], string.Empty);
+                                checkOrder.Number = Core.Common.ConvertTo<string>(data["Number"], string.Empty);
+                                checkOrder.PatrolOrderStatus = Core.Common.ConvertTo<string>(data["CheckStatus"], string.Empty);
+                                checkOrder.SiteCode = Core.Common.ConvertTo<string>(data["SiteCode"], string.Empty);
+                                checkOrder.SiteName = Core.Common.ConvertTo<string>(data["SiteName"], string.Empty);
                                 // A missing or unconvertible CreateDate falls back to the current
                                 // time, so such orders show as created now.
-                                antlOperateSteps.CreateDate = Core.Common.ConvertTo<DateTime>(data["CreateDate"], DateTime.Now);
+                                checkOrder.CreateDate = Core.Common.ConvertTo<DateTime>(data["CreateDate"], DateTime.Now);
 
-                                potrolCheckListItems.Add(antlOperateSteps);
+                                potrolCheckListItems.Add(checkOrder);
                             }
 
                             // The empty state depends on the whole collection, not on this page.

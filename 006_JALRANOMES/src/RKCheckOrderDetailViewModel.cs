@@ -342,10 +342,10 @@ namespace JALRANO.MES
                     // The two-table reply counts as success even when Table1 is empty. In that
                     // case only the message key changes, and no error is shown.
                     isError = false;
-                    JToken[] rowos = olditemvalue["Table"].ToArray();
-                    if (rowos.Length > 0)
+                    JToken[] rows = olditemvalue["Table"].ToArray();
+                    if (rows.Length > 0)
                     {
-                        var row = rowos.FirstOrDefault();
+                        var row = rows.FirstOrDefault();
                         msgs = Common.ConvertTo<string>(row["Msg"]);
                         #region 查询检验规则
                         JToken[] rowms = olditemvalue["Table1"].ToArray();

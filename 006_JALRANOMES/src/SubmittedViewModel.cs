@@ -185,14 +185,14 @@ namespace JALRANO.MES
             {
                 try
                 {
-                    var jas = sqlvalue["Table"].ToArray();
+                    var rows = sqlvalue["Table"].ToArray();
                     if (isRefsh)
                     {
                         submitedListItems.Clear();
                     }
                     // More pages are assumed only when a full page came back. For example, psize
                     // 10 with 10 rows shows "more", while 7 rows does not.
-                    if (psize > 0 && jas.Length == psize)
+                    if (psize > 0 && rows.Length == psize)
                     {
                         IsShowMore = true;
                     }
@@ -200,7 +200,7 @@ namespace JALRANO.MES
                     {
                         IsShowMore = false;
                     }
-                    foreach (var ja in jas)
+                    foreach (var ja in rows)
                     {
                         // ProcessStatus is set in the initializer, so IsRemove starts from the
                         // status rule. A missing EffectiveDate becomes the current time.

@@ -107,7 +107,7 @@ namespace JALRANO.MRO
 
                 this.BindingContext = curItemDTO;
                 LoadImgLst();
-                ShiwYS();
+                SetStatusColor();
                 // The button area is rebuilt from MenuList after each load, because the visible
                 // actions depend on the freshly loaded order.
                 flexLayout.Children.Clear();
@@ -122,7 +122,7 @@ namespace JALRANO.MRO
             }
         }
 
-        private void ShiwYS()
+        private void SetStatusColor()
         {
             for (int i = 0; i < statusStr.Length; i++)
             {
@@ -514,13 +514,13 @@ namespace JALRANO.MRO
                 }
                 #endregion
                 CommonFunction.ShowMessage("提交成功...");
-                List<MyMenuItem> Iems = new List<MyMenuItem>();
-                Iems.Add(new MyMenuItem { Command = MoreCommand });
-                FrmMenu.CreateToolBarItem(ToolbarItems, Iems, false);
+                List<MyMenuItem> items = new List<MyMenuItem>();
+                items.Add(new MyMenuItem { Command = MoreCommand });
+                FrmMenu.CreateToolBarItem(ToolbarItems, items, false);
                 this.BindingContext = curItemDTO;
                 flexLayout.Children.Clear();
                 CurrentGobal.SharedGobal().SetMenuItemVisiableForButtonDiv(flexLayout, MenuList);
-                ShiwYS();
+                SetStatusColor();
                 // The page closes after this path completes; a failed save returns before this
                 // point.
                 this.CloseForm_Clicked();

@@ -494,10 +494,10 @@ namespace JALRANO.Order
                        $" left join PlanGroup pg with(nolock) on pg.ID=pgb.PlanGroup_ID left join loc l on l.ID=pg.Loc_ID "+
                        $" where isnull(pg.Site_ID,oh.Site_ID)=oh.Site_ID and oh.Number in (@Number)"+
                        $" group by  pgb.PlanGroup_ID,pg.Loc_ID,l.ID,l.Code,l.Name";
-                    JObject jol = await AppData.session.GetData( str, locParams);
-                    if (jol != null && jol["Table"] != null)
+                    JObject locData = await AppData.session.GetData( str, locParams);
+                    if (locData != null && locData["Table"] != null)
                     {
-                        var locTable = jol["Table"].ToArray();
+                        var locTable = locData["Table"].ToArray();
                         if (locTable.Length > 0)
                         {
                             Model.Loc_ID = locTable[0].Value<string>("Loc_ID");

@@ -76,9 +76,9 @@ namespace JALRANO.Order
             // values.
             if (dt != null && dt.Count > 0)
             {
-                JToken[] zs = dt["Table"].ToArray();
+                JToken[] settings = dt["Table"].ToArray();
 
-                foreach (var v in zs)
+                foreach (var v in settings)
                 {
                     string FuncType = v["FuncType"].ToString();
                     // A missing Value becomes an empty string, not null.
@@ -92,12 +92,12 @@ namespace JALRANO.Order
                             var dt2 = await AppData.session.GetData(sql);
                             if (dt2 != null && dt2["Table"] != null)
                             {
-                                JToken[] zs2 = dt2["Table"].ToArray();
-                                if (zs2.Length > 0)
+                                JToken[] orderTypes = dt2["Table"].ToArray();
+                                if (orderTypes.Length > 0)
                                 {
                                     // Only the first matching row's ID is used. With no match,
                                     // OrderType_ID keeps its earlier value.
-                                    viewModel.OrderType_ID = zs2[0].Value<string>("ID");
+                                    viewModel.OrderType_ID = orderTypes[0].Value<string>("ID");
                                 }
                             }
                             break;

@@ -517,14 +517,14 @@ namespace JALRANO.Order
                         {
                             if (resdata["Table"] != null)
                             {
-                                var dspaln = resdata["Table"].ToArray();
-                                if (dspaln.Length > 0)
+                                var rows = resdata["Table"].ToArray();
+                                if (rows.Length > 0)
                                 {
                                     //优先使用WO的库位
-                                    Model.WOPart = dspaln[0].Value<string>("Part_Code");
-                                    Model.Loc_ID = dspaln[0].Value<string>("Loc_ID");
-                                    Model.Loc_Code = dspaln[0].Value<string>("Loc_Code");
-                                    Model.Loc_Name = dspaln[0].Value<string>("Loc_Name");
+                                    Model.WOPart = rows[0].Value<string>("Part_Code");
+                                    Model.Loc_ID = rows[0].Value<string>("Loc_ID");
+                                    Model.Loc_Code = rows[0].Value<string>("Loc_Code");
+                                    Model.Loc_Name = rows[0].Value<string>("Loc_Name");
                                 }
                                 else
                                 {
@@ -565,10 +565,10 @@ namespace JALRANO.Order
             {
                 if (resdata["Table"] != null)
                 {
-                    var dspaln = resdata["Table"].ToArray();
-                    if (dspaln.Length > 0)
+                    var rows = resdata["Table"].ToArray();
+                    if (rows.Length > 0)
                     {
-                        Model.WOPart = dspaln[0].Value<string>("Part_Code");
+                        Model.WOPart = rows[0].Value<string>("Part_Code");
                     }
                 }
             }

@@ -65,10 +65,10 @@ namespace JALRANO.WMS
         //预先加载参数
         private async System.Threading.Tasks.Task LoadSetting()
         {
-            JObject jOj = await Utility.Utility.GetFrmAllFuncD(CurrUserMenu.FuncID);
-            if (jOj != null && jOj.Count > 0 && jOj.ContainsKey("Table"))
+            JObject funcParams = await Utility.Utility.GetFrmAllFuncD(CurrUserMenu.FuncID);
+            if (funcParams != null && funcParams.Count > 0 && funcParams.ContainsKey("Table"))
             {
-                foreach (JToken item in jOj["Table"].ToArray())//功能参数
+                foreach (JToken item in funcParams["Table"].ToArray())//功能参数
                 {
 
                     // Functype keeps the last MoveCode row's value; with no such row it stays
