@@ -22,6 +22,7 @@ namespace JALRANO.Tests
 
         public MESQualityFixture()
         {
+            Server.Database.Execute("update SYS_FuncD set Value = 'C' where FuncID = 'MES_Suspend' and FuncType = 'Setting'");
             runs = new Lazy<(string, string)[]>(() => Task.WhenAll(Task.Run(() => Run(MESQualityTests.QualitySteps())),
                 Task.Run(() => Run(MESQualityTests.ShopFloorSteps())), Task.Run(() => Run(MESQualityTests.LineSteps(), "line006", "user123"))).Result);
         }
@@ -94,10 +95,10 @@ namespace JALRANO.Tests
             .Concat(Steps("screen register", "tap 工单登记", "wait 工位名称：装配一工位", "wait 500", "tap 10", "wait 请扫描条形码", "back", "wait 工单登记确认", "tap 》"))
             .Concat(Pick("WO006-002", "工序步骤：20")).Concat(Steps("type 13 E006-201", "tap 工单登记确认", "wait 登记成功", "wait 登记结果：On",
                 "tap 1", "wait 请扫描条形码", "camera E006-999", "wait E006-999不存在", "wait 工单登记确认", "back", "wait FrmMainDetail"))
-            // 生产暂停: no reason; the camera cancelled, then E006-202's card by the camera and a reason: WS006-01's ticket pauses; an unknown card.
+            // 生产暂停 (card prefix C): no reason; the camera cancelled, then E006-202's card by the camera and a reason: WS006-01's ticket pauses; an unknown card.
             .Concat(Steps("screen suspend", "tap 生产暂停", "wait 生产暂停确认", "tap 生产暂停确认", "wait 暂停原因不能为空", "wait 员工刷卡：", "tap 1",
-                "wait 请扫描条形码", "back", "wait 员工刷卡：", "tap 1", "wait 请扫描条形码", "camera E006-202", "wait 生产暂停确认", "type 8 设备故障", "tap 生产暂停确认",
-                "wait 创建日期：" + DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "type 8 换模", "type 14 E006-999",
+                "wait 请扫描条形码", "back", "wait 员工刷卡：", "tap 1", "wait 请扫描条形码", "camera CE006-202", "wait 生产暂停确认", "type 8 设备故障", "tap 生产暂停确认",
+                "wait 创建日期：" + DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "type 8 换模", "type 14 CE006-999",
                 "tap 生产暂停确认", "wait 员工E006-999不存在", "wait 生产暂停确认", "back", "wait FrmMainDetail"))
             // 工单标签打印: EO006-201's four labels made and printed; searched again, the first reprinted.
             .Concat(Steps("screen labels", "tap 工单标签打印", "wait FrmExecutivePrintList", "type 2 EO006-201", "tap 3", "wait 生产工单单号：EO006-201",
@@ -230,6 +231,14 @@ namespace JALRANO.Tests
             Assert.Equal("Pause", Scalar("select ScatterOrderStatus from MES_ScatterOrder where Number = @n", "WO006-001"));
             Assert.Equal("WS006-01 WO006-001 Suspend", Scalar("select s.WorkStationCode || ' ' || so.Number || ' ' || s.SuspendOrderStatus from MES_SuspendOrder s"
                 + " join MES_ScatterOrder so on so.ID = s.ScatterOrderID where s.StaffCode = @n and so.Number = 'WO006-001'", "E006-202"));
+        }
+
+        [Fact]
+        public void A_staff_card_with_the_card_prefix_suspends_whatever_the_reason()
+        {
+            Assert.DoesNotContain("员工卡号规则", Slice(1, "suspend"));
+            Assert.Equal("Pause E006-202", Scalar("select so.ScatterOrderStatus || ' ' || s.StaffCode from MES_SuspendOrder s join MES_ScatterOrder so on so.ID = s.ScatterOrderID"
+                + " where so.Number = @n", "WO006-001"));
         }
 
         [Fact]
