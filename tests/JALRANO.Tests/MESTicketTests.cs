@@ -183,6 +183,12 @@ namespace JALRANO.Tests
         }
 
         [Fact]
+        public void An_executive_orders_search_lists_its_tickets_beside_the_new_row()
+        {
+            Assert.Contains("工序工票单号：WO006-108", AppHost.After(Slice(0, "new"), "wait 新建"));
+        }
+
+        [Fact]
         public void A_started_ticket_reports_its_pieces()
         {
             var list = AppHost.After(Slice(1, "report list"), "wait WO006-102");
