@@ -21,6 +21,8 @@ namespace JALRANO.Tests
 
         public WMSRuns()
         {
+            Server.Database.Execute("with recursive n(i) as (select 1 union all select i + 1 from n where i < 21) insert into MDC_Location "
+                + "select printf('10000000-0000-0000-0012-%012d', 100 + i), printf('L012-P%02d', i), printf('货架%02d', i), 'W012-2', 'S01', 0 from n");
             runs = new Lazy<Dictionary<string, (string, string)>>(() =>
             {
                 var started = new Dictionary<string, string[]> { ["documents"] = WMSTests.Documents, ["queries"] = WMSTests.Queries, ["printing"] = WMSTests.Printing }
@@ -118,7 +120,8 @@ namespace JALRANO.Tests
             "back", "wait 已打印数量：6", "screen printed", "back",
             "screen job ProduceLabel", "tap 到货计划标签", "wait PO012-001", "screen list", "tap 打印", "wait FrmLabelProduceEdit", "tap 打印", "wait 打印完成",
             "wait (FrmLabelProduceEdit) ==", "screen printed", "back", "back",
-            "screen job LocationPrint", "tap 储位标签打印", "wait L012-A1", "screen list", "tap 打印", "wait 打印完成", "wait (FrmLocationPrintList) ==", "back",
+            "screen job LocationPrint", "tap 储位标签打印", "wait L012-A1", "screen list", "tap 打印", "wait 打印完成", "wait (FrmLocationPrintList) ==",
+            "screen job LocationPrintMore", "wait !hud:", "tap 加载更多", "wait L012-P21", "screen more", "back",
             "screen job ToolingPrint", "tap 工装标签打印", "wait T012-01", "tap 打印", "wait 打印完成", "wait (FrmToolingList) ==", "back",
             "screen job Pack", "tap 产品装箱", "wait 外箱标签", "enter 2 BX012-9999", "wait 箱标签不存在", "enter 2 BX012-0001", "wait 请扫描PID装箱", "enter 6 SN012-9999", "wait PID不存在",
             "enter 6 SN012-0001", "wait (1 rows)", "enter 6 SN012-0001", "wait PID已装箱", "enter 6 SN012-0002", "wait (2 rows)",
@@ -446,6 +449,12 @@ namespace JALRANO.Tests
             Assert.Contains("row 1: 库位编码：L012-A1  原料A1", Shown(Job("printing", "LocationPrint"), "list"));
             Assert.Contains("储位标签\nID\tSiteCode\tSiteName\tLocationCode", Printed("printing"));
             Assert.Contains("\tL012-A1\t原料A1\tW012-1\t原料仓", Printed("printing"));
+        }
+
+        [Fact]
+        public void LocationPrint_LoadMoreShowsTheLocationsAfterTheFirstPage()
+        {
+            Assert.Contains("库位编码：L012-P21", Shown(Job("printing", "LocationPrintMore"), "more"));
         }
 
         [Fact]
