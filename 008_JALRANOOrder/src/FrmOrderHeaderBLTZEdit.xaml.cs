@@ -427,16 +427,16 @@ namespace JALRANO.Order
                 sqlParams.Add(p + "DueDate", Convert.ToString(od.DueDate));
                 sqlParams.Add(p + "ReqDate", Convert.ToString(od.ReqDate));
                 sqlParams.Add(p + "Seq", Convert.ToString(od.Seq));
+                string insertDetail = $"insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
+                                $" values(@{p}ID,@ID,@{p}Line,@{p}Part_ID,@{p}UM,@{p}Qty,@{p}DueDate,@{p}ReqDate,@{p}Remark,1,getdate(),@UpdateUser,@{p}Seq,@{p}Type);";
                 if (Model.IsNew || od.IsNew)
                 {
-                    strb.AppendLine($"insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
-                                $" values(@{p}ID,@ID,@{p}Line,@{p}Part_ID,@{p}UM,@{p}Qty,@{p}DueDate,@{p}ReqDate,@{p}Remark,1,getdate(),@UpdateUser,@{p}Seq,@{p}Type);");
+                    strb.AppendLine(insertDetail);
                 }
                 else {
                     strb.AppendLine($"update OrderDetail set Part_ID=@{p}Part_ID,UM=@{p}UM,Qty=@{p}Qty,[UpdateTime]=getdate(),[UpdateUser]=@UpdateUser,[Remark]=@{p}Remark,[Type]=@{p}Type" +
                                 $" where ID=@{p}ID;");
-                    strb.AppendLine($"if not exists (select 1 from OrderDetail where ID=@{p}ID) insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
-                                $" values(@{p}ID,@ID,@{p}Line,@{p}Part_ID,@{p}UM,@{p}Qty,@{p}DueDate,@{p}ReqDate,@{p}Remark,1,getdate(),@UpdateUser,@{p}Seq,@{p}Type);");
+                    strb.AppendLine($"if not exists (select 1 from OrderDetail where ID=@{p}ID) " + insertDetail);
                 };
             }
             string strsql = strb.ToString();

@@ -381,17 +381,17 @@ namespace JALRANO.Order
                 dicSave.Add(p + "DueDate", det.DueDate);
                 dicSave.Add(p + "ReqDate", det.ReqDate);
                 dicSave.Add(p + "Seq", det.Seq);
+                string insertDetail = "insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
+                           string.Format(" values(@{0}ID,@ID,@{0}Line,@{0}Part_ID,@{0}UM,@{0}Qty,@{0}DueDate,@{0}ReqDate,@{0}Remark,1,getdate(),@UpdateUser,@{0}Seq,@{0}Type);", p);
                 if (Model.IsNew)
                 {
-                    sb.AppendLine("insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
-                           string.Format(" values(@{0}ID,@ID,@{0}Line,@{0}Part_ID,@{0}UM,@{0}Qty,@{0}DueDate,@{0}ReqDate,@{0}Remark,1,getdate(),@UpdateUser,@{0}Seq,@{0}Type);", p));
+                    sb.AppendLine(insertDetail);
                 }
                 else
                 {
                     sb.AppendLine(string.Format("update OrderDetail set Part_ID=@{0}Part_ID,UM=@{0}UM,Qty=@{0}Qty,[UpdateTime]=getdate(),[UpdateUser]=@UpdateUser,[Remark]=@{0}Remark,[Type]=@{0}Type", p)
                             + " where ID=@" + p + "ID;");
-                    sb.AppendLine(string.Format("if not exists (select 1 from OrderDetail where ID=@{0}ID) insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)", p) +
-                           string.Format(" values(@{0}ID,@ID,@{0}Line,@{0}Part_ID,@{0}UM,@{0}Qty,@{0}DueDate,@{0}ReqDate,@{0}Remark,1,getdate(),@UpdateUser,@{0}Seq,@{0}Type);", p));
+                    sb.AppendLine(string.Format("if not exists (select 1 from OrderDetail where ID=@{0}ID) ", p) + insertDetail);
                 }
             }
             string sSQL = sb.ToString();

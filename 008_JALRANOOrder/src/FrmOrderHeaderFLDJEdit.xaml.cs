@@ -442,19 +442,18 @@ namespace JALRANO.Order
                 dicSQL.Add(p + "Remark", ConvertHelper.ConvertTo<string>(od.Remark, ""));
                 dicSQL.Add(p + "Seq", ConvertHelper.ConvertTo<string>(od.Seq, ""));
                 dicSQL.Add(p + "Type", ConvertHelper.ConvertTo<string>(od.Type, ""));
+                string insertDetail = "insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
+                     " values(@" + p + "ID,@ID,@" + p + "Line,@" + p + "Part_ID,@" + p + "UM,@" + p + "Qty,@" + p + "DueDate,@" + p + "ReqDate,@" + p + "Remark" +
+                     ",1,getdate(),@UpdateUser,@" + p + "Seq,@" + p + "Type);";
                 if (Model.IsNew)
                 {
-                    strSQL.AppendLine("insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
-                     " values(@" + p + "ID,@ID,@" + p + "Line,@" + p + "Part_ID,@" + p + "UM,@" + p + "Qty,@" + p + "DueDate,@" + p + "ReqDate,@" + p + "Remark" +
-                     ",1,getdate(),@UpdateUser,@" + p + "Seq,@" + p + "Type);");
+                    strSQL.AppendLine(insertDetail);
                 }
                 else
                 {
                     strSQL.AppendLine("update OrderDetail set Part_ID=@" + p + "Part_ID,UM=@" + p + "UM,Qty=@" + p + "Qty,[UpdateTime]=getdate(),[UpdateUser]=@UpdateUser,[Remark]=@" + p + "Remark,[Type]=@" + p + "Type" +
                                   " where ID=@" + p + "ID;");
-                    strSQL.AppendLine("if not exists (select 1 from OrderDetail where ID=@" + p + "ID) insert into OrderDetail(ID,OrderHeader_ID,Line,Part_ID,UM,Qty,DueDate,ReqDate,Remark,IsEnable,UpdateTime,UpdateUser,Seq,Type)" +
-                     " values(@" + p + "ID,@ID,@" + p + "Line,@" + p + "Part_ID,@" + p + "UM,@" + p + "Qty,@" + p + "DueDate,@" + p + "ReqDate,@" + p + "Remark" +
-                     ",1,getdate(),@UpdateUser,@" + p + "Seq,@" + p + "Type);");
+                    strSQL.AppendLine("if not exists (select 1 from OrderDetail where ID=@" + p + "ID) " + insertDetail);
                 }
                 idx++;
             }
