@@ -107,7 +107,7 @@ namespace JALRANO.Core
         /// </summary>
         /// <param name="script"></param>
         /// <param name="value">当前值</param>
-        public async void SetScriptValue(string script, object value)
+        public async Task SetScriptValue(string script, object value)
         {
             string[] parts = script.Split('.');
             object obj = null;
