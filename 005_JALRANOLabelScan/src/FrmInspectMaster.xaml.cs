@@ -215,12 +215,7 @@ namespace JALRANO.LabelScan
                 return;
             IsBusy = true;
 
-            // The load runs on a worker thread while it clears and fills the bound collection and
-            // may show messages.
-            await System.Threading.Tasks.Task.Run(async () =>
-            {
-                await ExecuteGetItemsCommand();
-            });
+            await ExecuteGetItemsCommand();
             //显示加载进度条
             this.listView.EndRefresh();
 
