@@ -180,7 +180,6 @@ namespace JALRANO.MES
                 }
                 else if (sqlvalue.Count == 2)
                 {
-                    isError = false;
                     JToken[] rows = sqlvalue["Table"].ToArray();
                     if (rows.Length > 0)
                     {
@@ -189,6 +188,7 @@ namespace JALRANO.MES
                         JToken[] rows1 = sqlvalue["Table1"].ToArray();
                         if (rows1.Length > 0)
                         {
+                            isError = false;
                             JToken row1 = rows1.FirstOrDefault();
                             mesCheckOrder.ID = row1["ID"].ConvertTo<string>(Guid.Empty.ToString());
                             mesCheckOrder.Number = row1["Number"].ConvertTo<string>("");

@@ -311,7 +311,6 @@ namespace JALRANO.MES
                 }
                 else if (jobjs.Count == 2)
                 {
-                    isError = false;
                     JToken[] sourcevalue = jobjs["Table"].ToArray();
                     if (sourcevalue.Length > 0)
                     {
@@ -322,6 +321,7 @@ namespace JALRANO.MES
                         JToken[] sourcevaluett = jobjs["Table1"].ToArray();
                         if (sourcevaluett.Length > 0)
                         {
+                            isError = false;
                             JToken drtt = sourcevaluett.FirstOrDefault();
                             this.mesCheckOrder.ID = Common.ConvertTo<string>(drtt["ID"], Guid.Empty.ToString());
                             this.mesCheckOrder.Number = Common.ConvertTo<string>(drtt["Number"], "");

@@ -230,8 +230,8 @@ namespace JALRANO.MES
 			var val = await AppData.session.GetData(sql, arges);
 
 			// The shape of the result decides the outcome. One table carries a status row whose
-			// Msg key is looked up for display. Two tables mean the product was accepted, and the
-			// second table holds the counts.
+			// Msg key is looked up for display. Two tables, with a row in the second, mean the
+			// product was accepted, and that row holds the counts.
 			if (val != null && val.Count > 0)
 			{
 				if (val.Count == 1)
@@ -279,7 +279,6 @@ namespace JALRANO.MES
 				}
 				else if(val.Count == 2)
 				{
-					isError = false;
 					var states = val["Table"]?.ToArray();
 					if (states.Length>0)
 					{
@@ -288,6 +287,7 @@ namespace JALRANO.MES
 						var table2 = val["Table1"]?.ToArray();
 						if (table2.Length>0)
 						{
+							isError = false;
 							var row1 = table2.FirstOrDefault();
 							qcsCheckOrder.CheckOrderQty = row1["CheckOrderQty"].ConvertTo<string>("");
 							qcsCheckOrder.OKQty = row1["OKQty"].ConvertTo<decimal>(0.00M);
