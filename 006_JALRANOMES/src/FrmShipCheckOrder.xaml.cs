@@ -346,8 +346,9 @@ namespace JALRANO.MES
                     await AppData.ShowMsg("系统提醒", "数据异常");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await AppData.ShowMsg("异常提示", ex.Message, true, 1500);
             }
             finally
             {
