@@ -74,7 +74,7 @@ namespace JALRANO.Order
 		{
 			try
 			{
-				await Navigation.PushModalAsync(new FrmQueryList(nameof(FrmOrderHeaderFLVHEdit), "SITE"));
+				await Navigation.PushModalAsync(new FrmQueryList(nameof(FrmOrderHeaderFLDJEdit), "SITE"));
 			}
 			catch (Exception ex)
 			{
@@ -142,7 +142,7 @@ namespace JALRANO.Order
 				}
 				else
 				{
-					API.GetChangeNumberEdit(nameof(FrmOrderHeaderFLDJEdit), Convert.ToDecimal(Qty.Text), txtLinkOrder_Number.Text);
+					API.GetChangeNumberEdit(nameof(FrmOrderHeaderFLDJEdit), string.IsNullOrEmpty(Qty.Text) ? 0 : Convert.ToDecimal(Qty.Text), txtLinkOrder_Number.Text);
 				}
 			}).Wait();
 
