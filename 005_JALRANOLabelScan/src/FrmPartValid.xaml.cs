@@ -232,12 +232,10 @@ namespace JALRANO.LabelScan
 			}
 			else if (tranModel.CustLabelIDIsEnabled)
 			{
-				tranModel.CustLabelID = value;
+				tranModel.CustLabelID = TkBar.GetLabel(value);
 				if (tranModel.CustPartIsVisiable)
 				{
-					tranModel.CustPartIsEnabled = true;
-					tranModel.CustLabelIDIsEnabled = false;
-					tranModel.LabelIDIsEnabled = false;
+					ShowCustPart();
 				}
 				else
 				{
@@ -392,6 +390,9 @@ namespace JALRANO.LabelScan
 			tranModel.CustLabelID = "";
 			tranModel.CustPartIsEnabled = false;
 			tranModel.CustPart = "";
+			CustPart = "";
+			CustLabels.Clear();
+			CustBarCode = "";
 		}
 
 		public async void CustLabelBtnClick(object sender, EventArgs e)

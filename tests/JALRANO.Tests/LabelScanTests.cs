@@ -1,6 +1,7 @@
 // Part 005 LabelScan: the jobs of the 标签扫描 screens, each from the program's start, against one server stand-in. Three app runs
 // (labels and queries; transfers: pallets, splits and merges; checks: availability, source documents, customer labels, packing) go
-// at once, each on its own seed data; each fact reads its slice of a run, the database and the printers.
+// at once, each on its own seed data; after the checks, a fourth checks customer labels with extra codes asked for. Each fact reads
+// its slice of a run, the database and the printers.
 extern alias server;
 using System;
 using System.IO;
@@ -18,19 +19,29 @@ namespace JALRANO.Tests
 
         public LabelScanRuns()
         {
-            runs = new Lazy<string[]>(() => Task.WhenAll(
-                Task.Run(() => Run(0, Labels)), Task.Run(() => Run(1, Transfers)), Task.Run(() => Run(2, Checks))).Result);
+            runs = new Lazy<string[]>(() =>
+            {
+                var checks = Task.Run(() => Run(2, Checks));
+                return Task.WhenAll(Task.Run(() => Run(0, Labels)), Task.Run(() => Run(1, Transfers)), checks, checks.ContinueWith(_ =>
+                {
+                    // 客户标签验证 now asks for a customer part and a trace code after the customer label; CL005-003 is registered for P005-01.
+                    Server.Database.Execute("insert into SYS_FuncD values ('LabelScan_PartValid', 'IsValidCustPart', '1', ''), ('LabelScan_PartValid', 'IsCustBarcode', '1', ''); " +
+                        "insert into CustomerLabel select '00000000-0005-000c-0000-000000000003', 'CL005-003', Site_ID, Customer_ID, Part_Code, UpdateTime from CustomerLabel where Code = 'CL005-001'");
+                    return Run(3, Codes);
+                })).Result;
+            });
         }
 
         public string LabelsRun => runs.Value[0];
         public string TransfersRun => runs.Value[1];
         public string ChecksRun => runs.Value[2];
+        public string CodesRun => runs.Value[3];
         /// <summary>The Bluetooth printer of each run (a file of the device).</summary>
         public string Bluetooth(int run) => File.ReadAllText(Path.Combine(folders[run], "bluetooth", "BT005"));
         public string Printed(string printer) => string.Concat(Directory.GetFiles(Path.Combine(Server.DataFolder, "printers", printer)).OrderBy(f => f).Select(File.ReadAllText));
         public object Scalar(string sql) => Server.Database.Scalar(sql);
 
-        private readonly string[] folders = new string[3];
+        private readonly string[] folders = new string[4];
 
         static readonly string[] Labels =
         {
@@ -106,6 +117,15 @@ namespace JALRANO.Tests
             // After 整箱完成 the page still prints the box label, and drops a scan while it is busy: the next scan waits.
             "enter 3 PID005-02", "wait 整箱完成", "screen box done", "wait 3000", "enter 3 PID005-02", "wait 已装箱", "screen packed again",
             "enter 3 PID005-03", "wait 装箱成功", "tap ✎", "enter 6 1", "wait 确定更改并打印", "answer 确定更改", "wait 1500", "screen smaller box",
+        };
+
+        static readonly string[] Codes =
+        {
+            "tap 客户标签验证", "wait 今天登记", "wait toolbar \"scanlable\"", "wait !hud:", "enter 8 C005-01", "wait txtLabel = \"\" [focused]",
+            "enter txtLabel L005-0016", "wait P005-01", "tap scanlable", "wait FrmScan", "camera CL005-404", "wait 未登记", "screen codes unregistered",
+            "enter txtPLabel CL005-003", "wait 20. entry = \"\" [focused]", "enter 20 CP-OLD", "wait label \"CP-OLD\"", "tap 取消",
+            "enter 8 C005-01", "wait txtLabel = \"\" [focused]", "enter txtLabel L005-0016", "wait P005-01", "enter txtPLabel CL005-003",
+            "wait 20. entry = \"\" [focused]", "enter 20 CP-NEW", "wait label \"CP-NEW\"", "enter 20 TR-1", "wait 验证通过", "screen codes valid",
         };
 
         private string Run(int run, string[] commands)
@@ -416,6 +436,14 @@ namespace JALRANO.Tests
             Assert.Contains("row 1: CL005-002 | CL005-002 ：客户标签与内部标签物料不一致", mismatch);
             Assert.Contains("L005-0009 | 内部标签无效或不在本地点库存", At(runs.ChecksRun, "invalid"));
             Assert.Equal("PartNotMatch", runs.Scalar("select Msg from LabelValid where ScanText = 'CL005-002'"));
+        }
+
+        [Fact]
+        public void With_extra_codes_a_scanned_customer_label_is_checked_first_and_a_cancel_asks_for_every_code_again()
+        {
+            Assert.Contains("label \"客户标签CL005-404未登记\"", At(runs.CodesRun, "codes unregistered"));
+            // After the cancel, CP-NEW is the customer part again and TR-1 the trace code: the check goes only after both.
+            Assert.Contains("label \"CL005-003 ：验证通过\"", At(runs.CodesRun, "codes valid"));
         }
 
         [Fact]
