@@ -80,7 +80,7 @@ namespace JALRANO.Tests
                 new[] { "wait 暂时没有数据", "screen #wcs" }, Open("WCS发送", "(1 rows)"), new[] { "screen #wcs-list", "row orderMasterDetailList 1", "tap 3" },
                 Shown("FrmSendWCSHeader"), new[] { "wait 暂时没有数据", "screen #end" } }.SelectMany(s => s).ToArray(),
 
-            new[] { Menu, new[] { "tap 拆包", "wait 追溯标签", "screen #extract", "enter txtPID PID004-0999" }, Shown("FrmPackExtract"),
+            new[] { Menu, new[] { "tap 拆包", "wait txtPID = \"\" [focused]", "screen #extract", "enter txtPID PID004-0999" }, Shown("FrmPackExtract"),
                 new[] { "enter txtPID PID004-0101" }, Shown("FrmPackExtract"), new[] { "screen #in" },
                 Open("在线包装", "生产订单"), new[] { "enter txtWONumber WO004-999" }, Shown("FrmPackPrintIn"), new[] { "screen #in-order",
                 "tap btnWONumber", "wait WO004-002", "row listView WO004-001", "row listView WO004-001", "wait 工单数量：10", "screen #in-scan",
@@ -359,7 +359,7 @@ namespace JALRANO.Tests
         {
             var pk = Job("pk");
             Assert.Contains("row 1: 地点：S01  一厂 | 单据编码：PK004-001", pk);
-            Assert.Contains("请选择至少一条信息发送！", At(pk, "tap 3"));
+            Assert.Contains("请选择至少一条信息发送！", pk.Substring(0, pk.IndexOf("> row orderMasterDetailList 1", StringComparison.Ordinal)));
             Assert.Contains("发送完成！", pk);
             Assert.Single(Rows("select 1 from IF_Task where System = 'AGV' and TaskType = 'ISSWO' and OrderNumber = 'PK004-001'"));
         }

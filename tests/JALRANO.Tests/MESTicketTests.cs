@@ -82,7 +82,7 @@ namespace JALRANO.Tests
             "back", "wait 设备点检",
             "screen trace", "tap 追溯查询", "wait scatterList", "type 2 PID006-101", "tap 3", "wait WO006-107", "back", "wait 设备点检",
             "screen salary", "tap 计件工资", "wait 员工", "type 2 E006-101", "tap 3", "wait 李师傅",
-            "screen salary none", "type 2 E006-201", "tap 3", "wait 张三",
+            "screen salary none", "type 2 E006-201", "tap 3", "wait 张三", "wait scatterList (0 rows)",
             "screen salary unknown", "type 2 E-404", "tap 3", "wait 员工：E-404 \"", "screen end",
         };
 
@@ -249,7 +249,7 @@ namespace JALRANO.Tests
         [Fact]
         public void A_staff_member_without_reports_shows_with_no_tickets()
         {
-            var none = AppHost.After(Slice(1, "salary none"), "tap 3");
+            var none = AppHost.After(Slice(1, "salary none"), "wait scatterList (0 rows)");
             Assert.Contains("label \"员工：E006-201 张三\"", none);
             Assert.DoesNotContain("WO006-", none);
         }
