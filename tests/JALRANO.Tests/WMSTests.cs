@@ -126,7 +126,8 @@ namespace JALRANO.Tests
             "screen job Pack", "tap 产品装箱", "wait 外箱标签", "enter 2 BX012-9999", "wait 箱标签不存在", "enter 2 BX012-0001", "wait 请扫描PID装箱", "enter 6 SN012-9999", "wait PID不存在",
             "enter 6 SN012-0001", "wait (1 rows)", "enter 6 SN012-0001", "wait PID已装箱", "enter 6 SN012-0002", "wait (2 rows)",
             "enter 6 SN012-0003", "wait (3 rows)", "screen three", "enter 6 SN012-0004", "wait 箱已装满", "screen full", "back",
-            "screen job PackPrint", "tap 装箱打印", "wait 检验标签", "wait !hud:", "enter 3 SN012-0005", "wait 检验标签编码：SN012-0005", "enter 3 SN012-0006", "wait 检验标签编码：SN012-0006",
+            // 装箱打印 loads its settings (the movement code of its boxes) after it shows: the first scan waits for them.
+            "screen job PackPrint", "tap 装箱打印", "wait 检验标签", "wait !hud:", "wait 2000", "enter 3 SN012-0005", "wait 检验标签编码：SN012-0005", "enter 3 SN012-0006", "wait 检验标签编码：SN012-0006",
             "tap ✎", "enter 6 2", "wait alert", "screen confirm", "answer 确定更改", "wait 整箱完成", "screen closed",
             "tap ✎", "enter 3 SN012-0007", "wait 检验标签编码：SN012-0007", "enter 3 SN012-0008", "wait 已包装数量：8", "screen full", "back",
             "screen job PackExtract", "tap 装箱提取", "wait 追溯标签", "enter 3 SN012-0010", "wait 已从箱中提取", "wait SN012-0012", "screen extracted", "back",
