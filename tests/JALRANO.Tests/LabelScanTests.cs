@@ -113,7 +113,8 @@ namespace JALRANO.Tests
             "enter txtLabel L005-0010", "wait P005-01", "enter txtPLabel CL005-001", "wait 验证通过", "screen valid",
             "enter txtLabel L005-0011", "wait P005-02", "enter txtPLabel CL005-002", "wait FrmShowLabelAlert", "screen mismatch", "tap 放弃",
             "wait 客户标签验证 (FrmPartValid)", "enter txtLabel L005-0009", "wait FrmShowLabelAlert", "screen invalid", "tap 放弃", "back",
-            "wait 标签扫描 (FrmMainDetail)", "tap 装箱打印", "wait 检验标签", "wait !hud:", "enter 3 PID005-01", "wait 装箱成功", "screen packed",
+            // 装箱打印 loads its settings (the movement code of its boxes) after it shows: the first scan waits for them.
+            "wait 标签扫描 (FrmMainDetail)", "tap 装箱打印", "wait 检验标签", "wait !hud:", "wait 2000", "enter 3 PID005-01", "wait 装箱成功", "screen packed",
             // After 整箱完成 the page still prints the box label, and drops a scan while it is busy: the next scan waits.
             "enter 3 PID005-02", "wait 整箱完成", "screen box done", "wait 3000", "enter 3 PID005-02", "wait 已装箱", "screen packed again",
             "enter 3 PID005-03", "wait 装箱成功", "tap ✎", "enter 6 1", "wait 确定更改并打印", "answer 确定更改", "wait 1500", "screen smaller box",
