@@ -131,7 +131,7 @@ namespace JALRANO.Tests
             "tap ✎", "enter 6 2", "wait alert", "screen confirm", "answer 确定更改", "wait 整箱完成", "screen closed",
             "tap ✎", "enter 3 SN012-0007", "wait 检验标签编码：SN012-0007", "enter 3 SN012-0008", "wait 已包装数量：8", "screen full", "back",
             "screen job PackExtract", "tap 装箱提取", "wait 追溯标签", "enter 3 SN012-0010", "wait 已从箱中提取", "wait SN012-0012", "screen extracted", "back",
-            "screen job PackQry", "tap 装箱查询", "wait 单据号码", "type 2 BX012-0009", "tap 3", "wait SN012-0011", "screen list", "back",
+            "screen job PackQry", "tap 装箱查询", "wait 单据号码", "type 2 BX012-0009", "tap 3", "wait SN012-0011", "wait (3 rows)", "screen list", "back",
             "screen job PackExtractQry", "tap 提取查询", "wait SN012-0013", "screen list", "screen job end",
         };
 
