@@ -135,22 +135,22 @@ namespace JALRANO.LabelScan
 
 
 			// The title of the extra code field shows the first code asked for, in the same order
-			// ExecCustPart uses for later codes: trace code, then extra labels, then customer
-			// part.
-			if (IsCustBarcode)
+			// ExecCustPart uses for later codes: customer part, then extra labels, then trace
+			// code.
+			if (IsValidCustPart)
 			{
 				tranModel.CustPartIsVisiable = true;
-				tranModel.CustPartTitle = "追溯码";
+				tranModel.CustPartTitle = "客户物料";
 			}
 			else if (CustLabelCount > 1)
 			{
 				tranModel.CustPartIsVisiable = true;
 				tranModel.CustPartTitle = "客户标签1";
 			}
-			else if (IsValidCustPart)
+			else if (IsCustBarcode)
 			{
 				tranModel.CustPartIsVisiable = true;
-				tranModel.CustPartTitle = "客户物料";
+				tranModel.CustPartTitle = "追溯码";
 			}
 			else
 			{
@@ -502,6 +502,8 @@ namespace JALRANO.LabelScan
 		/// </summary>
 		private async void ShowCustPart()
 		{
+			// After a check or a cancel, the title names the first extra code again, as at load.
+			tranModel.CustPartTitle = IsValidCustPart ? "客户物料" : CustLabelCount > 1 ? "客户标签1" : "追溯码";
 			//执行客户标签检测
 			if (IsCustBarcode)
 			{

@@ -123,10 +123,10 @@ namespace JALRANO.Tests
         static readonly string[] Codes =
         {
             "tap 客户标签验证", "wait 今天登记", "wait toolbar \"scanlable\"", "wait !hud:", "enter 8 C005-01", "wait txtLabel = \"\" [focused]",
-            "enter txtLabel L005-0016", "wait P005-01", "tap scanlable", "wait FrmScan", "camera CL005-404", "wait 未登记", "screen codes unregistered",
+            "enter txtLabel L005-0016", "wait P005-01", "screen codes label", "tap scanlable", "wait FrmScan", "camera CL005-404", "wait 未登记", "screen codes unregistered",
             "enter txtPLabel CL005-003", "wait 20. entry = \"\" [focused]", "enter 20 CP-OLD", "wait label \"CP-OLD\"", "tap 取消",
             "enter 8 C005-01", "wait txtLabel = \"\" [focused]", "enter txtLabel L005-0016", "wait P005-01", "enter txtPLabel CL005-003",
-            "wait 20. entry = \"\" [focused]", "enter 20 CP-NEW", "wait label \"CP-NEW\"", "enter 20 TR-1", "wait 验证通过", "screen codes valid",
+            "wait 20. entry = \"\" [focused]", "screen codes asked again", "enter 20 CP-NEW", "wait label \"CP-NEW\"", "enter 20 TR-1", "wait 验证通过", "screen codes valid",
         };
 
         private string Run(int run, string[] commands)
@@ -443,6 +443,9 @@ namespace JALRANO.Tests
         public void With_extra_codes_a_scanned_customer_label_is_checked_first_and_a_cancel_asks_for_every_code_again()
         {
             Assert.Contains("label \"客户标签CL005-404未登记\"", At(runs.CodesRun, "codes unregistered"));
+            // The field is titled by the first code asked for, the customer part, and is so again after the cancel.
+            Assert.Contains("label \"客户物料\"", At(runs.CodesRun, "codes label"));
+            Assert.Contains("label \"客户物料\"", At(runs.CodesRun, "codes asked again"));
             // After the cancel, CP-NEW is the customer part again and TR-1 the trace code: the check goes only after both.
             Assert.Contains("label \"CL005-003 ：验证通过\"", At(runs.CodesRun, "codes valid"));
         }
