@@ -365,8 +365,8 @@ namespace JALRANO.Order
 					// FIFO
 					if (chkFIFO)
 					{
-						// Single pieces go to the top of the list and cartons go to the end. Only
-						// the top line gets its Id, set to the new line count.
+						// Single pieces go to the top of the list and cartons go to the end. The
+						// new line gets its Id, set to the new line count.
 						if (so.IsCarton == false)
 						{
 							this.curData.OrderDetailListItems.Insert(0, so);
@@ -375,7 +375,7 @@ namespace JALRANO.Order
 						{
 							this.curData.OrderDetailListItems.Add(so);
 						}
-						this.curData.OrderDetailListItems[0].Id = this.curData.OrderDetailListItems.Count().ToString();
+						so.Id = this.curData.OrderDetailListItems.Count().ToString();
 					}
 					else
 					{
