@@ -546,7 +546,7 @@ namespace JALRANO.Core
                         if (a.IsCompleted)
                         {
                             var result = a.Result;
-                            if (result.Count == 2)
+                            if (result != null && result.Count == 2)
                             {
                                 foreach (var item in result["UserCompany"].ToArray())
                                 {
@@ -665,7 +665,9 @@ namespace JALRANO.Core
             {
                 if (!lists.ContainsKey(keycode))
                 {
-                    var value = await GetDefaultServer(func, string.Empty, logName, 30);
+                    // A failed call (no service or an exception) gives null. It is not cached, so the next read asks the server again.
+                    var value = await GetDefaultServer(func, null, logName, 30);
+                    if (value == null) return isAllowAddNull ? string.Empty : keycode;
                     if (!isAllowAddNull && string.IsNullOrWhiteSpace(value))
                     {
                         lists.DictionaryAdd(keycode, keycode);
@@ -708,7 +710,7 @@ namespace JALRANO.Core
             catch (Exception ex)
             {
                 await AppendLog(logName, LogOPTTypeEnum.Error, ExceptionHelper.GetMessage(ex), ExceptionHelper.GetStackTrace(ex));
-                lists.DictionaryAdd(keycode, keycode);
+                lists.Remove(keycode);
             }
             return false;
         }
@@ -886,7 +888,9 @@ namespace JALRANO.Core
                 var value = await GetDefaultServer(async (service) =>
                  {
                      return await Task.Run(() => { return service.GetMsg(SessionID, MessageCode, AppData.Language.ToString()); });
-                 }, string.Empty, "GetMessage");
+                 }, null, "GetMessage");
+                // A failed call gives null and is not cached, as in GetDefaultServer.
+                if (value == null) return MessageCode;
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     Messages.DictionaryAdd(MessageCode, value);
@@ -1574,6 +1578,8 @@ namespace JALRANO.Core
                 {
                     return await Task.Run(() => { return service.GetListBox(SessionID, ListBoxDetailCode, language); });
                 }, "GetListBox");
+                // A failed call gives no rows. They are not cached, so the next read asks the server again.
+                if (array.Length == 0) return array;
                 ListSources.DictionaryAdd(key, array);
             }
             return ListSources[key];
@@ -1676,6 +1682,21 @@ namespace JALRANO.Core
         /// <returns></returns>
         public async Task<JToken[]> GetFaceInfo(byte[] ImageData, bool isLogin)
         {
+            // A login lookup has no session yet, which InitService needs, so it asks a new client as GetUserDomain does.
+            if (isLogin)
+            {
+                try
+                {
+                    var value = await Task.Run(() => { return CreateServices(30).GetFaceInfo(ImageData, SCFName, 0, isLogin, true, clientFlag); });
+                    if (value != null && JObject.Parse(value.ToString()) is JObject result && result.ContainsKey("Table"))
+                        return result["Table"].ToArray();
+                }
+                catch (Exception ex)
+                {
+                    await AppendLog("GetFaceInfo", LogOPTTypeEnum.Error, ExceptionHelper.GetMessage(ex), ExceptionHelper.GetStackTrace(ex));
+                }
+                return new JToken[0];
+            }
             return await GetDefaultServer(async service =>
             {
                 return await Task.Run(() => { return service.GetFaceInfo(ImageData, SCFName, 0, isLogin, true, clientFlag); });

@@ -104,6 +104,8 @@ namespace JALRANO.Tests
             "screen job LabelPart", "tap 物料标签", "wait 点击查询", "type 3 P012-02", "tap 点击查询", "wait LB012-0012", "screen list", "back",
             "screen job LabelWarehouse", "tap 仓库标签", "wait 点击查询", "tap 4", "wait W012-1", "row listView W012-1", "row listView W012-1",
             "type 6 P012-02", "tap 点击查询", "wait LB012-0012", "screen list", "back",
+            // Opened in flight mode, 质检单 reads neither the site setting nor the pass list; once the network is back, it reads them again.
+            "screen job InspectOffline", "network off", "tap 质检单", "wait 暂时没有数据", "wait listView (0 rows)", "back", "network on",
             "screen job Inspect", "tap 质检单", "wait QC012-002", "screen open", "tap √", "wait (1 rows)",
             "screen job InspectDetail", "row listView QC012-002", "wait 单据：QC012-002", "wait toolbar \"lock\"", "tap lock", "wait 锁定", "screen frozen", "back", "tap 全部",
             "wait 质检历史列表", "wait QC012-001", "screen history", "back", "back",
@@ -403,6 +405,14 @@ namespace JALRANO.Tests
             Assert.Contains("row 1: 待检 | 标签：LB012-0003 | 物料编码：P012-01 | QC012-001 | A | √", open);
             Assert.Equal(true, Scalar("select IsPass from QCS_InspectMaster where Number = 'QC012-001'"));
             Assert.Equal("2", Scalar("select IsPass from QCS_TraceMaster where InspectNumber = 'QC012-001'"));
+        }
+
+        [Fact]
+        public void Inspect_OpenedWithoutNetwork_ListsTheInspectionsOnceTheNetworkIsBack()
+        {
+            Assert.Contains("list listView (0 rows)", Job("queries", "InspectOffline"));
+            // The failed reads were not kept: the site's inspections are listed, and 待检 comes from the pass list.
+            Assert.Contains("row 1: 待检 | 标签：LB012-0003 | 物料编码：P012-01 | QC012-001", Shown(Job("queries", "Inspect"), "open"));
         }
 
         [Fact]

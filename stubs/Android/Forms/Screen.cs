@@ -3,7 +3,7 @@
 // then each visible element in layout order, numbered (labels, entries, buttons, switches, pickers, date
 // pickers, toolbar items, the tabs of a tabbed page, list and carousel rows and list footers, tap targets with their images), then the open alert /
 // action sheet, the HUD and the toasts shown since the last print. Commands: screen, type, enter, tap, row
-// (on a carousel: a tap on that item), pull (a list pulled down: its refresh), pick, answer, scan, camera, back, wait [ms | text: until the screen shows it] (quit is the host's).
+// (on a carousel: a tap on that item), pull (a list pulled down: its refresh), pick, answer, scan, camera, back, network (off | on: flight mode), wait [ms | text: until the screen shows it] (quit is the host's).
 // Page.DisplayAlert/DisplayActionSheet arrive here through the platform's messaging (Page.AlertSignalName /
 // ActionSheetSignalName).
 using System;
@@ -68,6 +68,7 @@ namespace Xamarin.Forms.Platform.Android.Headless
                     case "scan": Scan(rest); break;
                     case "camera": MainLoop.Invoke(() => Camera(rest)); break;
                     case "back": MainLoop.Invoke(() => ActivityHost.Top?.OnBackPressed()); break;
+                    case "network": Environment.SetEnvironmentVariable("JALRANO_NETWORK", rest); break;
                     case "wait":
                         if (rest.Length == 0) Thread.Sleep(1000);
                         else if (int.TryParse(rest, out var ms)) Thread.Sleep(ms);
