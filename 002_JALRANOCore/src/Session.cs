@@ -1578,7 +1578,7 @@ namespace JALRANO.Core
                 {
                     return await Task.Run(() => { return service.GetListBox(SessionID, ListBoxDetailCode, language); });
                 }, "GetListBox");
-                // A failed call gives no rows. They are not cached, so the next read asks the server again.
+                // A failed call gives no rows, as an empty list does. Neither is cached, so the next read asks the server again.
                 if (array.Length == 0) return array;
                 ListSources.DictionaryAdd(key, array);
             }
